@@ -1,0 +1,52 @@
+/// <summary>
+/// NONE is -1 and COUNT is one past MouseWheelDown, so the real axes are 0 through 41 and can index
+/// a 42-entry array.
+/// </summary>
+public enum E_Axis
+{
+    NONE = -1,
+
+    JoystickUp = 0,
+    JoystickDown = 1,
+    JoystickLeft = 2,
+    JoystickRight = 3,
+    Joystick_3a = 4,
+    Joystick_3b = 5,
+    Joystick_4a = 6,
+    Joystick_4b = 7,
+    Joystick_5a = 8,
+    Joystick_5b = 9,
+    Joystick_6a = 10,
+    Joystick_6b = 11,
+    Joystick_7a = 12,
+    Joystick_7b = 13,
+    Joystick_8a = 14,
+    Joystick_8b = 15,
+    Joystick_9a = 16,
+    Joystick_9b = 17,
+    Joystick_10a = 18,
+    Joystick_10b = 19,
+    Joystick_11a = 20,
+    Joystick_11b = 21,
+    Joystick_12a = 22,
+    Joystick_12b = 23,
+    Joystick_13a = 24,
+    Joystick_13b = 25,
+    Joystick_14a = 26,
+    Joystick_14b = 27,
+    Joystick_15a = 28,
+    Joystick_15b = 29,
+    Joystick_16a = 30,
+    Joystick_16b = 31,
+    Joystick_17a = 32,
+    Joystick_17b = 33,
+    Joystick_18a = 34,
+    Joystick_18b = 35,
+    Joystick_19a = 36,
+    Joystick_19b = 37,
+    Joystick_20a = 38,
+    Joystick_20b = 39,
+    MouseWheelUp = 40,
+    MouseWheelDown = 41,
+    COUNT = 42
+}

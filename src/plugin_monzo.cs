@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class plugin_monzo : MonoBehaviour {
+
+	public plugin_monzo(){}
+
+}

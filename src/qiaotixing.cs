@@ -1,0 +1,16 @@
+using UnityEngine;
+
+public class qiaotixing : MonoBehaviour {
+
+	// Use this for initialization
+	void Start () {
+	
+	}
+	
+	// Update is called once per frame
+	void Update () {
+		if (PlayerPrefs.GetInt ("TPQDDAY") == System.DateTime.Now.Day) {
+			transform.GetComponent<Transform>().gameObject.SetActive(false);
+		}
+	}
+}

@@ -1,0 +1,19 @@
+using UnityEngine;
+
+public class sharejiangli : MonoBehaviour {
+
+	public GameObject about;
+	// Use this for initialization
+	void Start () {
+		if (PlayerPrefs.GetInt ("wxsharejiangli") == 5) {
+			about.transform.FindChild ("Label").GetComponent<GuiText>().TextID=8089;
+			PlayerPrefs.SetInt ("wxsharejiangli", 6);
+		} else if (PlayerPrefs.GetInt ("wxsharejiangli") == 6) {
+			about.SetActive(false);
+		}
+	}
+	
+	// Update is called once per frame
+	void Update () {
+	}
+}
