@@ -2,7 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Model;
+using static Model;
 
 
 sealed public class GuiMenuStickerShop : GuiMenu

@@ -1,5 +1,5 @@
 using System;
-using tishi;
+using static tishi;
 using UnityEngine;
 
 public class PhotoEditor : MonoBehaviour
