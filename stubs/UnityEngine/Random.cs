@@ -1,0 +1,40 @@
+// Stand-in for the engine's UnityEngine.Random (a seedable generator; the int Range excludes its maximum).
+using System;
+
+namespace UnityEngine
+{
+	public static class Random
+	{
+		static int s_Seed = Environment.TickCount;
+		static System.Random s_Random = new System.Random(s_Seed);
+
+		/// <summary>Setting the seed restarts the sequence.</summary>
+		public static int seed
+		{
+			get { return s_Seed; }
+			set
+			{
+				s_Seed = value;
+				s_Random = new System.Random(value);
+			}
+		}
+
+		/// <summary>A number in [0,1].</summary>
+		public static float value
+		{
+			get { return (float)s_Random.NextDouble(); }
+		}
+
+		/// <summary>A number in [min,max].</summary>
+		public static float Range(float min, float max)
+		{
+			return min + (max - min) * (float)s_Random.NextDouble();
+		}
+
+		/// <summary>A whole number in [min,max): max is never returned.</summary>
+		public static int Range(int min, int max)
+		{
+			return min < max ? s_Random.Next(min, max) : min;
+		}
+	}
+}
