@@ -17,8 +17,8 @@ namespace UnityEngine
 		public Vector3 center { get { return m_Center; } set { m_Center = value; } }
 		public Vector3 size { get { return m_Extents * 2f; } set { m_Extents = value * 0.5f; } }
 		public Vector3 extents { get { return m_Extents; } set { m_Extents = value; } }
-		public Vector3 min { get { return m_Center - m_Extents; } set { SetMinMax(value, max); } }
-		public Vector3 max { get { return m_Center + m_Extents; } set { SetMinMax(min, value); } }
+		public Vector3 min { get { return m_Center - m_Extents; } }
+		public Vector3 max { get { return m_Center + m_Extents; } }
 
 		void SetMinMax(Vector3 min, Vector3 max)
 		{
@@ -42,21 +42,13 @@ namespace UnityEngine
 			Encapsulate(bounds.center + bounds.extents);
 		}
 
-		/// <summary>Whether the ray meets the box (a ray starting inside does).</summary>
+		/// <summary>Whether the ray meets the box (slab test; a ray starting inside does).</summary>
 		public bool IntersectRay(Ray ray)
-		{
-			float distance;
-			return IntersectRay(ray, out distance);
-		}
-
-		/// <summary>Slab test; distance is where the ray enters the box (0 when it starts inside).</summary>
-		public bool IntersectRay(Ray ray, out float distance)
 		{
 			Vector3 lo = min;
 			Vector3 hi = max;
 			float tMin = 0f;
 			float tMax = float.PositiveInfinity;
-			distance = 0f;
 			for (int i = 0; i < 3; i++)
 			{
 				float o = ray.origin[i];
@@ -84,7 +76,6 @@ namespace UnityEngine
 					return false;
 				}
 			}
-			distance = tMin;
 			return true;
 		}
 
@@ -106,8 +97,8 @@ namespace UnityEngine
 			m_Direction = direction.normalized;
 		}
 
-		public Vector3 origin { get { return m_Origin; } set { m_Origin = value; } }
-		public Vector3 direction { get { return m_Direction; } set { m_Direction = value.normalized; } }
+		public Vector3 origin { get { return m_Origin; } }
+		public Vector3 direction { get { return m_Direction; } }
 
 		public Vector3 GetPoint(float distance)
 		{
@@ -131,9 +122,6 @@ namespace UnityEngine
 			m_Normal = inNormal.normalized;
 			m_Distance = -Vector3.Dot(m_Normal, inPoint);
 		}
-
-		public Vector3 normal { get { return m_Normal; } set { m_Normal = value; } }
-		public float distance { get { return m_Distance; } set { m_Distance = value; } }
 
 		/// <summary>Distance along the ray to the plane; false when parallel or when the plane lies behind the ray (enter is then negative).</summary>
 		public bool Raycast(Ray ray, out float enter)

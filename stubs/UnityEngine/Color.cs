@@ -48,8 +48,6 @@ namespace UnityEngine
 
 		public static bool operator !=(Color lhs, Color rhs) { return !(lhs == rhs); }
 
-		public static implicit operator Vector4(Color c) { return new Vector4(c.r, c.g, c.b, c.a); }
-
 		public override bool Equals(object other)
 		{
 			return other is Color c && r.Equals(c.r) && g.Equals(c.g) && b.Equals(c.b) && a.Equals(c.a);

@@ -35,20 +35,10 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>Setting the bottom edge keeps the top edge.</summary>
-		public float yMin
-		{
-			get { return m_YMin; }
-			set
-			{
-				float oldYMax = yMax;
-				m_YMin = value;
-				m_Height = oldYMax - m_YMin;
-			}
-		}
+		public float yMin { get { return m_YMin; } }
 
 		public float xMax { get { return m_XMin + m_Width; } set { m_Width = value - m_XMin; } }
-		public float yMax { get { return m_YMin + m_Height; } set { m_Height = value - m_YMin; } }
+		public float yMax { get { return m_YMin + m_Height; } }
 
 		/// <summary>Setting the centre moves the rectangle and keeps its size.</summary>
 		public Vector2 center
