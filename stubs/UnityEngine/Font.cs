@@ -45,7 +45,7 @@ namespace UnityEngine
 
 		/// <summary>
 		/// A box 0.6 of the size wide and the size high standing on the baseline, mapped to the
-		/// whole texture.
+		/// whole texture the way an unrotated glyph is (v grows downwards in a font texture).
 		/// </summary>
 		public bool GetCharacterInfo(char ch, out CharacterInfo info, int size, FontStyle style)
 		{
@@ -58,8 +58,8 @@ namespace UnityEngine
 				maxX = width,
 				minY = 0,
 				maxY = height,
-				uvTopLeft = new Vector2(0f, 1f),
-				uvBottomRight = new Vector2(1f, 0f),
+				uvTopLeft = new Vector2(0f, 0f),
+				uvBottomRight = new Vector2(1f, 1f),
 			};
 			return true;
 		}
