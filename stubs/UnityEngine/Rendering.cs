@@ -1,4 +1,4 @@
-// Stand-in for the engine's rendering objects: materials as property bags, shaders by name, meshes, renderers, GL and Graphics (no drawing).
+// Stand-in for the engine's rendering objects: materials as property bags, shaders by name, meshes, renderers, GL, Gizmos and Graphics (no drawing).
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
 
@@ -425,6 +425,22 @@ namespace UnityEngine
 		}
 
 		public static void Viewport(Rect pixelRect)
+		{
+		}
+	}
+
+	/// <summary>
+	/// Editor scene-view drawing; nothing is drawn.
+	/// </summary>
+	public sealed class Gizmos
+	{
+		public static Color color { get; set; }
+
+		public static void DrawSphere(Vector3 center, float radius)
+		{
+		}
+
+		public static void DrawWireSphere(Vector3 center, float radius)
 		{
 		}
 	}
