@@ -26,6 +26,11 @@ namespace UnityEngine
 			set { s_Fetcher = value; }
 		}
 
+		internal static void Defaults()
+		{
+			s_Fetcher = null;
+		}
+
 		public WWW(string url)
 		{
 			byte[] body = null;
@@ -136,8 +141,16 @@ namespace UnityEngine
 	/// </summary>
 	public sealed class Caching
 	{
-		static long s_MaximumAvailableDiskSpace = 4L * 1024 * 1024 * 1024;
+		const long DEFAULT_MAXIMUM_SPACE = 4L * 1024 * 1024 * 1024;
+
+		static long s_MaximumAvailableDiskSpace = DEFAULT_MAXIMUM_SPACE;
 		static long s_SpaceOccupied;
+
+		internal static void Defaults()
+		{
+			s_MaximumAvailableDiskSpace = DEFAULT_MAXIMUM_SPACE;
+			s_SpaceOccupied = 0;
+		}
 
 		public static bool ready
 		{

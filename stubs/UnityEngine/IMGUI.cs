@@ -45,6 +45,12 @@ namespace UnityEngine
 
 		public static Color contentColor { get; set; } = Color.white;
 
+		internal static void Defaults()
+		{
+			s_Skin = null;
+			contentColor = Color.white;
+		}
+
 		public static GUISkin skin
 		{
 			get { return s_Skin ?? (s_Skin = new GUISkin()); }

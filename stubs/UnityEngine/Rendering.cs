@@ -14,6 +14,12 @@ namespace UnityEngine
 			name = shaderName;
 		}
 
+		internal static void Defaults()
+		{
+			s_Shaders.Clear();
+			s_Globals.Clear();
+		}
+
 		/// <summary>
 		/// Every name resolves to one shader of that name.
 		/// </summary>

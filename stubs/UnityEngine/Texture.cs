@@ -243,6 +243,11 @@ namespace UnityEngine
 			m_Format = format;
 		}
 
+		internal static void Defaults()
+		{
+			s_Active = null;
+		}
+
 		public static RenderTexture active
 		{
 			get { return s_Active; }
