@@ -29,7 +29,7 @@ namespace UnityEngine
 		static readonly List<string> s_SceneOrder = new List<string>();
 		static readonly Dictionary<string, Object> s_Resources = new Dictionary<string, Object>();
 		static readonly List<Action> s_InputQueue = new List<Action>();
-		static readonly Dictionary<string, MethodInfo> s_Methods = new Dictionary<string, MethodInfo>();
+		static readonly Dictionary<(Type, string, int), MethodInfo> s_Methods = new Dictionary<(Type, string, int), MethodInfo>();
 		static int s_BuildDepth;
 		static bool s_InFrame;
 		static bool s_InEndOfFrame;
@@ -560,7 +560,7 @@ namespace UnityEngine
 
 		internal static MethodInfo FindMethod(Type type, string name, int argCount)
 		{
-			string key = type.AssemblyQualifiedName + ":" + name + ":" + argCount;
+			(Type, string, int) key = (type, name, argCount);
 			MethodInfo found;
 			if (s_Methods.TryGetValue(key, out found))
 			{

@@ -4,6 +4,9 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 
+// Unity's own serialization rules use the [Serializable]/[NonSerialized] markers that .NET calls obsolete.
+#pragma warning disable SYSLIB0050
+
 namespace UnityEngine
 {
 	public enum HideFlags { None = 0, HideAndDontSave = 61 }
@@ -389,7 +392,7 @@ namespace UnityEngine
 	{
 		internal GameObject m_GameObject;
 
-		public override string name { get { return m_GameObject.name; } set { m_GameObject.name = value; } }
+		public override string name { get { return (object)m_GameObject == null ? m_Name : m_GameObject.name; } set { m_GameObject.name = value; } }
 		public Transform transform { get { return m_GameObject.m_Transform; } }
 		public GameObject gameObject { get { return m_GameObject; } }
 		public string tag { get { return m_GameObject.tag; } set { m_GameObject.tag = value; } }
