@@ -876,7 +876,8 @@ namespace UnityEngine
 			}
 		}
 
-		// OnMouseDown/OnMouseUp/OnMouseUpAsButton go to the nearest enabled collider under the mouse, seen from Camera.main.
+		// OnMouseDown/OnMouseUp/OnMouseUpAsButton go to the nearest enabled collider under the mouse, seen from Camera.main
+		// (as in the engine, to disabled scripts too: only Start/Update/OnEnable-style messages heed enabled).
 		static void PickMouse()
 		{
 			if (Input.GetMouseButtonDown(0))
@@ -933,7 +934,7 @@ namespace UnityEngine
 			foreach (Component c in go.m_Components.ToArray())
 			{
 				MonoBehaviour mb = c as MonoBehaviour;
-				if ((object)mb != null && !mb.m_Destroyed && mb.m_Enabled && mb.m_Awoken)
+				if ((object)mb != null && !mb.m_Destroyed && mb.m_Awoken)
 				{
 					SendMessage(mb, message);
 				}

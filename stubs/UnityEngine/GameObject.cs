@@ -44,6 +44,16 @@ namespace UnityEngine
 
 		public Component AddComponent(Type componentType)
 		{
+			foreach (RequireComponent require in componentType.GetCustomAttributes(typeof(RequireComponent), true))
+			{
+				foreach (Type required in new Type[] { require.m_Type0, require.m_Type1 })
+				{
+					if (required != null && !required.IsAbstract && (object)GetComponent(required) == null)
+					{
+						AddComponent(required);
+					}
+				}
+			}
 			Component component = (Component)Activator.CreateInstance(componentType, true);
 			Attach(component);
 			if (activeInHierarchy)
