@@ -1007,6 +1007,11 @@ namespace UnityEngine
 			Screen.Defaults();
 			SystemInfo.Defaults();
 			QualitySettings.Defaults();
+			Shader.Defaults();
+			RenderTexture.Defaults();
+			GUI.Defaults();
+			WWW.Defaults();
+			Caching.Defaults();
 			Logs.Clear();
 			ErrorCount = 0;
 			QuitRequested = false;
