@@ -28,6 +28,8 @@ sealed public class GuiMenuStickerShop : GuiMenu
 	
 	// instance data
 	Paint m_CurrentPaint;
+	Coroutine m_PickSticker;
+	Coroutine m_AlignCamera;
 	
 	public GameObject Screen_Tutorial;
 	
@@ -267,9 +269,10 @@ sealed public class GuiMenuStickerShop : GuiMenu
 		switch(GuiEvent.Current.EventType)
 		{
 			case GuiEvent.Type.TouchBegin :
-				// This StopCoroutine receives a freshly created iterator rather than the one
-				// StartCoroutine was given.
-				StopCoroutine(PickSticker_Coroutine(Vector2.zero));
+				if(m_PickSticker != null)
+				{
+					StopCoroutine(m_PickSticker);
+				}
 				used = true;
 				break;
 				
@@ -282,7 +285,7 @@ sealed public class GuiMenuStickerShop : GuiMenu
 				float duration = te.EndTime - te.StartTime;
 				if(distance <= slack && duration <= 0.4f)
 				{
-					StartCoroutine(PickSticker_Coroutine(GuiEvent.Current.Point));
+					m_PickSticker = StartCoroutine(PickSticker_Coroutine(GuiEvent.Current.Point));
 					used = true;
 				}
 				break;
@@ -482,8 +485,11 @@ sealed public class GuiMenuStickerShop : GuiMenu
 	void OnCameraClicked(GuiButton button)
 	{
 		// end coroutine first.
-		StopCoroutine(AlignCamera_Coroutine());
-		StartCoroutine(AlignCamera_Coroutine());
+		if(m_AlignCamera != null)
+		{
+			StopCoroutine(m_AlignCamera);
+		}
+		m_AlignCamera = StartCoroutine(AlignCamera_Coroutine());
 	}
 	#endregion Canvas methods
 	

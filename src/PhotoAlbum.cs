@@ -8,6 +8,7 @@ public class PhotoAlbum : MonoBehaviour {
 
   void Awake()
   {
+    Instance = this;
     // Starts hidden, so Start is deferred until Show(true) activates it.
     this.gameObject.SetActive(false);
   }
