@@ -178,7 +178,7 @@ public class Advertisement : MonoBehaviour
 		var currentModel = Game.Instance.Model;
 		if(currentModel != null && currentModel.ProductInfo != null)
 		{
-			if(MonzoUtils.IsBuiltInProduct(currentModel.ProductInfo) || MonzoUtils.IsTutorialModel(currentModel.ProductInfo))
+			if(TelrotroUtils.IsBuiltInProduct(currentModel.ProductInfo) || TelrotroUtils.IsTutorialModel(currentModel.ProductInfo))
 				return true;
 
 			return currentModel.ProductInfo.Free;

@@ -1215,8 +1215,8 @@ public class Book : MonoBehaviour
 				// check required parts
 				if (!ExpertMode)
 				{
-					if (MonzoUtils.CheckRequiredParts(m_PageRequiredParts, workGroup)
-						&& MonzoUtils.CheckRequiredMultiParts(m_PageRequiredMultiParts, workGroup, false))
+					if (TelrotroUtils.CheckRequiredParts(m_PageRequiredParts, workGroup)
+						&& TelrotroUtils.CheckRequiredMultiParts(m_PageRequiredMultiParts, workGroup, false))
 					{
 						FinishNextPage();
 						if (m_ShakingEnabled)

@@ -58,7 +58,7 @@ public class ChooseModel : MonoBehaviour
 		// Screen-size-based layout is computed two frames after Start begins.
 		menuBaseRect = new Rect(Screen.width - btnSpacingH - btnWidth, Screen.height - btnHeight * 2f - btnSpacingV * 1f, btnWidth, btnHeight);
 		
-		Models = MonzoUtils.GetAvailableModels(transform.root);
+		Models = TelrotroUtils.GetAvailableModels(transform.root);
 	}
 
 	// Chooste models: my Public interface
@@ -120,7 +120,7 @@ public class ChooseModel : MonoBehaviour
 			Model model = null;
 			ProductDlc Product = null;
 			
-			switch (MonzoUtils.GetModelNature(Models[i])) {
+			switch (TelrotroUtils.GetModelNature(Models[i])) {
 				case E_ModelNature.CookedIn:
 					model = Models[i] as Model;
 					caption = model.RootObject.name;

@@ -159,7 +159,7 @@ public class DragGroup
 		else
 		{
 			// nuke all parts and their hierarchy
-			MonzoUtils.DestroyOtherPartsInHierarchy(part);
+			TelrotroUtils.DestroyOtherPartsInHierarchy(part);
 			Object.Destroy(part.gameObject);
 		}
 	}
@@ -186,7 +186,7 @@ public class DragGroup
 		newTransform.localScale = originalPart.gameObject.transform.lossyScale;
 		
 		// remove all parts, their children, and colliders (we don't need them, we are ghosts)
-		MonzoUtils.DestroyOtherPartsInHierarchy(instance);
+		TelrotroUtils.DestroyOtherPartsInHierarchy(instance);
 		newTransform.parent = parent.gameObject.transform;
 		
 		return instance;

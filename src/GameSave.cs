@@ -424,6 +424,7 @@ public static class GameSave
 		DeleteModelThumb(modelName, slot);
 
 		if(slot != SingletonMonoBehaviourPersistent<Tutorial>.Instance.saveSlot) { //never shift the first model
+			var deleted = slot;
 			// Example: last = 3 and slot = 1 copy 2 to 1 and 3 to 2, then delete save_3. After the
 			// loop, slot equals last.
 			for (; slot < last ; slot++) {
@@ -432,9 +433,7 @@ public static class GameSave
 				RenameModelThumb(modelName, slot+1, slot);
 			}
 			modelFile.DeleteKey(ConstructModelSlotKey(last));
-			// slot now equals last, so this compares current against the old last rather than the
-			// deleted slot.
-			if(slot <= current) {
+			if(deleted <= current) {
 				modelFile.SetInt("current", Mathf.Max(current - 1, -1));
 			}
 			modelFile.SetInt("last", Mathf.Max(last - 1, -1));

@@ -479,7 +479,7 @@ public class  GuiMenuHub : GuiMenu
 	{
 		if (CheckContest())
 		{
-			MonzoUtils.ShowWeb(GameSettings.Generic.URLContest);
+			TelrotroUtils.ShowWeb(GameSettings.Generic.URLContest);
 		}
 	}
 
@@ -508,7 +508,7 @@ public class  GuiMenuHub : GuiMenu
 			view.HasClosed += result => {
 				if (result)
 				{
-					MonzoUtils.ShowWeb(GameSettings.Generic.URLContest);
+					TelrotroUtils.ShowWeb(GameSettings.Generic.URLContest);
 				}
 			};
 		}

@@ -1622,8 +1622,8 @@ public abstract class GuiViewPopupProductBase<T> : GuiView, IGuiListDataProvider
                 && item.Category == ethalon.Category
                 && item.ProductType == ethalon.ProductType
                 && item.ProductId != ethalon.ProductId
-                && !MonzoUtils.IsTutorialModel(item)
-                && !MonzoUtils.IsBuiltInProduct(item)
+                && !TelrotroUtils.IsTutorialModel(item)
+                && !TelrotroUtils.IsBuiltInProduct(item)
                 && !pil.IsPurchased(item);
         });
         FillInSimilars(ref similarProductsA);
@@ -1637,8 +1637,8 @@ public abstract class GuiViewPopupProductBase<T> : GuiView, IGuiListDataProvider
                 && item.Category != ethalon.Category
                 && item.ProductType == ethalon.ProductType
                 && item.ProductId != ethalon.ProductId
-                && !MonzoUtils.IsTutorialModel(item)
-                && !MonzoUtils.IsBuiltInProduct(item)
+                && !TelrotroUtils.IsTutorialModel(item)
+                && !TelrotroUtils.IsBuiltInProduct(item)
                 && !pil.IsPurchased(item);
         });
         FillInSimilars(ref similarProductsB);
@@ -1652,8 +1652,8 @@ public abstract class GuiViewPopupProductBase<T> : GuiView, IGuiListDataProvider
                 && item.Category != ethalon.Category
                 && item.ProductType != ethalon.ProductType
                 && item.ProductId != ethalon.ProductId
-                && !MonzoUtils.IsTutorialModel(item)
-                && !MonzoUtils.IsBuiltInProduct(item)
+                && !TelrotroUtils.IsTutorialModel(item)
+                && !TelrotroUtils.IsBuiltInProduct(item)
                 && !pil.IsPurchased(item);
         });
         FillInSimilars(ref similarProductsC);

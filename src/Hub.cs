@@ -227,7 +227,7 @@ class
 
 		if( GameSave.AnyModelWasBuiltEver )
 		{
-			MonzoUtils.AskForReview();
+			TelrotroUtils.AskForReview();
 		} 
 
 		// Update ignores input and model refresh until this is false.
@@ -574,7 +574,7 @@ class
 			// material exists at a time.
 			ReleaseBoxArt();
 			
-			m_BoxMaterial = MonzoUtils.InstantiateMaterial( renderer.sharedMaterial );
+			m_BoxMaterial = TelrotroUtils.InstantiateMaterial( renderer.sharedMaterial );
 			m_BoxMaterial.mainTexture = boxArt;
 			renderer.sharedMaterial = m_BoxMaterial;
 		}

@@ -15,11 +15,16 @@ public static class JsonHelpers
     {
         JsonMapper.RegisterExporter<Rect>(ExportRect);
         JsonMapper.RegisterExporter<Quaternion>(ExportQuaternion);
+        JsonMapper.RegisterExporter<Vector3>(ExportVector3);
 
         JsonMapper.RegisterExporter<E_Difficulty>(ExportEnum);
         JsonMapper.RegisterExporter<E_ProductType>(ExportEnum);
 
         JsonMapper.RegisterExporter<E_CameraAlign>(ExportEnum);
+
+        JsonMapper.RegisterImporter<string, E_Difficulty>(ImportEnum<E_Difficulty>);
+        JsonMapper.RegisterImporter<string, E_ProductType>(ImportEnum<E_ProductType>);
+        JsonMapper.RegisterImporter<string, E_CameraAlign>(ImportEnum<E_CameraAlign>);
     }
 
 
@@ -71,6 +76,23 @@ public static class JsonHelpers
     }
 
 
+    private static void ExportVector3(Vector3 vector, JsonWriter writer)
+    {
+        writer.WriteObjectStart();
+
+        writer.WritePropertyName("x");
+        writer.Write(vector.x);
+
+        writer.WritePropertyName("y");
+        writer.Write(vector.y);
+
+        writer.WritePropertyName("z");
+        writer.Write(vector.z);
+
+        writer.WriteObjectEnd();
+    }
+
+
     /// <summary>
     /// The struct constraint cannot limit T to enums, so the check is done at run time. Output is
     /// the member name, for example "Easy" rather than 0.
@@ -87,6 +109,15 @@ public static class JsonHelpers
         // Enum.GetName returns null for a value that matches no member, such as combined flags or
         // out-of-range casts. Such values come out as JSON null.
         writer.Write(Enum.GetName(type, someEnum));
+    }
+
+
+    /// <summary>
+    /// Reads back a member name that ExportEnum wrote.
+    /// </summary>
+    private static T ImportEnum<T>(string name) where T : struct
+    {
+        return (T)Enum.Parse(typeof(T), name);
     }
 
 

@@ -1146,7 +1146,7 @@ public class Model : ProductBase {
 	public	void	Save_Json( int slot = -1 )
 	{
 		Save_Model	saveModel	= new Save_Model( this );
-		string		json		= JsonMapper.ToJson( saveModel, false );
+		string		json		= JsonMapper.ToJson( saveModel );
 		GameSave.SaveModel( saveName, slot, json, BuildNum );
 	}
 

@@ -4,3 +4,5 @@ namespace SA.IOSNative.Social { }
 namespace SharedObjects { }
 namespace Monzo { }
 namespace Common { }
+namespace ClassExtension { }
+namespace ObjectExtension { }

@@ -57,7 +57,7 @@ public class PersistentInfo : ScriptableObject
 		get {
 			if (m_TutorialModelInfo == null)
 			{
-				Model tutorialModel = MonzoUtils.LoadTutorialModel();
+				Model tutorialModel = TelrotroUtils.LoadTutorialModel();
 				if (tutorialModel != null)
 				{
 					m_TutorialModelInfo = new ModelInfo(tutorialModel.AssetBundleInfo);

@@ -66,7 +66,7 @@ public sealed class PhotoMeta
         this.m_Items.Sort( ( PhotoMeta.ItemData x, PhotoMeta.ItemData y ) =>
             String.CompareOrdinal( y.DateTime, x.DateTime ) );
 
-        var json = JsonMapper.ToJson( this.m_Items, false );
+        var json = JsonMapper.ToJson( this.m_Items );
         GameSave.SavePhotoMeta( this.m_ModelName, json );
     }
 

@@ -42,7 +42,10 @@ public sealed class ProductIndexVersion
     /// </summary>
     public string ToJson(bool pretty_print = false)
     {
-        string json = JsonMapper.ToJson(this, pretty_print);
+        JsonWriter writer = new JsonWriter();
+        writer.PrettyPrint = pretty_print;
+        JsonMapper.ToJson(this, writer);
+        string json = writer.ToString();
         return json;
     }
 

@@ -220,7 +220,7 @@ public class RealtimeModelShadow : MonoBehaviour
             {
                 // When the model's own shadow plane is enough for the current parts, it is used
                 // instead and the generated shadow plane is hidden.
-                if (null != m_Model.ShadowPlane && MonzoUtils.CheckRequiredParts(m_Model.ShadowReqParts, m_Model.WorkGroup))
+                if (null != m_Model.ShadowPlane && TelrotroUtils.CheckRequiredParts(m_Model.ShadowReqParts, m_Model.WorkGroup))
                 {
                     if (m_Model.WorkGroup.empty)
                     {

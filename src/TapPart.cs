@@ -211,7 +211,7 @@ public class TapPart : MonoBehaviour
         if (model.WorkGroup == null)
             return false;
 
-        return MonzoUtils.CheckRequiredParts(RequiredParts, model.WorkGroup);
+        return TelrotroUtils.CheckRequiredParts(RequiredParts, model.WorkGroup);
     }
 
     public struct VisibleTapPoint
