@@ -51,25 +51,26 @@ public partial class DataTests
 	// ---- jobs ----
 
 	[Fact]
-	public void SavedModelContinuesFromTheCurrentSlotAndDeletingShiftsTheLaterSaves()
+	public void SavedModelContinuesFromTheCurrentSlotAndDeletingKeepsItSelected()
 	{
 		GameSave.SaveModel("Hammer", 0, "first", 3);
 		GameSave.SaveModel("Hammer", 1, "second", 4);
 		GameSave.SaveModel("Hammer", 2, "third", 5);
-		GameSave.SetCurrentModelSave("Hammer", 2);
+		GameSave.SetCurrentModelSave("Hammer", 1);
 
 		int buildNum = 0;
-		Assert.Equal("third", GameSave.LoadModel("Hammer", ref buildNum));
+		Assert.Equal("second", GameSave.LoadModel("Hammer", ref buildNum));
 		Assert.Equal(5, buildNum);
 
+		// Deleting an earlier slot shifts the later saves down; the selected save stays selected.
 		GameSave.DeleteModel("Hammer", 0);
 
 		int current, count;
 		GameSave.GetModelSavesInfo("Hammer", out current, out count);
 		Assert.Equal(2, count);
-		Assert.Equal(1, current);
-		Assert.Equal("third", GameSave.LoadModel("Hammer", ref buildNum));
-		Assert.Equal("second", GameSave.LoadModel("Hammer", 0, ref buildNum));
+		Assert.Equal(0, current);
+		Assert.Equal("second", GameSave.LoadModel("Hammer", ref buildNum));
+		Assert.Equal("third", GameSave.LoadModel("Hammer", 1, ref buildNum));
 	}
 
 	[Fact]
