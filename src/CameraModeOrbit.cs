@@ -193,7 +193,7 @@ public class CameraModeOrbit : CameraMode {
 		CurrentTransform = TransformObject.transform;
 		// HelpTransform is a separate scratch object used for pivot and restore math. Deactivate
 		// destroys it together with TransformObject.
-		HelpTransform = Instantiate(CurrentTransform);
+		HelpTransform = UnityEngine.Object.Instantiate(CurrentTransform);
 
         //Nakonec jeste posunout na pozici komponenty
         PrevTarget = Model.WorkGroup.position;
@@ -297,9 +297,9 @@ public class CameraModeOrbit : CameraMode {
 
         GameCamera.Instance.Reset();
 
-		Destroy (TransformObject);
+		GameObject.Destroy (TransformObject);
         if ( HelpTransform != null )
-            Destroy( HelpTransform.gameObject );
+            GameObject.Destroy( HelpTransform.gameObject );
 		TransformObject = null;
         HelpTransform = null;
     }

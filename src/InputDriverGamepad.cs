@@ -16,6 +16,32 @@ public class InputDriverGamepad : IInputDriver
 
 	#region IInputDriver implementation
 
+	void IInputDriver.Initialize(InputManager manager)
+	{
+		m_Owner = manager;
+
+		// One key event per polled code: the joystick buttons, then the two menu actions.
+		int buttonCount = E_KeyCode.JoystickButton19 - E_KeyCode.JoystickButton0 + 1;
+		m_Buttons = new KeyEvent[buttonCount + 2];
+		for (int i = 0; i < buttonCount; i++)
+		{
+			m_Buttons[i].Code = E_KeyCode.JoystickButton0 + i;
+		}
+		m_Buttons[buttonCount].Code = E_KeyCode.MenuOk;
+		m_Buttons[buttonCount + 1].Code = E_KeyCode.MenuCancel;
+
+		// The joystick half-axes; the mouse wheel belongs to the mouse driver.
+		m_Axis = new AxisEvent[(int)E_Axis.MouseWheelUp];
+		for (int i = 0; i < m_Axis.Length; i++)
+		{
+			m_Axis[i].Axis = (E_Axis)i;
+		}
+
+		IGpadInput gpad = new GpadInputUnity();
+		gpad.Initialize();
+		m_GpadInputs.Add(gpad);
+	}
+
 	void IInputDriver.Deinitialize(InputManager manager)
 	{
 		// Flushed first, while m_Owner is still set, so held keys get a release event.

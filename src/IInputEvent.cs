@@ -1,0 +1,7 @@
+/// <summary>
+/// One input event as the InputManager hands it to the controllers.
+/// </summary>
+public interface IInputEvent
+{
+	E_EventKind Kind { get; }
+}
