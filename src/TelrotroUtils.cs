@@ -5,8 +5,6 @@ using UnityEngine;
 /// </summary>
 public static class TelrotroUtils
 {
-	private static readonly float DEG_TO_RAD = Mathf.PI / 180.0f;
-
 	/// <summary>
 	/// Moves the value toward zero by the fraction t and snaps it to zero once it is within
 	/// epsilon.
@@ -23,7 +21,7 @@ public static class TelrotroUtils
 	/// </summary>
 	public static float GetDistanceToFit(float fov, float size)
 	{
-		return size * 0.5f / Mathf.Tan(fov * 0.5f * DEG_TO_RAD);
+		return size * 0.5f / Mathf.Tan(fov * 0.5f * Mathf.Deg2Rad);
 	}
 
 	/// <summary>
@@ -32,7 +30,7 @@ public static class TelrotroUtils
 	/// </summary>
 	public static float PrespectiveDistanceToFitX(float fov, float aspect, float width)
 	{
-		return width * 0.5f / (Mathf.Tan(fov * 0.5f * DEG_TO_RAD) * aspect);
+		return width * 0.5f / (Mathf.Tan(fov * 0.5f * Mathf.Deg2Rad) * aspect);
 	}
 
 	/// <summary>
@@ -40,7 +38,7 @@ public static class TelrotroUtils
 	/// </summary>
 	public static Vector3 PerspectiveCornerAtDistance(float fov, float aspect, float distance)
 	{
-		float halfHeight = distance * Mathf.Tan(fov * 0.5f * DEG_TO_RAD);
+		float halfHeight = distance * Mathf.Tan(fov * 0.5f * Mathf.Deg2Rad);
 		return new Vector3(halfHeight * aspect, halfHeight, distance);
 	}
 }

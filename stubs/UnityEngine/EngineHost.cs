@@ -865,6 +865,9 @@ namespace UnityEngine
 
 		public static void SetAxis(string axis, float value) { Input.s_Axes[axis] = value; }
 
+		/// <summary>The names Input.GetJoystickNames returns (a connected gamepad has a non-empty name).</summary>
+		public static void JoystickNames(params string[] names) { Input.s_JoystickNames = (string[])names.Clone(); }
+
 		static void ApplyInput()
 		{
 			Input.NewFrame();

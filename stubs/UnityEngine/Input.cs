@@ -39,6 +39,7 @@ namespace UnityEngine
 		internal static readonly HashSet<KeyCode> s_KeysUp = new HashSet<KeyCode>();
 		internal static readonly Dictionary<string, float> s_Axes = new Dictionary<string, float>();
 		internal static Touch[] s_Touches = new Touch[0];
+		internal static string[] s_JoystickNames = new string[0];
 
 		public static Touch[] touches { get { return (Touch[])s_Touches.Clone(); } }
 		public static int touchCount { get { return s_Touches.Length; } }
@@ -47,6 +48,7 @@ namespace UnityEngine
 		public static bool GetMouseButton(int button) { return s_MouseHeld[button]; }
 		public static bool GetMouseButtonDown(int button) { return s_MouseDown[button]; }
 		public static bool GetMouseButtonUp(int button) { return s_MouseUp[button]; }
+		public static string[] GetJoystickNames() { return (string[])s_JoystickNames.Clone(); }
 		public static bool GetKey(KeyCode key) { return s_Keys.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return s_KeysDown.Contains(key); }
 		public static bool GetKeyUp(KeyCode key) { return s_KeysUp.Contains(key); }
@@ -80,6 +82,7 @@ namespace UnityEngine
 			}
 			s_Keys.Clear();
 			s_Axes.Clear();
+			s_JoystickNames = new string[0];
 		}
 	}
 
