@@ -85,7 +85,7 @@ public class InputManager : SingletonMonoBehaviourPersistent<InputManager>
 	/// <summary>
 	/// Every driver releases what is held and reports the releases; touches end as Canceled, and
 	/// a finger still down after the flush is ignored until it lifts. A flush from inside a
-	/// controller also stops the event being dispatched.
+	/// controller that releases anything also stops the event being dispatched.
 	/// </summary>
 	public static void FlushInput()
 	{
@@ -95,14 +95,17 @@ public class InputManager : SingletonMonoBehaviourPersistent<InputManager>
 			return;
 		}
 
-		if (manager.m_Dispatching)
-		{
-			manager.m_FlushedDuringDispatch = true;
-		}
+		int pending = manager.m_Pending.Count;
 
 		for (int i = 0; i < manager.m_Drivers.Count; ++i)
 		{
 			manager.m_Drivers[i].Flush();
+		}
+
+		// The releases are queued behind the event being dispatched, which they supersede.
+		if (manager.m_Dispatching && manager.m_Pending.Count > pending)
+		{
+			manager.m_FlushedDuringDispatch = true;
 		}
 	}
 
