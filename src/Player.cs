@@ -84,12 +84,13 @@ public class Player : MonoBehaviour
 
 	void OnDestroy()
 	{
-		cameraInputController.Deinitialize();
-		m_ManualInputController.Deinitialize();
-		photoStudioInputController.Deinitialize();
-		m_PartInputController.Deinitialize();
-		m_DragInputController.Deinitialize();
 		guiInputController.Deinitialize();
+		m_DragInputController.Deinitialize();
+		m_PartInputController.Deinitialize();
+		photoStudioInputController.Deinitialize();
+		m_ManualInputController.Deinitialize();
+		// Last: its deactivation unhooks from Options, which needs Options.Instance.
+		cameraInputController.Deinitialize();
 
 		if (Instance == this)
 		{
