@@ -334,7 +334,7 @@ public class GuiMenuWorkbench : GuiMenuCommon
 			case "LanternSystem":
 				if (PlayerPrefs.GetInt ("ClockMirrorDrinding") != 1) {
 					PlayerPrefs.SetInt ("ClockMirrorDrinding", 1);
-					PlayerPrefs.SetInt ("MirrorDrinding", 1);
+					PlayerPrefs.SetInt ("MirrorGrinding", 1);
 					Icon.SetActive (true);
 					icon_8.SetActive (true);
 				}
@@ -342,7 +342,7 @@ public class GuiMenuWorkbench : GuiMenuCommon
 			case "Hammer":
 				if (PlayerPrefs.GetInt ("ClockLandternSystem") != 1) {
 					PlayerPrefs.SetInt ("ClockLandternSystem", 1);
-					PlayerPrefs.SetInt ("LandternSystem", 1);
+					PlayerPrefs.SetInt ("LanternSystem", 1);
 					Icon.SetActive (true);
 					icon_9.SetActive (true);
 				}

@@ -16,8 +16,9 @@ public class VIPQD : MonoBehaviour
 	private void Start()
 	{
 		// On a new day the next icon is highlighted. For example, stored step 2 selects
-		// Icon3/select3, while a same-day visit selects Icon2/select2.
-		if (this.VIPQDDAY())
+		// Icon3/select3, while a same-day visit selects Icon2/select2. After the eighth step
+		// Icon8/select8 stays selected.
+		if (this.VIPQDDAY() && PlayerPrefs.GetInt("VIPQD") < 8)
 		{
 			base.transform.Find(string.Concat(new object[]
 			{

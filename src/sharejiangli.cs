@@ -5,10 +5,10 @@ public class sharejiangli : MonoBehaviour {
 	public GameObject about;
 	// Use this for initialization
 	void Start () {
-		if (PlayerPrefs.GetInt ("wxsharejiangli") == 5) {
+		if (PlayerPrefs.GetInt ("ShareJL") == 5) {
 			about.transform.FindChild ("Label").GetComponent<GuiText>().TextID=8089;
-			PlayerPrefs.SetInt ("wxsharejiangli", 6);
-		} else if (PlayerPrefs.GetInt ("wxsharejiangli") == 6) {
+			PlayerPrefs.SetInt ("ShareJL", 6);
+		} else if (PlayerPrefs.GetInt ("ShareJL") == 6) {
 			about.SetActive(false);
 		}
 	}

@@ -14,9 +14,7 @@ public class taozhuangzhekou : MonoBehaviour {
 		// Once the discount is bought, show TextID 8095 and remove this script so it stops polling
 		// every frame.
 		if( PlayerPrefs.GetInt("zhekoubuyed") == 1) {
-			// A path that starts with "/" is looked up from the scene root, not under this
-			// transform.
-			transform.Find("/Price").GetComponent<GuiText>().TextID = 8095;
+			transform.Find("Price").GetComponent<GuiText>().TextID = 8095;
 			Destroy (GetComponent ("taozhuangzhekou"));
 		}
 	}
