@@ -120,4 +120,30 @@ public class ScriptsTests
 		Assert.Equal(0, PlayerPrefs.GetInt("Libao"));
 		Assert.Equal(0, PlayerPrefs.GetInt("youarevip"));
 	}
+
+	[Fact]
+	public void StartupGiftPushLeadsToTheSignInPanelOncePerSession()
+	{
+		CloudLogin.Instance.isStart = true;
+		PlayerPrefs.SetInt("ChaoZhiGift", 1);
+		GameObject root = new GameObject("UI");
+		GameObject push = Child(root, "libao");
+		GameObject close = Child(Child(root, "Buttons"), "Close");
+		GameObject signIn = Child(root, "Qiandao");
+		signIn.SetActive(false);
+		libao script = close.AddComponent<libao>();
+		script.libaoo = push;
+		script.QD = signIn;
+		EngineHost.Step(0.1f);
+
+		close.SendMessage("OnMouseDown");
+		Assert.False(push.activeSelf);
+		Assert.True(signIn.activeSelf);
+
+		signIn.SetActive(false);
+		push.SetActive(true);
+		close.SendMessage("OnMouseDown");
+		Assert.False(push.activeSelf);
+		Assert.False(signIn.activeSelf);
+	}
 }
