@@ -85,8 +85,8 @@ public class GuiImageHiddingAnim
 			float t = mainTime / m_MainTime;
 			m_Image.FadeAlpha = m_Alpha;
 			SetPose(guiTransform,
-				Vector2.Lerp(m_StartCenter, m_TargetCenter, t),
-				Vector2.Lerp(m_StartScale, m_TargetScale, t),
+				m_StartCenter + (m_TargetCenter - m_StartCenter) * t,
+				m_StartScale + (m_TargetScale - m_StartScale) * t,
 				Mathf.Lerp(m_StartRotation, m_TargetRotation, t));
 			return;
 		}
