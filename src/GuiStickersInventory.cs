@@ -54,7 +54,8 @@ public class GuiStickersInventory : MonoBehaviour, IGuiListDataProvider
 	}
 
 	/// <summary>
-	/// The category shown; Category.None shows every sticker, with separators between categories.
+	/// The category shown; Category.None shows none (the packs a category list leaves locked stay
+	/// hidden).
 	/// </summary>
 	public Category Category
 	{
@@ -135,22 +136,12 @@ public class GuiStickersInventory : MonoBehaviour, IGuiListDataProvider
 	/// </summary>
 	public void Invalidate()
 	{
-		// Grouped by category in category order; the catalogue order is kept within each.
-		Category[] categories = StickerShop.NonEmptyCategories;
-		Array.Sort(categories);
-
-		List<ItemSticker> items = new List<ItemSticker>();
-		for (int c = 0; c < categories.Length; c++)
+		List<ItemSticker> items = new List<ItemSticker>(StickerShop.stickers.Count);
+		for (int i = 0; i < StickerShop.stickers.Count; i++)
 		{
-			for (int i = 0; i < StickerShop.stickers.Count; i++)
-			{
-				Sticker sticker = StickerShop.stickers[i];
-				if (sticker.category == categories[c])
-				{
-					ItemSticker item = Find(sticker);
-					items.Add(item != null ? item : new ItemSticker(sticker));
-				}
-			}
+			Sticker sticker = StickerShop.stickers[i];
+			ItemSticker item = Find(sticker);
+			items.Add(item != null ? item : new ItemSticker(sticker));
 		}
 		for (int i = 0; i < m_Items.Count; i++)
 		{
@@ -190,10 +181,8 @@ public class GuiStickersInventory : MonoBehaviour, IGuiListDataProvider
 		for (int i = 0; i < m_Items.Count; i++)
 		{
 			ItemSticker item = m_Items[i];
-			if (m_Category == Category.None || item.Category == m_Category)
+			if (m_Category != Category.None && item.Category == m_Category)
 			{
-				// A separator goes before the first sticker of each further category.
-				item.ShowSeparator = m_FilteredItems.Count > 0 && m_FilteredItems[m_FilteredItems.Count - 1].Category != item.Category;
 				m_FilteredItems.Add(item);
 			}
 		}

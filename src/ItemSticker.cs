@@ -45,10 +45,12 @@ public class ItemSticker
 		set;
 	}
 
+	/// <summary>
+	/// The inventory shows one category at a time, so no item is set apart from the one before.
+	/// </summary>
 	public bool ShowSeparator
 	{
-		get;
-		set;
+		get { return false; }
 	}
 
 	public void Destroy()
