@@ -226,7 +226,7 @@ public static class StickerShop
 		}
 
 		/// <summary>
-		/// The point of the model under the screen point.
+		/// The point of the built model under the screen point.
 		/// </summary>
 		public bool Intersection(Vector2 screenPoint, out Vector3 worldPoint)
 		{
@@ -292,15 +292,20 @@ public static class StickerShop
 			point = Vector3.zero;
 			bool found = false;
 			float nearest = float.MaxValue;
-			Collider[] colliders = m_Model.GetComponentsInChildren<Collider>();
-			for (int i = 0; i < colliders.Length; i++)
+			// Only the built model takes stickers, not the parts still waiting in the inventory.
+			List<Part> parts = m_Model.WorkGroup.parts;
+			for (int p = 0; p < parts.Count; p++)
 			{
-				RaycastHit hit;
-				if (colliders[i].Raycast(ray, out hit, nearest))
+				Collider[] colliders = parts[p].GetComponentsInChildren<Collider>();
+				for (int i = 0; i < colliders.Length; i++)
 				{
-					nearest = hit.distance;
-					point = hit.point;
-					found = true;
+					RaycastHit hit;
+					if (colliders[i].Raycast(ray, out hit, nearest))
+					{
+						nearest = hit.distance;
+						point = hit.point;
+						found = true;
+					}
 				}
 			}
 			return found;
