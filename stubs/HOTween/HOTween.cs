@@ -68,8 +68,8 @@ namespace Holoville.HOTween
 		public EaseType easeType = EaseType.Linear;
 		public Action onComplete;
 
-		public bool isComplete { get; private set; }
-		public bool isKilled { get; private set; }
+		internal bool isComplete { get; private set; }
+		internal bool isKilled { get; private set; }
 
 		internal Tweener(object target, PropertyInfo property, float duration, float endValue)
 		{
