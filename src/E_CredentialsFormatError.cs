@@ -1,0 +1,7 @@
+public enum E_CredentialsFormatError
+{
+	Valid,
+	TooShort,
+	TooLong,
+	InvalidCharacters,
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// The list of running downloads ("Screen_DownloadList").
+/// </summary>
+public sealed class GuiViewDownloadList : GuiView
+{
+}

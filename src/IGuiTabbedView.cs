@@ -1,0 +1,7 @@
+/// <summary>
+/// A view opened by a GuiTabBar is told which bar opened it.
+/// </summary>
+public interface IGuiTabbedView
+{
+	GuiTabBar Owner { set; }
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// How a GuiText lays out its lines.
+/// </summary>
+public enum TextStyle
+{
+	SingleLine,
+	MultiLinesDown,
+}
