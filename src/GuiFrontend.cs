@@ -38,7 +38,7 @@ public abstract class GuiFrontend : MonoBehaviour
 
 		protected override bool OnProcess(ref IInputEvent evt)
 		{
-			return m_Owner.ProcessInput_Internal(evt);
+			return m_Owner.ProcessInput(evt);
 		}
 	}
 
@@ -414,9 +414,10 @@ public abstract class GuiFrontend : MonoBehaviour
 	// INPUT -----------------------------------------------------------------------------------------------------------
 
 	/// <summary>
-	/// Dispatches one input event (touches and keys) to the views; true when the GUI used it.
+	/// The frontend's input: its controller hands every event of the input manager here. Touches and keys
+	/// are dispatched to the views; true when the GUI used the event.
 	/// </summary>
-	internal bool ProcessInput_Internal(IInputEvent evt)
+	public bool ProcessInput(IInputEvent evt)
 	{
 		if (!m_Initialized || !isActiveAndEnabled)
 		{

@@ -1,0 +1,222 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The GUI framework as a scene holds it: a frontend whose child GameObjects "Screen_X"/"Popup_X" carry the
+/// views, driven through the engine's frame loop. Input goes in through the frontend's own entry point
+/// (ProcessInput), which is where its input controller hands the input manager's events.
+/// </summary>
+public class GuiTests
+{
+	public GuiTests()
+	{
+		EngineHost.Reset();
+	}
+
+	sealed class TestFrontend : GuiFrontend
+	{
+	}
+
+	class ScreenView : GuiView
+	{
+		public readonly List<string> Calls = new List<string>();
+
+		protected override void OnOpen() { Calls.Add("Open"); }
+		protected override void OnVisible() { Calls.Add("Visible"); }
+		protected override void OnActivated() { Calls.Add("Activated"); }
+		protected override void OnDeactivated() { Calls.Add("Deactivated"); }
+		protected override void OnHidden() { Calls.Add("Hidden"); }
+		protected override void OnClosed() { Calls.Add("Closed"); }
+	}
+
+	sealed class FullScreenView : ScreenView
+	{
+		public FullScreenView()
+		{
+			InputOpacity = E_InputOpacity.Opaque;
+		}
+	}
+
+	sealed class Provider : IGuiListDataProvider
+	{
+		public readonly List<int> Asked = new List<int>();
+
+		public int ItemsCount
+		{
+			get { return 10; }
+		}
+
+		public void UpdateRenderer(int index, GuiBehaviour renderer)
+		{
+			Asked.Add(index);
+			((GuiListItemRenderer)renderer).Text = "Item " + index;
+		}
+	}
+
+	static T Add<T>(GameObject parent, string name, Rect rect) where T : Component
+	{
+		GameObject go = new GameObject(name);
+
+		go.transform.SetParent(parent.transform, false);
+		go.AddComponent<GuiTransform>().LocalPosition = rect;
+
+		return go.AddComponent<T>();
+	}
+
+	static TestFrontend Frontend()
+	{
+		return new GameObject("Gui").AddComponent<TestFrontend>();
+	}
+
+	static bool Touch(GuiFrontend frontend, TouchPhase phase, float x, float y)
+	{
+		// Canvas points run down from the top of the screen, touches up from the bottom.
+		return frontend.ProcessInput(new TouchEvent { Id = 0, Phase = phase, Position = new Vector2(x, Screen.height - y) });
+	}
+
+	static void Tap(GuiFrontend frontend, float x, float y)
+	{
+		Touch(frontend, TouchPhase.Began, x, y);
+		Touch(frontend, TouchPhase.Ended, x, y);
+	}
+
+	static bool Key(GuiFrontend frontend, E_KeyCode code, E_KeyState state)
+	{
+		return frontend.ProcessInput(new KeyEvent { Code = code, State = state });
+	}
+
+	[Fact]
+	public void ViewsArePushedByNameAndByTypeAndTheBackKeyPopsTheTop()
+	{
+		TestFrontend frontend = Frontend();
+		ScreenView hub = Add<ScreenView>(frontend.gameObject, "Screen_Hub", new Rect(0f, 0f, 1280f, 720f));
+		FullScreenView shop = Add<FullScreenView>(frontend.gameObject, "Screen_Shop", new Rect(0f, 0f, 1280f, 720f));
+		EngineHost.Step(0.1f);
+
+		Assert.False(hub.IsVisible);
+		Assert.Same(hub, frontend.PushView("Screen_Hub"));
+		Assert.Same(shop, frontend.PushView<FullScreenView>());
+		EngineHost.Step(0.1f);
+
+		Assert.Same(shop, frontend.TopView);
+		Assert.True(shop.IsActive);
+		Assert.False(hub.IsActive);
+		// The opaque shop hides the hub below it.
+		Assert.False(hub.IsVisible);
+		Assert.Equal(new[] { "Open", "Visible", "Activated", "Deactivated", "Hidden" }, hub.Calls);
+
+		Key(frontend, E_KeyCode.Escape, E_KeyState.Pressed);
+		Assert.Same(shop, frontend.TopView);
+		Assert.True(Key(frontend, E_KeyCode.Escape, E_KeyState.Released));
+
+		Assert.Same(hub, frontend.TopView);
+		Assert.True(hub.IsVisible && hub.IsActive);
+		Assert.False(shop.IsVisible);
+		Assert.Equal(new[] { "Open", "Visible", "Activated", "Deactivated", "Hidden", "Closed" }, shop.Calls);
+		Assert.Equal(0, EngineHost.ErrorCount);
+	}
+
+	[Fact]
+	public void AButtonIsReleasedByATouchThatBeginsAndEndsOnIt()
+	{
+		TestFrontend frontend = Frontend();
+		ScreenView view = Add<ScreenView>(frontend.gameObject, "Screen_Hub", new Rect(0f, 0f, 1280f, 720f));
+		GuiButton button = Add<GuiButton>(view.gameObject, "button_Store", new Rect(100f, 100f, 200f, 80f));
+		int released = 0;
+		EngineHost.Step(0.1f);
+		frontend.PushView(view);
+		button.Released += (GuiButton b) => ++released;
+
+		Assert.True(Touch(frontend, TouchPhase.Began, 150f, 120f));
+		Assert.True(button.IsPressed);
+		Assert.True(Touch(frontend, TouchPhase.Ended, 160f, 130f));
+		Assert.Equal(1, released);
+
+		// Ending outside the button, or beginning outside it, releases nothing.
+		Touch(frontend, TouchPhase.Began, 150f, 120f);
+		Touch(frontend, TouchPhase.Moved, 600f, 400f);
+		Assert.False(button.IsPressed);
+		Touch(frontend, TouchPhase.Ended, 600f, 400f);
+		Assert.False(Touch(frontend, TouchPhase.Began, 600f, 400f));
+		Touch(frontend, TouchPhase.Ended, 150f, 120f);
+		Assert.Equal(1, released);
+
+		// A disabled button takes no touch.
+		button.IsEnabled = false;
+		Tap(frontend, 150f, 120f);
+		Assert.Equal(1, released);
+	}
+
+	[Fact]
+	public void AListAsksItsProviderForEachVisibleItemAndSelectsATappedOne()
+	{
+		TestFrontend frontend = Frontend();
+		ScreenView view = Add<ScreenView>(frontend.gameObject, "Screen_Shop", new Rect(0f, 0f, 1280f, 720f));
+		GuiScrollingList list = Add<GuiScrollingList>(view.gameObject, "scroller_Paints", new Rect(0f, 600f, 300f, 100f));
+		GuiListItemRenderer template = Add<GuiListItemRenderer>(list.gameObject, "Item", new Rect(0f, 0f, 100f, 100f));
+		Add<GuiText>(template.gameObject, GuiButton.LABEL, new Rect(0f, 0f, 100f, 20f));
+		Provider provider = new Provider();
+		List<int> changes = new List<int>();
+		EngineHost.Step(0.1f);
+		list.DataProvider = provider;
+		list.ItemChanged += (GuiWidget widget, int previous, int current) => changes.Add(current);
+		frontend.PushView(view);
+		EngineHost.Step(0.1f);
+
+		Assert.Equal(new[] { 0, 1, 2 }, provider.Asked);
+		Assert.Equal(0, list.FirstVisible);
+		Assert.Equal(2, list.LastVisible);
+
+		Tap(frontend, 150f, 650f);
+		Assert.Equal(1, list.Selection);
+		Assert.Equal(new[] { 1 }, changes);
+
+		// Dragging left by one item and a half scrolls the next items in, and they are asked for.
+		provider.Asked.Clear();
+		Touch(frontend, TouchPhase.Began, 250f, 650f);
+		Touch(frontend, TouchPhase.Moved, 200f, 650f);
+		Touch(frontend, TouchPhase.Moved, 100f, 650f);
+		Assert.True(list.IsDragging);
+		list.StopScrolling();
+		Touch(frontend, TouchPhase.Ended, 100f, 650f);
+		Assert.Equal(150f, list.ScrollPosition);
+		Assert.Equal(1, list.FirstVisible);
+		Assert.Equal(4, list.LastVisible);
+		Assert.Contains(3, provider.Asked);
+		Assert.Contains(4, provider.Asked);
+		Assert.Equal(1, list.Selection);
+	}
+
+	[Fact]
+	public void AYesNoPopupTellsItsAnswerOnceAndCloses()
+	{
+		TestFrontend frontend = Frontend();
+		ScreenView hub = Add<ScreenView>(frontend.gameObject, "Screen_Hub", new Rect(0f, 0f, 1280f, 720f));
+		GuiViewPopupYesNo popup = Add<GuiViewPopupYesNo>(frontend.gameObject, "Popup_YesNo", new Rect(340f, 160f, 600f, 400f));
+		Add<GuiText>(popup.gameObject, GuiViewPopupBase.CAPTION, new Rect(0f, 0f, 600f, 60f));
+		Add<GuiButton>(popup.gameObject, GuiViewPopupYesNo.YES_BUTTON, new Rect(50f, 300f, 200f, 80f));
+		Add<GuiButton>(popup.gameObject, GuiViewPopupYesNo.NO_BUTTON, new Rect(350f, 300f, 200f, 80f));
+		List<bool> answers = new List<bool>();
+		EngineHost.Step(0.1f);
+		frontend.PushView(hub);
+
+		frontend.PushView<GuiViewPopupYesNo>().HasClosed += answers.Add;
+		Assert.NotNull(popup.Caption);
+		// The screen below stays shown but takes no touch while the popup is up.
+		Assert.True(hub.IsVisible);
+		Assert.True(Touch(frontend, TouchPhase.Began, 10f, 10f));
+		Touch(frontend, TouchPhase.Ended, 10f, 10f);
+		Assert.Same(popup, frontend.TopView);
+
+		Tap(frontend, 340f + 100f, 160f + 320f);
+		Assert.Same(hub, frontend.TopView);
+		Assert.Equal(new[] { true }, answers);
+
+		frontend.PushView(popup);
+		((GuiViewPopupYesNo)frontend.TopView).HasClosed += answers.Add;
+		Tap(frontend, 340f + 400f, 160f + 320f);
+		Assert.Equal(new[] { true, false }, answers);
+		Assert.False(popup.IsVisible);
+	}
+}
