@@ -364,7 +364,7 @@ public sealed class CardboardManager : MonoBehaviour
 
         if (active)
         {
-            GuiFrontendMonzo.HideScreen<GuiMenuGameMode>();
+            GuiFrontendTelrotro.HideScreen<GuiMenuGameMode>();
             SingletonMonoBehaviourPersistent<StaticHint>.Instance.isEnabled = false;
             // -1 makes the GUI camera render every layer while in VR; the saved mask is restored
             // on exit.
@@ -406,7 +406,7 @@ public sealed class CardboardManager : MonoBehaviour
             ModelPartSelector.PrepareRenderTextureForAreaScan(0);
             Cardboard.SDK.OnVRModeLeft();
 
-            GuiFrontendMonzo.ShowScreen<GuiMenuGameMode>();
+            GuiFrontendTelrotro.ShowScreen<GuiMenuGameMode>();
 
             SingletonMonoBehaviourPersistent<StaticHint>.Instance.isEnabled = true;
             m_GuiCamera.cullingMask = m_GuiCameraCullingMask;

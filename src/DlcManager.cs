@@ -258,7 +258,7 @@ public sealed class DlcManager : SingletonMonoBehaviourPersistent<DlcManager>
       yield return null;
       if (!dlc.dlcPackage.isCached && !dlc.dlcPackage.isReady)
       {
-        GuiFrontendMonzo.ShowError(dlc.dlcPackage.downloadError);
+        GuiFrontendTelrotro.ShowError(dlc.dlcPackage.downloadError);
         if (!m_failedDownloads.Contains(dlc))
           m_failedDownloads.Add(dlc);
       }
@@ -305,13 +305,13 @@ public sealed class DlcManager : SingletonMonoBehaviourPersistent<DlcManager>
     // MiB, so the error is shown and false returned.
     if (minSpace < -1L * (1 << 20))
     {
-      GuiFrontendMonzo.ShowFreeSpaceError(-1L, false);
+      GuiFrontendTelrotro.ShowFreeSpaceError(-1L, false);
       return true;
     }
     else
     {
       // A negative shortfall is reported as zero.
-      GuiFrontendMonzo.ShowFreeSpaceError((minSpace >= 0) ? minSpace : 0L, true);
+      GuiFrontendTelrotro.ShowFreeSpaceError((minSpace >= 0) ? minSpace : 0L, true);
       return false;
     }
   }

@@ -92,7 +92,7 @@ public sealed class GuiFrontendMain : GuiFrontendTelrotro
         PopAllViews(false);
         PushTutorial();
 
-        if (TelrotroBase.VRMode)
+        if (MonzoBase.VRMode)
         {
             Game.Instance.CardboardManager.VRModeActive = true;
         }
@@ -107,7 +107,7 @@ public sealed class GuiFrontendMain : GuiFrontendTelrotro
         // During the tutorial the workbench only opens before the painting step; later steps route
         // to paint, sticker or photo screens in order below.
         showWorkbench &= !SingletonMonoBehaviourPersistent<Tutorial>.Instance.inProgress || tutorialProgress < Tutorial.E_Progress.PaintFirstPart;
-        showWorkbench &= !TelrotroBase.VRMode;
+        showWorkbench &= !MonzoBase.VRMode;
 
         if (showWorkbench)
         {

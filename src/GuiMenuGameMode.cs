@@ -5,7 +5,7 @@ using UnityEngine;
 using Holoville.HOTween;
 
 
-public sealed class GuiMenuGameMode : GuiMenuCommon
+public sealed class GuiMenuGameMode : GuiMenuSimple
 {
 	#region Constants
 

@@ -2,7 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
-public class GuiMenuPhotoStudio : GuiMenuCommon
+public class GuiMenuPhotoStudio : GuiMenuSimple
 {
 	public const string BUTTON_SHOOT = "button_Shoot";
 	public const string BUTTON_PHOTO_ALBUM = "button_PhotoAlbum";

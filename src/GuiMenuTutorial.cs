@@ -756,12 +756,12 @@ public sealed class GuiMenuTutorial : GuiMenu
             return;
         }
 
-        if (GuiFrontendMonzo.IsStacked<GuiViewPopupSkipTutorial>())
+        if (GuiFrontendTelrotro.IsStacked<GuiViewPopupSkipTutorial>())
         {
             return;
         }
 
-        GuiViewPopupSkipTutorial popup = GuiFrontendMonzo.ShowScreen<GuiViewPopupSkipTutorial>();
+        GuiViewPopupSkipTutorial popup = GuiFrontendTelrotro.ShowScreen<GuiViewPopupSkipTutorial>();
 
         if (popup != null)
         {

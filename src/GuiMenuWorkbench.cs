@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
-public class GuiMenuWorkbench : GuiMenuCommon
+public class GuiMenuWorkbench : GuiMenuSimple
 {	
 	
 	public static readonly string viewName_ScreenCelebrationModel = "Screen_CelebrationFinishedModel";

@@ -60,7 +60,7 @@ public sealed class GuiProductInfoCollection : GuiProductInfoBase
 		};
 		
 		// DISPLAY IT
-		GuiFrontendMonzo.DisplayProductDetailPopup(pi, onApply, false);
+		GuiFrontendTelrotro.DisplayProductDetailPopup(pi, onApply, false);
 		
 		// Returns null because the popup, not the caller, handles the tap.
 		return null;

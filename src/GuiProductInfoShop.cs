@@ -131,12 +131,12 @@ public sealed class GuiProductInfoShop : GuiProductInfoBase
 				return false;
 			}
 			
-			GuiFrontendMonzo.ShowError(E_Error.ShopNotInitializedYet);
+			GuiFrontendTelrotro.ShowError(E_Error.ShopNotInitializedYet);
 			return false;
 		};
 
 		// DISPLAY IT
-		GuiFrontendMonzo.DisplayProductDetailPopup(pi, onApply, true);
+		GuiFrontendTelrotro.DisplayProductDetailPopup(pi, onApply, true);
 		
 		return null;
 	}

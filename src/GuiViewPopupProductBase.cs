@@ -1700,8 +1700,8 @@ public abstract class GuiViewPopupProductBase<T> : GuiView, IGuiListDataProvider
 
     private void OpenPopupProduct(ProductInfo inf)
     {
-        GuiFrontendMonzo.HideScreen<GuiViewPopupProductBundle>();
-        GuiFrontendMonzo.HideScreen<GuiViewPopupProductStandard>();
+        GuiFrontendTelrotro.HideScreen<GuiViewPopupProductBundle>();
+        GuiFrontendTelrotro.HideScreen<GuiViewPopupProductStandard>();
         System.Func<bool> acceptHit = () =>
         {
             if (SingletonMonoBehaviourPersistent<ProductIndexLoader>.Instance.IsInCache(inf))
@@ -1712,10 +1712,10 @@ public abstract class GuiViewPopupProductBase<T> : GuiView, IGuiListDataProvider
                 }
                 return false;
             }
-            GuiFrontendMonzo.ShowError(E_Error.ShopNotInitializedYet);
+            GuiFrontendTelrotro.ShowError(E_Error.ShopNotInitializedYet);
             return false;
         };
-        GuiFrontendMonzo.DisplayProductDetailPopup(inf, acceptHit, true);
+        GuiFrontendTelrotro.DisplayProductDetailPopup(inf, acceptHit, true);
     }
 
     private void OnBoxArtLoaded(int index, E_ProductType type)
@@ -1759,7 +1759,7 @@ public abstract class GuiViewPopupProductBase<T> : GuiView, IGuiListDataProvider
 
         ProductInfo simProduct = SingletonMonoBehaviourPersistent<ProductIndexLoader>.Instance.GetRawItem(m_Similars[index].artData.index, m_Similars[index].artData.type);
 
-        GuiViewPopupSimilarProduct popup = GuiFrontendMonzo.ShowScreen<GuiViewPopupSimilarProduct>();
+        GuiViewPopupSimilarProduct popup = GuiFrontendTelrotro.ShowScreen<GuiViewPopupSimilarProduct>();
         popup.MoveTo(btn.Parent.Parent.GuiTransform);
         popup.ProductData(simProduct);
         popup.HasClosed += delegate(bool result)

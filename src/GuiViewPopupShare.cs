@@ -506,7 +506,7 @@ public class GuiViewPopupShare : GuiView, IGuiListDataProvider
 	{
 		// Static callback: the popup may be closed by now, so it is looked up again and redrawn
 		// only if present.
-		GuiViewPopupToast toast = GuiFrontendMonzo.GetScreen<GuiViewPopupToast>();
+		GuiViewPopupToast toast = GuiFrontendTelrotro.GetScreen<GuiViewPopupToast>();
 		if (state != SocialPlugin.State.SUCCESS)
 		{
 			if (!toast.FastIsNull())
@@ -527,7 +527,7 @@ public class GuiViewPopupShare : GuiView, IGuiListDataProvider
 		m_AnalyticsInfoUploading.effectName = null;
 		m_AnalyticsInfoUploading.borderName = null;
 
-		GuiViewPopupShare sharePopup = GuiFrontendMonzo.GetScreen<GuiViewPopupShare>();
+		GuiViewPopupShare sharePopup = GuiFrontendTelrotro.GetScreen<GuiViewPopupShare>();
 		if (!sharePopup.FastIsNull())
 		{
 			sharePopup.GetChild<GuiList>().Invalidate();

@@ -144,7 +144,7 @@ class
 
 			GuiViewLoadingScreen.SetLoadingTarget( SingletonMonoBehaviourPersistent< Tutorial >.Instance.finished ? GuiViewLoadingScreen.E_LoadingTarget.Hub : GuiViewLoadingScreen.E_LoadingTarget.Tutorial, true );
 
-			m_LoadingScreen = GuiFrontendMonzo.ShowScreen< GuiViewLoadingScreen >();
+			m_LoadingScreen = GuiFrontendTelrotro.ShowScreen< GuiViewLoadingScreen >();
 			yield return endOfFrame;
 			yield return GuiFader.FadeOut( 0.15f );
 			yield return endOfFrame;
@@ -199,7 +199,7 @@ class
 
 		yield return UpdateLoadingScreen( 0.7f, endOfFrame );
 
-		GuiViewDownloads view = GuiFrontendMonzo.GetScreen< GuiViewDownloads >();
+		GuiViewDownloads view = GuiFrontendTelrotro.GetScreen< GuiViewDownloads >();
 
 		if( view != null )
 		{
@@ -217,7 +217,7 @@ class
 			yield return endOfFrame;
 			m_LoadingScreen = null;
 
-			GuiFrontendMonzo.HideScreen< GuiViewLoadingScreen >();
+			GuiFrontendTelrotro.HideScreen< GuiViewLoadingScreen >();
 			LoadInProgress = false;
 
 			yield return endOfFrame;
@@ -271,7 +271,7 @@ class
 	{
 		if( m_HaveToShowLoadingScreen )
 		{
-			m_LoadingScreen = GuiFrontendMonzo.ShowScreen< GuiViewLoadingScreen >();
+			m_LoadingScreen = GuiFrontendTelrotro.ShowScreen< GuiViewLoadingScreen >();
 			if( m_LoadingScreen != null )
 			{
 				m_LoadingScreen.progressBar.SetValue( 0.5f );
@@ -293,8 +293,8 @@ class
 
 			if( CheckBoxTouch() )
 			{
-				GuiView view = GuiFrontendMonzo.TopScreen();
-				bool hubVisible = ( view != null && view.name == GuiFrontendMonzo.viewName_ScreenHub );
+				GuiView view = GuiFrontendTelrotro.TopScreen();
+				bool hubVisible = ( view != null && view.name == GuiFrontendTelrotro.viewName_ScreenHub );
 				if( hubVisible )
 				{
 					TryToBuildModel( GameSave.CurrentModel );

@@ -159,7 +159,7 @@ public class PersistentInfo : ScriptableObject
 
 		// Initiate scene load
 		GuiViewLoadingScreen.SetLoadingTarget(scene);
-		GuiViewLoadingScreen loadingScreen = GuiFrontendMonzo.ShowScreen<GuiViewLoadingScreen>();
+		GuiViewLoadingScreen loadingScreen = GuiFrontendTelrotro.ShowScreen<GuiViewLoadingScreen>();
 		loadingScreen.progressBar.SetValue(0f);
 		
 		// The loading screen is shown under the fader before it fades back out, so the old scene

@@ -316,7 +316,7 @@ public sealed class VoucherManager : SingletonMonoBehaviourPersistent<VoucherMan
             // chooses, and declining re-uploads local data over the cloud.
             if (TotalStars > 0 || m_CompleteExpertModels.Length > 0)
             {
-                var vouchersSyncedGui = GuiFrontendMonzo.ShowScreen<GuiViewPopupAppCloudSynced>();
+                var vouchersSyncedGui = GuiFrontendTelrotro.ShowScreen<GuiViewPopupAppCloudSynced>();
 
                 if (vouchersSyncedGui != null)
                 {
