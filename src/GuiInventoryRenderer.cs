@@ -95,10 +95,10 @@ public class GuiInventoryRenderer : GuiListDraggableItemRenderer
         bool blockedByTutorial = false;
         if (!SingletonMonoBehaviourPersistent<Tutorial>.Instance.finished) 
         {
-            if (SingletonMonoBehaviourPersistent<Tutorial>.Instance.progress <= Tutorial.Progress.ShowWristWatch) // start of game
+            if (SingletonMonoBehaviourPersistent<Tutorial>.Instance.progress <= Tutorial.E_Progress.ShowWristWatch) // start of game
                 blockedByTutorial = true;
-            if (SingletonMonoBehaviourPersistent<Tutorial>.Instance.progress >= Tutorial.Progress.ShowBisturi && 
-                        SingletonMonoBehaviourPersistent<Tutorial>.Instance.progress < Tutorial.Progress.WaitForLowerSkinRemove)
+            if (SingletonMonoBehaviourPersistent<Tutorial>.Instance.progress >= Tutorial.E_Progress.ShowBisturi && 
+                        SingletonMonoBehaviourPersistent<Tutorial>.Instance.progress < Tutorial.E_Progress.WaitForLowerSkinRemove)
                 blockedByTutorial = true;
         }
 

@@ -68,7 +68,7 @@ public class GuiMenuPhotoEditor : GuiMenu
 	private GuiTransformInterpolator			m_FullScreenMoveAnim;
 
 
-    private void UpDate()
+    private void Update()
     {
         if (Input.GetKeyUp(KeyCode.Escape))
         {
@@ -486,7 +486,7 @@ public class GuiMenuPhotoEditor : GuiMenu
 
 	private void ButtonShare()
 	{
-		GuiViewPopupBase popup = Frontend.PushView<GuiViewPopupShare>();
+		GuiView popup = Frontend.PushView<GuiViewPopupShare>();
 		ProcessAchievements();
 	}
 	

@@ -10,6 +10,8 @@ public class GuiMenuPhotoStudio : GuiMenuSimple
 
 	protected const string BUTTON_CAPTURE_PHOTO = "CloseLiveBackground";
 	protected const string TOGGLE_FOV = "toggle_Fov";
+	protected const string TOGGLE_CROSS_SECTION = "toggle_CrossSection";
+	protected const string BUTTON_ANIM_ACTIONS = "button_AnimActions";
 	protected const string BUTTON_RESET_ZOOM = "button_ResetZoom";
 	protected const string SLIDER_FOV = "slider_Fov";
 	protected const string TEXT_PHOTO_COUNTER = "PhotoCounter";
@@ -32,6 +34,8 @@ public class GuiMenuPhotoStudio : GuiMenuSimple
 	
 	private GuiToggle m_ToggleHideGui = null;
 	private GuiToggle m_ToggleFov = null;
+	private GuiToggle m_ToggleCrossSection = null;
+	private GuiButton m_ButtonAnimActions = null;
 	private GuiButton m_ButtonPhotoAlbum = null;
 	private GuiImage m_HintContest = null;
 	private GuiButton m_ButtonShoot = null;
@@ -118,6 +122,8 @@ public class GuiMenuPhotoStudio : GuiMenuSimple
 		}
 
 		m_ToggleFov = GetChild<GuiToggle>(TOGGLE_FOV);
+		m_ToggleCrossSection = GetChild<GuiToggle>(TOGGLE_CROSS_SECTION);
+		m_ButtonAnimActions = GetChild<GuiButton>(BUTTON_ANIM_ACTIONS);
 		m_ButtonPhotoAlbum = GetChild<GuiButton>(BUTTON_PHOTO_ALBUM);
 		m_HintContest = GetChild<GuiImage>(IMG_HINT_CONTEST);
 		m_ButtonShoot = GetChild<GuiButton>(BUTTON_SHOOT);

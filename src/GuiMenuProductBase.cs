@@ -347,6 +347,14 @@ public abstract class GuiMenuProductBase : GuiMenu, IGuiListDataProvider
 	}
 
 	/// <summary>
+	/// The ProductChanged handler: an event of Action&lt;E_ProductType&gt; binds no method with an optional parameter.
+	/// </summary>
+	private void OnProductChanged(E_ProductType cat)
+	{
+		OnProductChanged(cat, true);
+	}
+
+	/// <summary>
 	/// Only models have sub-categories. Other kinds get an empty list, so the category scroller
 	/// shows only the "All" fallback.
 	/// </summary>

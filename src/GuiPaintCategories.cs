@@ -284,7 +284,7 @@ public class GuiPaintCategories : MonoBehaviour, IGuiListDataProvider
 								
 								
 								} else if (currValue == 1) {
-										if (PlayerPrefs.GetInt ("telrotroTutorial") == 1) {
+										if (PlayerPrefs.GetInt ("monzoTutorial") == 1) {
 												
 												m_PaintsInventory.FilterCategory (m_NonEmptyCategories [1]);
 										} else {
@@ -410,7 +410,7 @@ public class GuiPaintCategories : MonoBehaviour, IGuiListDataProvider
 								
 								
 								} else if (currValue == 1) {
-										if (PlayerPrefs.GetInt ("telrotroTutorial") == 1) {
+										if (PlayerPrefs.GetInt ("monzoTutorial") == 1) {
 												
 												m_PaintsInventory.FilterCategory (m_NonEmptyCategories [1]);
 										} else {
@@ -541,7 +541,7 @@ public class GuiPaintCategories : MonoBehaviour, IGuiListDataProvider
 								
 								
 								} else if (currValue == 1) {
-										if (PlayerPrefs.GetInt ("telrotroTutorial") == 1) {
+										if (PlayerPrefs.GetInt ("monzoTutorial") == 1) {
 												
 												m_PaintsInventory.FilterCategory (m_NonEmptyCategories [1]);
 										} else {
@@ -651,7 +651,7 @@ public class GuiPaintCategories : MonoBehaviour, IGuiListDataProvider
 								
 								
 								} else if (currValue == 1) {
-										if (PlayerPrefs.GetInt ("telrotroTutorial") == 1) {
+										if (PlayerPrefs.GetInt ("monzoTutorial") == 1) {
 												
 												m_PaintsInventory.FilterCategory (m_NonEmptyCategories [1]);
 										} else {

@@ -151,6 +151,7 @@ public abstract class GuiViewPopupProductBase<T> : GuiView, IGuiListDataProvider
         if (inf == null || m_DataProvider == null || m_Scroller == null || !m_Initialized)
         {
             Close(true);
+            return;
         }
         m_AllPurchased = false;
         m_ShopStuffInUse = shopStuff;

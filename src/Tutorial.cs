@@ -48,31 +48,50 @@ public static class E_CameraAlignExtension
 
 public sealed class Tutorial : SingletonMonoBehaviourPersistent<Tutorial>
 {
+	/// <summary>
+	/// The steps in order. The names given a step's value are other names of that step, which menus
+	/// compare by order: the part inventory, the game-mode buttons and the screens' close buttons.
+	/// </summary>
 	public enum E_Progress
 	{
 		Start,
 		OpenBox,
 		StartAssembly,
 		OpenManual,
+		ShowWristWatch = OpenManual,
 		DragPart,
 		Orbit,
+		ShowBisturi = Orbit,
 		Zoom,
 		Pan,
 		ResetZoom,
 		SlideInventory,
 		ConnectFirstPart,
+		WaitForLowerSkinRemove = ConnectFirstPart,
 		TurnThePage,
 		AssembleWholeModel,
+		AssembleModel = AssembleWholeModel,
+		Controls = AssembleWholeModel,
 		PaintShop,
+		AssembleRest = PaintShop,
+		GoToWorld = PaintShop,
 		PaintFirstPart,
 		AfterPainted,
+		DontHoldHorizontal2 = AfterPainted,
+		PaintShopExplanation = AfterPainted,
 		StickerShop,
 		DragSticker,
+		PopupPlaceStickerOnBoard = DragSticker,
 		ApplySticker,
 		AfterStickered,
+		StickeringCompleted = AfterStickered,
+		StickerShopExplanation = AfterStickered,
 		PhotoStudio,
 		InPhotoStudio,
+		PhotoStudioExplanation = InPhotoStudio,
 		MainMenu,
+		ChangeBackground = MainMenu,
+		Camera = MainMenu,
 		End
 	};
 
