@@ -208,7 +208,7 @@ public class GuiCoreList : GuiControl
 		{
 			GuiBehaviour renderer = m_ItemRenderer.Instantiate();
 
-			renderer.Name = string.Format("{0}_{1}", m_ItemRenderer.Name, m_Renderers.Count);
+			renderer.Name = m_ItemRenderer.Name + m_Renderers.Count;
 			m_Renderers.Add(renderer);
 			m_RendererItems.Add(-1);
 		}

@@ -1,7 +1,0 @@
-public enum E_CredentialsFormatError
-{
-	Valid,
-	TooShort,
-	TooLong,
-	InvalidCharacters,
-}

@@ -1,0 +1,58 @@
+using UnityEngine;
+
+/// <summary>
+/// The box screen ("Screen_Box"), shown while the model's box is open: a tap on the screen that no button
+/// took goes to the box (its lid and bags).
+/// </summary>
+public class GuiMenuBox : GuiMenuSimple
+{
+	public static GuiMenuBox gmb;
+
+	/// <summary>
+	/// Takes the model apart back into its box (the daily challenge starts from a boxed model).
+	/// </summary>
+	public void chaixiemodel()
+	{
+		Game.Instance.ResetModel();
+	}
+
+	protected override void OnInitialize()
+	{
+		base.OnInitialize();
+
+		gmb = this;
+	}
+
+	protected override void OnDeinitialize()
+	{
+		if (gmb == this)
+		{
+			gmb = null;
+		}
+
+		base.OnDeinitialize();
+	}
+
+	protected override void OnHandleEvent()
+	{
+		base.OnHandleEvent();
+
+		GuiEvent evt = GuiEvent.Current;
+
+		if (evt.Used || evt.EventType != GuiEvent.Type.TouchEnd)
+		{
+			return;
+		}
+
+		Game game = Game.Instance;
+
+		if (game == null || game.Model == null || !game.Model.hasBox)
+		{
+			return;
+		}
+
+		game.Model.Box.TouchHitTest(((TouchEvent)evt.InputEvent).Position);
+
+		evt.Used = true;
+	}
+}
