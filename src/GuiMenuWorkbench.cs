@@ -730,7 +730,7 @@ public class GuiMenuWorkbench : GuiMenuSimple
 		if (book_gui_shown && manual_shown == true)
 			Game.Instance.AssemblyManual.Show(false, false);
 		else if (!book_gui_shown && manual_shown == false && Game.Instance.AssemblyManual)
-			Game.Instance.AssemblyManual.Show();
+			Game.Instance.AssemblyManual.Show(true, true);
 		
 		// Box view is offered only between bags: the current bag is assembled, other bags remain,
 		// and no celebration is pending.

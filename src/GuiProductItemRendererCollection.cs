@@ -12,7 +12,7 @@ public sealed class GuiProductItemRendererCollection : GuiProductItemRendererBas
 		if (pinfo.BoxArt == null)
 		{
 			// Tiles without box art show no status group.
-			m_ActualPage[index].SwitchGroup(E_ProductStatus.None);
+			m_ActualPage[index].SwitchGroup(GuiProductInfoBase.E_ProductStatus.None);
 		}
 		else
 		{
@@ -24,19 +24,19 @@ public sealed class GuiProductItemRendererCollection : GuiProductItemRendererBas
 			if (isInCache)
 			{
 				// IS IN CACHE AND IS READY TO USE
-				m_ActualPage[index].SwitchGroup(E_ProductStatus.None);
+				m_ActualPage[index].SwitchGroup(GuiProductInfoBase.E_ProductStatus.None);
 			}
 			else
 			{
 				if (!isDownloading)
 				{
 					// IS MY OWN, BUT I MUST DOWNLOAD IT
-					m_ActualPage[index].SwitchGroup(E_ProductStatus.Get);
+					m_ActualPage[index].SwitchGroup(GuiProductInfoBase.E_ProductStatus.Get);
 				}
 				else
 				{
 					// JUST DOWNLOADING
-					m_ActualPage[index].SwitchGroup(E_ProductStatus.Downloading);
+					m_ActualPage[index].SwitchGroup(GuiProductInfoBase.E_ProductStatus.Downloading);
 				}
 			}
 		}

@@ -11,7 +11,7 @@ public sealed class GuiProductItemRendererShop : GuiProductItemRendererBase<GuiP
 		// IF IT IS NOT INITIALIZED YET
 		if (pinfo.BoxArt == null)
 		{
-			m_ActualPage[index].SwitchGroup(E_ProductStatus.None);
+			m_ActualPage[index].SwitchGroup(GuiProductInfoBase.E_ProductStatus.None);
 		}
 		else
 		{
@@ -30,7 +30,7 @@ public sealed class GuiProductItemRendererShop : GuiProductItemRendererBase<GuiP
 				if (isDownloading)
 				{
 					// JUST DOWNLOADING
-					m_ActualPage[index].SwitchGroup(E_ProductStatus.Downloading);
+					m_ActualPage[index].SwitchGroup(GuiProductInfoBase.E_ProductStatus.Downloading);
 				}
 				else
 				{
@@ -40,30 +40,30 @@ public sealed class GuiProductItemRendererShop : GuiProductItemRendererBase<GuiP
 						// ADD PLAY BUTTON FIRST
 						if (isInCache)
 						{
-							m_ActualPage[index].SwitchGroup(E_ProductStatus.Ready);
+							m_ActualPage[index].SwitchGroup(GuiProductInfoBase.E_ProductStatus.Ready);
 						}
 						// OR IS IN ANOTHER GROUP
 						else if (isFree)
 						{
-							m_ActualPage[index].SwitchGroup(E_ProductStatus.Free);
+							m_ActualPage[index].SwitchGroup(GuiProductInfoBase.E_ProductStatus.Free);
 						}
 						// IS MY OWN BUT I MUST DOWNLOAD IT
 						else 
 						{
-							m_ActualPage[index].SwitchGroup(E_ProductStatus.Get);
+							m_ActualPage[index].SwitchGroup(GuiProductInfoBase.E_ProductStatus.Get);
 						}
 					}
 					else
 					{
 						// TO THE READY GROUP FIRST
-						m_ActualPage[index].SwitchGroup(E_ProductStatus.Ready);
+						m_ActualPage[index].SwitchGroup(GuiProductInfoBase.E_ProductStatus.Ready);
 					}
 				}
 			}
 			else
 			{	
 				// Products neither purchased nor free also switch to the Free state here.
-				m_ActualPage[index].SwitchGroup(E_ProductStatus.Free);
+				m_ActualPage[index].SwitchGroup(GuiProductInfoBase.E_ProductStatus.Free);
 			}
 		}
 	}
