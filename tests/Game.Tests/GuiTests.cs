@@ -16,6 +16,18 @@ public class GuiTests
 
 	sealed class TestFrontend : GuiFrontend
 	{
+		public string Persistent;
+		public readonly List<string> Popped = new List<string>();
+
+		protected override bool OnAllowPopView(GuiView view)
+		{
+			return view.name != Persistent;
+		}
+
+		protected override void OnViewPopped(GuiView view)
+		{
+			Popped.Add(view.name + ">" + (TopView != null ? TopView.name : "-"));
+		}
 	}
 
 	class ScreenView : GuiView
@@ -36,6 +48,10 @@ public class GuiTests
 		{
 			InputOpacity = E_InputOpacity.Opaque;
 		}
+	}
+
+	sealed class DraggableRenderer : GuiListDraggableItemRenderer
+	{
 	}
 
 	sealed class Provider : IGuiListDataProvider
@@ -218,5 +234,104 @@ public class GuiTests
 		Tap(frontend, 340f + 400f, 160f + 320f);
 		Assert.Equal(new[] { true, false }, answers);
 		Assert.False(popup.IsVisible);
+	}
+
+	[Fact]
+	public void PoppingAllViewsKeepsTheViewsTheFrontendVetoesUnlessForced()
+	{
+		TestFrontend frontend = Frontend();
+		ScreenView tutorial = Add<ScreenView>(frontend.gameObject, "Screen_Tutorial", new Rect(0f, 0f, 1280f, 720f));
+		ScreenView hub = Add<ScreenView>(frontend.gameObject, "Screen_Hub", new Rect(0f, 0f, 1280f, 720f));
+		FullScreenView shop = Add<FullScreenView>(frontend.gameObject, "Screen_Shop", new Rect(0f, 0f, 1280f, 720f));
+		ScreenView toast = Add<ScreenView>(frontend.gameObject, "Popup_Toast", new Rect(0f, 0f, 1280f, 720f));
+		EngineHost.Step(0.1f);
+		frontend.Persistent = "Screen_Tutorial";
+		frontend.PushView(tutorial);
+		frontend.PushView(hub);
+		frontend.PushView(shop);
+		frontend.PushView(toast);
+
+		frontend.PopViewsUntil("Screen_Hub", false);
+		Assert.Same(hub, frontend.TopView);
+		Assert.Equal(new[] { "Popup_Toast>Screen_Shop", "Screen_Shop>Screen_Hub" }, frontend.Popped);
+		Assert.True(hub.IsVisible);
+
+		frontend.PopAllViews(false);
+		Assert.Same(tutorial, frontend.TopView);
+		Assert.True(frontend.Contains("Screen_Tutorial"));
+		Assert.False(frontend.Contains("Screen_Hub"));
+
+		frontend.PopAllViews(true);
+		Assert.Null(frontend.TopView);
+		Assert.False(tutorial.IsVisible);
+	}
+
+	[Fact]
+	public void DraggingAnItemAcrossTheListDragsItAndReleasesNoButton()
+	{
+		TestFrontend frontend = Frontend();
+		ScreenView view = Add<ScreenView>(frontend.gameObject, "Screen_Workbench", new Rect(0f, 0f, 1280f, 720f));
+		GuiScrollingList list = Add<GuiScrollingList>(view.gameObject, "scroller_Inventory", new Rect(0f, 600f, 300f, 100f));
+		Add<DraggableRenderer>(list.gameObject, "ItemRenderer", new Rect(0f, 0f, 100f, 100f));
+		List<string> calls = new List<string>();
+		int released = 0;
+		EngineHost.Step(0.1f);
+		list.DataProvider = new Provider();
+		list.ItemPressed += (GuiCoreList l, GuiBehaviour r, int i) => calls.Add("Pressed " + i);
+		list.ItemDragging += (GuiCoreList l, GuiBehaviour r, int i) => calls.Add("Dragging " + i);
+		list.ItemDragged += (GuiCoreList l, GuiBehaviour r, int i) => calls.Add("Dragged " + i);
+		list.ItemReleased += (GuiCoreList l, GuiBehaviour r, int i) => calls.Add("Released " + i);
+		frontend.PushView(view);
+		EngineHost.Step(0.1f);
+		GuiButton item = System.Array.Find(list.GetChildren<DraggableRenderer>(false), r => r.ItemIndex == 1);
+		item.Released += (GuiButton b) => ++released;
+
+		// Up out of the list (across it): the item is dragged, not the list scrolled.
+		Touch(frontend, TouchPhase.Began, 50f, 650f);
+		Touch(frontend, TouchPhase.Moved, 52f, 600f);
+		Touch(frontend, TouchPhase.Moved, 60f, 400f);
+		Assert.False(list.IsDragging);
+		Touch(frontend, TouchPhase.Ended, 60f, 400f);
+		Assert.Equal(new[] { "Pressed 0", "Dragging 0", "Dragging 0", "Dragged 0" }, calls);
+		Assert.Equal(-1, list.Selection);
+
+		// A tap on the second item presses and releases it, and selects it.
+		calls.Clear();
+		Tap(frontend, 150f, 650f);
+		Assert.Equal(new[] { "Pressed 1", "Released 1" }, calls);
+		Assert.Equal(1, released);
+		Assert.Equal(1, list.Selection);
+
+		// A drag along the list takes the touch from the item it began on: no release.
+		Touch(frontend, TouchPhase.Began, 150f, 650f);
+		Touch(frontend, TouchPhase.Moved, 130f, 650f);
+		Assert.True(list.IsDragging);
+		Assert.False(item.IsPressed);
+		Touch(frontend, TouchPhase.Ended, 150f, 650f);
+		Assert.Equal(1, released);
+	}
+
+	[Fact]
+	public void AToggleFlipsOnReleaseAndShowsItsActiveState()
+	{
+		TestFrontend frontend = Frontend();
+		ScreenView view = Add<ScreenView>(frontend.gameObject, "Screen_PhotoStudio", new Rect(0f, 0f, 1280f, 720f));
+		GuiToggle toggle = Add<GuiToggle>(view.gameObject, "toggle_Fov", new Rect(0f, 0f, 100f, 100f));
+		GameObject normal = Add<GuiImage>(toggle.gameObject, GuiButton.STATE_NORMAL, new Rect(0f, 0f, 100f, 100f)).gameObject;
+		GameObject active = Add<GuiImage>(toggle.gameObject, GuiToggle.STATE_ACTIVE, new Rect(0f, 0f, 100f, 100f)).gameObject;
+		List<bool> values = new List<bool>();
+		EngineHost.Step(0.1f);
+		frontend.PushView(view);
+		toggle.ValueChanged += (GuiToggle t) => values.Add(t.Value);
+
+		Assert.True(normal.activeSelf);
+		Assert.False(active.activeSelf);
+		Tap(frontend, 50f, 50f);
+		Assert.True(toggle.Value);
+		Assert.True(active.activeSelf);
+		Assert.False(normal.activeSelf);
+		Tap(frontend, 50f, 50f);
+		Assert.Equal(new[] { true, false }, values);
+		Assert.True(normal.activeSelf);
 	}
 }
