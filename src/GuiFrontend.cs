@@ -8,6 +8,8 @@ using UnityEngine;
 /// one hides the views below it (those its subclass lets be hidden). It updates the shown views each frame
 /// and dispatches input to them: a touch goes to the deepest control under it, then up through the
 /// control's parents and on to the views below as their opacity allows; the back key goes to the top view.
+/// A view kept shown under an opaque one (an overlay, such as the tutorial) lies over it: its controls
+/// are hit first.
 /// </summary>
 public abstract class GuiFrontend : MonoBehaviour
 {
@@ -581,40 +583,68 @@ public abstract class GuiFrontend : MonoBehaviour
 	/// Sends the event through the shown views from the top: in the view of the control that owns it,
 	/// from that control up; in the others, to the view itself. It stops where a handler clears Bubbles, an
 	/// opaque control or view is passed, or a semi-transparent one once the event is used. A modal view
-	/// takes every touch that reaches it.
+	/// takes every touch that reaches it. A control of an overlay (a view kept shown under an opaque one)
+	/// gets its event before all views.
 	/// </summary>
 	private void Dispatch(GuiEvent evt, GuiControl owner)
 	{
 		GuiEvent.SetCurrent_Internal(evt);
 
 		GuiView ownerView = owner != null ? owner.View : null;
+		bool overlay = ownerView != null && IsOverlay(ownerView);
 
-		foreach (GuiView view in Snapshot(0))
+		if (!overlay || !DispatchToView(evt, ownerView, owner))
 		{
-			if (view == null || !view.gameObject.activeSelf)
+			foreach (GuiView view in Snapshot(0))
 			{
-				continue;
-			}
+				if (view == null || !view.gameObject.activeSelf || (overlay && view == ownerView))
+				{
+					continue;
+				}
 
-			bool stopped = (view == ownerView) ? RunChain(evt, owner, view) : RunChain(evt, view, view);
-
-			if (stopped)
-			{
-				break;
-			}
-
-			if (view is GuiViewModal && evt.EventType <= GuiEvent.Type.TouchCanceled)
-			{
-				evt.Used = true;
-			}
-
-			if (!evt.Bubbles || IsStoppedBy(view, evt))
-			{
-				break;
+				if (DispatchToView(evt, view, view == ownerView ? owner : null))
+				{
+					break;
+				}
 			}
 		}
 
 		SendPendingCancels(evt);
+	}
+
+	/// <summary>
+	/// Hands the event to a view (from the owner control up, when it has one); true when it goes no further.
+	/// </summary>
+	private bool DispatchToView(GuiEvent evt, GuiView view, GuiControl owner)
+	{
+		if (RunChain(evt, owner != null ? (GuiBehaviour)owner : view, view))
+		{
+			return true;
+		}
+
+		if (view is GuiViewModal && evt.EventType <= GuiEvent.Type.TouchCanceled)
+		{
+			evt.Used = true;
+		}
+
+		return !evt.Bubbles || IsStoppedBy(view, evt);
+	}
+
+	/// <summary>
+	/// Whether the view is shown under an opaque view, which OnAllowHideView kept from hiding it: such a view
+	/// lies over the screens, and its controls are hit first.
+	/// </summary>
+	private bool IsOverlay(GuiView view)
+	{
+		for (int i = m_Stack.Count - 1; i >= 0 && m_Stack[i] != view; --i)
+		{
+			if (m_Stack[i].gameObject.activeSelf && m_Stack[i].InputOpacity == E_InputOpacity.Opaque)
+			{
+				return view.gameObject.activeSelf && m_Stack.Contains(view);
+			}
+		}
+
+		return false;
 	}
 
 	/// <summary>
@@ -696,11 +726,24 @@ public abstract class GuiFrontend : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The deepest enabled control under the point in the shown views, from the top view down, stopping
-	/// below an opaque or modal view.
+	/// The deepest enabled control under the point: in the overlays first, then in the shown views from the
+	/// top view down, stopping below an opaque or modal view.
 	/// </summary>
 	private GuiControl HitTest(Vector2 point)
 	{
+		foreach (GuiView view in Snapshot(0))
+		{
+			if (view != null && IsOverlay(view))
+			{
+				GuiControl hit = HitTest(view.transform, point);
+
+				if (hit != null)
+				{
+					return hit;
+				}
+			}
+		}
+
 		foreach (GuiView view in Snapshot(0))
 		{
 			if (view == null || !view.gameObject.activeSelf)

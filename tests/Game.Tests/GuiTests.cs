@@ -17,7 +17,13 @@ public class GuiTests
 	sealed class TestFrontend : GuiFrontend
 	{
 		public string Persistent;
+		public string Overlay;
 		public readonly List<string> Popped = new List<string>();
+
+		protected override bool OnAllowHideView(GuiView view)
+		{
+			return view.name != Overlay;
+		}
 
 		protected override bool OnAllowPopView(GuiView view)
 		{
@@ -333,5 +339,36 @@ public class GuiTests
 		Tap(frontend, 50f, 50f);
 		Assert.Equal(new[] { true, false }, values);
 		Assert.True(normal.activeSelf);
+	}
+
+	[Fact]
+	public void AViewKeptUnderAnOpaqueScreenStaysShownAndItsButtonsAreHitFirst()
+	{
+		TestFrontend frontend = Frontend();
+		FullScreenView tutorial = Add<FullScreenView>(frontend.gameObject, "Screen_Tutorial", new Rect(0f, 0f, 1280f, 720f));
+		GuiButton skip = Add<GuiButton>(tutorial.gameObject, "button_SkipTutorial", new Rect(1100f, 20f, 160f, 60f));
+		ScreenView hub = Add<ScreenView>(frontend.gameObject, "Screen_Hub", new Rect(0f, 0f, 1280f, 720f));
+		FullScreenView gameMode = Add<FullScreenView>(frontend.gameObject, "Screen_GameMode", new Rect(0f, 0f, 1280f, 720f));
+		GuiButton workbench = Add<GuiButton>(gameMode.gameObject, "button_Workbench", new Rect(0f, 0f, 1280f, 720f));
+		int skipped = 0;
+		int opened = 0;
+		EngineHost.Step(0.1f);
+		frontend.Overlay = "Screen_Tutorial";
+		frontend.PushView(tutorial);
+		frontend.PushView(hub);
+		frontend.PushView(gameMode);
+		skip.Released += (GuiButton b) => ++skipped;
+		workbench.Released += (GuiButton b) => ++opened;
+
+		// The opaque game mode hides the hub below it, not the tutorial that may not be hidden.
+		Assert.False(hub.IsVisible);
+		Assert.True(tutorial.IsVisible);
+
+		Tap(frontend, 1180f, 50f);
+		Assert.Equal(1, skipped);
+		Assert.Equal(0, opened);
+		Tap(frontend, 600f, 400f);
+		Assert.Equal(1, skipped);
+		Assert.Equal(1, opened);
 	}
 }
