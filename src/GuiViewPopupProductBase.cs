@@ -1623,8 +1623,8 @@ public abstract class GuiViewPopupProductBase<T> : GuiView, IGuiListDataProvider
                 && item.Category == ethalon.Category
                 && item.ProductType == ethalon.ProductType
                 && item.ProductId != ethalon.ProductId
-                && !MonzoUtils.IsTutorialModel(item)
-                && !MonzoUtils.IsBuiltInProduct(item)
+                && !TelrotroUtils.IsTutorialModel(item)
+                && !TelrotroUtils.IsBuiltInProduct(item)
                 && !pil.IsPurchased(item);
         });
         FillInSimilars(ref similarProductsA);
@@ -1638,8 +1638,8 @@ public abstract class GuiViewPopupProductBase<T> : GuiView, IGuiListDataProvider
                 && item.Category != ethalon.Category
                 && item.ProductType == ethalon.ProductType
                 && item.ProductId != ethalon.ProductId
-                && !MonzoUtils.IsTutorialModel(item)
-                && !MonzoUtils.IsBuiltInProduct(item)
+                && !TelrotroUtils.IsTutorialModel(item)
+                && !TelrotroUtils.IsBuiltInProduct(item)
                 && !pil.IsPurchased(item);
         });
         FillInSimilars(ref similarProductsB);
@@ -1653,8 +1653,8 @@ public abstract class GuiViewPopupProductBase<T> : GuiView, IGuiListDataProvider
                 && item.Category != ethalon.Category
                 && item.ProductType != ethalon.ProductType
                 && item.ProductId != ethalon.ProductId
-                && !MonzoUtils.IsTutorialModel(item)
-                && !MonzoUtils.IsBuiltInProduct(item)
+                && !TelrotroUtils.IsTutorialModel(item)
+                && !TelrotroUtils.IsBuiltInProduct(item)
                 && !pil.IsPurchased(item);
         });
         FillInSimilars(ref similarProductsC);
