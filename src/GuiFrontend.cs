@@ -419,7 +419,7 @@ public abstract class GuiFrontend : MonoBehaviour
 	/// The frontend's input: its controller hands every event of the input manager here. Touches and keys
 	/// are dispatched to the views; true when the GUI used the event.
 	/// </summary>
-	public bool ProcessInput(IInputEvent evt)
+	internal bool ProcessInput(IInputEvent evt)
 	{
 		if (!m_Initialized || !isActiveAndEnabled)
 		{

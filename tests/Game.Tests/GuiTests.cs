@@ -4,14 +4,50 @@ using Xunit;
 
 /// <summary>
 /// The GUI framework as a scene holds it: a frontend whose child GameObjects "Screen_X"/"Popup_X" carry the
-/// views, driven through the engine's frame loop. Input goes in through the frontend's own entry point
-/// (ProcessInput), which is where its input controller hands the input manager's events.
+/// views, driven through the engine's frame loop, with touches and keys scripted on the engine and read by the
+/// input manager, which hands them to the frontend before the other controllers.
 /// </summary>
 public class GuiTests
 {
 	public GuiTests()
 	{
 		EngineHost.Reset();
+		// Creates the input manager (and its drivers) for this test.
+		InputManager.Enabled = true;
+	}
+
+	/// <summary>
+	/// Stands where the camera is in the input order, last, keeping every touch that reaches it.
+	/// </summary>
+	sealed class Behind : InputController
+	{
+		public readonly List<TouchEvent> Touches = new List<TouchEvent>();
+
+		public Behind()
+			: base()
+		{
+			Priority = 30;
+			InputManager.Register(this);
+			CaptureInput = true;
+		}
+
+		protected override void OnActivate()
+		{
+		}
+
+		protected override void OnDeactivate()
+		{
+		}
+
+		protected override bool OnProcess(ref IInputEvent evt)
+		{
+			if (evt.Kind == E_EventKind.Touch)
+			{
+				Touches.Add((TouchEvent)evt);
+			}
+
+			return true;
+		}
 	}
 
 	sealed class TestFrontend : GuiFrontend
@@ -91,21 +127,43 @@ public class GuiTests
 		return new GameObject("Gui").AddComponent<TestFrontend>();
 	}
 
-	static bool Touch(GuiFrontend frontend, TouchPhase phase, float x, float y)
+	/// <summary>
+	/// One frame with finger 0 in the given phase at a canvas point (canvas points run down from the top of
+	/// the screen, touches up from the bottom); no phase lifts every finger.
+	/// </summary>
+	static void Touch(TouchPhase? phase, float x = 0f, float y = 0f)
 	{
-		// Canvas points run down from the top of the screen, touches up from the bottom.
-		return frontend.ProcessInput(new TouchEvent { Id = 0, Phase = phase, Position = new Vector2(x, Screen.height - y) });
+		if (phase.HasValue)
+		{
+			EngineHost.Touches(new Touch { fingerId = 0, phase = phase.Value, position = new Vector2(x, Screen.height - y), tapCount = 1 });
+		}
+		else
+		{
+			EngineHost.Touches();
+		}
+
+		EngineHost.Step(1f / 60f);
 	}
 
-	static void Tap(GuiFrontend frontend, float x, float y)
+	static void Tap(float x, float y)
 	{
-		Touch(frontend, TouchPhase.Began, x, y);
-		Touch(frontend, TouchPhase.Ended, x, y);
+		Touch(TouchPhase.Began, x, y);
+		Touch(TouchPhase.Ended, x, y);
+		Touch(null);
 	}
 
-	static bool Key(GuiFrontend frontend, E_KeyCode code, E_KeyState state)
+	static void Key(KeyCode key, bool down)
 	{
-		return frontend.ProcessInput(new KeyEvent { Code = code, State = state });
+		if (down)
+		{
+			EngineHost.KeyDown(key);
+		}
+		else
+		{
+			EngineHost.KeyUp(key);
+		}
+
+		EngineHost.Step(1f / 60f);
 	}
 
 	[Fact]
@@ -128,9 +186,9 @@ public class GuiTests
 		Assert.False(hub.IsVisible);
 		Assert.Equal(new[] { "Open", "Visible", "Activated", "Deactivated", "Hidden" }, hub.Calls);
 
-		Key(frontend, E_KeyCode.Escape, E_KeyState.Pressed);
+		Key(KeyCode.Escape, true);
 		Assert.Same(shop, frontend.TopView);
-		Assert.True(Key(frontend, E_KeyCode.Escape, E_KeyState.Released));
+		Key(KeyCode.Escape, false);
 
 		Assert.Same(hub, frontend.TopView);
 		Assert.True(hub.IsVisible && hub.IsActive);
@@ -146,28 +204,34 @@ public class GuiTests
 		ScreenView view = Add<ScreenView>(frontend.gameObject, "Screen_Hub", new Rect(0f, 0f, 1280f, 720f));
 		GuiButton button = Add<GuiButton>(view.gameObject, "button_Store", new Rect(100f, 100f, 200f, 80f));
 		int released = 0;
+		Behind camera = new Behind();
 		EngineHost.Step(0.1f);
 		frontend.PushView(view);
 		button.Released += (GuiButton b) => ++released;
 
-		Assert.True(Touch(frontend, TouchPhase.Began, 150f, 120f));
+		Touch(TouchPhase.Began, 150f, 120f);
 		Assert.True(button.IsPressed);
-		Assert.True(Touch(frontend, TouchPhase.Ended, 160f, 130f));
+		Touch(TouchPhase.Ended, 160f, 130f);
+		Touch(null);
 		Assert.Equal(1, released);
+		// The GUI kept the touch from the controllers after it.
+		Assert.Empty(camera.Touches);
 
 		// Ending outside the button, or beginning outside it, releases nothing.
-		Touch(frontend, TouchPhase.Began, 150f, 120f);
-		Touch(frontend, TouchPhase.Moved, 600f, 400f);
+		Touch(TouchPhase.Began, 150f, 120f);
+		Touch(TouchPhase.Moved, 600f, 400f);
 		Assert.False(button.IsPressed);
-		Touch(frontend, TouchPhase.Ended, 600f, 400f);
-		Assert.False(Touch(frontend, TouchPhase.Began, 600f, 400f));
-		Touch(frontend, TouchPhase.Ended, 150f, 120f);
+		Touch(TouchPhase.Ended, 600f, 400f);
+		Touch(null);
+		Tap(600f, 400f);
 		Assert.Equal(1, released);
+		Assert.Equal(2, camera.Touches.Count);
 
 		// A disabled button takes no touch.
 		button.IsEnabled = false;
-		Tap(frontend, 150f, 120f);
+		Tap(150f, 120f);
 		Assert.Equal(1, released);
+		Assert.Equal(4, camera.Touches.Count);
 	}
 
 	[Fact]
@@ -190,18 +254,19 @@ public class GuiTests
 		Assert.Equal(0, list.FirstVisible);
 		Assert.Equal(2, list.LastVisible);
 
-		Tap(frontend, 150f, 650f);
+		Tap(150f, 650f);
 		Assert.Equal(1, list.Selection);
 		Assert.Equal(new[] { 1 }, changes);
 
 		// Dragging left by one item and a half scrolls the next items in, and they are asked for.
 		provider.Asked.Clear();
-		Touch(frontend, TouchPhase.Began, 250f, 650f);
-		Touch(frontend, TouchPhase.Moved, 200f, 650f);
-		Touch(frontend, TouchPhase.Moved, 100f, 650f);
+		Touch(TouchPhase.Began, 250f, 650f);
+		Touch(TouchPhase.Moved, 200f, 650f);
+		Touch(TouchPhase.Moved, 100f, 650f);
 		Assert.True(list.IsDragging);
 		list.StopScrolling();
-		Touch(frontend, TouchPhase.Ended, 100f, 650f);
+		Touch(TouchPhase.Ended, 100f, 650f);
+		Touch(null);
 		Assert.Equal(150f, list.ScrollPosition);
 		Assert.Equal(1, list.FirstVisible);
 		Assert.Equal(4, list.LastVisible);
@@ -220,24 +285,25 @@ public class GuiTests
 		Add<GuiButton>(popup.gameObject, GuiViewPopupYesNo.YES_BUTTON, new Rect(50f, 300f, 200f, 80f));
 		Add<GuiButton>(popup.gameObject, GuiViewPopupYesNo.NO_BUTTON, new Rect(350f, 300f, 200f, 80f));
 		List<bool> answers = new List<bool>();
+		Behind camera = new Behind();
 		EngineHost.Step(0.1f);
 		frontend.PushView(hub);
 
 		frontend.PushView<GuiViewPopupYesNo>().HasClosed += answers.Add;
 		Assert.NotNull(popup.Caption);
-		// The screen below stays shown but takes no touch while the popup is up.
+		// The screen below stays shown, but neither it nor the camera gets a touch while the popup is up.
 		Assert.True(hub.IsVisible);
-		Assert.True(Touch(frontend, TouchPhase.Began, 10f, 10f));
-		Touch(frontend, TouchPhase.Ended, 10f, 10f);
+		Tap(10f, 10f);
+		Assert.Empty(camera.Touches);
 		Assert.Same(popup, frontend.TopView);
 
-		Tap(frontend, 340f + 100f, 160f + 320f);
+		Tap(340f + 100f, 160f + 320f);
 		Assert.Same(hub, frontend.TopView);
 		Assert.Equal(new[] { true }, answers);
 
 		frontend.PushView(popup);
 		((GuiViewPopupYesNo)frontend.TopView).HasClosed += answers.Add;
-		Tap(frontend, 340f + 400f, 160f + 320f);
+		Tap(340f + 400f, 160f + 320f);
 		Assert.Equal(new[] { true, false }, answers);
 		Assert.False(popup.IsVisible);
 	}
@@ -293,27 +359,29 @@ public class GuiTests
 		item.Released += (GuiButton b) => ++released;
 
 		// Up out of the list (across it): the item is dragged, not the list scrolled.
-		Touch(frontend, TouchPhase.Began, 50f, 650f);
-		Touch(frontend, TouchPhase.Moved, 52f, 600f);
-		Touch(frontend, TouchPhase.Moved, 60f, 400f);
+		Touch(TouchPhase.Began, 50f, 650f);
+		Touch(TouchPhase.Moved, 52f, 600f);
+		Touch(TouchPhase.Moved, 60f, 400f);
 		Assert.False(list.IsDragging);
-		Touch(frontend, TouchPhase.Ended, 60f, 400f);
+		Touch(TouchPhase.Ended, 60f, 400f);
+		Touch(null);
 		Assert.Equal(new[] { "Pressed 0", "Dragging 0", "Dragging 0", "Dragged 0" }, calls);
 		Assert.Equal(-1, list.Selection);
 
 		// A tap on the second item presses and releases it, and selects it.
 		calls.Clear();
-		Tap(frontend, 150f, 650f);
+		Tap(150f, 650f);
 		Assert.Equal(new[] { "Pressed 1", "Released 1" }, calls);
 		Assert.Equal(1, released);
 		Assert.Equal(1, list.Selection);
 
 		// A drag along the list takes the touch from the item it began on: no release.
-		Touch(frontend, TouchPhase.Began, 150f, 650f);
-		Touch(frontend, TouchPhase.Moved, 130f, 650f);
+		Touch(TouchPhase.Began, 150f, 650f);
+		Touch(TouchPhase.Moved, 130f, 650f);
 		Assert.True(list.IsDragging);
 		Assert.False(item.IsPressed);
-		Touch(frontend, TouchPhase.Ended, 150f, 650f);
+		Touch(TouchPhase.Ended, 150f, 650f);
+		Touch(null);
 		Assert.Equal(1, released);
 	}
 
@@ -332,11 +400,11 @@ public class GuiTests
 
 		Assert.True(normal.activeSelf);
 		Assert.False(active.activeSelf);
-		Tap(frontend, 50f, 50f);
+		Tap(50f, 50f);
 		Assert.True(toggle.Value);
 		Assert.True(active.activeSelf);
 		Assert.False(normal.activeSelf);
-		Tap(frontend, 50f, 50f);
+		Tap(50f, 50f);
 		Assert.Equal(new[] { true, false }, values);
 		Assert.True(normal.activeSelf);
 	}
@@ -364,10 +432,10 @@ public class GuiTests
 		Assert.False(hub.IsVisible);
 		Assert.True(tutorial.IsVisible);
 
-		Tap(frontend, 1180f, 50f);
+		Tap(1180f, 50f);
 		Assert.Equal(1, skipped);
 		Assert.Equal(0, opened);
-		Tap(frontend, 600f, 400f);
+		Tap(600f, 400f);
 		Assert.Equal(1, skipped);
 		Assert.Equal(1, opened);
 	}
