@@ -96,6 +96,24 @@ public class GuiTests
 	{
 	}
 
+	/// <summary>
+	/// Texts in English and German, the German ones marked.
+	/// </summary>
+	sealed class Texts : ITextDatabaseDataProvider
+	{
+		public bool GetRecords(RuntimePlatform platform, GameLanguage language, bool preloadDefaultLanguage, out TextDatabase.Record[] records)
+		{
+			string suffix = language == GameLanguage.German ? " (de)" : string.Empty;
+
+			records = new[] { new TextDatabase.Record { Index = 1303, Text = "Clear" + suffix } };
+			return true;
+		}
+
+		public void Invalidate()
+		{
+		}
+	}
+
 	sealed class Provider : IGuiListDataProvider
 	{
 		public readonly List<int> Asked = new List<int>();
@@ -438,5 +456,38 @@ public class GuiTests
 		Tap(600f, 400f);
 		Assert.Equal(1, skipped);
 		Assert.Equal(1, opened);
+	}
+
+	[Fact]
+	public void ATextIdIsLocalizedAndFollowsTheLanguageUntilATextIsSet()
+	{
+		TestFrontend frontend = Frontend();
+		ScreenView view = Add<ScreenView>(frontend.gameObject, "Screen_StickerShop", new Rect(0f, 0f, 1280f, 720f));
+		GuiButton clear = Add<GuiButton>(view.gameObject, "button_Clear", new Rect(0f, 0f, 200f, 80f));
+		GuiText label = Add<GuiText>(clear.gameObject, GuiButton.LABEL, new Rect(0f, 0f, 200f, 80f));
+		EngineHost.Step(0.1f);
+		TextDatabase.RegisterLanguages(GameLanguage.German);
+		TextDatabase.DataProvider = new Texts();
+
+		try
+		{
+			TextDatabase.Language = GameLanguage.English;
+			clear.TextID = 1303;
+			Assert.Equal("Clear", label.Text);
+
+			TextDatabase.Language = GameLanguage.German;
+			Assert.Equal("Clear (de)", clear.Text);
+
+			clear.Text = "3 stickers";
+			TextDatabase.Language = GameLanguage.English;
+			Assert.Equal("3 stickers", label.Text);
+			Assert.Equal(0, label.TextID);
+		}
+		finally
+		{
+			TextDatabase.RegisterLanguages();
+			TextDatabase.DataProvider = null;
+			TextDatabase.Language = GameLanguage.English;
+		}
 	}
 }
