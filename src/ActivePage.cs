@@ -122,7 +122,7 @@ public class ActivePage : PageBase
 
                 // Vertices past the bisector on the cut side are pulled onto it along their own
                 // row, which flattens the folded part onto the fold line.
-                if ((int)m_EPageCut == (int)E_PageCut.E_PC_CutRight)
+                if ((int)m_EPageCut == (int)E_PageCut.E_PC_Right)
                 {
                     if (0.0f < distance)
                     {
@@ -239,7 +239,7 @@ public class ActivePage : PageBase
         {
             Vector3 bottomNormal = new Vector3(0.0f, 0.0f, -1.0f);
             Vector3 topNormal = Vector3.Slerp(new Vector3(-1.0f, 0.0f, 0.0f), bottomNormal, m_ShadowIntensity);
-            float normalDir = (int)m_EPageCut == (int)E_PageCut.E_PC_CutRight ? -1.0f : 1.0f;
+            float normalDir = (int)m_EPageCut == (int)E_PageCut.E_PC_Right ? -1.0f : 1.0f;
             float gradientLength = m_PageWidth * m_ShadowGradientLenghtFactor;
 
             for (int i = 0, count = m_Vertices.Length; i < count; i++)

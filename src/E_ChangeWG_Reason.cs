@@ -11,4 +11,8 @@ public enum E_ChangeWG_Reason
 	AssembleAll = 4,			// Assemble the entire model.
 	AssemblePage = 5,			// Assemble the currently selected assembly page.
 	SetCurrentBag = 6,			// Used to clean and reset the project when.
+	AddedPart = Drag,			// A dropped part joins the work group; the drop that is raised is Drag.
+	Drop = Drag,				// The same drop, as TapPart names it.
+	DropInWorkGroup = Drag,		// The same drop, as the workbench names it.
+	PartCreate = Drag,			// The same drop, as the tutorial names it.
 }

@@ -48,7 +48,7 @@ public class Page : PageBase
 				float odl = BookHelper.PointDistanceToLine(pw, m_BisectorBottom, lineDir);
 				
 				//cut page on outlines
-				if (PageCutType.Right == m_EPageCut)
+				if (E_PageCut.E_PC_Right == m_EPageCut)
 				{
 					if (0.0f < odl)
 					{
