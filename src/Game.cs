@@ -302,7 +302,10 @@ class
 		if( oldModel != null )
 		{
 			oldModel.StopAssembly();
-			oldModel.gameObject.SetActive( false );
+			if( oldModel != newModel )
+			{
+				oldModel.gameObject.SetActive( false );
+			}
 		}
 
 		if( newModel == null )
