@@ -540,7 +540,7 @@ class
 	//**********************************************
 	/// <summary>
 	/// The mode being left is told false and the entered one true. Every mode but the box view
-	/// looks at the model through the world camera.
+	/// orbits the model with the world camera.
 	/// </summary>
 	private void SetMode( E_Mode mode )
 	{
@@ -555,7 +555,7 @@ class
 
 		if( GameCamera.Instance )
 		{
-			GameCamera.Instance.SetCurrentCamera( m_Mode == E_Mode.BoxView ? GameCamera.E_CameraId.Box : GameCamera.E_CameraId.World );
+			GameCamera.Instance.SetCameraMode( m_Mode == E_Mode.BoxView ? E_CameraMode.BoxView : E_CameraMode.Orbit );
 		}
 
 		ShowMode( m_Mode, true );
