@@ -521,12 +521,14 @@ class
 
 	//**********************************************
 	/// <summary>
-	/// The model starts from its box; the save is then loaded over it.
+	/// The model starts from its box; the save is then loaded over it, and the parts it puts
+	/// together are shown.
 	/// </summary>
 	private void StartAndLoad( Model model )
 	{
 		model.StartAssembly();
 		model.Load_Json();
+		model.WorkGroup.Show( E_ShowStyle.Normal, true );
 	}
 
 	private void SaveModel()
