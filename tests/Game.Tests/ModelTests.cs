@@ -1,0 +1,283 @@
+using System.Collections.Generic;
+using System.Linq;
+using ModelElements;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Building a model in the workshop ("dlc") scene: the Game activates the model, the manual book asks for the
+/// parts page by page, parts dragged onto the model snap and finish the pages, the progress is saved and loaded.
+/// The scene holds what the engine would load: the game camera, the player, the Game with its part selector, the
+/// manual book, and one small model as an asset bundle holds it (a Model with three Parts and a manual of two
+/// pages: page 0 asks for parts A and B, page 1 for part C).
+/// </summary>
+public class ModelTests
+{
+	const string PackageName = "TestKit";
+
+	public ModelTests()
+	{
+		EngineHost.Reset();
+		// Saves are files: each test keeps its own.
+		Application.persistentDataPath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "ModelTests", System.Guid.NewGuid().ToString("N"));
+		// Behind the tutorial: it is finished (its progress is what the game saves).
+		GameSave.TutorialProgress = Tutorial.E_Progress.End.ToString();
+	}
+
+	sealed class Workshop
+	{
+		public Game Game;
+		public Model Model;
+		public Part A;
+		public Part B;
+		public Part C;
+		public AssemblyManualContent Content;
+
+		public Manual Manual { get { return Game.AssemblyManual; } }
+		public ManualChapter Chapter { get { return Content.Chapters[0]; } }
+	}
+
+	static Material NewMaterial()
+	{
+		return new Material(Shader.Find("Monzo/Lit"));
+	}
+
+	static Mesh Cube()
+	{
+		Mesh mesh = new Mesh();
+		mesh.vertices = new[] { new Vector3(-0.2f, -0.2f, -0.2f), new Vector3(0.2f, 0.2f, 0.2f) };
+		mesh.RecalculateBounds();
+		return mesh;
+	}
+
+	static GameObject Child(GameObject parent, string name)
+	{
+		GameObject go = new GameObject(name);
+		if (parent != null)
+		{
+			go.transform.parent = parent.transform;
+		}
+		return go;
+	}
+
+	static T Drawn<T>(GameObject go) where T : Component
+	{
+		go.AddComponent<MeshFilter>().mesh = Cube();
+		go.AddComponent<MeshRenderer>().sharedMaterials = new[] { NewMaterial() };
+		return go.AddComponent<T>();
+	}
+
+	static Part NewPart(GameObject root, string name, Vector3 position)
+	{
+		GameObject go = Child(root, name);
+		go.transform.position = position;
+		return Drawn<Part>(go);
+	}
+
+	static ManualPage Page(params Part[] parts)
+	{
+		ManualPage page = new ManualPage();
+		page.Page = new Texture2D(4, 4);
+		page.RequiredParts = new List<ManualRequiredPart>();
+		page.RequiredMultiParts = new List<ManualRequiredMultiPart>();
+		foreach (Part part in parts)
+		{
+			page.RequiredParts.Add(new ManualRequiredPart { RequiredPart = part });
+		}
+		return page;
+	}
+
+	Workshop m_Scene;
+
+	/// <summary>
+	/// Loads the "dlc" scene for the kit, as the hub does, and runs it until the model is active.
+	/// </summary>
+	Workshop Load()
+	{
+		EngineHost.RegisterScene("dlc", BuildScene);
+		PersistentInfo.Instance.packageName = PackageName;
+		Application.LoadLevel("dlc");
+		EngineHost.Run(5);
+		Assert.Same(m_Scene.Model, m_Scene.Game.Model);
+		return m_Scene;
+	}
+
+	/// <summary>
+	/// The "dlc" scene's builder: the objects the scene holds, with the kit's model inactive under the Game root.
+	/// </summary>
+	void BuildScene()
+	{
+		Workshop w = new Workshop();
+		m_Scene = w;
+		GameObject game = new GameObject("Game");
+		game.AddComponent<Options>();
+		game.AddComponent<SoundSource>();
+		game.AddComponent<Jukebox>().Playlists = new List<Jukebox.PlaylistDef> { new Jukebox.PlaylistDef { Playlist = new List<AudioClip>() } };
+		w.Game = game.AddComponent<Game>();
+		Child(game, "ModelPartSelector").AddComponent<ModelPartSelector>();
+
+		GameObject camera = new GameObject("GameCamera");
+		camera.tag = "MainCamera";
+		camera.transform.position = new Vector3(0f, 0.5f, -6f);
+		camera.AddComponent<Camera>();
+		Child(camera, "BoxCamera").AddComponent<Camera>().enabled = false;
+		camera.AddComponent<CameraAutoRotate>();
+		camera.AddComponent<GameCamera>();
+
+		new GameObject("Player").AddComponent<Player>();
+
+		GameObject manual = Child(game, "Manual");
+		manual.AddComponent<Manual>();
+		GameObject holder = Child(manual, "BookHolder");
+		GameObject bookObject = Child(holder, "Book");
+		bookObject.AddComponent<AudioSource>();
+		Drawn<Page>(Child(bookObject, "LeftPage"));
+		Drawn<Page>(Child(bookObject, "RightPage"));
+		Drawn<Page>(Child(bookObject, "NewPage"));
+		Drawn<ActivePage>(Child(bookObject, "ActivePage"));
+		Drawn<BookBackground>(Child(bookObject, "BookBackground"));
+		Drawn<ResizeHelper>(Child(bookObject, "ResizeHelper"));
+		Book book = bookObject.AddComponent<Book>();
+		book.m_BasicMaterials = new[] { NewMaterial(), NewMaterial(), NewMaterial(), NewMaterial() };
+		book.m_PaperTextures = new Texture[] { new Texture2D(4, 4), new Texture2D(4, 4) };
+		book.m_PageTextures = new Texture[1];
+
+		GameObject kit = Child(game, "Kit");
+		kit.SetActive(false);
+		w.Model = kit.AddComponent<Model>();
+		w.Model.AssetBundleInfo = new ModelInfo { PackageName = PackageName };
+		GameObject root = Child(kit, "Root");
+		w.Model.RootObject = root;
+		GameObject cameraDefault = Child(kit, "CameraDefault");
+		cameraDefault.transform.position = new Vector3(0f, 1f, -4f);
+		cameraDefault.transform.LookAt(Vector3.zero);
+		w.Model.CameraDefault = cameraDefault.transform;
+		w.A = NewPart(root, "PartA", new Vector3(0f, 0f, 0f));
+		w.B = NewPart(root, "PartB", new Vector3(0f, 0.4f, 0f));
+		w.C = NewPart(root, "PartC", new Vector3(0.4f, 0f, 0f));
+		w.Content = kit.AddComponent<AssemblyManualContent>();
+		w.Content.Chapters = new List<ManualChapter>
+		{
+			new ManualChapter { Pages = new List<ManualPage> { Page(w.A, w.B), Page(w.C) }, Papers = new List<ManualPaper>() },
+		};
+	}
+
+	/// <summary>
+	/// The workbench opens (as the game-mode menu does) and the manual's first spread is turned to.
+	/// </summary>
+	static void OpenWorkbench(Workshop w)
+	{
+		w.Game.OpenWorkbench();
+		w.Manual.LeftPageIndex = 1;
+		EngineHost.Run(2);
+	}
+
+	static Group LooseGroup(Workshop w, Part part)
+	{
+		return w.Model.PartGroups.Find(g => g.parts.Contains(part));
+	}
+
+	/// <summary>
+	/// Drags the part's group from the inventory to the place it fits, as a finger does: the inventory begins the
+	/// drag, then touch 0 moves onto the part's place for some frames and lifts.
+	/// </summary>
+	static void DragToItsPlace(Workshop w, Part part)
+	{
+		Group group = LooseGroup(w, part);
+		DragGroup drag = Player.Instance.BlackBoard.DragGroup;
+		Vector2 start = new Vector2(Screen.width * 0.1f, Screen.height * 0.1f);
+		Assert.True(drag.BeginDrag(group, start));
+		EngineHost.Touches(new Touch { fingerId = 0, phase = TouchPhase.Began, position = start });
+		EngineHost.Step(1f / 60f);
+
+		// Shift undoes the finger offset that the drag adds on devices.
+		float maxDim = Mathf.Max(Screen.width, Screen.height);
+		float minDim = Mathf.Min(Screen.width, Screen.height);
+		Vector2 shift = Application.isEditor ? Vector2.zero : new Vector2(-maxDim * 0.05f, minDim * 0.1f);
+		Vector2 position = start;
+		for (int i = 0; i < 20; ++i)
+		{
+			Vector3 target = GameCamera.Instance.WorldCamera.WorldToScreenPoint(group.bounds.center);
+			Vector2 next = new Vector2(target.x, target.y) - shift;
+			// Alternates by a pixel so every frame is a move.
+			next.x += (i % 2);
+			EngineHost.Touches(new Touch { fingerId = 0, phase = TouchPhase.Moved, position = next, deltaPosition = next - position });
+			position = next;
+			EngineHost.Step(1f / 60f);
+		}
+		EngineHost.Touches(new Touch { fingerId = 0, phase = TouchPhase.Ended, position = position });
+		EngineHost.Step(1f / 60f);
+		EngineHost.Touches();
+		EngineHost.Run(2);
+	}
+
+	[Fact]
+	public void DraggingThePartsOfEachPageFinishesThePagesAndTheModel()
+	{
+		Workshop w = Load();
+		OpenWorkbench(w);
+		Assert.Equal(new[] { w.B, w.A }, w.Manual.pageRequiredParts.ToArray());
+
+		DragToItsPlace(w, w.A);
+		DragToItsPlace(w, w.B);
+		Assert.Equal(0, w.Chapter.finishedPageIndex);
+		Assert.Equal(new[] { w.C }, w.Manual.pageRequiredParts.ToArray());
+
+		DragToItsPlace(w, w.C);
+		Assert.Equal(1, w.Chapter.finishedPageIndex);
+		Assert.Equal(new[] { w.A, w.B, w.C }, w.Model.WorkGroup.parts.ToArray());
+		Assert.True(w.Model.completed);
+		Assert.Equal(0, EngineHost.ErrorCount);
+	}
+
+	[Fact]
+	public void APartThatTheOpenPageDoesNotAskForDoesNotSnap()
+	{
+		Workshop w = Load();
+		OpenWorkbench(w);
+		DragToItsPlace(w, w.A);
+
+		DragToItsPlace(w, w.C);
+		Assert.Equal(new[] { w.A }, w.Model.WorkGroup.parts.ToArray());
+		Assert.NotNull(LooseGroup(w, w.C));
+		Assert.False(w.C.renderer.enabled);
+		Assert.Equal(-1, w.Chapter.finishedPageIndex);
+	}
+
+	[Fact]
+	public void TheSaveOfAHalfBuiltModelLoadsTheSamePartsAndPage()
+	{
+		Workshop w = Load();
+		OpenWorkbench(w);
+		DragToItsPlace(w, w.A);
+		DragToItsPlace(w, w.B);
+
+		// The game goes to the background, then starts over.
+		EngineHost.SendApplicationPause(true);
+		w = Load();
+
+		Assert.Equal(new[] { "PartA", "PartB" }, w.Model.WorkGroup.parts.ConvertAll(p => p.name).ToArray());
+		Assert.Equal(new[] { w.C }, w.Model.PartGroups.ConvertAll(g => g.basePart).ToArray());
+		Assert.Equal(0, w.Chapter.finishedPageIndex);
+		Assert.True(w.A.renderer.enabled && w.B.renderer.enabled);
+		Assert.False(w.C.renderer.enabled);
+	}
+
+	[Fact]
+	public void ExpertModeAsksForEveryPartOfTheChapter()
+	{
+		Workshop w = Load();
+		w.Manual.book.ExpertMode = true;
+		EngineHost.SendApplicationPause(true);
+		w = Load();
+		OpenWorkbench(w);
+
+		Assert.True(w.Manual.book.ExpertMode);
+		Assert.Equal(new[] { "PartA", "PartB", "PartC" }, w.Manual.pageRequiredParts.ConvertAll(p => p.name).OrderBy(n => n).ToArray());
+
+		// Page 1's part goes on before page 0 is done.
+		DragToItsPlace(w, w.A);
+		DragToItsPlace(w, w.C);
+		Assert.Equal(new[] { w.A, w.C }, w.Model.WorkGroup.parts.ToArray());
+	}
+}
