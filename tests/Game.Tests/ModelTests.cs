@@ -31,6 +31,8 @@ public class ModelTests
 		public Part A;
 		public Part B;
 		public Part C;
+		public TapPart Screws;
+		public CrossSectionManager CrossSections;
 		public AssemblyManualContent Content;
 
 		public Manual Manual { get { return Game.AssemblyManual; } }
@@ -155,6 +157,22 @@ public class ModelTests
 		w.A = NewPart(root, "PartA", new Vector3(0f, 0f, 0f));
 		w.B = NewPart(root, "PartB", new Vector3(0f, 0.4f, 0f));
 		w.C = NewPart(root, "PartC", new Vector3(0.4f, 0f, 0f));
+		// Two screws go on part A once it is placed; the cross section takes the first one away.
+		GameObject screwMesh = Child(kit, "ScrewMesh");
+		screwMesh.AddComponent<MeshFilter>().mesh = Cube();
+		screwMesh.AddComponent<MeshRenderer>().sharedMaterials = new[] { NewMaterial() };
+		GameObject screw1 = Child(w.A.gameObject, "Screw1");
+		GameObject screw2 = Child(w.A.gameObject, "Screw2");
+		screw1.transform.position = new Vector3(0f, 0f, -0.2f);
+		screw2.transform.position = new Vector3(0.1f, 0f, -0.2f);
+		w.Screws = Child(kit, "Screws").AddComponent<TapPart>();
+		w.Screws.Mesh = screwMesh.GetComponent<MeshRenderer>();
+		w.Screws.RequiredParts = new List<Part> { w.A };
+		w.Screws.TapPoints = new List<Transform> { screw1.transform, screw2.transform };
+		GameObject crossSections = Child(kit, "CrossSections");
+		w.CrossSections = crossSections.AddComponent<CrossSectionManager>();
+		Child(crossSections, "Cut").AddComponent<CrossSection>().ObjectsToHide = new List<GameObject> { screw1 };
+
 		w.Content = kit.AddComponent<AssemblyManualContent>();
 		w.Content.Chapters = new List<ManualChapter>
 		{
@@ -279,5 +297,35 @@ public class ModelTests
 		DragToItsPlace(w, w.A);
 		DragToItsPlace(w, w.C);
 		Assert.Equal(new[] { w.A, w.C }, w.Model.WorkGroup.parts.ToArray());
+	}
+
+	[Fact]
+	public void ADroppedPartGetsItsTapPointsPlaced()
+	{
+		Workshop w = Load();
+		OpenWorkbench(w);
+
+		DragToItsPlace(w, w.A);
+		EngineHost.Run(30);
+		Assert.Empty(w.Screws.availableTapPoints);
+		List<SubPart> screws = w.A.SubParts.FindAll(sp => sp.name.StartsWith("ScrewMesh"));
+		Assert.Equal(2, screws.Count);
+		Assert.Contains(screws, sp => sp.transform.position == new Vector3(0f, 0f, -0.2f));
+	}
+
+	[Fact]
+	public void ShowingTheCrossSectionTellsTheTapPartsWhichPointsItTakesAway()
+	{
+		Workshop w = Load();
+		OpenWorkbench(w);
+
+		w.CrossSections.ShowCrossSection(true);
+		Assert.True(w.Screws.availableTapPoints.Find(tp => tp.TapPointA.name == "Screw1").Transparent);
+		Assert.False(w.Screws.availableTapPoints.Find(tp => tp.TapPointA.name == "Screw2").Transparent);
+		Assert.False(w.Screws.TapPoints[0].gameObject.activeSelf);
+
+		w.CrossSections.ShowCrossSection(false);
+		Assert.False(w.Screws.availableTapPoints.Find(tp => tp.TapPointA.name == "Screw1").Transparent);
+		Assert.True(w.Screws.TapPoints[0].gameObject.activeSelf);
 	}
 }
