@@ -340,7 +340,7 @@ class
 	//**********************************************
 	/// <summary>
 	/// Activates the model this scene was loaded for (the tutorial model when none was named).
-	/// A model that comes in a package is downloaded first, behind the loading screen.
+	/// A model that comes in a package is loaded from it first, behind the loading screen.
 	/// </summary>
 	public void SetStartupModel()
 	{
@@ -362,9 +362,14 @@ class
 			packageName = SingletonMonoBehaviourPersistent< Tutorial >.Instance.startModel;
 		}
 
+		// A model cooked into the scene is used first; otherwise the product index's package.
 		Model model = null;
 		List< ProductBase > products = TelrotroUtils.GetAvailableModels( transform.root );
-		ProductBase product = products == null ? null : products.Find( p => p.ProductInfo != null && p.ProductInfo.PackageName == packageName );
+		ProductBase product = products.Find( p => p.ProductInfo != null && p.ProductInfo.PackageName == packageName );
+		if( product == null && SingletonMonoBehaviourPersistent< ProductIndexLoader >.Instance.productDlcs != null )
+		{
+			product = SingletonMonoBehaviourPersistent< ProductIndexLoader >.Instance.productDlcs.Find( p => p.packageName == packageName );
+		}
 		if( product != null )
 		{
 			switch( TelrotroUtils.GetModelNature( product ) )
