@@ -187,6 +187,10 @@ public class GuiMenuWorkbench : GuiMenuCommon
 		if (Game.LoadingScreenActive || Game.LoadInProgress)
 			return;
 
+		// The workbench is on top again, so no celebration is open over it.
+		if (model)
+			model.celebrationOpen = false;
+
 		base.OnActivated();
 
 		if (m_Inventory != null)
@@ -420,6 +424,9 @@ public class GuiMenuWorkbench : GuiMenuCommon
 		}
 		
 		Frontend.PushView(viewName);
+		// The celebration is open now, no longer pending; the model's animations wait until it closes.
+		model.celebrationShouldBeOpened = false;
+		model.celebrationOpen = true;
 		
 		// show blue death easter egg in 1/200 cases, but only for standard celebration screen
 		if ((viewName_ScreenCelebrationModel == viewName) && (Random.value < 1.0f/200.0f))
