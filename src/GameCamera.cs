@@ -134,6 +134,11 @@ public class GameCamera : MonoBehaviour
 		get { return m_PixelEraserMat; }
 	}
 
+	/// <summary>
+	/// What is shown behind the model; each model keeps its own in its save.
+	/// </summary>
+	public CameraBackground Background { get; private set; }
+
 	void Awake()
 	{
 		Instance = this;
@@ -155,6 +160,8 @@ public class GameCamera : MonoBehaviour
 			m_LightLocalPosition = m_CameraLight.localPosition;
 			m_LightLocalRotation = m_CameraLight.localRotation;
 		}
+
+		Background = new CameraBackground();
 
 		m_OrbitMode = new CameraModeOrbit();
 		m_BoxViewMode = new CameraModeBoxView();
