@@ -1,5 +1,8 @@
 using UnityEngine;
 
+/// <summary>
+/// Nearest points on lines.
+/// </summary>
 public static class ClosestPoint
 {
 	/// <summary>
@@ -11,5 +14,20 @@ public static class ClosestPoint
 		Vector3 direction = rayDirection.normalized;
 		float distance = Vector3.Dot(point - rayOrigin, direction);
 		return rayOrigin + direction * Mathf.Max(0.0f, distance);
+	}
+
+	/// <summary>
+	/// The point of the segment a..b nearest to the given point.
+	/// </summary>
+	public static Vector3 PointSegment(Vector3 point, Vector3 a, Vector3 b)
+	{
+		Vector3 ab = b - a;
+		float lengthSq = ab.sqrMagnitude;
+		if (lengthSq <= 0.0f)
+		{
+			return a;
+		}
+		float t = Mathf.Clamp01(Vector3.Dot(point - a, ab) / lengthSq);
+		return a + ab * t;
 	}
 }

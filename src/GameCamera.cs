@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -313,6 +314,70 @@ public class GameCamera : MonoBehaviour
 
 		m_WorldCamera.targetTexture = savedTarget;
 		m_WorldCamera.fieldOfView = savedFov;
+		cameraTransform.rotation = savedRotation;
+		cameraTransform.position = savedPosition;
+	}
+
+	/// <summary>
+	/// Renders the group into the texture (an inventory icon): the world camera looks at the group
+	/// along the model's default camera direction (or its own), from the distance that fits the
+	/// group's bounds, in perspective or orthographic projection; a given shader replaces the parts'
+	/// shaders for this render. The camera, the group and the materials are put back afterwards.
+	/// </summary>
+	public void RenderToTexture(RenderTexture target, Group group, bool defaultView, bool ortho, Shader shader)
+	{
+		Transform cameraTransform = m_WorldCamera.transform;
+		Vector3 savedPosition = cameraTransform.position;
+		Quaternion savedRotation = cameraTransform.rotation;
+		bool savedOrtho = m_WorldCamera.orthographic;
+		float savedSize = m_WorldCamera.orthographicSize;
+		RenderTexture savedTarget = m_WorldCamera.targetTexture;
+		E_ShowStyle savedStyle = group.showStyle;
+
+		Model model = Game.Instance.Model;
+		Quaternion rotation = (defaultView && null != model && null != model.CameraDefault) ? model.CameraDefault.rotation : savedRotation;
+		Bounds bounds = group.bounds;
+		float radius = Mathf.Max(bounds.extents.magnitude, 0.001f);
+		cameraTransform.rotation = rotation;
+		cameraTransform.position = bounds.center - rotation * Vector3.forward * TelrotroUtils.GetDistanceToFit(m_WorldCamera.fieldOfView, radius * 2.0f);
+		m_WorldCamera.orthographic = ortho;
+		m_WorldCamera.orthographicSize = radius;
+
+		List<Material> materials = new List<Material>();
+		List<Shader> shaders = new List<Shader>();
+		if (null != shader)
+		{
+			for (int i = 0; i < group.parts.Count; ++i)
+			{
+				Renderer[] renderers = group.parts[i].GetComponentsInChildren<Renderer>();
+				for (int j = 0; j < renderers.Length; ++j)
+				{
+					foreach (Material material in renderers[j].sharedMaterials)
+					{
+						if (null != material && !materials.Contains(material))
+						{
+							materials.Add(material);
+							shaders.Add(material.shader);
+							material.shader = shader;
+						}
+					}
+				}
+			}
+		}
+
+		group.Show(E_ShowStyle.Normal, true);
+		m_WorldCamera.targetTexture = target;
+		m_WorldCamera.Render();
+		group.Show(savedStyle, true);
+
+		for (int i = 0; i < materials.Count; ++i)
+		{
+			materials[i].shader = shaders[i];
+		}
+
+		m_WorldCamera.targetTexture = savedTarget;
+		m_WorldCamera.orthographicSize = savedSize;
+		m_WorldCamera.orthographic = savedOrtho;
 		cameraTransform.rotation = savedRotation;
 		cameraTransform.position = savedPosition;
 	}
