@@ -13,7 +13,8 @@ using Xunit;
 /// </summary>
 public class ModelTests
 {
-	const string PackageName = "TestKit";
+	// A model of the stand-in server's product index.
+	const string PackageName = "Excavator";
 
 	public ModelTests()
 	{
@@ -327,5 +328,76 @@ public class ModelTests
 		w.CrossSections.ShowCrossSection(false);
 		Assert.False(w.Screws.availableTapPoints.Find(tp => tp.TapPointA.name == "Screw1").Transparent);
 		Assert.True(w.Screws.TapPoints[0].gameObject.activeSelf);
+	}
+
+	/// <summary>
+	/// Points the game at the stand-in server, the folder server/ of the repository.
+	/// </summary>
+	static void UseServer([System.Runtime.CompilerServices.CallerFilePath] string sourceFile = "")
+	{
+		string repository = System.IO.Path.GetFullPath(System.IO.Path.Combine(System.IO.Path.GetDirectoryName(sourceFile), "..", ".."));
+		GlobalSettings settings = GlobalSettings.Load(DLC.SERVER_SETTINGS);
+		settings.SetString(DLC.SERVER_URL_KEY, "file://" + System.IO.Path.Combine(repository, "server"));
+		settings.Save();
+	}
+
+	/// <summary>
+	/// The "hub" scene's builder: the hub with its options and music, its camera and player, and its frontend
+	/// with the loading screen; the tutorial's model sits in Resources, where the hub reads its info.
+	/// </summary>
+	static void BuildHub()
+	{
+		GameObject hub = new GameObject("Hub");
+		hub.AddComponent<Options>();
+		hub.AddComponent<SoundSource>();
+		hub.AddComponent<Jukebox>().Playlists = new List<Jukebox.PlaylistDef> { new Jukebox.PlaylistDef { Playlist = new List<AudioClip>() } };
+		hub.AddComponent<Hub>();
+		Child(hub, "Player").AddComponent<Player>();
+
+		GameObject camera = new GameObject("HubCamera");
+		camera.tag = "MainCamera";
+		camera.AddComponent<Camera>();
+		camera.AddComponent<CameraAutoRotate>();
+		camera.AddComponent<HubCamera>();
+
+		GameObject gui = new GameObject("Gui");
+		GameObject loading = Child(gui, "Screen_Loading");
+		loading.AddComponent<GuiTransform>();
+		Child(loading, "progressBar").AddComponent<GuiProgressBar>();
+		loading.AddComponent<GuiViewLoadingScreen>();
+		GuiFrontendHub frontend = gui.AddComponent<GuiFrontendHub>();
+		// The scene's data: the hub shows no default views here.
+		typeof(GuiFrontendTelrotro).GetField("m_DefaultViews", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(frontend, new GuiView[0]);
+	}
+
+	[Fact]
+	public void TheHubLoadsTheChosenModelIntoTheWorkshop()
+	{
+		UseServer();
+		// An asset, not a scene object: scene loads leave it.
+		GameObject tutorialModel = new GameObject(Tutorial.Instance.startModel);
+		tutorialModel.hideFlags = HideFlags.HideAndDontSave;
+		tutorialModel.SetActive(false);
+		tutorialModel.AddComponent<Model>().AssetBundleInfo = new ModelInfo { PackageName = Tutorial.Instance.startModel };
+		EngineHost.RegisterResource(Tutorial.Instance.startModel, tutorialModel);
+		EngineHost.RegisterScene("hub", BuildHub);
+		EngineHost.RegisterScene("dlc", BuildScene);
+		Application.LoadLevel("hub");
+		for (int i = 0; i < 200 && Hub.Instance.LoadInProgress; ++i)
+		{
+			EngineHost.Step(1f / 60f);
+		}
+		Assert.False(Hub.Instance.LoadInProgress);
+
+		Hub.Instance.TryToBuildModel(PackageName);
+		for (int i = 0; i < 200 && (Game.Instance == null || Game.Instance.Model == null); ++i)
+		{
+			EngineHost.Step(1f / 60f);
+		}
+
+		Assert.Equal("dlc", Application.loadedLevelName);
+		Assert.Same(m_Scene.Model, Game.Instance.Model);
+		Assert.False(Game.LoadingScreenActive);
+		Assert.Equal(PackageName, GameSave.CurrentModel);
 	}
 }
