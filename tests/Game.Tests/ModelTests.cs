@@ -394,6 +394,7 @@ public class ModelTests
 		{
 			EngineHost.Step(1f / 60f);
 		}
+		EngineHost.Run(2);
 
 		Assert.Equal("dlc", Application.loadedLevelName);
 		Assert.Same(m_Scene.Model, Game.Instance.Model);
