@@ -35,6 +35,8 @@ public class ModelTests
 		public TapPart Screws;
 		public CrossSectionManager CrossSections;
 		public AssemblyManualContent Content;
+		public Box Box;
+		public Bag Bag;
 
 		public Manual Manual { get { return Game.AssemblyManual; } }
 		public ManualChapter Chapter { get { return Content.Chapters[0]; } }
@@ -63,10 +65,17 @@ public class ModelTests
 		return go;
 	}
 
-	static T Drawn<T>(GameObject go) where T : Component
+	static MeshRenderer Mesh(GameObject go)
 	{
 		go.AddComponent<MeshFilter>().mesh = Cube();
-		go.AddComponent<MeshRenderer>().sharedMaterials = new[] { NewMaterial() };
+		MeshRenderer renderer = go.AddComponent<MeshRenderer>();
+		renderer.sharedMaterials = new[] { NewMaterial() };
+		return renderer;
+	}
+
+	static T Drawn<T>(GameObject go) where T : Component
+	{
+		Mesh(go);
 		return go.AddComponent<T>();
 	}
 
@@ -91,6 +100,7 @@ public class ModelTests
 	}
 
 	Workshop m_Scene;
+	bool m_Boxed;
 
 	/// <summary>
 	/// Loads the "dlc" scene for the kit, as the hub does, and runs it until the model is active.
@@ -160,8 +170,7 @@ public class ModelTests
 		w.C = NewPart(root, "PartC", new Vector3(0.4f, 0f, 0f));
 		// Two screws go on part A once it is placed; the cross section takes the first one away.
 		GameObject screwMesh = Child(kit, "ScrewMesh");
-		screwMesh.AddComponent<MeshFilter>().mesh = Cube();
-		screwMesh.AddComponent<MeshRenderer>().sharedMaterials = new[] { NewMaterial() };
+		Mesh(screwMesh);
 		GameObject screw1 = Child(w.A.gameObject, "Screw1");
 		GameObject screw2 = Child(w.A.gameObject, "Screw2");
 		screw1.transform.position = new Vector3(0f, 0f, -0.2f);
@@ -174,11 +183,50 @@ public class ModelTests
 		w.CrossSections = crossSections.AddComponent<CrossSectionManager>();
 		Child(crossSections, "Cut").AddComponent<CrossSection>().ObjectsToHide = new List<GameObject> { screw1 };
 
+		if (m_Boxed)
+		{
+			BuildBox(w, game, kit);
+		}
+
 		w.Content = kit.AddComponent<AssemblyManualContent>();
 		w.Content.Chapters = new List<ManualChapter>
 		{
 			new ManualChapter { Pages = new List<ManualPage> { Page(w.A, w.B), Page(w.C) }, Papers = new List<ManualPaper>() },
 		};
+	}
+
+	/// <summary>
+	/// The kit's box, in the scene's box manager, with one bag that holds the three parts (A comes out first).
+	/// The box stays inactive until the model takes it.
+	/// </summary>
+	static void BuildBox(Workshop w, GameObject game, GameObject kit)
+	{
+		GameObject boxes = Child(game, "Boxes");
+		boxes.AddComponent<BoxManager>();
+		GameObject boxObject = Child(boxes, "KitBox");
+		boxObject.SetActive(false);
+		boxObject.transform.position = new Vector3(0f, 0f, 20f);
+		Mesh(Child(boxObject, "BoxMesh"));
+		GameObject cover = Child(boxObject, "Cover");
+		Mesh(cover).sharedMaterials[0].name = "Cover";
+		Child(boxObject, "Animation").AddComponent<Animator>();
+		GameObject bagCase = Child(boxObject, "Bag1");
+		w.Box = boxObject.AddComponent<Box>();
+		w.Box.m_Cover = cover;
+		w.Box.m_AnimationRoot = boxObject.transform;
+		w.Box.m_BagCases = new[] { new Box.BagCase { m_CaseRoot = bagCase.transform, m_Cover = Mesh(Child(bagCase, "BagCover")) } };
+
+		w.Model.BoxName = "KitBox";
+		w.Model.BoxContentRootName = "BoxContent";
+		GameObject content = Child(kit, "BoxContent");
+		GameObject bagObject = Child(content, "Bag1");
+		Mesh(bagObject);
+		w.Bag = bagObject.AddComponent<Bag>();
+		w.Bag.m_Scale = 1f;
+		w.Bag.m_HiddenParts = new GameObject[0];
+		w.Bag.m_InitialPartDummy = Child(bagObject, "PartA");
+		Child(bagObject, "PartB");
+		Child(bagObject, "PartC");
 	}
 
 	/// <summary>
@@ -400,5 +448,32 @@ public class ModelTests
 		Assert.Same(m_Scene.Model, Game.Instance.Model);
 		Assert.False(Game.LoadingScreenActive);
 		Assert.Equal(PackageName, GameSave.CurrentModel);
+	}
+
+	[Fact]
+	public void ABoxedKitStartsAtItsBoxAndItsBagGoesOnTheWorkbench()
+	{
+		m_Boxed = true;
+		Workshop w = Load();
+		Assert.Equal(Game.E_Mode.BoxView, w.Game.mode);
+		Assert.True(w.Box.isShown);
+		Assert.Empty(w.Model.WorkGroup.parts);
+
+		// Taps on the lid, then on the bag, as the box screen passes them on.
+		Camera boxCamera = GameCamera.Instance.BoxCamera;
+		w.Box.TouchHitTest(boxCamera.WorldToScreenPoint(w.Box.m_Cover.GetComponent<Renderer>().bounds.center));
+		EngineHost.Run(10);
+		Assert.True(w.Box.isCoverOpened);
+		Assert.Same(w.Bag, w.Model.Box.currentBag);
+		w.Box.TouchHitTest(boxCamera.WorldToScreenPoint(w.Bag.GetComponent<Renderer>().bounds.center));
+		EngineHost.Run(120);
+
+		Assert.Equal(Game.E_Mode.Workbench, w.Game.mode);
+		Assert.False(w.Box.isShown);
+		Assert.Equal(new[] { w.A }, w.Model.WorkGroup.parts.ToArray());
+		Assert.True(w.A.renderer.enabled);
+		Assert.Equal(0, w.Manual.manualChapter);
+		Assert.True(w.Model.BuildStartedTime > 0f);
+		Assert.Equal(0, EngineHost.ErrorCount);
 	}
 }
