@@ -33,6 +33,7 @@ public class ModelTests
 		public Part B;
 		public Part C;
 		public TapPart Screws;
+		public Animator Animator;
 		public CrossSectionManager CrossSections;
 		public AssemblyManualContent Content;
 		public Box Box;
@@ -128,6 +129,7 @@ public class ModelTests
 		game.AddComponent<Jukebox>().Playlists = new List<Jukebox.PlaylistDef> { new Jukebox.PlaylistDef { Playlist = new List<AudioClip>() } };
 		w.Game = game.AddComponent<Game>();
 		Child(game, "ModelPartSelector").AddComponent<ModelPartSelector>();
+		Child(game, "PaintShop").AddComponent<PaintShop>();
 
 		GameObject camera = new GameObject("GameCamera");
 		camera.tag = "MainCamera";
@@ -161,6 +163,7 @@ public class ModelTests
 		w.Model.AssetBundleInfo = new ModelInfo { PackageName = PackageName };
 		GameObject root = Child(kit, "Root");
 		w.Model.RootObject = root;
+		w.Animator = root.AddComponent<Animator>();
 		GameObject cameraDefault = Child(kit, "CameraDefault");
 		cameraDefault.transform.position = new Vector3(0f, 1f, -4f);
 		cameraDefault.transform.LookAt(Vector3.zero);
@@ -182,6 +185,18 @@ public class ModelTests
 		GameObject crossSections = Child(kit, "CrossSections");
 		w.CrossSections = crossSections.AddComponent<CrossSectionManager>();
 		Child(crossSections, "Cut").AddComponent<CrossSection>().ObjectsToHide = new List<GameObject> { screw1 };
+
+		// Part A, once placed, can be tapped to spin.
+		AnimParamSetup spin = Child(kit, "Spin").AddComponent<AnimParamSetup>();
+		spin.ShowPlayButton = true;
+		spin.AnimationParameter = new AnimParam("Spin", AnimParam.E_ParamType.Bool, null);
+		spin.AdditionalParamsToSet = new List<AnimParam>();
+		spin.RequiredParts = new List<Part> { w.A };
+		spin.RequiredMultiParts = new List<MultiPart>();
+		spin.BannedParts = new List<Part>();
+		spin.BannedMultiParts = new List<MultiPart>();
+		spin.RequiredAnimParamState = new List<AnimParamState>();
+		spin.Highlighters = new List<Renderer> { w.A.renderer };
 
 		if (m_Boxed)
 		{
@@ -474,6 +489,33 @@ public class ModelTests
 		Assert.True(w.A.renderer.enabled);
 		Assert.Equal(0, w.Manual.manualChapter);
 		Assert.True(w.Model.BuildStartedTime > 0f);
+		Assert.Equal(0, EngineHost.ErrorCount);
+	}
+
+	static void Tap(Vector3 screenPoint)
+	{
+		Vector2 point = new Vector2(screenPoint.x, screenPoint.y);
+		EngineHost.Touches(new Touch { fingerId = 0, phase = TouchPhase.Began, position = point });
+		EngineHost.Step(1f / 60f);
+		EngineHost.Touches(new Touch { fingerId = 0, phase = TouchPhase.Ended, position = point });
+		EngineHost.Step(1f / 60f);
+		EngineHost.Touches();
+		EngineHost.Step(1f / 60f);
+	}
+
+	[Fact]
+	public void TappingAPlacedPartPlaysAndStopsItsAnimation()
+	{
+		Workshop w = Load();
+		OpenWorkbench(w);
+		DragToItsPlace(w, w.A);
+		w.Game.OpenGameMode();
+		EngineHost.Run(2);
+
+		Tap(GameCamera.Instance.WorldCamera.WorldToScreenPoint(w.A.renderer.bounds.center));
+		Assert.True(w.Animator.GetBool("Spin"));
+		Tap(GameCamera.Instance.WorldCamera.WorldToScreenPoint(w.A.renderer.bounds.center));
+		Assert.False(w.Animator.GetBool("Spin"));
 		Assert.Equal(0, EngineHost.ErrorCount);
 	}
 }
