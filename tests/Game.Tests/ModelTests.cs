@@ -5,11 +5,13 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Building a model in the workshop ("dlc") scene: the Game activates the model, the manual book asks for the
-/// parts page by page, parts dragged onto the model snap and finish the pages, the progress is saved and loaded.
-/// The scene holds what the engine would load: the game camera, the player, the Game with its part selector, the
-/// manual book, and one small model as an asset bundle holds it (a Model with three Parts and a manual of two
-/// pages: page 0 asks for parts A and B, page 1 for part C).
+/// Building a model in the workshop ("dlc") scene: the hub loads the chosen model there, the Game activates it (from
+/// its box when it has one), the manual book asks for the parts page by page, parts dragged onto the model snap and
+/// finish the pages, tap points go on, a placed part plays its animation, and the progress is saved and loaded.
+/// The scene holds what the engine would load: the game camera, the player, the Game with its part selector, paint
+/// shop and manual book, and one small model as an asset bundle holds it: three Parts, a manual of two pages (page 0
+/// asks for parts A and B, page 1 for part C), two screws that go on part A, a cross section that takes one screw
+/// away, an animation that part A plays, and, for one test, a box with one bag.
 /// </summary>
 public class ModelTests
 {
