@@ -126,7 +126,10 @@ class
 	{
 		if( Instance == this )
 		{
+			// A scene left in the middle of a load leaves nothing loading behind.
 			Instance = null;
+			LoadInProgress = false;
+			LoadingScreenActive = false;
 		}
 	}
 
