@@ -490,7 +490,7 @@ class
 	}
 
 	/// <summary>
-	/// Saves the model with a thumbnail of the world camera's view for its save slot.
+	/// Saves the model with a thumbnail of the current view for its save slot.
 	/// </summary>
 	public void SaveModelThumb()
 	{
@@ -509,11 +509,8 @@ class
 		int width = THUMB_WIDTH;
 		int height = (int)( THUMB_WIDTH * ( Screen.height / (float)Screen.width ) );
 		RenderTexture target = RenderTexture.GetTemporary( width, height, 24, RenderTextureFormat.ARGB32 );
-		Camera camera = GameCamera.Instance.WorldCamera;
-		RenderTexture cameraTarget = camera.targetTexture;
-		camera.targetTexture = target;
-		camera.Render();
-		camera.targetTexture = cameraTarget;
+		GameCamera.Instance.RenderScreenPhoto( target );
+		GameCamera.Instance.ChangeActiveStateOfPhotoCamera( false );
 
 		RenderTexture previous = RenderTexture.active;
 		RenderTexture.active = target;

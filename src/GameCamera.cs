@@ -47,6 +47,7 @@ public class GameCamera : MonoBehaviour
 	private Camera m_BoxCamera;
 	private Camera m_StickerCamera;
 	private Camera m_CurrentCamera;
+	private Camera m_PhotoCamera;
 
 	private Vector3 m_WorldDefaultPosition;
 	private Quaternion m_WorldDefaultRotation;
@@ -136,7 +137,8 @@ public class GameCamera : MonoBehaviour
 	}
 
 	/// <summary>
-	/// What is shown behind the model; each model keeps its own in its save.
+	/// What is shown behind the model (a component on the rig); each model keeps its own in its
+	/// save.
 	/// </summary>
 	public CameraBackground Background { get; private set; }
 
@@ -162,7 +164,9 @@ public class GameCamera : MonoBehaviour
 			m_LightLocalRotation = m_CameraLight.localRotation;
 		}
 
-		Background = new CameraBackground();
+		Background = GetComponentInChildren<CameraBackground>();
+		Transform photoCamera = transform.Find("PhotoCamera");
+		m_PhotoCamera = null != photoCamera ? photoCamera.GetComponent<Camera>() : null;
 
 		m_OrbitMode = new CameraModeOrbit();
 		m_BoxViewMode = new CameraModeBoxView();
@@ -380,6 +384,37 @@ public class GameCamera : MonoBehaviour
 		m_WorldCamera.orthographic = savedOrtho;
 		cameraTransform.rotation = savedRotation;
 		cameraTransform.position = savedPosition;
+	}
+
+	/// <summary>
+	/// Renders what the current camera sees into the texture: through the photo camera (the rig's
+	/// child "PhotoCamera", which stays on until ChangeActiveStateOfPhotoCamera(false)), or through
+	/// the current camera itself when the rig has none.
+	/// </summary>
+	public void RenderScreenPhoto(RenderTexture target)
+	{
+		Camera camera = m_CurrentCamera;
+		if (null != m_PhotoCamera)
+		{
+			m_PhotoCamera.transform.position = m_CurrentCamera.transform.position;
+			m_PhotoCamera.transform.rotation = m_CurrentCamera.transform.rotation;
+			m_PhotoCamera.fieldOfView = m_CurrentCamera.fieldOfView;
+			ChangeActiveStateOfPhotoCamera(true);
+			camera = m_PhotoCamera;
+		}
+
+		RenderTexture savedTarget = camera.targetTexture;
+		camera.targetTexture = target;
+		camera.Render();
+		camera.targetTexture = savedTarget;
+	}
+
+	public void ChangeActiveStateOfPhotoCamera(bool active)
+	{
+		if (null != m_PhotoCamera)
+		{
+			m_PhotoCamera.enabled = active;
+		}
 	}
 
 	void LateUpdate()

@@ -139,6 +139,7 @@ public class ModelTests
 		camera.AddComponent<Camera>();
 		Child(camera, "BoxCamera").AddComponent<Camera>().enabled = false;
 		camera.AddComponent<CameraAutoRotate>();
+		camera.AddComponent<CameraBackground>();
 		camera.AddComponent<GameCamera>();
 
 		new GameObject("Player").AddComponent<Player>();
