@@ -131,7 +131,7 @@ public class ModelTests
 		game.AddComponent<Jukebox>().Playlists = new List<Jukebox.PlaylistDef> { new Jukebox.PlaylistDef { Playlist = new List<AudioClip>() } };
 		w.Game = game.AddComponent<Game>();
 		Child(game, "ModelPartSelector").AddComponent<ModelPartSelector>();
-		Child(game, "PaintShop").AddComponent<PaintShop>();
+		Child(game, "PaintShop_PaintInstances").AddComponent<PaintShop>();
 
 		GameObject camera = new GameObject("GameCamera");
 		camera.tag = "MainCamera";
