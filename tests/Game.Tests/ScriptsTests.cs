@@ -12,6 +12,7 @@ public class ScriptsTests
 	public ScriptsTests()
 	{
 		EngineHost.Reset();
+		Plugin_Miririo.PaidAnswer = null;
 	}
 
 	static GameObject Child(GameObject parent, string name)
@@ -43,6 +44,16 @@ public class ScriptsTests
 
 		NativeCallback(callbacks, "ShareJiangLi");
 		Assert.Equal(1, PlayerPrefs.GetInt("DinoTriceratops"));
+
+		// the about panel tells of the reward once, and is gone on the next visit
+		GameObject about = new GameObject("About");
+		GuiText note = Label(about, "Label");
+		new GameObject("Share").AddComponent<sharejiangli>().about = about;
+		EngineHost.Step(0.1f);
+		Assert.Equal(8089, note.TextID);
+		new GameObject("Share").AddComponent<sharejiangli>().about = about;
+		EngineHost.Step(0.1f);
+		Assert.False(about.activeSelf);
 	}
 
 	[Fact]
@@ -56,21 +67,6 @@ public class ScriptsTests
 		PlayerPrefs.SetInt("Chopper2", 1);
 		EngineHost.Step(0.1f);
 		Assert.Equal(1, PlayerPrefs.GetInt("bargain_BornToRide"));
-	}
-
-	[Fact]
-	public void BuyThroughTheBillingStandInIsRefusedAndUnlocksNothing()
-	{
-		GameObject onebuy = new GameObject("ONEBUY");
-		GameObject button = Child(onebuy, "Buy");
-		button.AddComponent<ONEBUY>().onebuy = onebuy;
-		EngineHost.Step(0.1f);
-
-		button.SendMessage("OnMouseDown");
-		EngineHost.Run(10);
-
-		Assert.Equal(0, PlayerPrefs.GetInt("moto_race"));
-		Assert.True(onebuy.activeSelf);
 	}
 
 	static DebugCanvas LoginScreen(bool tencentButton)
@@ -145,5 +141,210 @@ public class ScriptsTests
 		close.SendMessage("OnMouseDown");
 		Assert.False(push.activeSelf);
 		Assert.False(signIn.activeSelf);
+	}
+
+	static GuiText Label(GameObject parent, string name)
+	{
+		return Child(parent, name).AddComponent<GuiText>();
+	}
+
+	/// <summary>
+	/// Seconds within the month, the clock that viptime keeps its start in.
+	/// </summary>
+	static int MonthSeconds()
+	{
+		System.DateTime now = System.DateTime.Now;
+		return now.Day * 86400 + now.Hour * 3600 + now.Minute * 60 + now.Second;
+	}
+
+	static void VipCountdown(out GameObject root, out GuiText vipLabel)
+	{
+		root = new GameObject("Hub");
+		vipLabel = Label(Child(root, "VIPQD"), "Label1");
+		Label(Child(root, "QDTX"), "Label");
+		Label(Child(Child(root, "button_vip"), "Badge"), "Time").gameObject.AddComponent<viptime>();
+	}
+
+	[Fact]
+	public void VipWindowCountsDownAndClosesAfterSevenDays()
+	{
+		GameObject root;
+		GuiText vipLabel;
+		VipCountdown(out root, out vipLabel);
+		EngineHost.Run(3, 0.1f);
+		Assert.Equal("VIP特权倒计时:6天23时59分", vipLabel.Text);
+		EngineHost.Run(60, 1f);
+		Assert.Equal("VIP特权倒计时:6天23时58分", vipLabel.Text);
+		Assert.Equal(0, PlayerPrefs.GetInt("vipbegintime"));
+
+		// the next launch comes seven days after the first
+		Object.Destroy(root);
+		EngineHost.Step(0.1f);
+		PlayerPrefs.SetInt("vipbijiaotime1", MonthSeconds() - 604800);
+		VipCountdown(out root, out vipLabel);
+		EngineHost.Run(3, 0.1f);
+		Assert.Equal(1, PlayerPrefs.GetInt("vipbegintime"));
+		Assert.Equal(1, PlayerPrefs.GetInt("viptimeout"));
+
+		// the gift pack bought after the window no longer makes the player a VIP
+		DuiHuanMa callbacks = new GameObject("DuiHuanMa").AddComponent<DuiHuanMa>();
+		GameObject push = new GameObject("libao");
+		push.AddComponent<libao>().libaoo = push;
+		EngineHost.Step(0.1f);
+		NativeCallback(callbacks, "DuihuanMa", "gamegift");
+		Assert.Equal(1, PlayerPrefs.GetInt("Fokker"));
+		Assert.Equal(0, PlayerPrefs.GetInt("youarevip"));
+	}
+
+	static GameObject VipSignIn(out GameObject upsell)
+	{
+		GameObject panel = new GameObject("VIPQD");
+		for (int i = 1; i <= 8; i++)
+		{
+			GameObject icon = Child(panel, "Icon" + i);
+			Child(icon, "select" + i).SetActive(false);
+			Child(icon, "Icon" + i).SetActive(false);
+		}
+		GameObject button = Child(panel, "Button");
+		Label(button, "Price");
+		upsell = new GameObject("QDTX");
+		upsell.SetActive(false);
+		VIPQD signIn = button.AddComponent<VIPQD>();
+		signIn.QDTX = upsell;
+		signIn.VIPQD1 = panel;
+		new GameObject("Congrats").AddComponent<GuiText>().gameObject.AddComponent<fudongziti1>();
+		EngineHost.Step(0.1f);
+		return button;
+	}
+
+	[Fact]
+	public void VipSignInGrantsOneModelADayAndNotTwiceADay()
+	{
+		PlayerPrefs.SetInt("youarevip", 1);
+		GameObject upsell;
+		GameObject button = VipSignIn(out upsell);
+
+		button.SendMessage("OnMouseDown");
+		EngineHost.Step(0.1f);
+		Assert.Equal(1, PlayerPrefs.GetInt("DinoTriceratops"));
+		Assert.Equal(1, PlayerPrefs.GetInt("VIPQD"));
+
+		button.SendMessage("OnMouseDown");
+		EngineHost.Step(0.1f);
+		Assert.Equal(0, PlayerPrefs.GetInt("Drill"));
+		Assert.Equal(1, PlayerPrefs.GetInt("VIPQD"));
+
+		// the next day
+		PlayerPrefs.SetInt("VIPQDDAY", System.DateTime.Now.Day % 28 + 1);
+		button.SendMessage("OnMouseDown");
+		EngineHost.Step(0.1f);
+		Assert.Equal(1, PlayerPrefs.GetInt("Drill"));
+		Assert.Equal(2, PlayerPrefs.GetInt("VIPQD"));
+	}
+
+	[Fact]
+	public void VipSignInOffersTheVipPackInsteadToOthers()
+	{
+		GameObject upsell;
+		GameObject button = VipSignIn(out upsell);
+
+		button.SendMessage("OnMouseDown");
+		EngineHost.Step(0.1f);
+
+		Assert.True(upsell.activeSelf);
+		Assert.Equal(0, PlayerPrefs.GetInt("DinoTriceratops"));
+	}
+
+	[Fact]
+	public void VipSignInAfterTheEighthDayKeepsTheLastIcon()
+	{
+		PlayerPrefs.SetInt("youarevip", 1);
+		PlayerPrefs.SetInt("VIPQD", 8);
+		PlayerPrefs.SetInt("VIPQDDAY", System.DateTime.Now.Day % 28 + 1);
+		GameObject upsell;
+		GameObject button = VipSignIn(out upsell);
+
+		Assert.True(button.transform.Find("../Icon8/select8").gameObject.activeSelf);
+		Assert.Equal(0, EngineHost.ErrorCount);
+	}
+
+	[Fact]
+	public void TodaysBundleShowsAsBoughtOnceItsModelsAreOwned()
+	{
+		test.lunhuan = 1;
+		PlayerPrefs.SetInt("bargain_DaVinci01", 1);
+		PlayerPrefs.SetInt("bargain_Engines01", 1);
+		PlayerPrefs.SetInt("bargain_Kids01", 1);
+		PlayerPrefs.SetInt("bargain_Prehistoric01", 1);
+		GameObject bargains = new GameObject("Bargains");
+		Child(bargains, "Rotation").AddComponent<test>();
+		GameObject buy = Child(Child(bargains, "bargain_BornToRide"), "buylibao");
+		GuiText price = Label(buy, "Price");
+		buy.AddComponent<taozhuangzhekou>();
+		new GameObject("monzo").AddComponent<monzo>();
+
+		Assert.Equal("bargain_BornToRide", test.taozhuangzhekou());
+		EngineHost.Run(2, 0.1f);
+		Assert.NotEqual(8095, price.TextID);
+
+		PlayerPrefs.SetInt("Chopper", 1);
+		PlayerPrefs.SetInt("Chopper2", 1);
+		EngineHost.Run(2, 0.1f);
+		Assert.Equal(8095, price.TextID);
+		Assert.Null(buy.GetComponent<taozhuangzhekou>());
+	}
+
+	[Fact]
+	public void BundleBoughtTodayShowsAsBoughtOnItsOwnPriceLabel()
+	{
+		GameObject buy = new GameObject("buylibao");
+		GuiText price = Label(buy, "Price");
+		buy.AddComponent<taozhuangzhekou>();
+		PlayerPrefs.SetInt("zhekoubuyed", 1);
+		EngineHost.Run(2, 0.1f);
+
+		Assert.Equal(8095, price.TextID);
+		Assert.Null(buy.GetComponent<taozhuangzhekou>());
+		Assert.Equal(0, EngineHost.ErrorCount);
+	}
+
+	static GameObject TodaysBundleBuyButton(string bundle)
+	{
+		PlayerPrefs.SetString("lunhuanModel", bundle);
+		GameObject buy = new GameObject("buylibao");
+		Label(buy, "Price");
+		buy.AddComponent<taozhuangzhekou>();
+		EngineHost.Step(0.1f);
+		return buy;
+	}
+
+	[Fact]
+	public void BuyThroughTheBillingStandInIsRefusedAndUnlocksNothing()
+	{
+		new GameObject("DuiHuanMa").AddComponent<DuiHuanMa>();
+		GameObject buy = TodaysBundleBuyButton("bargain_Guns01");
+
+		buy.SendMessage("OnMouseDown");
+		EngineHost.Run(10, 0.1f);
+
+		Assert.Equal(0, PlayerPrefs.GetInt("bargain_Guns01"));
+		Assert.Equal(0, PlayerPrefs.GetInt("M4A1"));
+		Assert.NotNull(buy.GetComponent<taozhuangzhekou>());
+	}
+
+	[Fact]
+	public void BundlePaidForGrantsItsModels()
+	{
+		DuiHuanMa callbacks = new GameObject("DuiHuanMa").AddComponent<DuiHuanMa>();
+		GameObject buy = TodaysBundleBuyButton("bargain_Guns01");
+		// the test plays a store that takes the money and answers with the paid message
+		Plugin_Miririo.PaidAnswer = id => NativeCallback(callbacks, "DuihuanMa", id);
+
+		buy.SendMessage("OnMouseDown");
+
+		Assert.Equal(1, PlayerPrefs.GetInt("bargain_Guns01"));
+		Assert.Equal(1, PlayerPrefs.GetInt("Colt1911"));
+		Assert.Equal(1, PlayerPrefs.GetInt("M4A1"));
+		Assert.Equal(1, PlayerPrefs.GetInt("SW_53"));
 	}
 }
