@@ -347,4 +347,35 @@ public class ScriptsTests
 		Assert.Equal(1, PlayerPrefs.GetInt("M4A1"));
 		Assert.Equal(1, PlayerPrefs.GetInt("SW_53"));
 	}
+
+	[Fact]
+	public void WonDailyChallengeGrantsTheNextPhotoRewardOnce()
+	{
+		WanChengRenWu.time = 1;
+		PlayerPrefs.SetInt("tiaozhanjl", 8);
+		GameObject root = new GameObject("Gui");
+		GameObject result = Child(Child(root, "Screen_GameMode"), "tiaozhan");
+		result.SetActive(false);
+		Label(result, "Label");
+		GuiText reward = Label(result, "Label1");
+		GameObject challenge = Child(Child(root, "Screen_Hub"), "Challenge");
+		Label(Child(challenge, "jishi"), "Label");
+		GameObject retry = Child(challenge, "tiaozhan");
+		Label(retry, "Label");
+		Label(retry, "Label1");
+		WanChengRenWu script = challenge.AddComponent<WanChengRenWu>();
+		script.text1 = new GameObject("Progress").AddComponent<GuiText>();
+		EngineHost.Run(3, 0.1f);
+		Assert.False(result.activeSelf);
+
+		script.text1.Text = "100";
+		EngineHost.Run(3, 0.1f);
+
+		Assert.True(result.activeSelf);
+		Assert.Equal("奖励:黑细线边框", reward.Text);
+		Assert.Equal(1, PlayerPrefs.GetInt("choosejiangli14"));
+		Assert.Equal(9, PlayerPrefs.GetInt("tiaozhanjl"));
+		Assert.Equal(4, PlayerPrefs.GetInt("meirirenwu"));
+		Assert.Equal(0, WanChengRenWu.time);
+	}
 }
