@@ -219,6 +219,9 @@ public class InputTests
 	{
 		EngineHost.JoystickNames("Gamepad");
 		Recorder gui = new Recorder("gui", 0, E_InputOpacity.SemiTransparent);
+		// Past the gamepad lookup's one-second cache, which may still hold an earlier test's answer.
+		EngineHost.Step(1.5f);
+		EngineHost.Step(1.5f);
 
 		EngineHost.KeyDown(KeyCode.JoystickButton0);
 		EngineHost.Step(1f / 60f);
