@@ -7,7 +7,7 @@ using Xunit;
 /// input: dispatch order and opacity, flushing and disabling input, the photo studio's start/end signals, the
 /// gamepad and the mouse.
 /// </summary>
-public class InputTests
+public partial class InputTests
 {
 	/// <summary>
 	/// A controller that records what reaches it and handles what its rule says.
