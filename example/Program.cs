@@ -4,6 +4,8 @@
 // that the code looks for.
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Runtime.CompilerServices;
 using UnityEngine;
 
 static class Program
@@ -15,11 +17,21 @@ static class Program
 		EngineHost.RegisterScene("hub", BuildHub);
 		EngineHost.RegisterScene("dlc", BuildWorkshop);
 
+		// the game's server (product index, packages, box art, settings) is the folder server/ of the repository
+		GlobalSettings server = GlobalSettings.Load(DLC.SERVER_SETTINGS);
+		server.SetString(DLC.SERVER_URL_KEY, "file://" + Path.GetFullPath(Path.Combine(ExampleFolder(), "..", "server")));
+		server.Save();
+
 		Application.LoadLevel("hub");
 		EngineHost.Run(frames);
 
 		Console.WriteLine("ran " + Time.frameCount + " frames in scene '" + Application.loadedLevelName + "', " + EngineHost.ErrorCount + " errors");
 		return 0;
+	}
+
+	static string ExampleFolder([CallerFilePath] string sourceFile = "")
+	{
+		return Path.GetDirectoryName(sourceFile);
 	}
 
 	static GameObject Make(string name, Transform parent)
