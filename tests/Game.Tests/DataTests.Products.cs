@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Runtime.CompilerServices;
 using UnityEngine;
 using Xunit;
 
@@ -17,22 +16,6 @@ public partial class DataTests
 		GameSave.IAPTransactions = new IAP.Transaction[0];
 		GameSave.DLCVersion = 0;
 		GameSave.TutorialProgress = Tutorial.E_Progress.End.ToString();
-	}
-
-	/// <summary>
-	/// Points the game at the stand-in server, the folder server/ of the repository.
-	/// </summary>
-	private static void UseServer([CallerFilePath] string sourceFile = "")
-	{
-		string repository = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(sourceFile), "..", ".."));
-		SetServerUrl("file://" + Path.Combine(repository, "server"));
-	}
-
-	private static void SetServerUrl(string url)
-	{
-		GlobalSettings settings = GlobalSettings.Load(DLC.SERVER_SETTINGS);
-		settings.SetString(DLC.SERVER_URL_KEY, url);
-		settings.Save();
 	}
 
 	private static ProductIndexLoader LoadIndex()
@@ -265,28 +248,6 @@ public partial class DataTests
 		Texture2D boxArt = Find(loader, "Hammer").BoxArt;
 		Assert.NotNull(boxArt);
 		Assert.Equal(8, boxArt.width);
-	}
-
-	[Fact]
-	public void GameSettingsFromTheServerRaiseChanged()
-	{
-		UseServer();
-		int changes = 0;
-		Action onChanged = () => changes++;
-		GameSettings.Changed += onChanged;
-		try
-		{
-			GameSettings.Load();
-			EngineHost.Run(1);
-		}
-		finally
-		{
-			GameSettings.Changed -= onChanged;
-		}
-
-		Assert.Equal(1, changes);
-		Assert.True(GameSettings.IsSynchronized);
-		Assert.Equal(180.0f, GameSettings.Generic.NextInterstitialAdDelaySeconds);
 	}
 
 	[Fact]

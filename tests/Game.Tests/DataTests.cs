@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Runtime.CompilerServices;
 using UnityEngine;
 using Xunit;
 
@@ -26,6 +27,22 @@ public partial class DataTests : IDisposable
 	{
 		EngineHost.Reset();
 		Directory.Delete(m_Root, true);
+	}
+
+	/// <summary>
+	/// Points the game at the stand-in server, the folder server/ of the repository.
+	/// </summary>
+	private static void UseServer([CallerFilePath] string sourceFile = "")
+	{
+		string repository = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(sourceFile), "..", ".."));
+		SetServerUrl("file://" + Path.Combine(repository, "server"));
+	}
+
+	private static void SetServerUrl(string url)
+	{
+		GlobalSettings settings = GlobalSettings.Load(DLC.SERVER_SETTINGS);
+		settings.SetString(DLC.SERVER_URL_KEY, url);
+		settings.Save();
 	}
 
 	[Fact]
@@ -62,5 +79,27 @@ public partial class DataTests : IDisposable
 		Assert.Equal("CurrentModel", CryptoUtils.FromBase64(encrypted, "device-a"));
 		Assert.NotEqual("CurrentModel", CryptoUtils.FromBase64(encrypted, "device-b"));
 		Assert.Equal(string.Empty, CryptoUtils.FromBase64(string.Empty, "device-a"));
+	}
+
+	[Fact]
+	public void GameSettingsFromTheServerRaiseChanged()
+	{
+		UseServer();
+		int changes = 0;
+		Action onChanged = () => changes++;
+		GameSettings.Changed += onChanged;
+		try
+		{
+			GameSettings.Load();
+			EngineHost.Run(1);
+		}
+		finally
+		{
+			GameSettings.Changed -= onChanged;
+		}
+
+		Assert.Equal(1, changes);
+		Assert.True(GameSettings.IsSynchronized);
+		Assert.Equal(180.0f, GameSettings.Generic.NextInterstitialAdDelaySeconds);
 	}
 }
