@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
-public class GuiMenuWorkbench : GuiMenuCommon
+public class GuiMenuWorkbench : GuiMenuSimple
 {	
 	
 	public static readonly string viewName_ScreenCelebrationModel = "Screen_CelebrationFinishedModel";
@@ -186,6 +186,10 @@ public class GuiMenuWorkbench : GuiMenuCommon
 		// repaint and the hint.
 		if (Game.LoadingScreenActive || Game.LoadInProgress)
 			return;
+
+		// The workbench is on top again, so no celebration is open over it.
+		if (model)
+			model.celebrationOpen = false;
 
 		base.OnActivated();
 
@@ -420,6 +424,9 @@ public class GuiMenuWorkbench : GuiMenuCommon
 		}
 		
 		Frontend.PushView(viewName);
+		// The celebration is open now, no longer pending; the model's animations wait until it closes.
+		model.celebrationShouldBeOpened = false;
+		model.celebrationOpen = true;
 		
 		// show blue death easter egg in 1/200 cases, but only for standard celebration screen
 		if ((viewName_ScreenCelebrationModel == viewName) && (Random.value < 1.0f/200.0f))
@@ -730,7 +737,7 @@ public class GuiMenuWorkbench : GuiMenuCommon
 		if (book_gui_shown && manual_shown == true)
 			Game.Instance.AssemblyManual.Show(false, false);
 		else if (!book_gui_shown && manual_shown == false && Game.Instance.AssemblyManual)
-			Game.Instance.AssemblyManual.Show();
+			Game.Instance.AssemblyManual.Show(true, true);
 		
 		// Box view is offered only between bags: the current bag is assembled, other bags remain,
 		// and no celebration is pending.
