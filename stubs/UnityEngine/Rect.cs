@@ -41,8 +41,6 @@ namespace UnityEngine
 		public float xMax { get { return m_XMin + m_Width; } set { m_Width = value - m_XMin; } }
 		public float yMax { get { return m_YMin + m_Height; } }
 
-		public Vector2 size { get { return new Vector2(m_Width, m_Height); } }
-
 		/// <summary>Setting the centre moves the rectangle and keeps its size.</summary>
 		public Vector2 center
 		{
