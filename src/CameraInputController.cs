@@ -133,7 +133,11 @@ public class CameraInputController : InputController
     }
     protected override void OnDeactivate()
     {
-        Options.Instance.OptionsChanged -= OnOptionsChanged;
+        // When the scene unloads, its Options may go first; their event goes with them.
+        if (Options.Instance != null)
+        {
+            Options.Instance.OptionsChanged -= OnOptionsChanged;
+        }
     }
 
     protected override bool OnProcess(ref IInputEvent evt)

@@ -383,6 +383,15 @@ public abstract class GuiFrontend : MonoBehaviour
 
 		m_Initialized = false;
 
+		// The views still stacked close with the scene, so what they hooked on open is unhooked.
+		foreach (GuiView view in Snapshot(0))
+		{
+			view.Deactivate_Internal();
+			view.Close_Internal();
+		}
+
+		m_Stack.Clear();
+
 		InputManager.Unregister(m_Input);
 
 		OnDeinitialize();

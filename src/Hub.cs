@@ -217,8 +217,10 @@ class
 			yield return endOfFrame;
 			m_LoadingScreen = null;
 
-			GuiFrontendTelrotro.HideScreen< GuiViewLoadingScreen >();
+			// Cleared first: the hub menu below activates as the loading screen hides, and skips
+			// its activation while loading.
 			LoadInProgress = false;
+			GuiFrontendTelrotro.HideScreen< GuiViewLoadingScreen >();
 
 			yield return endOfFrame;
 		}

@@ -1,0 +1,395 @@
+// The start's scenes: the builders that the engine's scene loads run ("hub", "dlc"), the tutorial model that the
+// engine's Resources hold, and taps by name. Scenes, prefabs and art are engine assets: a builder makes plain objects
+// of the names that the code looks for, with the component it asks for; missing art is blank.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using ModelElements;
+using UnityEngine;
+
+public static class Scenes
+{
+	const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+
+	// The controls of a scene get cells of a grid, so that each one can be tapped at its centre.
+	static int s_Cell;
+
+	/// <summary>
+	/// Registers the scene builders and the tutorial's model, and points the game at the stand-in server folder.
+	/// </summary>
+	public static void Register(string serverFolder)
+	{
+		EngineHost.RegisterScene("hub", BuildHub);
+		EngineHost.RegisterScene("dlc", BuildWorkshop);
+
+		// An asset, not a scene object: scene loads leave it.
+		GameObject tutorialModel = TutorialModel(null);
+		tutorialModel.hideFlags = HideFlags.HideAndDontSave;
+		EngineHost.RegisterResource(Tutorial.Instance.startModel, tutorialModel);
+
+		GlobalSettings server = GlobalSettings.Load(DLC.SERVER_SETTINGS);
+		server.SetString(DLC.SERVER_URL_KEY, "file://" + Path.GetFullPath(serverFolder));
+		server.Save();
+	}
+
+	/// <summary>
+	/// The name of the view on top of the shown frontend.
+	/// </summary>
+	public static string TopView()
+	{
+		GuiView top = GuiFrontendTelrotro.TopScreen();
+		return top != null ? top.name : "-";
+	}
+
+	/// <summary>
+	/// Taps the object at the path ("Screen_Hub/button_vip") as a finger does: the centre of its GUI rect, or of its
+	/// collider seen through the main camera. False when there is no such object.
+	/// </summary>
+	public static bool Tap(string path)
+	{
+		GameObject go = GameObject.Find(path);
+		if (go == null)
+		{
+			return false;
+		}
+		Vector2 point;
+		GuiTransform rect = go.GetComponent<GuiTransform>();
+		if (rect != null)
+		{
+			point = new Vector2(rect.Position.center.x, Screen.height - rect.Position.center.y);
+		}
+		else if (go.GetComponent<Collider>() != null && Camera.main != null)
+		{
+			point = Camera.main.WorldToScreenPoint(go.transform.position);
+		}
+		else
+		{
+			return false;
+		}
+		// A touch is also a mouse click on a device.
+		EngineHost.Touches(new Touch { fingerId = 0, phase = TouchPhase.Began, position = point, tapCount = 1 });
+		EngineHost.MouseDown(point);
+		EngineHost.Step(1f / 60f);
+		EngineHost.Touches(new Touch { fingerId = 0, phase = TouchPhase.Ended, position = point, tapCount = 1 });
+		EngineHost.MouseUp(point);
+		EngineHost.Step(1f / 60f);
+		EngineHost.Touches();
+		return true;
+	}
+
+	// ---- helpers ----
+
+	static GameObject Make(string name, GameObject parent)
+	{
+		GameObject go = new GameObject(name);
+		if (parent != null)
+		{
+			go.transform.SetParent(parent.transform, false);
+		}
+		return go;
+	}
+
+	static void Set(object target, string field, object value)
+	{
+		for (Type type = target.GetType(); type != null; type = type.BaseType)
+		{
+			FieldInfo info = type.GetField(field, Fields | BindingFlags.DeclaredOnly);
+			if (info != null)
+			{
+				info.SetValue(target, value);
+				return;
+			}
+		}
+		throw new MissingFieldException(target.GetType().Name, field);
+	}
+
+	static Type GameType(string name)
+	{
+		return typeof(Hub).Assembly.GetType(name) ?? typeof(GameObject).Assembly.GetType("UnityEngine." + name) ?? throw new TypeLoadException(name);
+	}
+
+	/// <summary>
+	/// A view of the frontend, full screen, with the children its code finds by path: "a/b/name" is a GuiButton when
+	/// its name says button, "a/b/name:Type+Type" carries those components; the objects on the way are GuiGroups.
+	/// </summary>
+	static T View<T>(GameObject frontend, string name, params string[] children) where T : GuiView
+	{
+		GameObject view = Make(name, frontend);
+		view.AddComponent<GuiTransform>().LocalPosition = new Rect(0f, 0f, Screen.width, Screen.height);
+		foreach (string child in children)
+		{
+			string[] spec = child.Split(':');
+			string[] names = spec[0].Split('/');
+			GameObject parent = view;
+			for (int i = 0; i < names.Length; i++)
+			{
+				Transform found = parent.transform.Find(names[i]);
+				if (found != null)
+				{
+					parent = found.gameObject;
+					continue;
+				}
+				parent = Make(names[i], parent);
+				parent.AddComponent<GuiTransform>();
+				if (i < names.Length - 1)
+				{
+					parent.AddComponent<GuiGroup>();
+					continue;
+				}
+				string types = spec.Length > 1 ? spec[1] : (names[i].IndexOf("button", StringComparison.OrdinalIgnoreCase) >= 0 ? "GuiButton" : "GuiGroup");
+				foreach (string type in types.Split('+'))
+				{
+					Component c = parent.AddComponent(GameType(type));
+					if (c is GuiControl)
+					{
+						parent.GetComponent<GuiTransform>().LocalPosition = new Rect(64f * (s_Cell % 20), 32f * (s_Cell / 20 % 22), 60f, 28f);
+						s_Cell++;
+					}
+				}
+			}
+		}
+		return view.AddComponent<T>();
+	}
+
+	/// <summary>
+	/// A popup with its caption, text and buttons.
+	/// </summary>
+	static T Popup<T>(GameObject frontend, string name) where T : GuiView
+	{
+		return View<T>(frontend, name, "Caption:GuiText", "Text:GuiText", GuiViewPopupYesNo.YES_BUTTON, GuiViewPopupYesNo.NO_BUTTON, GuiViewPopupYesNo.CLOSE_BUTTON, GuiViewPopupOk.OK_BUTTON);
+	}
+
+	static void Defaults(GuiFrontendTelrotro frontend, params GuiView[] views)
+	{
+		Set(frontend, "m_DefaultViews", views);
+	}
+
+	static Jukebox Music(GameObject go)
+	{
+		go.AddComponent<SoundSource>();
+		Jukebox jukebox = go.AddComponent<Jukebox>();
+		jukebox.Playlists = new List<Jukebox.PlaylistDef> { new Jukebox.PlaylistDef { Playlist = new List<AudioClip>() } };
+		return jukebox;
+	}
+
+	// ---- hub ----
+
+	static void BuildHub()
+	{
+		s_Cell = 0;
+		GameObject hub = Make("Hub", null);
+		hub.AddComponent<Options>();
+		Music(hub);
+		Hub component = hub.AddComponent<Hub>();
+		// The box of the current model, which a tap opens in the workshop, and what the camera orbits.
+		GameObject target = Make("CameraTarget", hub);
+		target.transform.position = new Vector3(0f, 0.5f, 0f);
+		GameObject boxDummy = Make("BoxDummy", hub);
+		GameObject box = Make("Box", boxDummy);
+		box.transform.position = target.transform.position;
+		Drawn<BoxCollider>(box).size = new Vector3(0.4f, 0.4f, 0.4f);
+		Set(component, "m_CameraTarget", target.transform);
+		Set(component, "m_BoxDummy", boxDummy.transform);
+		Set(component, "m_BoxMesh", box.GetComponent<MeshRenderer>());
+		Set(component, "m_ModelDummy", Make("ModelDummy", hub).transform);
+		Set(component, "m_LoadingBoxMaterial", Blank());
+
+		GameObject camera = Make("HubCamera", null);
+		camera.tag = "MainCamera";
+		camera.transform.position = new Vector3(0f, 1.5f, -4f);
+		camera.transform.LookAt(target.transform.position);
+		camera.AddComponent<Camera>();
+		camera.AddComponent<CameraAutoRotate>();
+		camera.AddComponent<HubCamera>();
+
+		Make("Player", null).AddComponent<Player>();
+
+		GameObject gui = Make("Gui", null);
+		View<GuiViewLoadingScreen>(gui, "Screen_Loading", "progressBar:GuiProgressBar", "Hub", "Tutorial", "Workshop", "Cardboard");
+		GuiMenuHub menu = View<GuiMenuHub>(gui, "Screen_Hub", "BottomGroup/button_Store", "BottomGroup/button_Store/News/Label:GuiText", "BottomGroup/button_Store/Hint:GuiImage+GuiTransformInterpolator",
+			"BottomGroup/button_Collection", "BottomGroup/button_Collection/News/Label:GuiText", "BottomGroup/button_Social", "BottomGroup/button_Social/News/Label:GuiText",
+			"BottomGroup/button_Photos", "BottomGroup/button_Workbench", "BottomGroup/button_Achievements", "button_Login", "button_ContestPage", "button_BestOfPage", "button_BestOfPage/About",
+			"button_FBPage", "button_Support", "button_VR", "button_Libao", "button_vip", "button_taozhuangzhekou", "button_qiandao", "button_bigLibao", "ExpertStarsButton:GuiButton+GuiFakeExpertStars");
+		Promos(menu, box);
+		GuiFrontendHub frontend = gui.AddComponent<GuiFrontendHub>();
+		Defaults(frontend, menu);
+	}
+
+	/// <summary>
+	/// The hub's promo panels (VIP, sign-in, gift packs, bundles), hidden until the hub menu's buttons open one, and the
+	/// gate that lets the hub's box take clicks only while all of them are hidden.
+	/// </summary>
+	static void Promos(GuiMenuHub menu, GameObject box)
+	{
+		youarevip gate = Make("Promo", null).AddComponent<youarevip>();
+		gate.hhub = box;
+		Dictionary<string, GameObject> panels = new Dictionary<string, GameObject>();
+		foreach (string name in new[] { "tuisong5", "tuisong6", "VIPQD", "DaVinci", "Engines", "Kids", "Prehistoric", "BornToRide", "Guns", "Space", "Sea", "QDTX", "OneBuy", "Qiandao", "TimeLibao", "huawei" })
+		{
+			GameObject panel = Make(name, gate.gameObject);
+			panel.SetActive(false);
+			Make("Icon", panel).AddComponent<GuiImage>();
+			panels[name] = panel;
+			FieldInfo field = typeof(GuiMenuHub).GetField(name);
+			if (field != null)
+			{
+				field.SetValue(menu, panel);
+			}
+		}
+		gate.bargain_DaVinci01 = panels["DaVinci"];
+		gate.bargain_Engines01 = panels["Engines"];
+		gate.bargain_Kids01 = panels["Kids"];
+		gate.bargain_Prehistoric01 = panels["Prehistoric"];
+		gate.bargain_BornToRide = panels["BornToRide"];
+		gate.bargain_Guns01 = panels["Guns"];
+		gate.bargain_DaVinci02 = panels["Space"];
+		gate.bargain_DaVinci03 = panels["Sea"];
+		gate.Qiandao = panels["Qiandao"];
+		gate.VIPQD = panels["VIPQD"];
+		gate.QDTX = panels["QDTX"];
+		gate.ONEBUY = panels["OneBuy"];
+		gate.libao = panels["tuisong6"];
+		gate.huawei = panels["huawei"];
+	}
+
+	// ---- workshop ----
+
+	static void BuildWorkshop()
+	{
+		s_Cell = 0;
+		GameObject game = Make("Game", null);
+		game.AddComponent<Options>();
+		Music(game);
+		game.AddComponent<Game>();
+		game.AddComponent<GameGui>();
+		game.AddComponent<ChooseModel>();
+		Make("ModelPartSelector", game).AddComponent<ModelPartSelector>();
+		Make("PaintShop_PaintInstances", game).AddComponent<PaintShop>();
+
+		GameObject camera = Make("GameCamera", null);
+		camera.tag = "MainCamera";
+		camera.transform.position = new Vector3(0f, 0.5f, -6f);
+		camera.AddComponent<Camera>();
+		Make("BoxCamera", camera).AddComponent<Camera>().enabled = false;
+		camera.AddComponent<CameraAutoRotate>();
+		camera.AddComponent<CameraBackground>();
+		camera.AddComponent<GameCamera>();
+
+		// The VR rig on the main camera, and the GUI's camera, which the cardboard manager looks up.
+		camera.AddComponent<CardboardHead>();
+		camera.AddComponent<StereoController>();
+		foreach (CardboardEye.Eye eye in new[] { CardboardEye.Eye.Left, CardboardEye.Eye.Right })
+		{
+			GameObject eyeObject = Make(eye + "Eye", camera);
+			eyeObject.AddComponent<Camera>().enabled = false;
+			eyeObject.AddComponent<CardboardEye>().eye = eye;
+		}
+		Make("GuiCamera", null).AddComponent<Camera>();
+		Make("CardboardManager", game).AddComponent<CardboardManager>();
+
+		Make("Player", null).AddComponent<Player>();
+
+		Manual(game);
+		TutorialModel(game);
+
+		GameObject gui = Make("Gui", null);
+		View<GuiViewLoadingScreen>(gui, "Screen_Loading", "progressBar:GuiProgressBar", "Hub", "Tutorial", "Workshop", "Cardboard");
+		View<GuiMenuTutorial>(gui, "Screen_Tutorial", "tutorial_Hint:GuiGroup+TutorialHint", "tutorial_Hint/Label:GuiText", "button_SkipTutorial", "Finger:GuiImage+GuiTransformInterpolator")
+			.gameObject.AddComponent<TutorialFingerManager>();
+		View<GuiMenuGameMode>(gui, "Screen_GameMode", "button_Workbench", "button_PaintShop", "button_StickerShop", "button_StickerShop/button_StickersNotAvailable", "button_PhotoStudio", "button_Hub", "button_Jobs", "TopBackground:GuiImage", "button_Disassemble", "button_VR");
+		View<GuiMenuWorkbench>(gui, "Screen_Workbench", "button_BoxView", "button_Assemble", "button_AssemblePage", "button_PutBack", "button_MyModels", "text_Hint:GuiGroup+GuiTransformInterpolator", "text_Hint/Label:GuiText", "progressBar:GuiProgressBar",
+			"scroller_Inventory:GuiScroller+GuiInventory", "scroller_Inventory/ItemRenderer:GuiInventoryRenderer", "scroller_Inventory/ItemRenderer/Item/Image:GuiImage", "scroller_Inventory/ItemRenderer/Item/Count/Value:GuiText", "scroller_Inventory/CloseButton", "AnimatedItemImage:GuiImage", "image_ManualCheck:GuiGroup+GuiManualCheckAnim", "TapPoints/button_TapPoint", "button_Celeb1", "button_Celeb2");
+		Popup<GuiViewPopupSkipTutorial>(gui, "Popup_SkipTutorial");
+		GuiFrontendMain frontend = gui.AddComponent<GuiFrontendMain>();
+		Defaults(frontend);
+	}
+
+	/// <summary>
+	/// The manual's book, as the workshop's prefab holds it.
+	/// </summary>
+	static void Manual(GameObject game)
+	{
+		GameObject manual = Make("Manual", game);
+		manual.AddComponent<Manual>();
+		GameObject book = Make("Book", Make("BookHolder", manual));
+		book.AddComponent<AudioSource>();
+		Drawn<Page>(Make("LeftPage", book));
+		Drawn<Page>(Make("RightPage", book));
+		Drawn<Page>(Make("NewPage", book));
+		Drawn<ActivePage>(Make("ActivePage", book));
+		Drawn<BookBackground>(Make("BookBackground", book));
+		Drawn<ResizeHelper>(Make("ResizeHelper", book));
+		Book component = book.AddComponent<Book>();
+		component.m_BasicMaterials = new[] { Blank(), Blank(), Blank(), Blank() };
+		component.m_PaperTextures = new Texture[] { new Texture2D(4, 4), new Texture2D(4, 4) };
+		component.m_PageTextures = new Texture[1];
+	}
+
+	// ---- the tutorial's model ----
+
+	static Mesh Cube()
+	{
+		Mesh mesh = new Mesh();
+		mesh.vertices = new[] { new Vector3(-0.2f, -0.2f, -0.2f), new Vector3(0.2f, 0.2f, 0.2f) };
+		mesh.RecalculateBounds();
+		return mesh;
+	}
+
+	static Material Blank()
+	{
+		return new Material(Shader.Find("Monzo/Lit"));
+	}
+
+	static T Drawn<T>(GameObject go) where T : Component
+	{
+		go.AddComponent<MeshFilter>().mesh = Cube();
+		go.AddComponent<MeshRenderer>().sharedMaterials = new[] { Blank() };
+		return go.AddComponent<T>();
+	}
+
+	static ManualPage Page(params Part[] parts)
+	{
+		ManualPage page = new ManualPage();
+		page.Page = new Texture2D(4, 4);
+		page.RequiredParts = new List<ManualRequiredPart>();
+		page.RequiredMultiParts = new List<ManualRequiredMultiPart>();
+		foreach (Part part in parts)
+		{
+			page.RequiredParts.Add(new ManualRequiredPart { RequiredPart = part });
+		}
+		return page;
+	}
+
+	/// <summary>
+	/// A placeholder of the tutorial's model, inactive, as its asset holds it: three parts and a manual of two pages.
+	/// </summary>
+	static GameObject TutorialModel(GameObject parent)
+	{
+		string name = Tutorial.Instance.startModel;
+		GameObject kit = Make(name, parent);
+		kit.SetActive(false);
+		Model model = kit.AddComponent<Model>();
+		model.AssetBundleInfo = new ModelInfo { PackageName = name };
+		GameObject root = Make("Root", kit);
+		model.RootObject = root;
+		root.AddComponent<Animator>();
+		GameObject cameraDefault = Make("CameraDefault", kit);
+		cameraDefault.transform.position = new Vector3(0f, 1f, -4f);
+		cameraDefault.transform.LookAt(Vector3.zero);
+		model.CameraDefault = cameraDefault.transform;
+		Part[] parts = new Part[3];
+		for (int i = 0; i < parts.Length; i++)
+		{
+			GameObject go = Make("Part" + (char)('A' + i), root);
+			go.transform.position = new Vector3(0.4f * (i % 2), 0.4f * (i / 2), 0f);
+			parts[i] = Drawn<Part>(go);
+		}
+		AssemblyManualContent content = kit.AddComponent<AssemblyManualContent>();
+		content.Chapters = new List<ManualChapter>
+		{
+			new ManualChapter { Pages = new List<ManualPage> { Page(parts[0], parts[1]), Page(parts[2]) }, Papers = new List<ManualPaper>() },
+		};
+		return kit;
+	}
+}

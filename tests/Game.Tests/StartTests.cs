@@ -1,0 +1,61 @@
+using System;
+using System.IO;
+using System.Runtime.CompilerServices;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The start as the example runs it: its scene builders, the hub loaded, the frame loop run; on a fresh save the hub
+/// sends the player to the tutorial's workshop, and a finished tutorial stays at the hub menu.
+/// </summary>
+public class StartTests
+{
+	public StartTests()
+	{
+		EngineHost.Reset();
+		Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "StartTests", Guid.NewGuid().ToString("N"));
+	}
+
+	static void Start([CallerFilePath] string sourceFile = "")
+	{
+		Scenes.Register(Path.Combine(Path.GetDirectoryName(sourceFile), "..", "..", "server"));
+		Application.LoadLevel("hub");
+		EngineHost.Run(100);
+	}
+
+	[Fact]
+	public void AFreshSaveStartsTheTutorialInTheWorkshopAndSkippingItLeadsToTheHubMenu()
+	{
+		Start();
+		Assert.Equal("dlc", Application.loadedLevelName);
+		Assert.Equal(Tutorial.Instance.startModel, Game.Instance.Model.ProductInfo.PackageName);
+		Assert.True(GuiFrontendTelrotro.IsStacked<GuiMenuTutorial>());
+		Assert.Equal("Screen_Workbench", Scenes.TopView());
+
+		Assert.True(Scenes.Tap("Screen_Tutorial/button_SkipTutorial"));
+		Assert.Equal("Popup_SkipTutorial", Scenes.TopView());
+		Assert.True(Scenes.Tap("Popup_SkipTutorial/AcceptButton"));
+		EngineHost.Run(100);
+
+		Assert.True(Tutorial.Instance.finished);
+		Assert.Equal("hub", Application.loadedLevelName);
+		Assert.Equal("Screen_Hub", Scenes.TopView());
+		Assert.Equal(0, EngineHost.ErrorCount);
+	}
+
+	[Fact]
+	public void AFinishedTutorialStartsAtTheHubMenuWhoseBoxOpensTheWorkshop()
+	{
+		GameSave.TutorialProgress = Tutorial.E_Progress.End.ToString();
+		Start();
+		Assert.Equal("hub", Application.loadedLevelName);
+		Assert.Equal("Screen_Hub", Scenes.TopView());
+		Assert.Equal(Hub.E_Mode.Hub, Hub.Instance.mode);
+
+		Assert.True(Scenes.Tap("Hub/BoxDummy/Box"));
+		EngineHost.Run(100);
+		Assert.Equal("dlc", Application.loadedLevelName);
+		Assert.Equal("Screen_Workbench", Scenes.TopView());
+		Assert.Equal(0, EngineHost.ErrorCount);
+	}
+}
