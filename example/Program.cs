@@ -1,6 +1,7 @@
 // The start: does the engine's part for the game. It registers the scene builders (Scenes.cs), loads "hub", runs the
-// frame loop for the given number of frames, then each scripted tap ("tap Screen_Hub/button_vip") and more frames, and
-// prints what the game logs. Usage: dotnet run --project example -- <frames> [tap <path> ...]
+// frame loop for the given number of frames, then each scripted tap ("tap Screen_Hub/button_vip") or press of the back
+// key ("back") and as many frames again, and prints what the game logs and which view is on top.
+// Usage: dotnet run --project example -- <frames> [tap <path> | back ...]
 using System;
 using System.IO;
 using System.Runtime.CompilerServices;
@@ -16,16 +17,26 @@ static class Program
 		EngineHost.Run(frames);
 		Console.WriteLine("after " + Time.frameCount + " frames: scene '" + Application.loadedLevelName + "', top view " + Scenes.TopView());
 
-		for (int i = 1; i + 1 < args.Length; i += 2)
+		for (int i = 1; i < args.Length; i++)
 		{
-			if (args[i] != "tap")
+			string done;
+			if (args[i] == "back")
+			{
+				Scenes.Back();
+				done = "back";
+			}
+			else if (args[i] == "tap" && i + 1 < args.Length)
+			{
+				i++;
+				done = (Scenes.Tap(args[i]) ? "tap " : "nothing to tap at ") + args[i];
+			}
+			else
 			{
 				Console.WriteLine("unknown command '" + args[i] + "'");
 				return 1;
 			}
-			bool tapped = Scenes.Tap(args[i + 1]);
 			EngineHost.Run(frames);
-			Console.WriteLine((tapped ? "tap " : "nothing to tap at ") + args[i + 1] + ": scene '" + Application.loadedLevelName + "', top view " + Scenes.TopView());
+			Console.WriteLine(done + ": scene '" + Application.loadedLevelName + "', top view " + Scenes.TopView());
 		}
 
 		Console.WriteLine(EngineHost.ErrorCount + " errors");

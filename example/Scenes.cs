@@ -78,6 +78,17 @@ public static class Scenes
 		return true;
 	}
 
+	/// <summary>
+	/// Presses and releases the back key.
+	/// </summary>
+	public static void Back()
+	{
+		EngineHost.KeyDown(KeyCode.Escape);
+		EngineHost.Step(1f / 60f);
+		EngineHost.KeyUp(KeyCode.Escape);
+		EngineHost.Step(1f / 60f);
+	}
+
 	// ---- helpers ----
 
 	static GameObject Make(string name, GameObject parent)
@@ -111,7 +122,8 @@ public static class Scenes
 
 	/// <summary>
 	/// A view of the frontend, full screen, with the children its code finds by path: "a/b/name" is a GuiButton when
-	/// its name says button, "a/b/name:Type+Type" carries those components; the objects on the way are GuiGroups.
+	/// its name says button, "a/b/name:Type+Type" carries those components, "a/b/name:" is a plain inactive object;
+	/// the objects on the way are GuiGroups. Images get a blank material.
 	/// </summary>
 	static T View<T>(GameObject frontend, string name, params string[] children) where T : GuiView
 	{
@@ -138,9 +150,14 @@ public static class Scenes
 					continue;
 				}
 				string types = spec.Length > 1 ? spec[1] : (names[i].IndexOf("button", StringComparison.OrdinalIgnoreCase) >= 0 ? "GuiButton" : "GuiGroup");
-				foreach (string type in types.Split('+'))
+				parent.SetActive(types.Length > 0);
+				foreach (string type in types.Split(new[] { '+' }, StringSplitOptions.RemoveEmptyEntries))
 				{
 					Component c = parent.AddComponent(GameType(type));
+					if (c is GuiImage)
+					{
+						((GuiImage)c).Material = new Material(Shader.Find("Gui/Image"));
+					}
 					if (c is GuiControl)
 					{
 						parent.GetComponent<GuiTransform>().LocalPosition = new Rect(64f * (s_Cell % 20), 32f * (s_Cell / 20 % 22), 60f, 28f);
@@ -265,7 +282,6 @@ public static class Scenes
 		game.AddComponent<GameGui>();
 		game.AddComponent<ChooseModel>();
 		Make("ModelPartSelector", game).AddComponent<ModelPartSelector>();
-		Make("PaintShop_PaintInstances", game).AddComponent<PaintShop>();
 
 		GameObject camera = Make("GameCamera", null);
 		camera.tag = "MainCamera";
@@ -288,10 +304,15 @@ public static class Scenes
 		Make("GuiCamera", null).AddComponent<Camera>();
 		Make("CardboardManager", game).AddComponent<CardboardManager>();
 
+		Make("StickerCamera", camera).AddComponent<Camera>().enabled = false;
+
 		Make("Player", null).AddComponent<Player>();
 
 		Manual(game);
 		TutorialModel(game);
+		PaintsAndStickers(game);
+		Make("PhotoStudio", game).AddComponent<PhotoStudio>();
+		PhotoEditor();
 
 		GameObject gui = Make("Gui", null);
 		View<GuiViewLoadingScreen>(gui, "Screen_Loading", "progressBar:GuiProgressBar", "Hub", "Tutorial", "Workshop", "Cardboard");
@@ -300,9 +321,133 @@ public static class Scenes
 		View<GuiMenuGameMode>(gui, "Screen_GameMode", "button_Workbench", "button_PaintShop", "button_StickerShop", "button_StickerShop/button_StickersNotAvailable", "button_PhotoStudio", "button_Hub", "button_Jobs", "TopBackground:GuiImage", "button_Disassemble", "button_VR");
 		View<GuiMenuWorkbench>(gui, "Screen_Workbench", "button_BoxView", "button_Assemble", "button_AssemblePage", "button_PutBack", "button_MyModels", "text_Hint:GuiGroup+GuiTransformInterpolator", "text_Hint/Label:GuiText", "progressBar:GuiProgressBar",
 			"scroller_Inventory:GuiScroller+GuiInventory", "scroller_Inventory/ItemRenderer:GuiInventoryRenderer", "scroller_Inventory/ItemRenderer/Item/Image:GuiImage", "scroller_Inventory/ItemRenderer/Item/Count/Value:GuiText", "scroller_Inventory/CloseButton", "AnimatedItemImage:GuiImage", "image_ManualCheck:GuiGroup+GuiManualCheckAnim", "TapPoints/button_TapPoint", "button_Celeb1", "button_Celeb2");
+		View<GuiMenuBox>(gui, "Screen_Box");
+		PaintShopScreen(gui);
+		StickerShopScreen(gui);
+		View<GuiMenuPhotoStudio>(gui, "Screen_PhotoStudio", "CloseLiveBackground:GuiButton", "toggle_Fov:GuiToggle+GuiTransformInterpolator", "toggle_CrossSection:GuiToggle+GuiTransformInterpolator", "button_AnimActions:GuiButton+GuiTransformInterpolator",
+			"button_PhotoAlbum:GuiButton+GuiTransformInterpolator", "button_PhotoAlbum/HintContest:GuiImage", "button_Shoot:GuiButton+GuiTransformInterpolator", "button_Shoot/Hint:GuiImage",
+			"slider_Fov:GuiSlider+GuiTransformInterpolator", "button_Camera:GuiButtonHidingLabel+GuiTransformInterpolator", "PhotoCounter:GuiText", "Flash:GuiImage", "capturedPhotoImage:GuiImage", "Caption:GuiText", "UpperBackground:GuiImage",
+			"scroller_Backgrounds:GuiScroller+GuiPhotoBackgroudsInventory", "scroller_Backgrounds/BackgroundItem:GuiListItemRenderer", "scroller_Backgrounds/BackgroundItem/Image:GuiImage", "scroller_Backgrounds/CloseButton");
+		PhotoEditorScreen(gui);
+		View<GuiMenuSimple>(gui, GuiMenuWorkbench.viewName_ScreenCelebrationModel, "CloseButton");
+		View<GuiMenuSimple>(gui, GuiMenuWorkbench.viewName_ScreenCelebrationModelExpert, "CloseButton");
+		View<GuiMenuSimple>(gui, "Screen_CelebrationFinishedBag", "CloseButton");
+		View<GuiViewJobs>(gui, "Screen_Jobs", "list_Jobs:GuiList", "list_Jobs/JobItem:GuiJobRenderer", "list_Jobs/JobItem/ButtonDelete", "Fader:GuiImage", "Hint", "DoneGroup", "DoneGroup/Button_Done", "ButtonManage", "CloseButton");
+		View<GuiViewPopupNewJob>(gui, "Popup_NewJob", "button_Duplicate", "button_PaintjobOnly", "button_New", "CloseButton");
 		Popup<GuiViewPopupSkipTutorial>(gui, "Popup_SkipTutorial");
+		Popups(gui);
+		Popup<GuiViewPopupYesNoPaint>(gui, "Popup_YesNoPaint");
+		Popup<GuiViewPopupYesNoPaint>(gui, "Popup_DisassemblyYesNo");
+		Popup<GuiViewPopupYesNoGoToTheShop>(gui, "Popup_YesNoGoToTheShop");
 		GuiFrontendMain frontend = gui.AddComponent<GuiFrontendMain>();
 		Defaults(frontend);
+	}
+
+	/// <summary>
+	/// The paint set that comes with the game (a white and a red paint) and a set of stickers.
+	/// </summary>
+	static void PaintsAndStickers(GameObject game)
+	{
+		GameObject basic = Make("Basic", Make("PaintShop_PaintInstances", game));
+		basic.transform.parent.gameObject.AddComponent<PaintShop>();
+		basic.AddComponent<Category>().NameId = 1900;
+		foreach (KeyValuePair<string, Color> it in new Dictionary<string, Color> { { "BaseWhite", Color.white }, { "Red", Color.red } })
+		{
+			Paint paint = Make(it.Key, basic).AddComponent<Paint>();
+			Set(paint, "m_Id", it.Key);
+			Set(paint, "m_Color", it.Value);
+			Set(paint, "m_Material", Blank());
+		}
+		GameObject shapes = Make("BasicShapes", Make("StickerSets", game));
+		shapes.AddComponent<Category>();
+		Texture2D sheet = new Texture2D(8, 8);
+		sheet.name = "Circle";
+		Set(Make("Circle", shapes).AddComponent<Sticker>(), "m_Texture", sheet);
+	}
+
+	/// <summary>
+	/// The photo editor and its off-screen render set-up, with one effect and one border.
+	/// </summary>
+	static void PhotoEditor()
+	{
+		GameObject editor = Make("PhotoEditor", null);
+		editor.AddComponent<PhotoEditor>();
+		PhotoEditorRenderManager render = editor.AddComponent<PhotoEditorRenderManager>();
+		render.m_PhotoCamera = Make("PhotoCamera", editor).AddComponent<Camera>();
+		render.m_PhotoCamera.enabled = false;
+		render.m_PhotoCamera.orthographic = true;
+		render.m_TelrotroLogo = Blank();
+		render.m_ModelNameLogo = Blank();
+		GameObject wall = Make("Wall", editor);
+		wall.AddComponent<MeshFilter>();
+		wall.AddComponent<MeshRenderer>().sharedMaterial = Blank();
+		wall.AddComponent<PhotoEffectWall>();
+		EngineHost.RegisterResource("Materials/PhotoEditor/PhotoEffects/PhotoEffectBW", Blank());
+		GameObject bw = Make("Effect_BW", editor);
+		Set(bw.AddComponent<PhotoEffectBase>(), "m_Id", 11);
+		bw.AddComponent<PhotoEffectProcedureBW>();
+		Set(Make("Border_None", editor).AddComponent<PhotoBorderBase>(), "m_Id", 20);
+	}
+
+	static void PaintShopScreen(GameObject gui)
+	{
+		GuiView shop = View<GuiMenuPaintShop>(gui, "Screen_PaintShop", "freesign:", "NoBuy:", "button_Assemble", "button_ResetZoom", "button_Clear:GuiButtonHidingLabel", "button_Undo:GuiButtonHidingLabel", "button_PaintAll",
+			"scroller_Paints:GuiScrollingList+GuiPaintsInventory", "scroller_Paints/PaintItem:GuiPaintsRenderer", "scroller_Paints/PaintItem/Item/Image:GuiImage", "scroller_Paints/PaintItem/Separator:GuiImage", "scroller_Paints/CloseButton",
+			"scroller_Categories:GuiScroller+GuiPaintCategories", "scroller_Categories/CategoryItem:GuiPaintCategoryRenderer", "scroller_Categories/CategoryItem/Item/ShopImage:GuiImage", "scroller_Categories/CategoryItem/Label:GuiText");
+		shop.GetComponentInChildren<GuiPaintCategories>(true).m_PaintsInventory = shop.GetComponentInChildren<GuiPaintsInventory>(true);
+	}
+
+	static void StickerShopScreen(GameObject gui)
+	{
+		GuiView shop = View<GuiMenuStickerShop>(gui, "Screen_StickerShop", "freesign:", "NoBuy:", "NoBuy1:", "button_Clear:GuiButtonHidingLabel", "button_Camera:GuiButtonHidingLabel",
+			"list_StickerCategories:GuiCoreList+GuiStickerCategories", "list_StickerCategories/CategoryItem:GuiStickerCategoryRenderer", "list_StickerCategories/CategoryItem/Item/ShopImage:GuiImage", "list_StickerCategories/CategoryItem/Label:GuiText",
+			"scroller_Stickers:GuiScroller+GuiStickersInventory", "scroller_Stickers/StickerItem:GuiStickerRenderer", "scroller_Stickers/StickerItem/Item/Image:GuiImage", "scroller_Stickers/CloseButton",
+			"scroller_PaintCategories:GuiScroller+GuiPaintCategories", "scroller_PaintCategories/CategoryItem:GuiPaintCategoryRenderer", "scroller_PaintCategories/CategoryItem/Item/ShopImage:GuiImage", "scroller_PaintCategories/CategoryItem/Label:GuiText",
+			"scroller_PaintsInventory:GuiScrollingList+GuiPaintsInventory", "scroller_PaintsInventory/PaintItem:GuiPaintsRenderer", "scroller_PaintsInventory/PaintItem/Item/Image:GuiImage",
+			"scroller_PaintsInventory/toggle_Show:GuiToggle", "scroller_PaintsInventory/toggle_Show/Hint:GuiButton", "scroller_PaintsInventory/toggle_Show/Image:GuiImage",
+			"Gizmo:GuiStickerGizmo", "Gizmo/button_Apply", "Gizmo/button_Delete", "Gizmo/button_Up", "Gizmo/button_Down", "Gizmo/button_RotateScale", "Gizmo/toggle_PassThrough:GuiToggle", "Gizmo/toggle_Twins:GuiToggle", "Gizmo/toggle_Mirror:GuiToggle", "Gizmo/image_Sticker:GuiImage");
+		// Saved inactive: the frontend shows it while it is stacked; until then its lists are not woken.
+		shop.gameObject.SetActive(false);
+		shop.GetComponentInChildren<GuiStickerCategories>(true).screen_Tutorial1 = gui.transform.Find("Screen_Tutorial").gameObject;
+		GuiPaintsInventory colors = shop.transform.Find("scroller_PaintsInventory").GetComponent<GuiPaintsInventory>();
+		colors.UseMask = ItemPaint.UseMask.Sticker;
+		colors.AllowUnselectItem = false;
+		shop.transform.Find("scroller_PaintCategories").GetComponent<GuiPaintCategories>().m_PaintsInventory = colors;
+		shop.transform.Find("scroller_PaintsInventory/toggle_Show").GetComponent<GuiToggle>().Value = true;
+	}
+
+	/// <summary>
+	/// The photo editor's screen: the album's thumbnails with their manage buttons, the edited photo with the effects
+	/// and frames lists, the full-screen image.
+	/// </summary>
+	static void PhotoEditorScreen(GameObject gui)
+	{
+		GuiView screen = View<GuiMenuPhotoEditor>(gui, "Screen_PhotoEditor", "HideGui/CloseButton", "Caption:GuiText", "CaptionDirector:GuiText", "ButtonFullscreen:GuiButton+GuiTransformInterpolator+GuiTransformInterpolator",
+			"ImageFullscreen:GuiImage", "ImageFullscreen43:GuiImage", "PhotoDirector/MainButtonsGroup:GuiGroup+GuiTransformInterpolator", "PhotoDirector/MainButtonsGroup/button_Manage",
+			"PhotoDirector/DoneGroup/Group:GuiGroup+GuiTransformInterpolator", "PhotoDirector/DoneGroup/Group/button_Done", "PhotoDirector/DoneGroup/Fade:GuiImage",
+			"PhotoDirector/scroller_Photos:GuiScroller+GuiPhotoEditorPhotosInventory", "PhotoDirector/scroller_Photos/PhotoItem:GuiListItemRenderer", "PhotoDirector/scroller_Photos/PhotoItem/Image:GuiImage", "PhotoDirector/scroller_Photos/PhotoItem/Delete:GuiImage",
+			"PhotoEditor/EditedPhotoGroup:GuiScroller", "PhotoEditor/EditedPhotoGroup/EditedItem:GuiListItemRenderer", "PhotoEditor/EditedPhotoGroup/EditedItem/Image:GuiImage",
+			"PhotoEditor/MainButtonsGroup/button_Effects", "PhotoEditor/MainButtonsGroup/button_Frames", "PhotoEditor/MainButtonsGroup/button_Share", "PhotoEditor/MainButtonsGroup/button_Share/HintContest:GuiImage",
+			"PhotoEditor/EditGroup/scroller_Effects:GuiScroller+GuiPhotoEffectsInventory", "PhotoEditor/EditGroup/scroller_Effects/Icon:GuiPhotoEffectsRenderer", "PhotoEditor/EditGroup/scroller_Effects/Icon/Image:GuiImage",
+			"PhotoEditor/EditGroup/scroller_Borders:GuiScroller+GuiPhotoBorderInventory", "PhotoEditor/EditGroup/scroller_Borders/Icon:GuiListItemRenderer", "PhotoEditor/EditGroup/scroller_Borders/Icon/Image:GuiImage",
+			"Tip:GuiGroup+tishi", "Tip/tishi:", "Tip/tishi/Label:GuiText");
+		GuiTransformInterpolator[] fullscreen = screen.transform.Find("ButtonFullscreen").GetComponents<GuiTransformInterpolator>();
+		Set(fullscreen[0], "m_Name", "ScaleIn");
+		Set(fullscreen[1], "m_Name", "MoveIn");
+		Set(screen.transform.Find("PhotoDirector/MainButtonsGroup").GetComponent<GuiTransformInterpolator>(), "m_Name", "DoPrdeleAZ5");
+		Set(screen.transform.Find("PhotoDirector/DoneGroup/Group").GetComponent<GuiTransformInterpolator>(), "m_Name", "DoPrdeleAZ5");
+	}
+
+	/// <summary>
+	/// The popups that both scenes push by type: yes/no, error, disk full, toast, the black backdrop.
+	/// </summary>
+	static void Popups(GameObject gui)
+	{
+		Popup<GuiViewPopupYesNo>(gui, "Popup_YesNo");
+		Popup<GuiViewPopupError>(gui, "Popup_Error");
+		Popup<GuiViewPopupOk>(gui, "Popup_DiskFullOk");
+		View<GuiViewPopupToast>(gui, "Popup_Toast", "Text:GuiText");
+		View<GuiViewBlack>(gui, "Screen_Black");
 	}
 
 	/// <summary>
@@ -373,7 +518,7 @@ public static class Scenes
 		model.AssetBundleInfo = new ModelInfo { PackageName = name };
 		GameObject root = Make("Root", kit);
 		model.RootObject = root;
-		root.AddComponent<Animator>();
+		root.AddComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController();
 		GameObject cameraDefault = Make("CameraDefault", kit);
 		cameraDefault.transform.position = new Vector3(0f, 1f, -4f);
 		cameraDefault.transform.LookAt(Vector3.zero);

@@ -290,10 +290,11 @@ class
 
 		// The new model wakes before ModelPreChange, because the manual takes the model's content
 		// there, and its components read Game.Instance.Model when they wake. Nothing else touches
-		// it before ModelPreChange.
-		m_Model = newModel;
+		// it before ModelPreChange. With no new model the old one stays until the manual has let
+		// go of it, since the manual still reads Game.Instance.Model as it empties.
 		if( newModel != null )
 		{
+			m_Model = newModel;
 			newModel.gameObject.SetActive( true );
 		}
 
@@ -313,6 +314,7 @@ class
 
 		if( newModel == null )
 		{
+			m_Model = null;
 			LoadInProgress = false;
 			return;
 		}
