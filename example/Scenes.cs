@@ -12,8 +12,10 @@ public static class Scenes
 {
 	const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 
-	// The controls of a scene get cells of a grid, so that each one can be tapped at its centre.
+	// The controls of a scene get cells of a grid in the upper part of the screen, so that each one can be tapped at its
+	// centre; lists get columns of the lower part, and their items their size.
 	static int s_Cell;
+	static int s_List;
 
 	/// <summary>
 	/// Registers the scene builders and the tutorial's model, and points the game at the stand-in server folder.
@@ -158,10 +160,17 @@ public static class Scenes
 					{
 						((GuiImage)c).Material = new Material(Shader.Find("Gui/Image"));
 					}
-					if (c is GuiControl)
+					if (c is GuiCoreList)
 					{
-						parent.GetComponent<GuiTransform>().LocalPosition = new Rect(64f * (s_Cell % 20), 32f * (s_Cell / 20 % 22), 60f, 28f);
-						s_Cell++;
+						parent.GetComponent<GuiTransform>().LocalPosition = new Rect(320f * (s_List++ % 4), 300f, 310f, 400f);
+					}
+					else if (c is GuiControl && InList(parent.transform.parent))
+					{
+						parent.GetComponent<GuiTransform>().LocalPosition = new Rect(0f, 0f, 100f, 100f);
+					}
+					else if (c is GuiControl)
+					{
+						parent.GetComponent<GuiTransform>().LocalPosition = new Rect(64f * (s_Cell % 20), 32f * (s_Cell++ / 20 % 9), 60f, 28f);
 					}
 				}
 			}
@@ -175,6 +184,11 @@ public static class Scenes
 	static T Popup<T>(GameObject frontend, string name) where T : GuiView
 	{
 		return View<T>(frontend, name, "Caption:GuiText", "Text:GuiText", GuiViewPopupYesNo.YES_BUTTON, GuiViewPopupYesNo.NO_BUTTON, GuiViewPopupYesNo.CLOSE_BUTTON, GuiViewPopupOk.OK_BUTTON);
+	}
+
+	static bool InList(Transform t)
+	{
+		return t != null && (t.GetComponent<GuiCoreList>() != null || InList(t.parent));
 	}
 
 	static void Defaults(GuiFrontendTelrotro frontend, params GuiView[] views)
@@ -195,6 +209,7 @@ public static class Scenes
 	static void BuildHub()
 	{
 		s_Cell = 0;
+		s_List = 0;
 		GameObject hub = Make("Hub", null);
 		hub.AddComponent<Options>();
 		Music(hub);
@@ -211,6 +226,8 @@ public static class Scenes
 		Set(component, "m_BoxMesh", box.GetComponent<MeshRenderer>());
 		Set(component, "m_ModelDummy", Make("ModelDummy", hub).transform);
 		Set(component, "m_LoadingBoxMaterial", Blank());
+
+		PhotoEditor();
 
 		GameObject camera = Make("HubCamera", null);
 		camera.tag = "MainCamera";
@@ -229,8 +246,124 @@ public static class Scenes
 			"BottomGroup/button_Photos", "BottomGroup/button_Workbench", "BottomGroup/button_Achievements", "button_Login", "button_ContestPage", "button_BestOfPage", "button_BestOfPage/About",
 			"button_FBPage", "button_Support", "button_VR", "button_Libao", "button_vip", "button_taozhuangzhekou", "button_qiandao", "button_bigLibao", "ExpertStarsButton:GuiButton+GuiFakeExpertStars");
 		Promos(menu, box);
+		// The bottom row, placed so that it lies side by side once the menu has shifted its buttons.
+		string[] bottom = { "button_Store", "button_Collection", "button_Photos", "button_Workbench", "button_Achievements", "button_Social" };
+		float[] x = { 600f, 850f, 1150f, 1180f, 860f, 950f };
+		for (int i = 0; i < bottom.Length; i++)
+		{
+			menu.transform.Find("BottomGroup/" + bottom[i]).GetComponent<GuiTransform>().LocalPosition = new Rect(x[i], 680f, 60f, 28f);
+		}
+		// The scene's wiring of the hub's bottom buttons: each opens its screen, the workbench the current model.
+		Opens(menu, "BottomGroup/button_Store", "Screen_ShopStart");
+		Opens(menu, "BottomGroup/button_Collection", GuiFrontendHub.viewName_ScreenCollection);
+		Opens(menu, "BottomGroup/button_Photos", GuiFrontendHub.viewName_PhotoGallery);
+		menu.transform.Find("BottomGroup/button_Workbench").GetComponent<GuiButton>().Released = button => Hub.Instance.TryToBuildModel(GameSave.CurrentModel);
+
+		View<GuiMenuProductShopStart>(gui, "Screen_ShopStart", "buttons/button_models", "buttons/button_bundles", "buttons/button_paints", "buttons/button_stickers", "CloseButton");
+		ProductMenu<GuiMenuProductShop, GuiProductItemRendererShop, GuiProductCategoryRendererShop>(gui, GuiFrontendHub.viewName_ScreenShop,
+			"BgBundles:GuiImage", "BgModels:GuiImage", "BgPaints:GuiImage", "BgStickers:GuiImage", "BgJinBi:GuiImage", "Offline:GuiImage", "Offline/RetryButton");
+		ProductMenu<GuiMenuProductCollection, GuiProductItemRendererCollection, GuiProductCategoryRendererCollection>(gui, GuiFrontendHub.viewName_ScreenCollection);
+		List<string> gallery = new List<string> { "CloseButton", "scroller_Gallery:GuiScroller+GuiPhotoGalleryInventory", "scroller_Gallery/Line:GuiPhotoGalleryRenderer", "scroller_Gallery/EmptyGallery" };
+		for (int i = 0; i < GuiPhotoGalleryInventory.GALLERY_ITEMS_PER_LINE; i++)
+		{
+			string cell = "scroller_Gallery/Line/PagePhotoGroup/PhotoGroup_" + i;
+			gallery.AddRange(new[] { cell, cell + "/Empty", cell + "/Occupied", cell + "/Thumbnail:GuiImage", cell + "/Number:GuiText", cell + "/Name:GuiText", cell + "/Button" });
+		}
+		View<GuiMenuPhotoGallery>(gui, GuiFrontendHub.viewName_PhotoGallery, gallery.ToArray());
+		PhotoEditorScreen(gui);
+		Popups(gui);
+		GuiView product = ProductPopup<GuiViewPopupProductStandard>(gui, "Popup_ProductStandard");
+		// The free models' download, which hides the product popup's close button while it runs.
+		Make("impormodel", null).AddComponent<impormodel>().closeButton = product.transform.Find("CloseButton").gameObject;
+		ProductPopup<GuiViewPopupProductBundle>(gui, "Popup_ProductBundle", "ModelInfo/ModelsValue:GuiText", "ModelInfo/SaveValue:GuiText", "ModelInfo/yushoumodel:GuiText").gameObject.AddComponent<GuiButton>();
+		View<GuiViewPopupSimilarProduct>(gui, "Popup_SimilarProduct", "SimilarPopup/TextLabel:GuiText", "SimilarPopup/Price:GuiText", "SimilarPopup/Name:GuiText", "SimilarPopup/AcceptButton", "SimilarPopup/AcceptButton/Label:GuiText", "CancelButton", "CloseButton");
+		Popup<GuiViewPopupOffer>(gui, "Popup_Offer");
+		View<GuiViewOffersButton>(gui, "OffersButton", "button_Offer");
+		Popup<GuiViewPopupOk>(gui, GuiFrontendHub.viewName_PopupGift);
+		Popup<GuiViewPopupContest>(gui, "Popup_ContestStart");
+		Popup<GuiViewPopupContest>(gui, "Popup_ContestEnd");
+		Popup<GuiViewPopupAppCloudSynced>(gui, "Popup_AppCloudSynced");
+		View<GuiViewPopUpAchievement>(gui, "Popup_Achievement", "Text:GuiText");
+		View<GuiViewPopupConnectingTelrotroStore>(gui, "Popup_ConnectingStore");
+		View<GuiViewDownloads>(gui, "Screen_Downloads");
+		View<GuiViewDownloadList>(gui, GuiFrontendHub.viewName_ScreenDownloadList, "CloseButton");
 		GuiFrontendHub frontend = gui.AddComponent<GuiFrontendHub>();
+		gui.GetComponentInChildren<GuiPhotoGalleryInventory>(true).Frontend = frontend;
 		Defaults(frontend, menu);
+	}
+
+	static void Opens(GuiView view, string button, string screen)
+	{
+		view.transform.Find(button).GetComponent<GuiButton>().Released = pressed => GuiFrontendTelrotro.ShowScreen(screen);
+	}
+
+	/// <summary>
+	/// The shop or the collection: the category list, the page size and kind toggles, and three product lists of pages of
+	/// one, four and nine tiles.
+	/// </summary>
+	static void ProductMenu<T, TPage, TCategory>(GameObject gui, string name, params string[] more) where T : GuiMenuProductBase
+	{
+		List<string> specs = new List<string>(more)
+		{
+			"CloseButton", "RestoreIAP:GuiButton", "ConnectingStore:GuiImage", "RestoringTransactions:GuiImage",
+			"scroller_ModelCategory:GuiScroller", "scroller_ModelCategory/CategoryItem:" + typeof(TCategory).Name,
+			"scroller_ModelCategory/CategoryItem/State_Idle/Label:GuiText", "scroller_ModelCategory/CategoryItem/State_Highlight/Label:GuiText",
+			"GallerySize/Border/OneBoxPage_Toggle:GuiToggle", "GallerySize/Border/FourBoxPage_Toggle:GuiToggle", "GallerySize/Border/NineBoxPage_Toggle:GuiToggle",
+		};
+		foreach (string kind in new[] { "Bundles", "Paints", "Models", "Stickers" })
+		{
+			string toggle = "TopNavigation/Border/" + kind + "_Toggle";
+			specs.AddRange(new[] { toggle + ":GuiToggle", toggle + "/Label:GuiText", toggle + "/News/Label:GuiText" });
+		}
+		string[] sizes = { "One", "Two", "Three" };
+		for (int size = 1; size <= sizes.Length; size++)
+		{
+			string page = "Models/scroller_Products" + sizes[size - 1] + "/Page";
+			specs.AddRange(new[] { "Models/scroller_Products" + sizes[size - 1] + ":GuiScroller+GuiProductItemShop", page + ":" + typeof(TPage).Name });
+			for (int i = 0; i < size * size; i++)
+			{
+				string tile = page + "/ModelSmall_" + i;
+				specs.AddRange(new[] { tile, tile + "/Box/ModelImage:GuiImage", tile + "/Box/Button", tile + "/Box/LoadingImg:GuiImage", tile + "/Box/StickersImage:GuiImage",
+					tile + "/Ready", tile + "/Downloading", tile + "/Get", tile + "/New:GuiImage", tile + "/Price/Label:GuiText", tile + "/Free", tile + "/Soon", tile + "/Offer", tile + "/Expert" });
+			}
+		}
+		T menu = View<T>(gui, name, specs.ToArray());
+		foreach (GuiProductItemShop items in menu.GetComponentsInChildren<GuiProductItemShop>(true))
+		{
+			Set(items, "DefaultMaterial", Blank());
+			items.GetComponent<GuiTransform>().LocalPosition = new Rect(320f, 300f, 940f, 400f);
+			Transform page = items.transform.Find("Page");
+			page.GetComponent<GuiTransform>().LocalPosition = new Rect(0f, 0f, 940f, 400f);
+			int size = (int)Mathf.Sqrt(page.childCount);
+			for (int i = 0; i < page.childCount; i++)
+			{
+				page.GetChild(i).GetComponent<GuiTransform>().LocalPosition = new Rect(130f * (i % size), 130f * (i / size), 120f, 120f);
+				page.GetChild(i).Find("Box/Button").GetComponent<GuiTransform>().LocalPosition = new Rect(0f, 0f, 120f, 120f);
+			}
+		}
+	}
+
+	/// <summary>
+	/// A product's detail popup: its box art list, its info with the accept button, and three similar products.
+	/// </summary>
+	static T ProductPopup<T>(GameObject gui, string name, params string[] more) where T : GuiView
+	{
+		List<string> specs = new List<string>(more)
+		{
+			"CaptionLabel:GuiText", "CloseButton", "AmazonButton:GuiButton+ShopButtonAction", "AmazonButton/Label:GuiText", "GroupBox:GuiScroller", "GroupBox/ItemRenderer:GuiProductModelRenderer",
+			"GroupBox/ItemRenderer/Box/BoxArt:GuiImage", "GroupBox/ItemRenderer/Box/LoadingImg:GuiImage", "GroupBox/ItemRenderer/Box/StickersImage:GuiImage",
+			"ModelInfo/AcceptButton", "ModelInfo/AcceptButton/Price:GuiText", "ModelInfo/Owned", "ModelInfo/Label:GuiText", "ModelInfo/TextLabel:GuiText",
+			"ModelInfo/PartsLabel:GuiText", "ModelInfo/PartsCount:GuiText", "ModelInfo/Tiaojian:GuiText", "ModelInfo/Tiaojian1:GuiText", "GroupSimilarProducts/Label:GuiText",
+		};
+		for (int i = 0; i < 3; i++)
+		{
+			string box = "GroupSimilarProducts/Product_" + i + "/Box";
+			specs.AddRange(new[] { box + "/Button", box + "/ModelImage:GuiImage", box + "/StickersImage:GuiImage", box + "/LoadingImg:GuiImage" });
+		}
+		T popup = View<T>(gui, name, specs.ToArray());
+		// The scene's wiring of its close button.
+		popup.transform.Find("CloseButton").GetComponent<GuiButton>().Released = button => popup.Close();
+		return popup;
 	}
 
 	/// <summary>
@@ -275,6 +408,7 @@ public static class Scenes
 	static void BuildWorkshop()
 	{
 		s_Cell = 0;
+		s_List = 0;
 		GameObject game = Make("Game", null);
 		game.AddComponent<Options>();
 		Music(game);
@@ -334,8 +468,8 @@ public static class Scenes
 		View<GuiMenuSimple>(gui, "Screen_CelebrationFinishedBag", "CloseButton");
 		View<GuiViewJobs>(gui, "Screen_Jobs", "list_Jobs:GuiList", "list_Jobs/JobItem:GuiJobRenderer", "list_Jobs/JobItem/ButtonDelete", "Fader:GuiImage", "Hint", "DoneGroup", "DoneGroup/Button_Done", "ButtonManage", "CloseButton");
 		View<GuiViewPopupNewJob>(gui, "Popup_NewJob", "button_Duplicate", "button_PaintjobOnly", "button_New", "CloseButton");
-		Popup<GuiViewPopupSkipTutorial>(gui, "Popup_SkipTutorial");
 		Popups(gui);
+		Popup<GuiViewPopupSkipTutorial>(gui, "Popup_SkipTutorial");
 		Popup<GuiViewPopupYesNoPaint>(gui, "Popup_YesNoPaint");
 		Popup<GuiViewPopupYesNoPaint>(gui, "Popup_DisassemblyYesNo");
 		Popup<GuiViewPopupYesNoGoToTheShop>(gui, "Popup_YesNoGoToTheShop");
@@ -439,7 +573,8 @@ public static class Scenes
 	}
 
 	/// <summary>
-	/// The popups that both scenes push by type: yes/no, error, disk full, toast, the black backdrop.
+	/// The popups that both scenes push: yes/no, error, disk full, toast, the black backdrop. A view pushed by type is
+	/// the first of the type, so these come before the other popups of their kinds.
 	/// </summary>
 	static void Popups(GameObject gui)
 	{

@@ -52,6 +52,11 @@ public sealed class PageData
 		else if (m_Materials[slot].mainTexture != info.BoxArt)
 		{
 			m_Materials[slot].mainTexture = info.BoxArt;
+			// The list fills its items again, so the slot shows the art in place of the loading image.
+			if (scroller != null)
+			{
+				scroller.Invalidate();
+			}
 		}
 
 		loaded = true;

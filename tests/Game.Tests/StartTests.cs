@@ -24,7 +24,7 @@ public class StartTests
 	}
 
 	[Fact]
-	public void AFreshSaveStartsTheTutorialInTheWorkshopAndSkippingItLeadsToTheHubMenu()
+	public void AFreshSaveStartsTheTutorialInTheWorkshopAndSkippingItLeadsToTheHubMenuAndBack()
 	{
 		Start();
 		Assert.Equal("dlc", Application.loadedLevelName);
@@ -40,11 +40,22 @@ public class StartTests
 		Assert.True(Tutorial.Instance.finished);
 		Assert.Equal("hub", Application.loadedLevelName);
 		Assert.Equal("Screen_Hub", Scenes.TopView());
+
+		// The box opens the current model in the workshop, and the back key leads back to the hub.
+		Assert.True(Scenes.Tap("Hub/BoxDummy/Box"));
+		EngineHost.Run(100);
+		Assert.Equal("dlc", Application.loadedLevelName);
+		Assert.Equal("Screen_Workbench", Scenes.TopView());
+		Scenes.Back();
+		Scenes.Back();
+		EngineHost.Run(100);
+		Assert.Equal("hub", Application.loadedLevelName);
+		Assert.Equal("Screen_Hub", Scenes.TopView());
 		Assert.Equal(0, EngineHost.ErrorCount);
 	}
 
 	[Fact]
-	public void AFinishedTutorialStartsAtTheHubMenuWhoseBoxOpensTheWorkshop()
+	public void AFinishedTutorialStartsAtTheHubMenuFromWhichTheShopOpens()
 	{
 		GameSave.TutorialProgress = Tutorial.E_Progress.End.ToString();
 		Start();
@@ -52,10 +63,13 @@ public class StartTests
 		Assert.Equal("Screen_Hub", Scenes.TopView());
 		Assert.Equal(Hub.E_Mode.Hub, Hub.Instance.mode);
 
-		Assert.True(Scenes.Tap("Hub/BoxDummy/Box"));
-		EngineHost.Run(100);
-		Assert.Equal("dlc", Application.loadedLevelName);
-		Assert.Equal("Screen_Workbench", Scenes.TopView());
+		// The store, the models, a model's tile once its box art is in: its detail popup.
+		Assert.True(Scenes.Tap("Screen_Hub/BottomGroup/button_Store"));
+		Assert.True(Scenes.Tap("Screen_ShopStart/buttons/button_models"));
+		EngineHost.Run(30);
+		Assert.True(Scenes.Tap("Screen_Shop/Models/scroller_ProductsTwo/Page0/ModelSmall_1 (Instance)/Box/Button"));
+		Assert.Equal("Popup_ProductStandard", Scenes.TopView());
+		Assert.Equal(Hub.E_Mode.Shop, Hub.Instance.mode);
 		Assert.Equal(0, EngineHost.ErrorCount);
 	}
 }
