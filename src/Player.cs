@@ -89,7 +89,7 @@ public class Player : MonoBehaviour
 		m_PartInputController.Deinitialize();
 		photoStudioInputController.Deinitialize();
 		m_ManualInputController.Deinitialize();
-		// Last: its deactivation unhooks from Options, which needs Options.Instance.
+		// Last: its deactivation unhooks from Options, unless the scene's Options went first.
 		cameraInputController.Deinitialize();
 
 		if (Instance == this)
