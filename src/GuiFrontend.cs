@@ -5,9 +5,12 @@ using UnityEngine;
 /// <summary>
 /// Runs the GUI of a scene. Its views are its child GameObjects carrying a GuiView; at start it initializes
 /// them all and hides them, then keeps a stack of the views shown: a pushed view goes on top, and an opaque
-/// one hides the views below it (those its subclass lets be hidden). It updates the shown views each frame
-/// and dispatches input to them: a touch goes to the deepest control under it, then up through the
-/// control's parents and on to the views below as their opacity allows; the back key goes to the top view.
+/// one hides the views below it (those its subclass lets be hidden). A push or pop changes the stack at once
+/// (OnOpen, OnClosed, OnViewPushed and OnViewPopped run in it), but the new top view is activated, and then
+/// the views are shown or hidden, only in the frontend's next update or late in the frame: the caller's own
+/// statements after the push or pop come first. It updates the shown views each frame and dispatches input
+/// to them: a touch goes to the deepest control under it, then up through the control's parents and on to
+/// the views below as their opacity allows; the back key goes to the top view.
 /// A view kept shown under an opaque one (an overlay, such as the tutorial) lies over it: its controls
 /// are hit first.
 /// </summary>
@@ -55,6 +58,7 @@ public abstract class GuiFrontend : MonoBehaviour
 	private InputHandler m_Input;
 	private bool m_Initialized;
 	private bool m_Shown;
+	private bool m_StackChanged;
 
 	internal static bool IsQuitting_Internal
 	{
@@ -92,8 +96,8 @@ public abstract class GuiFrontend : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Puts the view on top of the stack and shows it; a view already stacked stays where it is. Null when
-	/// OnAllowPushView refuses it.
+	/// Puts the view on top of the stack and opens it; it is activated and shown later (see ApplyStack). A
+	/// view already stacked stays where it is. Null when OnAllowPushView refuses it.
 	/// </summary>
 	public GuiView PushView(GuiView view)
 	{
@@ -120,15 +124,9 @@ public abstract class GuiFrontend : MonoBehaviour
 		}
 
 		m_Stack.Add(view);
+		m_StackChanged = true;
 
 		view.Open_Internal();
-
-		UpdateVisibility();
-
-		if (TopView == view)
-		{
-			view.Activate_Internal();
-		}
 
 		OnViewPushed(view);
 
@@ -248,7 +246,8 @@ public abstract class GuiFrontend : MonoBehaviour
 
 	/// <summary>
 	/// Pops the view: its OnDeactivated, OnHidden and OnClosed run, the view below becomes the top, and
-	/// OnViewPopped follows. Without force OnAllowPopView may refuse it.
+	/// OnViewPopped follows; the new top is activated later (see ApplyStack). Without force OnAllowPopView
+	/// may refuse it.
 	/// </summary>
 	internal bool PopView(GuiView view, bool force)
 	{
@@ -264,21 +263,13 @@ public abstract class GuiFrontend : MonoBehaviour
 			return false;
 		}
 
-		bool wasTop = index == m_Stack.Count - 1;
-
 		view.Deactivate_Internal();
 
 		m_Stack.RemoveAt(index);
+		m_StackChanged = true;
 
 		view.gameObject.SetActive(false);
 		view.Close_Internal();
-
-		UpdateVisibility();
-
-		if (wasTop && TopView != null)
-		{
-			TopView.Activate_Internal();
-		}
 
 		OnViewPopped(view);
 
@@ -411,6 +402,8 @@ public abstract class GuiFrontend : MonoBehaviour
 
 		m_Canvas.UpdateLayout();
 
+		ApplyStack();
+
 		OnUpdate();
 
 		foreach (GuiView view in Snapshot(0))
@@ -419,6 +412,18 @@ public abstract class GuiFrontend : MonoBehaviour
 			{
 				GuiBehaviour.UpdateTree_Internal(view.transform);
 			}
+		}
+	}
+
+	/// <summary>
+	/// The stack changes made after the frontend's update (by input, other scripts) take effect once every
+	/// script has updated.
+	/// </summary>
+	protected void LateUpdate()
+	{
+		if (m_Initialized)
+		{
+			ApplyStack();
 		}
 	}
 
@@ -845,11 +850,41 @@ public abstract class GuiFrontend : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Shows the stacked views from the top down to the first opaque one, and also those below it that
-	/// OnAllowHideView keeps; hides the rest.
+	/// Brings the views up to date with the stack once it changed: those it covers are hidden, and those it
+	/// uncovers are put on screen; then the top view is activated, and only then do the uncovered views get
+	/// their own OnVisible (their controls were shown with them). A change a handler makes to the stack
+	/// is applied at the next call.
 	/// </summary>
-	private void UpdateVisibility()
+	private void ApplyStack()
 	{
+		if (!m_StackChanged)
+		{
+			return;
+		}
+
+		m_StackChanged = false;
+
+		List<GuiView> shown = UpdateVisibility();
+		GuiView top = TopView;
+
+		if (top != null)
+		{
+			top.Activate_Internal();
+		}
+
+		foreach (GuiView view in shown)
+		{
+			view.ReleaseShow_Internal();
+		}
+	}
+
+	/// <summary>
+	/// Shows the stacked views from the top down to the first opaque one, and also those below it that
+	/// OnAllowHideView keeps; hides the rest. The views it shows are returned, their own OnVisible held.
+	/// </summary>
+	private List<GuiView> UpdateVisibility()
+	{
+		List<GuiView> shown = new List<GuiView>();
 		bool covered = false;
 
 		for (int i = m_Stack.Count - 1; i >= 0; --i)
@@ -859,11 +894,19 @@ public abstract class GuiFrontend : MonoBehaviour
 
 			if (view.gameObject.activeSelf != show)
 			{
+				if (show)
+				{
+					view.HoldShow_Internal();
+					shown.Add(view);
+				}
+
 				view.gameObject.SetActive(show);
 			}
 
 			covered |= view.InputOpacity == E_InputOpacity.Opaque;
 		}
+
+		return shown;
 	}
 
 	private GuiView FindView(string viewName)

@@ -3,7 +3,8 @@ using UnityEngine;
 
 /// <summary>
 /// The loading screen: a progress bar, and one child group per loading target (named as the target), of
-/// which the one of the current target is shown.
+/// which the one of the current target is shown. It covers the screen: the views below it are hidden while
+/// it is stacked, and shown again after it goes.
 /// </summary>
 public sealed class GuiViewLoadingScreen : GuiView
 {
@@ -23,6 +24,11 @@ public sealed class GuiViewLoadingScreen : GuiView
 	{
 		get;
 		private set;
+	}
+
+	public GuiViewLoadingScreen()
+	{
+		InputOpacity = E_InputOpacity.Opaque;
 	}
 
 	/// <summary>

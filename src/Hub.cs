@@ -217,10 +217,8 @@ class
 			yield return endOfFrame;
 			m_LoadingScreen = null;
 
-			// Cleared first: the hub menu below activates as the loading screen hides, and skips
-			// its activation while loading.
-			LoadInProgress = false;
 			GuiFrontendTelrotro.HideScreen< GuiViewLoadingScreen >();
+			LoadInProgress = false;
 
 			yield return endOfFrame;
 		}

@@ -194,6 +194,9 @@ public class GuiTests
 
 		Assert.False(hub.IsVisible);
 		Assert.Same(hub, frontend.PushView("Screen_Hub"));
+		// A pushed view is opened at once, and activated and then shown late in the frame.
+		Assert.Equal(new[] { "Open" }, hub.Calls);
+		EngineHost.Step(0.1f);
 		Assert.Same(shop, frontend.PushView<FullScreenView>());
 		EngineHost.Step(0.1f);
 
@@ -202,7 +205,7 @@ public class GuiTests
 		Assert.False(hub.IsActive);
 		// The opaque shop hides the hub below it.
 		Assert.False(hub.IsVisible);
-		Assert.Equal(new[] { "Open", "Visible", "Activated", "Deactivated", "Hidden" }, hub.Calls);
+		Assert.Equal(new[] { "Open", "Activated", "Visible", "Deactivated", "Hidden" }, hub.Calls);
 
 		Key(KeyCode.Escape, true);
 		Assert.Same(shop, frontend.TopView);
@@ -211,7 +214,9 @@ public class GuiTests
 		Assert.Same(hub, frontend.TopView);
 		Assert.True(hub.IsVisible && hub.IsActive);
 		Assert.False(shop.IsVisible);
-		Assert.Equal(new[] { "Open", "Visible", "Activated", "Deactivated", "Hidden", "Closed" }, shop.Calls);
+		Assert.Equal(new[] { "Open", "Activated", "Visible", "Deactivated", "Hidden", "Closed" }, shop.Calls);
+		// The hub, uncovered, is activated before it is shown again.
+		Assert.Equal(new[] { "Open", "Activated", "Visible", "Deactivated", "Hidden", "Activated", "Visible" }, hub.Calls);
 		Assert.Equal(0, EngineHost.ErrorCount);
 	}
 
@@ -225,6 +230,7 @@ public class GuiTests
 		Behind camera = new Behind();
 		EngineHost.Step(0.1f);
 		frontend.PushView(view);
+		EngineHost.Step(0.1f);
 		button.Released += (GuiButton b) => ++released;
 
 		Touch(TouchPhase.Began, 150f, 120f);
@@ -308,6 +314,7 @@ public class GuiTests
 		frontend.PushView(hub);
 
 		frontend.PushView<GuiViewPopupYesNo>().HasClosed += answers.Add;
+		EngineHost.Step(0.1f);
 		Assert.NotNull(popup.Caption);
 		// The screen below stays shown, but neither it nor the camera gets a touch while the popup is up.
 		Assert.True(hub.IsVisible);
@@ -321,6 +328,7 @@ public class GuiTests
 
 		frontend.PushView(popup);
 		((GuiViewPopupYesNo)frontend.TopView).HasClosed += answers.Add;
+		EngineHost.Step(0.1f);
 		Tap(340f + 400f, 160f + 320f);
 		Assert.Equal(new[] { true, false }, answers);
 		Assert.False(popup.IsVisible);
@@ -340,8 +348,10 @@ public class GuiTests
 		frontend.PushView(hub);
 		frontend.PushView(shop);
 		frontend.PushView(toast);
+		EngineHost.Step(0.1f);
 
 		frontend.PopViewsUntil("Screen_Hub", false);
+		EngineHost.Step(0.1f);
 		Assert.Same(hub, frontend.TopView);
 		Assert.Equal(new[] { "Popup_Toast>Screen_Shop", "Screen_Shop>Screen_Hub" }, frontend.Popped);
 		Assert.True(hub.IsVisible);
@@ -414,6 +424,7 @@ public class GuiTests
 		List<bool> values = new List<bool>();
 		EngineHost.Step(0.1f);
 		frontend.PushView(view);
+		EngineHost.Step(0.1f);
 		toggle.ValueChanged += (GuiToggle t) => values.Add(t.Value);
 
 		Assert.True(normal.activeSelf);
@@ -443,6 +454,7 @@ public class GuiTests
 		frontend.PushView(tutorial);
 		frontend.PushView(hub);
 		frontend.PushView(gameMode);
+		EngineHost.Step(0.1f);
 		skip.Released += (GuiButton b) => ++skipped;
 		workbench.Released += (GuiButton b) => ++opened;
 

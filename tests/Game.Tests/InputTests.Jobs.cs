@@ -237,6 +237,7 @@ public partial class InputTests
 		GuiButton button = AddGui<GuiButton>(view.gameObject, "button_Paint", new Rect(540f, 260f, 200f, 200f));
 		EngineHost.Run(2);
 		frontend.PushView(view);
+		EngineHost.Run(1);
 		int released = 0;
 		button.Released += (GuiButton b) => ++released;
 		Transform camera = GameCamera.Instance.Transform;
