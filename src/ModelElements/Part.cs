@@ -55,7 +55,7 @@ namespace ModelElements
 		private	Material[]			m_NormalMaterials;
 		private	Material			m_GhostMaterial;
 
-		public	new Renderer		renderer				{ get { return GetComponent< Renderer >(); } }
+		public	Renderer		renderer				{ get { return GetComponent< Renderer >(); } }
 
 		public	Material[]			materials
 		{

@@ -9,7 +9,7 @@ namespace ModelElements
 	/// </summary>
 	public class SubPart : MonoBehaviour
 	{
-		public	new Renderer	renderer	{ get { return GetComponent< Renderer >(); } }
+		public	Renderer	renderer	{ get { return GetComponent< Renderer >(); } }
 
 		public	Material[]		materials	{ get { return renderer != null ? renderer.sharedMaterials : new Material[ 0 ]; } }
 
