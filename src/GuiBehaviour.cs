@@ -86,14 +86,6 @@ public abstract class GuiBehaviour : MonoBehaviour, IGuiEventListener
 		get { return m_Initialized; }
 	}
 
-	/// <summary>
-	/// Whether the element, though put on screen, waits for its OnVisible (see GuiView).
-	/// </summary>
-	internal virtual bool IsShowHeld_Internal
-	{
-		get { return false; }
-	}
-
 	// CHILDREN --------------------------------------------------------------------------------------------------------
 
 	/// <summary>
@@ -311,7 +303,7 @@ public abstract class GuiBehaviour : MonoBehaviour, IGuiEventListener
 
 	internal void Show_Internal()
 	{
-		if (!m_Initialized || m_Shown || !gameObject.activeInHierarchy || IsShowHeld_Internal)
+		if (!m_Initialized || m_Shown || !gameObject.activeInHierarchy)
 		{
 			return;
 		}

@@ -6,8 +6,8 @@ using UnityEngine;
 /// Runs the GUI of a scene. Its views are its child GameObjects carrying a GuiView; at start it initializes
 /// them all and hides them, then keeps a stack of the views shown: a pushed view goes on top, and an opaque
 /// one hides the views below it (those its subclass lets be hidden). A push or pop changes the stack at once
-/// (OnOpen, OnClosed, OnViewPushed and OnViewPopped run in it), but the new top view is activated, and then
-/// the views are shown or hidden, only in the frontend's next update or late in the frame: the caller's own
+/// (OnOpen, OnClosed, OnViewPushed and OnViewPopped run in it), but the views are shown or hidden, and then
+/// the new top view is activated, only in the frontend's next update or late in the frame: the caller's own
 /// statements after the push or pop come first. It updates the shown views each frame and dispatches input
 /// to them: a touch goes to the deepest control under it, then up through the control's parents and on to
 /// the views below as their opacity allows; the back key goes to the top view.
@@ -851,8 +851,7 @@ public abstract class GuiFrontend : MonoBehaviour
 
 	/// <summary>
 	/// Brings the views up to date with the stack once it changed: those it covers are hidden, and those it
-	/// uncovers are put on screen; then the top view is activated, and only then do the uncovered views get
-	/// their own OnVisible (their controls were shown with them). A change a handler makes to the stack
+	/// uncovers are shown (their OnVisible), and then the top view is activated. A change a handler makes to the stack
 	/// is applied at the next call.
 	/// </summary>
 	private void ApplyStack()
@@ -864,27 +863,22 @@ public abstract class GuiFrontend : MonoBehaviour
 
 		m_StackChanged = false;
 
-		List<GuiView> shown = UpdateVisibility();
+		UpdateVisibility();
+
 		GuiView top = TopView;
 
 		if (top != null)
 		{
 			top.Activate_Internal();
 		}
-
-		foreach (GuiView view in shown)
-		{
-			view.ReleaseShow_Internal();
-		}
 	}
 
 	/// <summary>
 	/// Shows the stacked views from the top down to the first opaque one, and also those below it that
-	/// OnAllowHideView keeps; hides the rest. The views it shows are returned, their own OnVisible held.
+	/// OnAllowHideView keeps; hides the rest.
 	/// </summary>
-	private List<GuiView> UpdateVisibility()
+	private void UpdateVisibility()
 	{
-		List<GuiView> shown = new List<GuiView>();
 		bool covered = false;
 
 		for (int i = m_Stack.Count - 1; i >= 0; --i)
@@ -894,19 +888,11 @@ public abstract class GuiFrontend : MonoBehaviour
 
 			if (view.gameObject.activeSelf != show)
 			{
-				if (show)
-				{
-					view.HoldShow_Internal();
-					shown.Add(view);
-				}
-
 				view.gameObject.SetActive(show);
 			}
 
 			covered |= view.InputOpacity == E_InputOpacity.Opaque;
 		}
-
-		return shown;
 	}
 
 	private GuiView FindView(string viewName)

@@ -214,9 +214,10 @@ public class  GuiMenuHub : GuiMenu
 		Hub.Instance.OpenHub();
 		UpdateNewsBadges();
 
-		// The store button starts hidden on activation and is shown in OnVisible. The hint image
-		// is shown straight away.
-		m_ShopButton.IsVisible = false;
+		// The store button stays hidden on activation until the menu is shown, and OnVisible
+		// shows it; a menu already shown as it activates gets no OnVisible. The hint image is
+		// shown straight away.
+		m_ShopButton.IsVisible = IsVisible;
 		m_ImageShopHint.IsVisible = true;
 
 		m_ButtonBestOfPage.IsVisible 	= true;

@@ -3,14 +3,12 @@ using UnityEngine;
 /// <summary>
 /// A screen or popup: a child GameObject of a GuiFrontend (named "Screen_X" or "Popup_X") that the frontend
 /// pushes onto and pops off its view stack. Per push it sees OnOpen, then, as the frontend applies the stack,
-/// OnActivated (once on top) and OnVisible; OnDeactivated when another is pushed over it, OnHidden when an
-/// opaque one covers it; OnActivated again before OnVisible when it is uncovered; OnClosed when popped.
+/// OnVisible and OnActivated (once on top); OnDeactivated and OnHidden when covered; OnClosed when popped.
 /// The back key goes to OnEscape of the top view first.
 /// </summary>
 public class GuiView : GuiWidget
 {
 	[System.NonSerialized] private bool m_Active;
-	[System.NonSerialized] private bool m_ShowHeld;
 
 	public GuiFrontend Frontend
 	{
@@ -124,27 +122,6 @@ public class GuiView : GuiWidget
 	internal void Close_Internal()
 	{
 		OnClosed();
-	}
-
-	/// <summary>
-	/// Until ReleaseShow_Internal, the view put on screen gets no OnVisible of its own: its frontend
-	/// activates it first.
-	/// </summary>
-	internal void HoldShow_Internal()
-	{
-		m_ShowHeld = true;
-	}
-
-	internal void ReleaseShow_Internal()
-	{
-		m_ShowHeld = false;
-
-		Show_Internal();
-	}
-
-	internal override bool IsShowHeld_Internal
-	{
-		get { return m_ShowHeld; }
 	}
 
 	internal bool Escape_Internal()

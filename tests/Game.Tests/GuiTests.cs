@@ -194,7 +194,7 @@ public class GuiTests
 
 		Assert.False(hub.IsVisible);
 		Assert.Same(hub, frontend.PushView("Screen_Hub"));
-		// A pushed view is opened at once, and activated and then shown late in the frame.
+		// A pushed view is opened at once, and shown and then activated late in the frame.
 		Assert.Equal(new[] { "Open" }, hub.Calls);
 		EngineHost.Step(0.1f);
 		Assert.Same(shop, frontend.PushView<FullScreenView>());
@@ -205,7 +205,7 @@ public class GuiTests
 		Assert.False(hub.IsActive);
 		// The opaque shop hides the hub below it.
 		Assert.False(hub.IsVisible);
-		Assert.Equal(new[] { "Open", "Activated", "Visible", "Deactivated", "Hidden" }, hub.Calls);
+		Assert.Equal(new[] { "Open", "Visible", "Activated", "Deactivated", "Hidden" }, hub.Calls);
 
 		Key(KeyCode.Escape, true);
 		Assert.Same(shop, frontend.TopView);
@@ -214,9 +214,9 @@ public class GuiTests
 		Assert.Same(hub, frontend.TopView);
 		Assert.True(hub.IsVisible && hub.IsActive);
 		Assert.False(shop.IsVisible);
-		Assert.Equal(new[] { "Open", "Activated", "Visible", "Deactivated", "Hidden", "Closed" }, shop.Calls);
-		// The hub, uncovered, is activated before it is shown again.
-		Assert.Equal(new[] { "Open", "Activated", "Visible", "Deactivated", "Hidden", "Activated", "Visible" }, hub.Calls);
+		Assert.Equal(new[] { "Open", "Visible", "Activated", "Deactivated", "Hidden", "Closed" }, shop.Calls);
+		// The hub, uncovered, is shown again before it is activated.
+		Assert.Equal(new[] { "Open", "Visible", "Activated", "Deactivated", "Hidden", "Visible", "Activated" }, hub.Calls);
 		Assert.Equal(0, EngineHost.ErrorCount);
 	}
 
