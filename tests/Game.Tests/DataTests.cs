@@ -1,8 +1,8 @@
 using System;
 using System.IO;
-using System.Runtime.CompilerServices;
 using UnityEngine;
 using Xunit;
+using static TestScenes;
 
 /// <summary>
 /// The data layer: saves, options and language, texts, the product index from the stand-in
@@ -29,22 +29,6 @@ public class DataTests : IDisposable
 	{
 		EngineHost.Reset();
 		Directory.Delete(m_Root, true);
-	}
-
-	/// <summary>
-	/// Points the game at the stand-in server, the folder server/ of the repository.
-	/// </summary>
-	private static void UseServer([CallerFilePath] string sourceFile = "")
-	{
-		string repository = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(sourceFile), "..", ".."));
-		SetServerUrl("file://" + Path.Combine(repository, "server"));
-	}
-
-	private static void SetServerUrl(string url)
-	{
-		GlobalSettings settings = GlobalSettings.Load(DLC.SERVER_SETTINGS);
-		settings.SetString(DLC.SERVER_URL_KEY, url);
-		settings.Save();
 	}
 
 	private static ProductIndexLoader LoadIndex()

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
+using static TestScenes;
 
 /// <summary>
 /// The GUI framework as a scene holds it: a frontend whose child GameObjects "Screen_X"/"Popup_X" carry the
@@ -130,16 +131,6 @@ public class GuiTests
 		}
 	}
 
-	static T Add<T>(GameObject parent, string name, Rect rect) where T : Component
-	{
-		GameObject go = new GameObject(name);
-
-		go.transform.SetParent(parent.transform, false);
-		go.AddComponent<GuiTransform>().LocalPosition = rect;
-
-		return go.AddComponent<T>();
-	}
-
 	static TestFrontend Frontend()
 	{
 		return new GameObject("Gui").AddComponent<TestFrontend>();
@@ -188,8 +179,8 @@ public class GuiTests
 	public void ViewsArePushedByNameAndByTypeAndTheBackKeyPopsTheTop()
 	{
 		TestFrontend frontend = Frontend();
-		ScreenView hub = Add<ScreenView>(frontend.gameObject, "Screen_Hub", new Rect(0f, 0f, 1280f, 720f));
-		FullScreenView shop = Add<FullScreenView>(frontend.gameObject, "Screen_Shop", new Rect(0f, 0f, 1280f, 720f));
+		ScreenView hub = Gui<ScreenView>(frontend.gameObject, "Screen_Hub", new Rect(0f, 0f, 1280f, 720f));
+		FullScreenView shop = Gui<FullScreenView>(frontend.gameObject, "Screen_Shop", new Rect(0f, 0f, 1280f, 720f));
 		EngineHost.Step(0.1f);
 
 		Assert.False(hub.IsVisible);
@@ -219,8 +210,8 @@ public class GuiTests
 	public void AButtonIsReleasedByATouchThatBeginsAndEndsOnIt()
 	{
 		TestFrontend frontend = Frontend();
-		ScreenView view = Add<ScreenView>(frontend.gameObject, "Screen_Hub", new Rect(0f, 0f, 1280f, 720f));
-		GuiButton button = Add<GuiButton>(view.gameObject, "button_Store", new Rect(100f, 100f, 200f, 80f));
+		ScreenView view = Gui<ScreenView>(frontend.gameObject, "Screen_Hub", new Rect(0f, 0f, 1280f, 720f));
+		GuiButton button = Gui<GuiButton>(view.gameObject, "button_Store", new Rect(100f, 100f, 200f, 80f));
 		int released = 0;
 		Behind camera = new Behind();
 		EngineHost.Step(0.1f);
@@ -256,10 +247,10 @@ public class GuiTests
 	public void AListAsksItsProviderForEachVisibleItemAndSelectsATappedOne()
 	{
 		TestFrontend frontend = Frontend();
-		ScreenView view = Add<ScreenView>(frontend.gameObject, "Screen_Shop", new Rect(0f, 0f, 1280f, 720f));
-		GuiScrollingList list = Add<GuiScrollingList>(view.gameObject, "scroller_Paints", new Rect(0f, 600f, 300f, 100f));
-		GuiListItemRenderer template = Add<GuiListItemRenderer>(list.gameObject, "Item", new Rect(0f, 0f, 100f, 100f));
-		Add<GuiText>(template.gameObject, GuiButton.LABEL, new Rect(0f, 0f, 100f, 20f));
+		ScreenView view = Gui<ScreenView>(frontend.gameObject, "Screen_Shop", new Rect(0f, 0f, 1280f, 720f));
+		GuiScrollingList list = Gui<GuiScrollingList>(view.gameObject, "scroller_Paints", new Rect(0f, 600f, 300f, 100f));
+		GuiListItemRenderer template = Gui<GuiListItemRenderer>(list.gameObject, "Item", new Rect(0f, 0f, 100f, 100f));
+		Gui<GuiText>(template.gameObject, GuiButton.LABEL, new Rect(0f, 0f, 100f, 20f));
 		Provider provider = new Provider();
 		List<int> changes = new List<int>();
 		EngineHost.Step(0.1f);
@@ -297,11 +288,11 @@ public class GuiTests
 	public void AYesNoPopupTellsItsAnswerOnceAndCloses()
 	{
 		TestFrontend frontend = Frontend();
-		ScreenView hub = Add<ScreenView>(frontend.gameObject, "Screen_Hub", new Rect(0f, 0f, 1280f, 720f));
-		GuiViewPopupYesNo popup = Add<GuiViewPopupYesNo>(frontend.gameObject, "Popup_YesNo", new Rect(340f, 160f, 600f, 400f));
-		Add<GuiText>(popup.gameObject, GuiViewPopupBase.CAPTION, new Rect(0f, 0f, 600f, 60f));
-		Add<GuiButton>(popup.gameObject, GuiViewPopupYesNo.YES_BUTTON, new Rect(50f, 300f, 200f, 80f));
-		Add<GuiButton>(popup.gameObject, GuiViewPopupYesNo.NO_BUTTON, new Rect(350f, 300f, 200f, 80f));
+		ScreenView hub = Gui<ScreenView>(frontend.gameObject, "Screen_Hub", new Rect(0f, 0f, 1280f, 720f));
+		GuiViewPopupYesNo popup = Gui<GuiViewPopupYesNo>(frontend.gameObject, "Popup_YesNo", new Rect(340f, 160f, 600f, 400f));
+		Gui<GuiText>(popup.gameObject, GuiViewPopupBase.CAPTION, new Rect(0f, 0f, 600f, 60f));
+		Gui<GuiButton>(popup.gameObject, GuiViewPopupYesNo.YES_BUTTON, new Rect(50f, 300f, 200f, 80f));
+		Gui<GuiButton>(popup.gameObject, GuiViewPopupYesNo.NO_BUTTON, new Rect(350f, 300f, 200f, 80f));
 		List<bool> answers = new List<bool>();
 		Behind camera = new Behind();
 		EngineHost.Step(0.1f);
@@ -330,10 +321,10 @@ public class GuiTests
 	public void PoppingAllViewsKeepsTheViewsTheFrontendVetoesUnlessForced()
 	{
 		TestFrontend frontend = Frontend();
-		ScreenView tutorial = Add<ScreenView>(frontend.gameObject, "Screen_Tutorial", new Rect(0f, 0f, 1280f, 720f));
-		ScreenView hub = Add<ScreenView>(frontend.gameObject, "Screen_Hub", new Rect(0f, 0f, 1280f, 720f));
-		FullScreenView shop = Add<FullScreenView>(frontend.gameObject, "Screen_Shop", new Rect(0f, 0f, 1280f, 720f));
-		ScreenView toast = Add<ScreenView>(frontend.gameObject, "Popup_Toast", new Rect(0f, 0f, 1280f, 720f));
+		ScreenView tutorial = Gui<ScreenView>(frontend.gameObject, "Screen_Tutorial", new Rect(0f, 0f, 1280f, 720f));
+		ScreenView hub = Gui<ScreenView>(frontend.gameObject, "Screen_Hub", new Rect(0f, 0f, 1280f, 720f));
+		FullScreenView shop = Gui<FullScreenView>(frontend.gameObject, "Screen_Shop", new Rect(0f, 0f, 1280f, 720f));
+		ScreenView toast = Gui<ScreenView>(frontend.gameObject, "Popup_Toast", new Rect(0f, 0f, 1280f, 720f));
 		EngineHost.Step(0.1f);
 		frontend.Persistent = "Screen_Tutorial";
 		frontend.PushView(tutorial);
@@ -360,9 +351,9 @@ public class GuiTests
 	public void DraggingAnItemAcrossTheListDragsItAndReleasesNoButton()
 	{
 		TestFrontend frontend = Frontend();
-		ScreenView view = Add<ScreenView>(frontend.gameObject, "Screen_Workbench", new Rect(0f, 0f, 1280f, 720f));
-		GuiScrollingList list = Add<GuiScrollingList>(view.gameObject, "scroller_Inventory", new Rect(0f, 600f, 300f, 100f));
-		Add<DraggableRenderer>(list.gameObject, "ItemRenderer", new Rect(0f, 0f, 100f, 100f));
+		ScreenView view = Gui<ScreenView>(frontend.gameObject, "Screen_Workbench", new Rect(0f, 0f, 1280f, 720f));
+		GuiScrollingList list = Gui<GuiScrollingList>(view.gameObject, "scroller_Inventory", new Rect(0f, 600f, 300f, 100f));
+		Gui<DraggableRenderer>(list.gameObject, "ItemRenderer", new Rect(0f, 0f, 100f, 100f));
 		List<string> calls = new List<string>();
 		int released = 0;
 		EngineHost.Step(0.1f);
@@ -407,10 +398,10 @@ public class GuiTests
 	public void AToggleFlipsOnReleaseAndShowsItsActiveState()
 	{
 		TestFrontend frontend = Frontend();
-		ScreenView view = Add<ScreenView>(frontend.gameObject, "Screen_PhotoStudio", new Rect(0f, 0f, 1280f, 720f));
-		GuiToggle toggle = Add<GuiToggle>(view.gameObject, "toggle_Fov", new Rect(0f, 0f, 100f, 100f));
-		GameObject normal = Add<GuiImage>(toggle.gameObject, GuiButton.STATE_NORMAL, new Rect(0f, 0f, 100f, 100f)).gameObject;
-		GameObject active = Add<GuiImage>(toggle.gameObject, GuiToggle.STATE_ACTIVE, new Rect(0f, 0f, 100f, 100f)).gameObject;
+		ScreenView view = Gui<ScreenView>(frontend.gameObject, "Screen_PhotoStudio", new Rect(0f, 0f, 1280f, 720f));
+		GuiToggle toggle = Gui<GuiToggle>(view.gameObject, "toggle_Fov", new Rect(0f, 0f, 100f, 100f));
+		GameObject normal = Gui<GuiImage>(toggle.gameObject, GuiButton.STATE_NORMAL, new Rect(0f, 0f, 100f, 100f)).gameObject;
+		GameObject active = Gui<GuiImage>(toggle.gameObject, GuiToggle.STATE_ACTIVE, new Rect(0f, 0f, 100f, 100f)).gameObject;
 		List<bool> values = new List<bool>();
 		EngineHost.Step(0.1f);
 		frontend.PushView(view);
@@ -431,11 +422,11 @@ public class GuiTests
 	public void AViewKeptUnderAnOpaqueScreenStaysShownAndItsButtonsAreHitFirst()
 	{
 		TestFrontend frontend = Frontend();
-		FullScreenView tutorial = Add<FullScreenView>(frontend.gameObject, "Screen_Tutorial", new Rect(0f, 0f, 1280f, 720f));
-		GuiButton skip = Add<GuiButton>(tutorial.gameObject, "button_SkipTutorial", new Rect(1100f, 20f, 160f, 60f));
-		ScreenView hub = Add<ScreenView>(frontend.gameObject, "Screen_Hub", new Rect(0f, 0f, 1280f, 720f));
-		FullScreenView gameMode = Add<FullScreenView>(frontend.gameObject, "Screen_GameMode", new Rect(0f, 0f, 1280f, 720f));
-		GuiButton workbench = Add<GuiButton>(gameMode.gameObject, "button_Workbench", new Rect(0f, 0f, 1280f, 720f));
+		FullScreenView tutorial = Gui<FullScreenView>(frontend.gameObject, "Screen_Tutorial", new Rect(0f, 0f, 1280f, 720f));
+		GuiButton skip = Gui<GuiButton>(tutorial.gameObject, "button_SkipTutorial", new Rect(1100f, 20f, 160f, 60f));
+		ScreenView hub = Gui<ScreenView>(frontend.gameObject, "Screen_Hub", new Rect(0f, 0f, 1280f, 720f));
+		FullScreenView gameMode = Gui<FullScreenView>(frontend.gameObject, "Screen_GameMode", new Rect(0f, 0f, 1280f, 720f));
+		GuiButton workbench = Gui<GuiButton>(gameMode.gameObject, "button_Workbench", new Rect(0f, 0f, 1280f, 720f));
 		int skipped = 0;
 		int opened = 0;
 		EngineHost.Step(0.1f);
@@ -462,9 +453,9 @@ public class GuiTests
 	public void ATextIdIsLocalizedAndFollowsTheLanguageUntilATextIsSet()
 	{
 		TestFrontend frontend = Frontend();
-		ScreenView view = Add<ScreenView>(frontend.gameObject, "Screen_StickerShop", new Rect(0f, 0f, 1280f, 720f));
-		GuiButton clear = Add<GuiButton>(view.gameObject, "button_Clear", new Rect(0f, 0f, 200f, 80f));
-		GuiText label = Add<GuiText>(clear.gameObject, GuiButton.LABEL, new Rect(0f, 0f, 200f, 80f));
+		ScreenView view = Gui<ScreenView>(frontend.gameObject, "Screen_StickerShop", new Rect(0f, 0f, 1280f, 720f));
+		GuiButton clear = Gui<GuiButton>(view.gameObject, "button_Clear", new Rect(0f, 0f, 200f, 80f));
+		GuiText label = Gui<GuiText>(clear.gameObject, GuiButton.LABEL, new Rect(0f, 0f, 200f, 80f));
 		EngineHost.Step(0.1f);
 		TextDatabase.RegisterLanguages(GameLanguage.German);
 		TextDatabase.DataProvider = new Texts();

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using ModelElements;
 using UnityEngine;
 using Xunit;
+using static TestScenes;
 
 /// <summary>
 /// The input jobs in the workshop ("dlc") scene, as a scene holds it: the Game with its part selector and paint
@@ -13,83 +14,16 @@ public partial class InputTests
 	Game m_Game;
 	Model m_Model;
 
-	static Material NewMaterial()
-	{
-		return new Material(Shader.Find("Monzo/Lit"));
-	}
-
-	static GameObject Child(GameObject parent, string name)
-	{
-		GameObject go = new GameObject(name);
-		go.transform.parent = parent.transform;
-		return go;
-	}
-
-	static T Drawn<T>(GameObject go) where T : Component
-	{
-		Mesh mesh = new Mesh();
-		mesh.vertices = new[] { new Vector3(-0.2f, -0.2f, -0.2f), new Vector3(0.2f, 0.2f, 0.2f) };
-		mesh.RecalculateBounds();
-		go.AddComponent<MeshFilter>().mesh = mesh;
-		go.AddComponent<MeshRenderer>().sharedMaterials = new[] { NewMaterial() };
-		return go.AddComponent<T>();
-	}
-
 	void BuildWorkshop()
 	{
-		GameObject game = new GameObject("Game");
-		game.AddComponent<Options>();
-		game.AddComponent<SoundSource>();
-		game.AddComponent<Jukebox>().Playlists = new List<Jukebox.PlaylistDef> { new Jukebox.PlaylistDef { Playlist = new List<AudioClip>() } };
-		m_Game = game.AddComponent<Game>();
-		Child(game, "ModelPartSelector").AddComponent<ModelPartSelector>();
-		Child(game, "PaintShop_PaintInstances").AddComponent<PaintShop>();
-
-		GameObject camera = new GameObject("GameCamera");
-		camera.tag = "MainCamera";
-		camera.transform.position = new Vector3(0f, 0.5f, -6f);
-		camera.AddComponent<Camera>();
-		Child(camera, "BoxCamera").AddComponent<Camera>().enabled = false;
-		camera.AddComponent<CameraAutoRotate>();
-		camera.AddComponent<CameraBackground>();
-		camera.AddComponent<GameCamera>();
-
-		new GameObject("Player").AddComponent<Player>();
-
-		GameObject manual = Child(game, "Manual");
-		manual.AddComponent<Manual>();
-		GameObject book = Child(Child(manual, "BookHolder"), "Book");
-		book.AddComponent<AudioSource>();
-		Drawn<Page>(Child(book, "LeftPage"));
-		Drawn<Page>(Child(book, "RightPage"));
-		Drawn<Page>(Child(book, "NewPage"));
-		Drawn<ActivePage>(Child(book, "ActivePage"));
-		Drawn<BookBackground>(Child(book, "BookBackground"));
-		Drawn<ResizeHelper>(Child(book, "ResizeHelper"));
-		Book bookComponent = book.AddComponent<Book>();
-		bookComponent.m_BasicMaterials = new[] { NewMaterial(), NewMaterial(), NewMaterial(), NewMaterial() };
-		bookComponent.m_PaperTextures = new Texture[] { new Texture2D(4, 4), new Texture2D(4, 4) };
-		bookComponent.m_PageTextures = new Texture[1];
-
-		GameObject kit = Child(game, "Kit");
-		kit.SetActive(false);
-		m_Model = kit.AddComponent<Model>();
-		m_Model.AssetBundleInfo = new ModelInfo { PackageName = "TestKit" };
-		m_Model.RootObject = Child(kit, "Root");
-		GameObject cameraDefault = Child(kit, "CameraDefault");
-		cameraDefault.transform.position = new Vector3(0f, 1f, -4f);
-		cameraDefault.transform.LookAt(Vector3.zero);
-		m_Model.CameraDefault = cameraDefault.transform;
+		m_Game = NewWorkbench();
+		m_Model = NewKit(m_Game, "TestKit", new Vector3(0f, 1f, -4f));
 		Part a = Drawn<Part>(Child(m_Model.RootObject, "PartA"));
 		GameObject b = Child(m_Model.RootObject, "PartB");
 		b.transform.position = new Vector3(0.4f, 0f, 0f);
-		ManualPage page = new ManualPage();
-		page.Page = new Texture2D(4, 4);
-		page.RequiredParts = new List<ManualRequiredPart> { new ManualRequiredPart { RequiredPart = a }, new ManualRequiredPart { RequiredPart = Drawn<Part>(b) } };
-		page.RequiredMultiParts = new List<ManualRequiredMultiPart>();
-		kit.AddComponent<AssemblyManualContent>().Chapters = new List<ManualChapter>
+		m_Model.gameObject.AddComponent<AssemblyManualContent>().Chapters = new List<ManualChapter>
 		{
-			new ManualChapter { Pages = new List<ManualPage> { page }, Papers = new List<ManualPaper>() },
+			new ManualChapter { Pages = new List<ManualPage> { Page(a, Drawn<Part>(b)) }, Papers = new List<ManualPaper>() },
 		};
 	}
 
@@ -100,10 +34,7 @@ public partial class InputTests
 	{
 		Application.persistentDataPath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "InputTests", System.Guid.NewGuid().ToString("N"));
 		GameSave.TutorialProgress = Tutorial.E_Progress.End.ToString();
-		EngineHost.RegisterScene("dlc", BuildWorkshop);
-		PersistentInfo.Instance.packageName = "TestKit";
-		Application.LoadLevel("dlc");
-		EngineHost.Run(5);
+		LoadWorkshop(BuildWorkshop, "TestKit");
 		m_Game.OpenWorkbench();
 		EngineHost.Run(30);
 	}
@@ -220,21 +151,13 @@ public partial class InputTests
 	{
 	}
 
-	static T AddGui<T>(GameObject parent, string name, Rect rect) where T : Component
-	{
-		GameObject go = new GameObject(name);
-		go.transform.SetParent(parent.transform, false);
-		go.AddComponent<GuiTransform>().LocalPosition = rect;
-		return go.AddComponent<T>();
-	}
-
 	[Fact]
 	public void ATouchOnAGuiButtonReachesTheFrontendBeforeTheCamera()
 	{
 		LoadWorkbench();
 		WorkshopFrontend frontend = new GameObject("Gui").AddComponent<WorkshopFrontend>();
-		GuiView view = AddGui<GuiView>(frontend.gameObject, "Screen_Workbench", new Rect(0f, 0f, Screen.width, Screen.height));
-		GuiButton button = AddGui<GuiButton>(view.gameObject, "button_Paint", new Rect(540f, 260f, 200f, 200f));
+		GuiView view = Gui<GuiView>(frontend.gameObject, "Screen_Workbench", new Rect(0f, 0f, Screen.width, Screen.height));
+		GuiButton button = Gui<GuiButton>(view.gameObject, "button_Paint", new Rect(540f, 260f, 200f, 200f));
 		EngineHost.Run(2);
 		frontend.PushView(view);
 		int released = 0;

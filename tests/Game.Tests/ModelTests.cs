@@ -3,6 +3,7 @@ using System.Linq;
 using ModelElements;
 using UnityEngine;
 using Xunit;
+using static TestScenes;
 
 /// <summary>
 /// Building a model in the workshop ("dlc") scene: the hub loads the chosen model there, the Game activates it (from
@@ -45,61 +46,11 @@ public class ModelTests
 		public ManualChapter Chapter { get { return Content.Chapters[0]; } }
 	}
 
-	static Material NewMaterial()
-	{
-		return new Material(Shader.Find("Monzo/Lit"));
-	}
-
-	static Mesh Cube()
-	{
-		Mesh mesh = new Mesh();
-		mesh.vertices = new[] { new Vector3(-0.2f, -0.2f, -0.2f), new Vector3(0.2f, 0.2f, 0.2f) };
-		mesh.RecalculateBounds();
-		return mesh;
-	}
-
-	static GameObject Child(GameObject parent, string name)
-	{
-		GameObject go = new GameObject(name);
-		if (parent != null)
-		{
-			go.transform.parent = parent.transform;
-		}
-		return go;
-	}
-
-	static MeshRenderer Mesh(GameObject go)
-	{
-		go.AddComponent<MeshFilter>().mesh = Cube();
-		MeshRenderer renderer = go.AddComponent<MeshRenderer>();
-		renderer.sharedMaterials = new[] { NewMaterial() };
-		return renderer;
-	}
-
-	static T Drawn<T>(GameObject go) where T : Component
-	{
-		Mesh(go);
-		return go.AddComponent<T>();
-	}
-
 	static Part NewPart(GameObject root, string name, Vector3 position)
 	{
 		GameObject go = Child(root, name);
 		go.transform.position = position;
 		return Drawn<Part>(go);
-	}
-
-	static ManualPage Page(params Part[] parts)
-	{
-		ManualPage page = new ManualPage();
-		page.Page = new Texture2D(4, 4);
-		page.RequiredParts = new List<ManualRequiredPart>();
-		page.RequiredMultiParts = new List<ManualRequiredMultiPart>();
-		foreach (Part part in parts)
-		{
-			page.RequiredParts.Add(new ManualRequiredPart { RequiredPart = part });
-		}
-		return page;
 	}
 
 	Workshop m_Scene;
@@ -110,10 +61,7 @@ public class ModelTests
 	/// </summary>
 	Workshop Load()
 	{
-		EngineHost.RegisterScene("dlc", BuildScene);
-		PersistentInfo.Instance.packageName = PackageName;
-		Application.LoadLevel("dlc");
-		EngineHost.Run(5);
+		LoadWorkshop(BuildScene, PackageName);
 		Assert.Same(m_Scene.Model, m_Scene.Game.Model);
 		return m_Scene;
 	}
@@ -125,52 +73,13 @@ public class ModelTests
 	{
 		Workshop w = new Workshop();
 		m_Scene = w;
-		GameObject game = new GameObject("Game");
-		game.AddComponent<Options>();
-		game.AddComponent<SoundSource>();
-		game.AddComponent<Jukebox>().Playlists = new List<Jukebox.PlaylistDef> { new Jukebox.PlaylistDef { Playlist = new List<AudioClip>() } };
-		w.Game = game.AddComponent<Game>();
-		Child(game, "ModelPartSelector").AddComponent<ModelPartSelector>();
-		Child(game, "PaintShop_PaintInstances").AddComponent<PaintShop>();
+		w.Game = NewWorkbench();
+		GameObject game = w.Game.gameObject;
 
-		GameObject camera = new GameObject("GameCamera");
-		camera.tag = "MainCamera";
-		camera.transform.position = new Vector3(0f, 0.5f, -6f);
-		camera.AddComponent<Camera>();
-		Child(camera, "BoxCamera").AddComponent<Camera>().enabled = false;
-		camera.AddComponent<CameraAutoRotate>();
-		camera.AddComponent<CameraBackground>();
-		camera.AddComponent<GameCamera>();
-
-		new GameObject("Player").AddComponent<Player>();
-
-		GameObject manual = Child(game, "Manual");
-		manual.AddComponent<Manual>();
-		GameObject holder = Child(manual, "BookHolder");
-		GameObject bookObject = Child(holder, "Book");
-		bookObject.AddComponent<AudioSource>();
-		Drawn<Page>(Child(bookObject, "LeftPage"));
-		Drawn<Page>(Child(bookObject, "RightPage"));
-		Drawn<Page>(Child(bookObject, "NewPage"));
-		Drawn<ActivePage>(Child(bookObject, "ActivePage"));
-		Drawn<BookBackground>(Child(bookObject, "BookBackground"));
-		Drawn<ResizeHelper>(Child(bookObject, "ResizeHelper"));
-		Book book = bookObject.AddComponent<Book>();
-		book.m_BasicMaterials = new[] { NewMaterial(), NewMaterial(), NewMaterial(), NewMaterial() };
-		book.m_PaperTextures = new Texture[] { new Texture2D(4, 4), new Texture2D(4, 4) };
-		book.m_PageTextures = new Texture[1];
-
-		GameObject kit = Child(game, "Kit");
-		kit.SetActive(false);
-		w.Model = kit.AddComponent<Model>();
-		w.Model.AssetBundleInfo = new ModelInfo { PackageName = PackageName };
-		GameObject root = Child(kit, "Root");
-		w.Model.RootObject = root;
+		w.Model = NewKit(w.Game, PackageName, new Vector3(0f, 1f, -4f));
+		GameObject kit = w.Model.gameObject;
+		GameObject root = w.Model.RootObject;
 		w.Animator = root.AddComponent<Animator>();
-		GameObject cameraDefault = Child(kit, "CameraDefault");
-		cameraDefault.transform.position = new Vector3(0f, 1f, -4f);
-		cameraDefault.transform.LookAt(Vector3.zero);
-		w.Model.CameraDefault = cameraDefault.transform;
 		w.A = NewPart(root, "PartA", new Vector3(0f, 0f, 0f));
 		w.B = NewPart(root, "PartB", new Vector3(0f, 0.4f, 0f));
 		w.C = NewPart(root, "PartC", new Vector3(0.4f, 0f, 0f));
@@ -397,17 +306,6 @@ public class ModelTests
 	}
 
 	/// <summary>
-	/// Points the game at the stand-in server, the folder server/ of the repository.
-	/// </summary>
-	static void UseServer([System.Runtime.CompilerServices.CallerFilePath] string sourceFile = "")
-	{
-		string repository = System.IO.Path.GetFullPath(System.IO.Path.Combine(System.IO.Path.GetDirectoryName(sourceFile), "..", ".."));
-		GlobalSettings settings = GlobalSettings.Load(DLC.SERVER_SETTINGS);
-		settings.SetString(DLC.SERVER_URL_KEY, "file://" + System.IO.Path.Combine(repository, "server"));
-		settings.Save();
-	}
-
-	/// <summary>
 	/// The "hub" scene's builder: the hub with its options and music, its camera and player, and its frontend
 	/// with the loading screen; the tutorial's model sits in Resources, where the hub reads its info.
 	/// </summary>
@@ -495,17 +393,6 @@ public class ModelTests
 		Assert.Equal(0, EngineHost.ErrorCount);
 	}
 
-	static void Tap(Vector3 screenPoint)
-	{
-		Vector2 point = new Vector2(screenPoint.x, screenPoint.y);
-		EngineHost.Touches(new Touch { fingerId = 0, phase = TouchPhase.Began, position = point });
-		EngineHost.Step(1f / 60f);
-		EngineHost.Touches(new Touch { fingerId = 0, phase = TouchPhase.Ended, position = point });
-		EngineHost.Step(1f / 60f);
-		EngineHost.Touches();
-		EngineHost.Step(1f / 60f);
-	}
-
 	[Fact]
 	public void TappingAPlacedPartPlaysAndStopsItsAnimation()
 	{
@@ -515,9 +402,9 @@ public class ModelTests
 		w.Game.OpenGameMode();
 		EngineHost.Run(2);
 
-		Tap(GameCamera.Instance.WorldCamera.WorldToScreenPoint(w.A.renderer.bounds.center));
+		TapAt(GameCamera.Instance.WorldCamera.WorldToScreenPoint(w.A.renderer.bounds.center));
 		Assert.True(w.Animator.GetBool("Spin"));
-		Tap(GameCamera.Instance.WorldCamera.WorldToScreenPoint(w.A.renderer.bounds.center));
+		TapAt(GameCamera.Instance.WorldCamera.WorldToScreenPoint(w.A.renderer.bounds.center));
 		Assert.False(w.Animator.GetBool("Spin"));
 		Assert.Equal(0, EngineHost.ErrorCount);
 	}

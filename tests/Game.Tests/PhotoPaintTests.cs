@@ -3,6 +3,7 @@ using System.Reflection;
 using ModelElements;
 using UnityEngine;
 using Xunit;
+using static TestScenes;
 
 /// <summary>
 /// Painting, stickers and photos in the workshop ("dlc") scene. The scene holds what the engine would load:
@@ -79,19 +80,9 @@ public class PhotoPaintTests : System.IDisposable
 
 	static Material NewMaterial(Color color)
 	{
-		Material material = new Material(Shader.Find("Monzo/Lit"));
+		Material material = TestScenes.NewMaterial();
 		material.color = color;
 		return material;
-	}
-
-	static GameObject Child(GameObject parent, string name)
-	{
-		GameObject go = new GameObject(name);
-		if (parent != null)
-		{
-			go.transform.parent = parent.transform;
-		}
-		return go;
 	}
 
 	static Part NewPart(GameObject root, string name, Vector3 position)
@@ -125,14 +116,6 @@ public class PhotoPaintTests : System.IDisposable
 		return sticker;
 	}
 
-	static T Gui<T>(GameObject parent, string name, Rect rect) where T : Component
-	{
-		GameObject go = new GameObject(name);
-		go.transform.SetParent(parent.transform, false);
-		go.AddComponent<GuiTransform>().LocalPosition = rect;
-		return go.AddComponent<T>();
-	}
-
 	static GameObject Plain(GameObject parent, string name)
 	{
 		GameObject go = Child(parent, name);
@@ -144,10 +127,7 @@ public class PhotoPaintTests : System.IDisposable
 
 	Workshop Load()
 	{
-		EngineHost.RegisterScene("dlc", BuildScene);
-		PersistentInfo.Instance.packageName = PackageName;
-		Application.LoadLevel("dlc");
-		EngineHost.Run(5);
+		LoadWorkshop(BuildScene, PackageName);
 		Assert.Same(m_Scene.Model, m_Scene.Game.Model);
 		// The frontend puts the photo editor over the other screens while it is shown.
 		Workshop scene = m_Scene;
@@ -173,12 +153,8 @@ public class PhotoPaintTests : System.IDisposable
 		Workshop w = new Workshop();
 		m_Scene = w;
 
-		GameObject game = new GameObject("Game");
-		game.AddComponent<Options>();
-		game.AddComponent<SoundSource>();
-		game.AddComponent<Jukebox>().Playlists = new List<Jukebox.PlaylistDef> { new Jukebox.PlaylistDef { Playlist = new List<AudioClip>() } };
-		w.Game = game.AddComponent<Game>();
-		Child(game, "ModelPartSelector").AddComponent<ModelPartSelector>();
+		w.Game = NewGame();
+		GameObject game = w.Game.gameObject;
 		game.AddComponent<ChooseModel>();
 		game.AddComponent<GameGui>();
 
@@ -215,16 +191,9 @@ public class PhotoPaintTests : System.IDisposable
 		w.Studio = Child(game, "PhotoStudio").AddComponent<PhotoStudio>();
 		BuildPhotoEditor(w);
 
-		GameObject kit = Child(game, "Kit");
-		kit.SetActive(false);
-		w.Model = kit.AddComponent<Model>();
-		w.Model.AssetBundleInfo = new ModelInfo { PackageName = PackageName };
-		GameObject root = Child(kit, "Root");
-		w.Model.RootObject = root;
-		GameObject cameraDefault = Child(kit, "CameraDefault");
-		cameraDefault.transform.position = new Vector3(0f, 0f, -6f);
-		cameraDefault.transform.LookAt(Vector3.zero);
-		w.Model.CameraDefault = cameraDefault.transform;
+		w.Model = NewKit(w.Game, PackageName, new Vector3(0f, 0f, -6f));
+		GameObject kit = w.Model.gameObject;
+		GameObject root = w.Model.RootObject;
 		w.A = NewPart(root, "PartA", new Vector3(-0.5f, 0f, 0f));
 		w.B = NewPart(root, "PartB", new Vector3(0.5f, 0f, 0f));
 		kit.AddComponent<AssemblyManualContent>().Chapters = new List<ManualChapter>
@@ -487,19 +456,6 @@ public class PhotoPaintTests : System.IDisposable
 	// ---- input -----------------------------------------------------------------------------------------------------
 
 	/// <summary>
-	/// A tap of finger 0 at a screen point, through the input manager as the engine feeds it.
-	/// </summary>
-	static void Tap(Vector2 screenPoint)
-	{
-		EngineHost.Touches(new Touch { fingerId = 0, phase = TouchPhase.Began, position = screenPoint });
-		EngineHost.Step(1f / 60f);
-		EngineHost.Touches(new Touch { fingerId = 0, phase = TouchPhase.Ended, position = screenPoint });
-		EngineHost.Step(1f / 60f);
-		EngineHost.Touches();
-		EngineHost.Step(1f / 60f);
-	}
-
-	/// <summary>
 	/// A tap on a GUI widget: its canvas centre, whose y runs down from the top of the screen.
 	/// </summary>
 	/// <summary>
@@ -531,13 +487,13 @@ public class PhotoPaintTests : System.IDisposable
 
 	static void Tap(GuiBehaviour widget)
 	{
-		Tap(ToScreen(widget.GuiTransform.Position.center));
+		TapAt(ToScreen(widget.GuiTransform.Position.center));
 	}
 
 	static void Tap(Part part)
 	{
 		Vector3 point = GameCamera.Instance.WorldCamera.WorldToScreenPoint(part.transform.position);
-		Tap(new Vector2(point.x, point.y));
+		TapAt(point);
 	}
 
 	/// <summary>
@@ -649,9 +605,9 @@ public class PhotoPaintTests : System.IDisposable
 		OpenStickerShop(w);
 
 		// The Dinosaurs01 pack, then its first sticker.
-		Tap(ToScreen(w.StickerCategories.GetComponent<GuiCoreList>().GetItemPosition(1).center));
+		TapAt(ToScreen(w.StickerCategories.GetComponent<GuiCoreList>().GetItemPosition(1).center));
 		Assert.Same(w.TRex.category, w.StickerCategories.Selected);
-		Tap(ToScreen(w.Stickers.GetComponent<GuiScroller>().GetItemPosition(0).center));
+		TapAt(ToScreen(w.Stickers.GetComponent<GuiScroller>().GetItemPosition(0).center));
 		Assert.Single(w.Model.Stickers);
 		Assert.Same(w.TRex, Record(w).Sticker);
 		Assert.Equal(0, StickerShop.Workbench.ActiveStickerId);
@@ -750,7 +706,7 @@ public class PhotoPaintTests : System.IDisposable
 
 	static void TapItem(Component list, int index)
 	{
-		Tap(ToScreen(list.GetComponent<GuiCoreList>().GetItemPosition(index).center));
+		TapAt(ToScreen(list.GetComponent<GuiCoreList>().GetItemPosition(index).center));
 	}
 
 	static void Back(Workshop w)

@@ -2,6 +2,7 @@ using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static TestScenes;
 
 /// <summary>
 /// The added VIP, gift-pack, bundle, share and sign-in scripts, each in the hierarchy it finds by path, driven
@@ -13,13 +14,6 @@ public class ScriptsTests
 	{
 		EngineHost.Reset();
 		Plugin_Miririo.PaidAnswer = null;
-	}
-
-	static GameObject Child(GameObject parent, string name)
-	{
-		GameObject go = new GameObject(name);
-		go.transform.parent = parent.transform;
-		return go;
 	}
 
 	/// <summary>

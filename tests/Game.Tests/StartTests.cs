@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Runtime.CompilerServices;
 using UnityEngine;
 using Xunit;
 
@@ -16,9 +15,9 @@ public class StartTests
 		Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "StartTests", Guid.NewGuid().ToString("N"));
 	}
 
-	static void Start([CallerFilePath] string sourceFile = "")
+	static void Start()
 	{
-		Scenes.Register(Path.Combine(Path.GetDirectoryName(sourceFile), "..", "..", "server"));
+		Scenes.Register(TestScenes.ServerFolder());
 		Application.LoadLevel("hub");
 		EngineHost.Run(100);
 	}
