@@ -40,24 +40,11 @@ namespace UnityEngine
 		public static Object FindObjectOfType(Type type) { return EngineHost.FindObjectOfType(type); }
 		public static T FindObjectOfType<T>() where T : Object { return (T)EngineHost.FindObjectOfType(typeof(T)); }
 
-		public static Object Instantiate(Object original)
-		{
-			if ((object)original == null || original.m_Destroyed)
-			{
-				throw new ArgumentException("The Object you want to instantiate is null.");
-			}
-			GameObject go = original as GameObject;
-			Component component = original as Component;
-			if ((object)go == null && (object)component == null)
-			{
-				return CloneAsset(original);
-			}
-			Dictionary<Object, Object> map = new Dictionary<Object, Object>(ReferenceComparer.Instance);
-			GameObject clone = CloneGameObject((object)go != null ? go : component.m_GameObject, map, null, null);
-			return (object)go != null ? clone : map[component];
-		}
+		public static Object Instantiate(Object original) { return Clone(original, null, null); }
 
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
+		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Clone(original, position, rotation); }
+
+		static Object Clone(Object original, Vector3? position, Quaternion? rotation)
 		{
 			if ((object)original == null || original.m_Destroyed)
 			{
