@@ -570,6 +570,9 @@ public static class Scenes
 		Set(fullscreen[1], "m_Name", "MoveIn");
 		Set(screen.transform.Find("PhotoDirector/MainButtonsGroup").GetComponent<GuiTransformInterpolator>(), "m_Name", "DoPrdeleAZ5");
 		Set(screen.transform.Find("PhotoDirector/DoneGroup/Group").GetComponent<GuiTransformInterpolator>(), "m_Name", "DoPrdeleAZ5");
+		// The editor's share button pushes the share popup by type.
+		View<GuiViewPopupShare>(gui, "Popup_Share", "CaptionLabel:GuiText", "ImageThumbnail:GuiImage", "ShareTextInput:GuiTextInput", "ShareTextInput/Label:GuiText",
+			"ShareButtonList:GuiList", "ShareButtonList/ShareItem:GuiButton", "ShareButtonList/ShareItem/Icon_PhotoGallery:GuiImage", "ShareButtonList/ShareItem/Icon_SystemDialog:GuiImage", "ShareButtonList/ShareItem/Icon_Contest:GuiImage", "CloseButton");
 	}
 
 	/// <summary>
