@@ -33,6 +33,8 @@ public static class Scenes
 		GlobalSettings server = GlobalSettings.Load(DLC.SERVER_SETTINGS);
 		server.SetString(DLC.SERVER_URL_KEY, "file://" + Path.GetFullPath(serverFolder));
 		server.Save();
+		// The free models' downloads (impormodel) come from the server's files/.
+		PlayerPrefs.SetString("WWWPrefab", "file://" + Path.GetFullPath(Path.Combine(serverFolder, "files")) + "/");
 	}
 
 	/// <summary>

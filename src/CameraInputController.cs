@@ -133,11 +133,7 @@ public class CameraInputController : InputController
     }
     protected override void OnDeactivate()
     {
-        // When the scene unloads, its Options may go first; their event goes with them.
-        if (Options.Instance != null)
-        {
-            Options.Instance.OptionsChanged -= OnOptionsChanged;
-        }
+        Options.Instance.OptionsChanged -= OnOptionsChanged;
     }
 
     protected override bool OnProcess(ref IInputEvent evt)

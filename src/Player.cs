@@ -89,7 +89,6 @@ public class Player : MonoBehaviour
 		m_PartInputController.Deinitialize();
 		photoStudioInputController.Deinitialize();
 		m_ManualInputController.Deinitialize();
-		// Last: its deactivation unhooks from Options, unless the scene's Options went first.
 		cameraInputController.Deinitialize();
 
 		if (Instance == this)

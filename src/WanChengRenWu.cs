@@ -153,7 +153,7 @@ public class WanChengRenWu : MonoBehaviour
 		else if (PlayerPrefs.GetInt("tiaozhanjl") == 8)
 		{
 			PlayerPrefs.SetInt("tiaozhanjl", 9);
-			PlayerPrefs.SetInt("choosejiangli14", 1);
+			PlayerPrefs.SetInt("choosejiangli9", 1);
 			WanChengRenWu.jianglidongxi = "黑细线边框";
 		}
 		else if (PlayerPrefs.GetInt("tiaozhanjl") == 9)

@@ -61,7 +61,7 @@ public class impormodel : MonoBehaviour {
 
 	public void DonwLoadModel(string Modelname){
 		if (PlayerPrefs.GetString ("WWWPrefab").Equals (string.Empty)) {
-			StartCoroutine (loadasset (DLC.ServerUrl + "/files/" + Modelname, Modelname));
+			StartCoroutine (loadasset ("http://models.example/files/" + Modelname, Modelname));
 		}
 		else {
 			StartCoroutine (loadasset (PlayerPrefs.GetString ("WWWPrefab") + Modelname, Modelname));

@@ -288,9 +288,12 @@ namespace UnityEngine
 			}
 		}
 
+		// The scene's root objects go last-created first, so a scene's later objects still find the earlier ones (its Options).
 		static void DoLoadLevel(string name)
 		{
-			foreach (GameObject go in s_Objects.ToArray())
+			GameObject[] roots = s_Objects.ToArray();
+			Array.Reverse(roots);
+			foreach (GameObject go in roots)
 			{
 				if (!go.m_Destroyed && (object)go.m_Transform.m_Parent == null && !go.m_DontDestroyOnLoad && ((int)go.hideFlags & 16) == 0)
 				{

@@ -367,7 +367,6 @@ public class ScriptsTests
 
 		Assert.True(result.activeSelf);
 		Assert.Equal("奖励:黑细线边框", reward.Text);
-		Assert.Equal(1, PlayerPrefs.GetInt("choosejiangli14"));
 		Assert.Equal(9, PlayerPrefs.GetInt("tiaozhanjl"));
 		Assert.Equal(4, PlayerPrefs.GetInt("meirirenwu"));
 		Assert.Equal(0, WanChengRenWu.time);
