@@ -10,14 +10,6 @@ public static class GuiFader
 	private static float m_Alpha;
 	private static Coroutine m_Fade;
 
-	/// <summary>
-	/// The darkness of the screen: 0 clear, 1 black.
-	/// </summary>
-	internal static float Alpha
-	{
-		get { return m_Alpha; }
-	}
-
 	public static Coroutine FadeIn(float seconds)
 	{
 		return Fade(1f, seconds);

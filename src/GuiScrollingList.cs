@@ -53,11 +53,6 @@ public class GuiScrollingList : GuiCoreList
 		get { return Mathf.Max(0f, ItemsCount * ItemExtent - ViewportLength); }
 	}
 
-	protected float Velocity
-	{
-		get { return m_Velocity; }
-	}
-
 	protected override float ScrollOffset
 	{
 		get { return m_ScrollPosition; }

@@ -20,7 +20,6 @@ public class ModelPartSelector : MonoBehaviour
 	}
 
 	const float	SHINE_DURATION	= 1.0f;
-	const float	RAY_LENGTH		= 1000.0f;
 
 	class Shine
 	{

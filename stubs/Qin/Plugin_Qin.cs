@@ -1,6 +1,5 @@
 // Stand-in for the Qin channel SDK (Plugin_Qin): sign-in, ads, sharing, billing and redeem codes.
 // Nobody is signed in, no ad plays, nothing is shared, no purchase is paid and no redeem code is accepted: nothing is granted.
-using System;
 using UnityEngine;
 
 public class Plugin_Qin
@@ -19,12 +18,6 @@ public class Plugin_Qin
 	/// The SDK's signature check result; no check is made here.
 	/// </summary>
 	public static bool MD5March;
-
-	/// <summary>
-	/// The store's answer to Buy. Null (the default) is "not paid": nothing comes back. Only a test may set it, to play
-	/// a store that takes the money: it is handed the unlock key (the product name when there is none).
-	/// </summary>
-	public static Action<string> PaidAnswer;
 
 	public static Plugin_Qin Instance
 	{
@@ -75,11 +68,6 @@ public class Plugin_Qin
 
 	public void Buy(string productName, object info, string unlockKey, string kindLabel, bool flag)
 	{
-		if (PaidAnswer == null)
-		{
-			Debug.Log("Plugin_Qin: " + productName + " not paid");
-			return;
-		}
-		PaidAnswer(unlockKey ?? productName);
+		Debug.Log("Plugin_Qin: " + productName + " not paid");
 	}
 }

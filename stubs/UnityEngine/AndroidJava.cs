@@ -6,7 +6,6 @@ namespace UnityEngine
 	public class AndroidJavaObject : IDisposable
 	{
 		protected AndroidJavaObject() { }
-		public AndroidJavaObject(string className, params object[] args) { throw new NotSupportedException("No Java runtime: " + className); }
 		public T Call<T>(string methodName, params object[] args) { throw new NotSupportedException("No Java runtime"); }
 		public T CallStatic<T>(string methodName, params object[] args) { throw new NotSupportedException("No Java runtime"); }
 		public void Dispose() { }

@@ -1,6 +1,7 @@
 // Stand-in for the engine's Animator: parameters kept as set, no state machine (every state reads as finished).
 using System.Collections.Generic;
 using System.Text;
+using ICSharpCode.SharpZipLib.Checksum;
 
 namespace UnityEngine
 {
@@ -86,7 +87,9 @@ namespace UnityEngine
 		public static int StringToHash(string name)
 		{
 			byte[] data = Encoding.UTF8.GetBytes(name);
-			return (int)(Crc32.Update(0xFFFFFFFFu, data, 0, data.Length) ^ 0xFFFFFFFFu);
+			var crc = new Crc32();
+			crc.Update(data);
+			return (int)crc.Value;
 		}
 
 		public void SetBool(string name, bool value)
@@ -128,11 +131,6 @@ namespace UnityEngine
 		public void SetTrigger(string name)
 		{
 			Params.m_Bools[StringToHash(name)] = true;
-		}
-
-		public void ResetTrigger(string name)
-		{
-			Params.m_Bools[StringToHash(name)] = false;
 		}
 
 		public void SetLayerWeight(int layerIndex, float weight)

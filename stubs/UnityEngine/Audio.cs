@@ -7,7 +7,6 @@ namespace UnityEngine
 		public float volume { get; set; } = 1f;
 		public float pitch { get; set; } = 1f;
 		public bool loop { get; set; }
-		public bool mute { get; set; }
 		public int timeSamples { get; set; }
 		public float panStereo { get; set; }
 		public float spatialBlend { get; set; }
@@ -27,10 +26,6 @@ namespace UnityEngine
 		public void Stop()
 		{
 		}
-
-		public void Pause()
-		{
-		}
 	}
 
 	public class ParticleSystem : Component
@@ -43,10 +38,6 @@ namespace UnityEngine
 		public bool isPlaying
 		{
 			get { return false; }
-		}
-
-		public void Play()
-		{
 		}
 
 		public void Play(bool withChildren)

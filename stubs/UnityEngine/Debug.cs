@@ -6,11 +6,9 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static void Log(object message) { EngineHost.AddLog(Text(message), false); }
-		public static void Log(object message, Object context) { Log(message); }
 		public static void LogWarning(object message) { EngineHost.AddLog("Warning: " + Text(message), false); }
 		public static void LogWarning(object message, Object context) { LogWarning(message); }
 		public static void LogError(object message) { EngineHost.AddLog("Error: " + Text(message), true); }
-		public static void LogError(object message, Object context) { LogError(message); }
 		public static void LogException(Exception exception) { EngineHost.AddLog("Exception: " + exception, true); }
 		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
 		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }

@@ -146,7 +146,6 @@ namespace UnityEngine
 		}
 
 		public static void SendApplicationPause(bool paused) { SendToAll("OnApplicationPause", paused); }
-		public static void SendApplicationFocus(bool focused) { SendToAll("OnApplicationFocus", focused); }
 
 		internal static void Quit()
 		{
@@ -660,7 +659,6 @@ namespace UnityEngine
 			}
 			Coroutine c = new Coroutine();
 			c.m_Owner = owner;
-			c.m_Root = routine;
 			c.m_MethodName = methodName;
 			c.m_Stack.Add(routine);
 			s_Coroutines.Add(c);
@@ -788,11 +786,6 @@ namespace UnityEngine
 			s_Invokes.RemoveAll(e => ReferenceEquals(e.Owner, owner) && (name == null || e.Name == name));
 		}
 
-		internal static bool IsInvoking(MonoBehaviour owner, string name)
-		{
-			return s_Invokes.Exists(e => ReferenceEquals(e.Owner, owner) && e.Name == name);
-		}
-
 		static void RunInvokes()
 		{
 			foreach (InvokeEntry e in s_Invokes.ToArray())
@@ -819,8 +812,6 @@ namespace UnityEngine
 		}
 
 		// ---- input ----
-
-		public static void MouseMove(Vector3 position) { s_InputQueue.Add(() => Input.s_MousePosition = position); }
 
 		public static void MouseDown(Vector3 position) { MouseDown(position, 0); }
 

@@ -46,12 +46,10 @@ namespace UnityEngine
 		{
 			foreach (RequireComponent require in componentType.GetCustomAttributes(typeof(RequireComponent), true))
 			{
-				foreach (Type required in new Type[] { require.m_Type0, require.m_Type1 })
+				Type required = require.m_Type0;
+				if (required != null && !required.IsAbstract && (object)GetComponent(required) == null)
 				{
-					if (required != null && !required.IsAbstract && (object)GetComponent(required) == null)
-					{
-						AddComponent(required);
-					}
+					AddComponent(required);
 				}
 			}
 			Component component = (Component)Activator.CreateInstance(componentType, true);

@@ -20,7 +20,6 @@ namespace UnityEngine
 			return EngineHost.StartCoroutine(this, result as IEnumerator, methodName);
 		}
 
-		public void StopCoroutine(IEnumerator routine) { EngineHost.StopCoroutines(this, c => ReferenceEquals(c.m_Root, routine)); }
 		public void StopCoroutine(Coroutine routine) { EngineHost.StopCoroutines(this, c => ReferenceEquals(c, routine)); }
 		public void StopCoroutine(string methodName) { EngineHost.StopCoroutines(this, c => c.m_MethodName == methodName); }
 		public void StopAllCoroutines() { EngineHost.StopCoroutines(this, c => true); }
@@ -28,7 +27,5 @@ namespace UnityEngine
 		public void InvokeRepeating(string methodName, float time, float repeatRate) { EngineHost.AddInvoke(this, methodName, time, repeatRate); }
 		public void CancelInvoke() { EngineHost.CancelInvokes(this, null); }
 		public void CancelInvoke(string methodName) { EngineHost.CancelInvokes(this, methodName); }
-		public bool IsInvoking(string methodName) { return EngineHost.IsInvoking(this, methodName); }
-		public static void print(object message) { Debug.Log(message); }
 	}
 }

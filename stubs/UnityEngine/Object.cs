@@ -20,7 +20,6 @@ namespace UnityEngine
 		public HideFlags hideFlags { get; set; }
 
 		public static void Destroy(Object obj) { EngineHost.QueueDestroy(obj, 0f); }
-		public static void Destroy(Object obj, float t) { EngineHost.QueueDestroy(obj, t); }
 		public static void DestroyImmediate(Object obj) { EngineHost.DestroyNow(obj); }
 		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) { EngineHost.DestroyNow(obj); }
 
@@ -38,7 +37,6 @@ namespace UnityEngine
 		}
 
 		public static Object FindObjectOfType(Type type) { return EngineHost.FindObjectOfType(type); }
-		public static T FindObjectOfType<T>() where T : Object { return (T)EngineHost.FindObjectOfType(typeof(T)); }
 
 		public static Object Instantiate(Object original) { return Clone(original, null, null); }
 
@@ -382,9 +380,7 @@ namespace UnityEngine
 		public override string name { get { return (object)m_GameObject == null ? m_Name : m_GameObject.name; } set { m_GameObject.name = value; } }
 		public Transform transform { get { return m_GameObject.m_Transform; } }
 		public GameObject gameObject { get { return m_GameObject; } }
-		public string tag { get { return m_GameObject.tag; } set { m_GameObject.tag = value; } }
 		public T GetComponent<T>() { return m_GameObject.GetComponent<T>(); }
-		public Component GetComponent(Type type) { return m_GameObject.GetComponent(type); }
 		public Component GetComponent(string type) { return m_GameObject.GetComponent(type); }
 		public T GetComponentInChildren<T>() { return m_GameObject.GetComponentInChildren<T>(); }
 		public T GetComponentInChildren<T>(bool includeInactive) { return m_GameObject.GetComponentInChildren<T>(includeInactive); }
@@ -392,7 +388,6 @@ namespace UnityEngine
 		public T[] GetComponents<T>() { return m_GameObject.GetComponents<T>(); }
 		public T[] GetComponentsInChildren<T>() { return m_GameObject.GetComponentsInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return m_GameObject.GetComponentsInChildren<T>(includeInactive); }
-		public void SendMessage(string methodName) { m_GameObject.SendMessage(methodName); }
 	}
 
 	public class Behaviour : Component
@@ -433,7 +428,6 @@ namespace UnityEngine
 	public sealed class Coroutine : YieldInstruction
 	{
 		internal MonoBehaviour m_Owner;
-		internal IEnumerator m_Root;
 		internal string m_MethodName;
 		internal readonly List<IEnumerator> m_Stack = new List<IEnumerator>();
 		internal bool m_Done;

@@ -10,21 +10,18 @@ namespace UnityEngine
 		Collider m_Collider;
 		float m_Distance;
 		Vector3 m_Point;
-		Vector3 m_Normal;
 
-		internal RaycastHit(Collider collider, float distance, Vector3 point, Vector3 normal)
+		internal RaycastHit(Collider collider, float distance, Vector3 point)
 		{
 			m_Collider = collider;
 			m_Distance = distance;
 			m_Point = point;
-			m_Normal = normal;
 		}
 
 		public Collider collider { get { return m_Collider; } }
 		public Transform transform { get { return m_Collider != null ? m_Collider.transform : null; } }
 		public float distance { get { return m_Distance; } }
 		public Vector3 point { get { return m_Point; } }
-		public Vector3 normal { get { return m_Normal; } }
 	}
 
 	public static class Physics
@@ -73,20 +70,18 @@ namespace UnityEngine
 		{
 			hitInfo = new RaycastHit();
 			float distance;
-			Vector3 normal;
-			if (!m_Enabled || !gameObject.activeInHierarchy || !HitShape(ray, out distance, out normal) || distance > maxDistance)
+			if (!m_Enabled || !gameObject.activeInHierarchy || !HitShape(ray, out distance) || distance > maxDistance)
 			{
 				return false;
 			}
-			hitInfo = new RaycastHit(this, distance, ray.GetPoint(distance), normal);
+			hitInfo = new RaycastHit(this, distance, ray.GetPoint(distance));
 			return true;
 		}
 
 		/// <summary>Where the (normalized) ray enters the shape in world space.</summary>
-		internal virtual bool HitShape(Ray ray, out float distance, out Vector3 normal)
+		internal virtual bool HitShape(Ray ray, out float distance)
 		{
 			distance = 0f;
-			normal = Vector3.zero;
 			return false;
 		}
 
@@ -115,10 +110,9 @@ namespace UnityEngine
 		public Vector3 size { get { return m_Size; } set { m_Size = value; } }
 
 		/// <summary>Slab test in the transform's local space, so rotation and scale apply to the box.</summary>
-		internal override bool HitShape(Ray ray, out float distance, out Vector3 normal)
+		internal override bool HitShape(Ray ray, out float distance)
 		{
 			distance = 0f;
-			normal = Vector3.zero;
 			Matrix4x4 toLocal = transform.worldToLocalMatrix;
 			Vector3 o = toLocal.MultiplyPoint3x4(ray.origin);
 			Vector3 d = toLocal.MultiplyVector(ray.direction);
@@ -127,7 +121,6 @@ namespace UnityEngine
 			float tNear = float.NegativeInfinity;
 			float tFar = float.PositiveInfinity;
 			int axis = -1;
-			float side = 0f;
 			for (int i = 0; i < 3; i++)
 			{
 				if (Math.Abs(d[i]) < 1e-12f)
@@ -140,19 +133,16 @@ namespace UnityEngine
 				}
 				float t1 = (lo[i] - o[i]) / d[i];
 				float t2 = (hi[i] - o[i]) / d[i];
-				float s = -1f;
 				if (t1 > t2)
 				{
 					float t = t1;
 					t1 = t2;
 					t2 = t;
-					s = 1f;
 				}
 				if (t1 > tNear)
 				{
 					tNear = t1;
 					axis = i;
-					side = s;
 				}
 				tFar = Math.Min(tFar, t2);
 				if (tNear > tFar)
@@ -166,13 +156,6 @@ namespace UnityEngine
 			}
 			// The world direction is unit length, so the local ray's parameter is the world distance.
 			distance = tNear;
-			Vector3 n = Vector3.zero;
-			n[axis] = side;
-			// Normals go to world space by the transpose of the world-to-local matrix.
-			normal = new Vector3(
-				toLocal.m00 * n.x + toLocal.m10 * n.y + toLocal.m20 * n.z,
-				toLocal.m01 * n.x + toLocal.m11 * n.y + toLocal.m21 * n.z,
-				toLocal.m02 * n.x + toLocal.m12 * n.y + toLocal.m22 * n.z).normalized;
 			return true;
 		}
 	}
@@ -185,18 +168,12 @@ namespace UnityEngine
 		public float radius { get { return m_Radius; } set { m_Radius = value; } }
 
 		/// <summary>The radius scales with the largest axis of the transform's scale.</summary>
-		internal override bool HitShape(Ray ray, out float distance, out Vector3 normal)
+		internal override bool HitShape(Ray ray, out float distance)
 		{
-			normal = Vector3.zero;
 			Vector3 scale = transform.lossyScale;
 			float r = m_Radius * Math.Max(Math.Abs(scale.x), Math.Max(Math.Abs(scale.y), Math.Abs(scale.z)));
 			Vector3 c = transform.TransformPoint(center);
-			if (!RaySphere(ray.origin, ray.direction, c, r, out distance))
-			{
-				return false;
-			}
-			normal = (ray.GetPoint(distance) - c).normalized;
-			return true;
+			return RaySphere(ray.origin, ray.direction, c, r, out distance);
 		}
 	}
 
@@ -216,10 +193,9 @@ namespace UnityEngine
 		public int direction { get { return m_Direction; } set { m_Direction = value; } }
 
 		/// <summary>The height scales with the axis' scale, the radius with the larger of the other two.</summary>
-		internal override bool HitShape(Ray ray, out float distance, out Vector3 normal)
+		internal override bool HitShape(Ray ray, out float distance)
 		{
 			distance = 0f;
-			normal = Vector3.zero;
 			Vector3 scale = transform.lossyScale;
 			float r = m_Radius * Math.Max(Math.Abs(scale[(m_Direction + 1) % 3]), Math.Abs(scale[(m_Direction + 2) % 3]));
 			Vector3 localAxis = Vector3.zero;
@@ -270,8 +246,6 @@ namespace UnityEngine
 				return false;
 			}
 			distance = best;
-			Vector3 p = ray.GetPoint(best);
-			normal = (p - ClosestOnSegment(p, a, b)).normalized;
 			return true;
 		}
 

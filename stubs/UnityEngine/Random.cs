@@ -1,23 +1,9 @@
-// Stand-in for the engine's UnityEngine.Random (a seedable generator; the int Range excludes its maximum).
-using System;
-
+// Stand-in for the engine's UnityEngine.Random (a generator; the int Range excludes its maximum).
 namespace UnityEngine
 {
 	public static class Random
 	{
-		static int s_Seed = Environment.TickCount;
-		static System.Random s_Random = new System.Random(s_Seed);
-
-		/// <summary>Setting the seed restarts the sequence.</summary>
-		public static int seed
-		{
-			get { return s_Seed; }
-			set
-			{
-				s_Seed = value;
-				s_Random = new System.Random(value);
-			}
-		}
+		static System.Random s_Random = new System.Random();
 
 		/// <summary>A number in [0,1].</summary>
 		public static float value

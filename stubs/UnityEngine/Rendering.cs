@@ -7,7 +7,6 @@ namespace UnityEngine
 	public class Shader : Object
 	{
 		static readonly Dictionary<string, Shader> s_Shaders = new Dictionary<string, Shader>();
-		static readonly Dictionary<string, object> s_Globals = new Dictionary<string, object>();
 
 		internal Shader(string shaderName)
 		{
@@ -17,7 +16,6 @@ namespace UnityEngine
 		internal static void Defaults()
 		{
 			s_Shaders.Clear();
-			s_Globals.Clear();
 		}
 
 		/// <summary>
@@ -36,29 +34,14 @@ namespace UnityEngine
 
 		public static void SetGlobalFloat(string propertyName, float value)
 		{
-			s_Globals[propertyName] = value;
 		}
 
 		public static void SetGlobalVector(string propertyName, Vector4 vec)
 		{
-			s_Globals[propertyName] = vec;
 		}
 
 		public static void SetGlobalMatrix(string propertyName, Matrix4x4 mat)
 		{
-			s_Globals[propertyName] = mat;
-		}
-
-		public static float GetGlobalFloat(string propertyName)
-		{
-			object value;
-			return s_Globals.TryGetValue(propertyName, out value) && value is float ? (float)value : 0f;
-		}
-
-		public static Vector4 GetGlobalVector(string propertyName)
-		{
-			object value;
-			return s_Globals.TryGetValue(propertyName, out value) && value is Vector4 ? (Vector4)value : Vector4.zero;
 		}
 	}
 
@@ -72,7 +55,6 @@ namespace UnityEngine
 
 		Shader m_Shader;
 		readonly Dictionary<string, object> m_Properties = new Dictionary<string, object>();
-		readonly HashSet<string> m_Keywords = new HashSet<string>();
 
 		/// <summary>
 		/// The renderer whose .material made this copy, so that it is not copied again.
@@ -88,7 +70,6 @@ namespace UnityEngine
 		{
 			m_Shader = source.m_Shader;
 			m_Properties = new Dictionary<string, object>(source.m_Properties);
-			m_Keywords = new HashSet<string>(source.m_Keywords);
 			name = source.name;
 		}
 
@@ -144,19 +125,9 @@ namespace UnityEngine
 			m_Properties[propertyName] = value;
 		}
 
-		public float GetFloat(string propertyName)
-		{
-			return Get<float>(propertyName, 0f);
-		}
-
 		public void SetVector(string propertyName, Vector4 vector)
 		{
 			m_Properties[propertyName] = vector;
-		}
-
-		public Vector4 GetVector(string propertyName)
-		{
-			return Get<Vector4>(propertyName, Vector4.zero);
 		}
 
 		public void SetMatrix(string propertyName, Matrix4x4 matrix)
@@ -166,17 +137,10 @@ namespace UnityEngine
 
 		public void EnableKeyword(string keyword)
 		{
-			m_Keywords.Add(keyword);
 		}
 
 		public void DisableKeyword(string keyword)
 		{
-			m_Keywords.Remove(keyword);
-		}
-
-		public bool IsKeywordEnabled(string keyword)
-		{
-			return m_Keywords.Contains(keyword);
 		}
 
 		/// <summary>

@@ -2,6 +2,7 @@
 using System;
 using System.IO;
 using System.IO.Compression;
+using ICSharpCode.SharpZipLib.Checksum;
 
 namespace UnityEngine
 {
@@ -80,22 +81,6 @@ namespace UnityEngine
 				m_Pixels = new Color[m_Width * m_Height];
 			}
 			return m_Pixels;
-		}
-
-		public Color GetPixel(int x, int y)
-		{
-			x = Mathf.Clamp(x, 0, m_Width - 1);
-			y = Mathf.Clamp(y, 0, m_Height - 1);
-			return m_Pixels == null ? new Color(0f, 0f, 0f, 0f) : m_Pixels[x + y * m_Width];
-		}
-
-		public void SetPixel(int x, int y, Color color)
-		{
-			if (x < 0 || y < 0 || x >= m_Width || y >= m_Height)
-			{
-				return;
-			}
-			Pixels(true)[x + y * m_Width] = Stored(color);
 		}
 
 		public Color[] GetPixels()
@@ -230,10 +215,6 @@ namespace UnityEngine
 		RenderTextureFormat m_Format;
 		bool m_Created;
 		Color[] m_Pixels;
-
-		public RenderTexture(int width, int height, int depth) : this(width, height, depth, RenderTextureFormat.Default)
-		{
-		}
 
 		public RenderTexture(int width, int height, int depth, RenderTextureFormat format)
 		{
@@ -548,10 +529,11 @@ namespace UnityEngine
 			output.Write(head, 0, 8);
 			output.Write(data, 0, data.Length);
 
-			uint crc = Crc32.Update(0xFFFFFFFFu, head, 4, 4);
-			crc = Crc32.Update(crc, data, 0, data.Length) ^ 0xFFFFFFFFu;
+			var crc = new Crc32();
+			crc.Update(new ArraySegment<byte>(head, 4, 4));
+			crc.Update(data);
 			var tail = new byte[4];
-			WriteInt(tail, 0, (int)crc);
+			WriteInt(tail, 0, (int)crc.Value);
 			output.Write(tail, 0, 4);
 		}
 
@@ -566,38 +548,6 @@ namespace UnityEngine
 		static int ReadInt(byte[] buffer, int offset)
 		{
 			return (buffer[offset] << 24) | (buffer[offset + 1] << 16) | (buffer[offset + 2] << 8) | buffer[offset + 3];
-		}
-	}
-
-	/// <summary>
-	/// CRC-32 (IEEE), for PNG chunks and Animator.StringToHash.
-	/// </summary>
-	internal static class Crc32
-	{
-		static readonly uint[] s_Table = BuildTable();
-
-		static uint[] BuildTable()
-		{
-			var table = new uint[256];
-			for (uint n = 0; n < 256; n++)
-			{
-				uint c = n;
-				for (int k = 0; k < 8; k++)
-				{
-					c = (c & 1) != 0 ? 0xEDB88320u ^ (c >> 1) : c >> 1;
-				}
-				table[n] = c;
-			}
-			return table;
-		}
-
-		public static uint Update(uint crc, byte[] data, int offset, int count)
-		{
-			for (int i = offset; i < offset + count; i++)
-			{
-				crc = s_Table[(crc ^ data[i]) & 0xFF] ^ (crc >> 8);
-			}
-			return crc;
 		}
 	}
 }

@@ -7,12 +7,10 @@ namespace UnityEngine
 		static double s_RealTime;
 		static double s_LevelLoadTime;
 		static float s_DeltaTime;
-		static float s_UnscaledDeltaTime;
 		static int s_FrameCount;
 		static float s_TimeScale = 1f;
 
 		public static float deltaTime { get { return s_DeltaTime; } }
-		public static float unscaledDeltaTime { get { return s_UnscaledDeltaTime; } }
 		public static float time { get { return (float)s_Time; } }
 		public static float timeSinceLevelLoad { get { return (float)(s_Time - s_LevelLoadTime); } }
 		public static int frameCount { get { return s_FrameCount; } }
@@ -22,7 +20,6 @@ namespace UnityEngine
 		internal static void Advance(float dt)
 		{
 			s_FrameCount++;
-			s_UnscaledDeltaTime = dt;
 			s_DeltaTime = dt * s_TimeScale;
 			s_Time += s_DeltaTime;
 			s_RealTime += dt;
@@ -36,7 +33,6 @@ namespace UnityEngine
 			s_RealTime = 0;
 			s_LevelLoadTime = 0;
 			s_DeltaTime = 0f;
-			s_UnscaledDeltaTime = 0f;
 			s_FrameCount = 0;
 			s_TimeScale = 1f;
 		}

@@ -106,7 +106,6 @@ namespace UnityEngine
 
 		public Transform FindChild(string name) { return Find(name); }
 		public Transform GetChild(int index) { return m_Children[index]; }
-		public void SetParent(Transform parent) { SetParent(parent, true); }
 
 		public void SetParent(Transform parent, bool worldPositionStays)
 		{
@@ -189,8 +188,6 @@ namespace UnityEngine
 				rotation = Quaternion.LookRotation(direction, Vector3.up);
 			}
 		}
-
-		public void LookAt(Transform target) { LookAt(target.position); }
 
 		public void RotateAround(Vector3 point, Vector3 axis, float angle)
 		{

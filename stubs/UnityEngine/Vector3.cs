@@ -82,14 +82,6 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>Multiplies this vector by another component-wise.</summary>
-		public void Scale(Vector3 scale)
-		{
-			x *= scale.x;
-			y *= scale.y;
-			z *= scale.z;
-		}
-
 		public static Vector3 Scale(Vector3 a, Vector3 b)
 		{
 			return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);

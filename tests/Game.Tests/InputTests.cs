@@ -223,10 +223,10 @@ public partial class InputTests
 		EngineHost.Step(1.5f);
 		EngineHost.Step(1.5f);
 
-		EngineHost.KeyDown(KeyCode.JoystickButton0);
+		EngineHost.KeyDown((KeyCode)E_KeyCode.JoystickButton0);
 		EngineHost.Step(1f / 60f);
 		EngineHost.Step(1f / 60f);
-		EngineHost.KeyUp(KeyCode.JoystickButton0);
+		EngineHost.KeyUp((KeyCode)E_KeyCode.JoystickButton0);
 		EngineHost.Step(1f / 60f);
 
 		List<KeyEvent> keys = gui.Events.FindAll(e => e.Kind == E_EventKind.Key).ConvertAll(e => (KeyEvent)e);
@@ -238,7 +238,7 @@ public partial class InputTests
 
 		// Button 1 is Cancel; with no gamepad connected nothing is read.
 		EngineHost.JoystickNames();
-		EngineHost.KeyDown(KeyCode.JoystickButton1);
+		EngineHost.KeyDown((KeyCode)E_KeyCode.JoystickButton1);
 		EngineHost.Step(1.5f);
 
 		Assert.DoesNotContain(gui.Events, e => e.Kind == E_EventKind.Key && ((KeyEvent)e).Code == E_KeyCode.MenuCancel);

@@ -1,4 +1,4 @@
-// Stand-in for the engine's UnityEngine.Events: persistent-less UnityEvents with real listener lists.
+// Stand-in for the engine's UnityEngine.Events: persistent-less UnityEvents; the one that is invoked keeps a real listener list.
 using System.Collections.Generic;
 
 namespace UnityEngine.Events
@@ -12,33 +12,12 @@ namespace UnityEngine.Events
 	}
 
 	/// <summary>
-	/// Calls its listeners in the order they were added.
+	/// Nothing invokes it, so it keeps no listeners.
 	/// </summary>
 	public class UnityEvent : UnityEventBase
 	{
-		readonly List<UnityAction> m_Listeners = new List<UnityAction>();
-
 		public void AddListener(UnityAction call)
 		{
-			m_Listeners.Add(call);
-		}
-
-		public void RemoveListener(UnityAction call)
-		{
-			m_Listeners.Remove(call);
-		}
-
-		public void RemoveAllListeners()
-		{
-			m_Listeners.Clear();
-		}
-
-		public void Invoke()
-		{
-			foreach (var call in m_Listeners.ToArray())
-			{
-				call();
-			}
 		}
 	}
 
@@ -49,16 +28,6 @@ namespace UnityEngine.Events
 		public void AddListener(UnityAction<T0> call)
 		{
 			m_Listeners.Add(call);
-		}
-
-		public void RemoveListener(UnityAction<T0> call)
-		{
-			m_Listeners.Remove(call);
-		}
-
-		public void RemoveAllListeners()
-		{
-			m_Listeners.Clear();
 		}
 
 		public void Invoke(T0 arg0)
