@@ -1,7 +1,8 @@
 // The start: does the engine's part for the game. It registers the scene builders (Scenes.cs), loads "hub", runs the
 // frame loop for the given number of frames, then each scripted tap ("tap Screen_Hub/button_vip") or press of the back
-// key ("back") and as many frames again, and prints what the game logs and which view is on top.
-// Usage: dotnet run --project example -- <frames> [tap <path> | back ...]
+// key ("back") and as many frames again, and prints what the game logs and which view is on top; "show <path>" prints
+// whether that object is shown and its label.
+// Usage: dotnet run --project example -- <frames> [tap <path> | back | show <path> ...]
 using System;
 using System.IO;
 using System.Runtime.CompilerServices;
@@ -29,6 +30,11 @@ static class Program
 			{
 				i++;
 				done = (Scenes.Tap(args[i]) ? "tap " : "nothing to tap at ") + args[i];
+			}
+			else if (args[i] == "show" && i + 1 < args.Length)
+			{
+				i++;
+				done = Scenes.Show(args[i]);
 			}
 			else
 			{

@@ -289,6 +289,7 @@ public static class Scenes
 		View<GuiViewPopupConnectingTelrotroStore>(gui, "Popup_ConnectingStore");
 		View<GuiViewDownloads>(gui, "Screen_Downloads");
 		View<GuiViewDownloadList>(gui, GuiFrontendHub.viewName_ScreenDownloadList, "CloseButton");
+		PromoScreens(gui);
 		GuiFrontendHub frontend = gui.AddComponent<GuiFrontendHub>();
 		gui.GetComponentInChildren<GuiPhotoGalleryInventory>(true).Frontend = frontend;
 		Defaults(frontend, menu);
@@ -369,40 +370,166 @@ public static class Scenes
 	}
 
 	/// <summary>
-	/// The hub's promo panels (VIP, sign-in, gift packs, bundles), hidden until the hub menu's buttons open one, and the
-	/// gate that lets the hub's box take clicks only while all of them are hidden.
+	/// The hub's promo panels (VIP, sign-in, gift packs, bundles, pushes) in front of the hub camera, hidden until the
+	/// hub menu's buttons open one, each with the scripts that serve it and their close buttons; the gate lets the
+	/// hub's box take clicks only while all of them are hidden.
 	/// </summary>
 	static void Promos(GuiMenuHub menu, GameObject box)
 	{
-		youarevip gate = Make("Promo", null).AddComponent<youarevip>();
-		gate.hhub = box;
-		Dictionary<string, GameObject> panels = new Dictionary<string, GameObject>();
-		foreach (string name in new[] { "tuisong5", "tuisong6", "VIPQD", "DaVinci", "Engines", "Kids", "Prehistoric", "BornToRide", "Guns", "Space", "Sea", "QDTX", "OneBuy", "Qiandao", "TimeLibao", "huawei" })
+		GameObject root = Make("Promo", GameObject.Find("HubCamera"));
+		List<string> specs = new List<string>
 		{
-			GameObject panel = Make(name, gate.gameObject);
-			panel.SetActive(false);
-			Make("Icon", panel).AddComponent<GuiImage>();
-			panels[name] = panel;
-			FieldInfo field = typeof(GuiMenuHub).GetField(name);
-			if (field != null)
+			"VIPQD:", "VIPQD/Label1:GuiText", "VIPQD/Button:BoxCollider+VIPQD", "VIPQD/Button/Price:GuiText", "VIPQD/Close:BoxCollider+vip112", "QDTX:", "QDTX/Label:GuiText", "QDTX/Close:BoxCollider+taozhuang6",
+			"VipBadge/Badge/Time:GuiText+viptime", "VipBadge/Dot:qiaotixing1", "Float:GuiTransform+GuiText+fudongziti", "Float1:GuiTransform+GuiText+fudongziti1", "Qiandao:", "Qiandao/Close:BoxCollider+closeQD", "QiandaoDot:qiaotixing",
+			"libao:", "libao/Close:BoxCollider+libao+changetuisong", "ONEBUY:", "ONEBUY/Buy:BoxCollider+ONEBUY", "ONEBUY/Buy1:BoxCollider+ONEBUY1", "ONEBUY/Close:BoxCollider+vip113", "HUAWEI:", "HUAWEI/Close:BoxCollider+vip114",
+			"TimeLibao:", "TimeLibao/Time:GuiText+libaotime", "TimeLibao/Buy:BoxCollider+buylibao", "TimeLibao/Buy/Price:GuiText", "TimeLibao/Buy1:BoxCollider+buylibao1", "TimeLibao/Buy1/Price:GuiText", "TimeLibao/Close:BoxCollider+taozhuang5",
+			"Rotation:test+monzo+meiriqiandao", "JinBi:BoxCollider+MoenyToJinBi", "BuyJinBiView:", "vip:", "vip/Close:BoxCollider+vip", "vip/Close1:BoxCollider+vip111",
+		};
+		for (int i = 1; i <= 8; i++)
+		{
+			specs.AddRange(new[] { "VIPQD/Icon" + i + "/select" + i + ":", "VIPQD/Icon" + i + "/Icon" + i + ":" });
+		}
+		for (int i = 0; i < 8; i++)
+		{
+			string number = i > 0 ? i.ToString() : "";
+			specs.AddRange(i < 6 ? new[] { "tuisong" + number + ":", "tuisong" + number + "/Close:BoxCollider+tuisong" + number } : new string[0]);
+			specs.AddRange(new[] { "vipmodel" + number + ":", "vipmodel" + number + "/Close:BoxCollider+vipmodel" + number });
+		}
+		// The bundle panels: the name the scripts use, the menu's field and material, the close script.
+		string[][] bargains =
+		{
+			new[] { "bargain_DaVinci01", "DaVinci", "closeDavinci" }, new[] { "bargain_Engines01", "Engines", "closeEnginess" }, new[] { "bargain_Kids01", "Kids", "closeKids" },
+			new[] { "bargain_Prehistoric01", "Prehistoric", "closePrehistoric" }, new[] { "bargain_BornToRide", "BornToRide", "closeBornToRide" }, new[] { "bargain_Guns01", "Guns", "closeGuns" },
+			new[] { "bargain_DaVinci02", "Space", "closeSpace" }, new[] { "bargain_DaVinci03", "Sea", "closeSea" },
+		};
+		foreach (string[] b in bargains)
+		{
+			specs.AddRange(new[] { b[0] + ":", b[0] + "/Icon:GuiImage", b[0] + "/buylibao:BoxCollider+taozhuangzhekou", b[0] + "/buylibao/Price:GuiText", b[0] + "/Close:BoxCollider+" + b[2] });
+		}
+		Objects(root, specs.ToArray());
+		Func<string, GameObject> at = path => root.transform.Find(path).gameObject;
+
+		youarevip gate = root.AddComponent<youarevip>();
+		gate.hhub = box;
+		gate.huawei = at("HUAWEI");
+		foreach (string[] b in bargains)
+		{
+			Set(gate, b[0], at(b[0]));
+			Set(menu, b[1], at(b[0]));
+			Set(menu, "m_" + b[1], Blank());
+		}
+		foreach (string name in new[] { "Qiandao", "VIPQD", "QDTX", "ONEBUY", "libao" })
+		{
+			Set(gate, name, at(name));
+		}
+		foreach (string[] link in new[] { new[] { "tuisong5", "tuisong5" }, new[] { "tuisong6", "libao" }, new[] { "VIPQD", "VIPQD" }, new[] { "QDTX", "QDTX" }, new[] { "OneBuy", "ONEBUY" }, new[] { "Qiandao", "Qiandao" }, new[] { "TimeLibao", "TimeLibao" } })
+		{
+			Set(menu, link[0], at(link[1]));
+		}
+		VIPQD signIn = at("VIPQD/Button").GetComponent<VIPQD>();
+		signIn.QDTX = at("QDTX");
+		signIn.VIPQD1 = at("VIPQD");
+		libao push = at("libao/Close").GetComponent<libao>();
+		push.libaoo = at("libao");
+		push.Chaozhi = at("ONEBUY");
+		push.QD = at("Qiandao");
+		foreach (string buy in new[] { "ONEBUY/Buy", "ONEBUY/Buy1" })
+		{
+			Set(at(buy).GetComponent(buy == "ONEBUY/Buy" ? "ONEBUY" : "ONEBUY1"), "onebuy", at("ONEBUY"));
+			Set(at(buy).GetComponent(buy == "ONEBUY/Buy" ? "ONEBUY" : "ONEBUY1"), "VIPQD", at("VIPQD"));
+		}
+		at("Rotation").GetComponent<meiriqiandao>().hub = menu.gameObject;
+		// The native SDK's callback target.
+		Make("DuiHuanMa", null).AddComponent<DuiHuanMa>().viptime = at("VipBadge/Badge/Time");
+
+		// On the hub menu: the challenge's and the share reward's notes with their close buttons, the tutorial hints.
+		Objects(menu.gameObject, "button_BestOfPage/About/Close:guanbirenwu", "button_FBPage/About1:sharejiangli", "button_FBPage/About1/Label:GuiText", "button_FBPage/About1/Close:guanbirenwu1",
+			"button_qiandao/Hint:twomxiaoshi", "button_vip/Hint:twomxiaoshi1");
+		menu.transform.Find("button_FBPage/About1").GetComponent<sharejiangli>().about = menu.transform.Find("button_FBPage/About1").gameObject;
+	}
+
+	/// <summary>
+	/// The scripts on the hub's other screens: the bundle popup's price button, the photo editor's share button.
+	/// </summary>
+	static void PromoScreens(GameObject gui)
+	{
+		Objects(gui, "Popup_ProductBundle/ModelInfo/AcceptButton:taozhuangannv", "Screen_PhotoEditor/PhotoEditor/MainButtonsGroup:hideshare1");
+	}
+
+	/// <summary>
+	/// The workshop's daily challenge (its countdown on the workbench, the lost and won notes, the way back to the
+	/// hub), the paint and sticker shops' offers of a locked pack, and the photo editor's share button.
+	/// </summary>
+	static void Challenge(GameObject gui)
+	{
+		Objects(gui, "Screen_Workbench/Challenge:WanChengRenWu", "Screen_Workbench/Challenge/jishi/Label:GuiText", "Screen_Workbench/Challenge/Progress:GuiText", "Screen_Workbench/Challenge/tiaozhan:",
+			"Screen_Workbench/Challenge/tiaozhan/Label:GuiText", "Screen_Workbench/Challenge/tiaozhan/Label1:GuiText", "Screen_GameMode/tiaozhan:", "Screen_GameMode/tiaozhan/Label:GuiText", "Screen_GameMode/tiaozhan/Label1:GuiText",
+			"Screen_PaintShop:clearbuy", "Screen_PaintShop/NoBuy:taozhuang1", "Screen_PaintShop/NoBuy/Image:GuiImage", "Screen_PaintShop/NoBuy/Close:taozhuang2",
+			"Screen_StickerShop/NoBuy:taozhuang3", "Screen_StickerShop/NoBuy/Image:GuiImage", "Screen_StickerShop/NoBuy/Label:GuiText", "Screen_StickerShop/NoBuy/Close:taozhuang4",
+			"Screen_StickerShop/NoBuy1:taozhuang1", "Screen_StickerShop/NoBuy1/Image:GuiImage", "Screen_StickerShop/NoBuy1/Close:taozhuang2", "Screen_PhotoEditor/PhotoEditor/MainButtonsGroup:hideshare1");
+		Transform screen = gui.transform;
+		screen.Find("Screen_Workbench/Challenge").GetComponent<WanChengRenWu>().text1 = screen.Find("Screen_Workbench/Challenge/Progress").GetComponent<GuiText>();
+		screen.Find("Screen_Workbench/Challenge/tiaozhan").gameObject.AddComponent<guanbitiaozhuan>().button_hub = screen.Find("Screen_GameMode/button_Hub").gameObject;
+		foreach (string offer in new[] { "Screen_PaintShop/NoBuy", "Screen_StickerShop/NoBuy", "Screen_StickerShop/NoBuy1" })
+		{
+			MonoBehaviour script = screen.Find(offer).GetComponent<taozhuang1>() ?? (MonoBehaviour)screen.Find(offer).GetComponent<taozhuang3>();
+			Set(script, "show", screen.Find(offer + "/Image").gameObject);
+			for (int i = 1; i <= (script is taozhuang1 ? 7 : 19); i++)
 			{
-				field.SetValue(menu, panel);
+				Set(script, (script is taozhuang1 ? "color" : "sticker") + i, Blank());
 			}
 		}
-		gate.bargain_DaVinci01 = panels["DaVinci"];
-		gate.bargain_Engines01 = panels["Engines"];
-		gate.bargain_Kids01 = panels["Kids"];
-		gate.bargain_Prehistoric01 = panels["Prehistoric"];
-		gate.bargain_BornToRide = panels["BornToRide"];
-		gate.bargain_Guns01 = panels["Guns"];
-		gate.bargain_DaVinci02 = panels["Space"];
-		gate.bargain_DaVinci03 = panels["Sea"];
-		gate.Qiandao = panels["Qiandao"];
-		gate.VIPQD = panels["VIPQD"];
-		gate.QDTX = panels["QDTX"];
-		gate.ONEBUY = panels["OneBuy"];
-		gate.libao = panels["tuisong6"];
-		gate.huawei = panels["huawei"];
+	}
+
+	/// <summary>
+	/// Plain objects below the root by path: "a/b/name:Type+Type" carries those components (a GuiTransform first where
+	/// one is a GUI widget), "a/b/name:" is a new inactive object; an object that exists takes the components. Images
+	/// get a blank material; colliders a cell of a grid in front of the camera above them, to be tapped.
+	/// </summary>
+	static void Objects(GameObject root, params string[] specs)
+	{
+		foreach (string spec in specs)
+		{
+			string[] parts = spec.Split(':');
+			string[] names = parts[0].Split('/');
+			GameObject go = root;
+			for (int i = 0; i < names.Length; i++)
+			{
+				Transform found = go.transform.Find(names[i]);
+				go = found != null ? found.gameObject : Make(names[i], go);
+				if (found == null && i == names.Length - 1 && parts[1].Length == 0)
+				{
+					go.SetActive(false);
+				}
+			}
+			foreach (string type in parts[1].Split(new[] { '+' }, StringSplitOptions.RemoveEmptyEntries))
+			{
+				if (type.StartsWith("Gui") && type != "GuiTransform" && go.GetComponent<GuiTransform>() == null)
+				{
+					go.AddComponent<GuiTransform>();
+				}
+				Component c = go.AddComponent(GameType(type));
+				if (c is GuiImage)
+				{
+					((GuiImage)c).Material = new Material(Shader.Find("Gui/Image"));
+				}
+				if (c is BoxCollider)
+				{
+					((BoxCollider)c).size = new Vector3(0.2f, 0.2f, 0.2f);
+					go.transform.position = root.transform.TransformPoint(new Vector3(-2.4f + 0.4f * (s_Cell % 13), 1.4f - 0.25f * (s_Cell++ / 13 % 4), 3f));
+				}
+			}
+		}
+	}
+
+	/// <summary>
+	/// Whether the object at the path is shown, and its label's text.
+	/// </summary>
+	public static string Show(string path)
+	{
+		GameObject go = GameObject.Find(path);
+		GuiText label = go != null ? go.GetComponent<GuiText>() : null;
+		return go == null ? path + " not shown" : path + (go.activeInHierarchy ? " shown" : " hidden") + (label != null ? " '" + label.Text + "'" : "");
 	}
 
 	// ---- workshop ----
@@ -475,6 +602,7 @@ public static class Scenes
 		Popup<GuiViewPopupYesNoPaint>(gui, "Popup_YesNoPaint");
 		Popup<GuiViewPopupYesNoPaint>(gui, "Popup_DisassemblyYesNo");
 		Popup<GuiViewPopupYesNoGoToTheShop>(gui, "Popup_YesNoGoToTheShop");
+		Challenge(gui);
 		GuiFrontendMain frontend = gui.AddComponent<GuiFrontendMain>();
 		Defaults(frontend);
 	}
