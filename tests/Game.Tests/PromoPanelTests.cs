@@ -1,91 +1,135 @@
+using System;
 using System.Collections;
+using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The promo scripts of the hub that run on the engine alone: tapping a panel's 3D button, the hub's click gate,
-/// the tutorial hints and the game's own coroutine runner.
+/// The promo scripts of the hub: its panels as the start builds them, opened from the hub menu and tapped through
+/// their colliders (purchases and the share callback go through the SDK stand-ins); the tutorial hints and the game's
+/// own coroutine runner.
 /// </summary>
 public class PromoPanelTests
 {
 	public PromoPanelTests()
 	{
 		EngineHost.Reset();
+		Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "PromoPanelTests", Guid.NewGuid().ToString("N"));
+		Plugin_Miririo.PaidAnswer = null;
+		test.lunhuan = 1;
 	}
 
-	static Camera MainCamera()
+	/// <summary>
+	/// The start at its hub menu, the tutorial done.
+	/// </summary>
+	static void Hub()
 	{
-		GameObject go = new GameObject("Camera");
-		go.tag = "MainCamera";
-		go.transform.position = new Vector3(0f, 0f, -10f);
-		return go.AddComponent<Camera>();
+		GameSave.TutorialProgress = Tutorial.E_Progress.End.ToString();
+		Scenes.Register(TestScenes.ServerFolder());
+		Application.LoadLevel("hub");
+		EngineHost.Run(100);
 	}
 
-	static void Tap(Vector3 screenPoint)
+	static void Tap(string path)
 	{
-		EngineHost.MouseDown(screenPoint);
-		EngineHost.Step(0.1f);
-		EngineHost.MouseUp(screenPoint);
-		EngineHost.Step(0.1f);
+		Assert.True(Scenes.Tap(path));
+		EngineHost.Run(10);
+	}
+
+	static bool Shown(string path)
+	{
+		return GameObject.Find(path) != null;
+	}
+
+	/// <summary>
+	/// The native SDK calls the purchase and share callbacks of the scene's DuiHuanMa by name, as here.
+	/// </summary>
+	static void NativeCallback(string method, params object[] args)
+	{
+		typeof(DuiHuanMa).GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(GameObject.Find("DuiHuanMa").GetComponent<DuiHuanMa>(), args);
 	}
 
 	[Fact]
-	public void TappingTheCloseButtonHidesItsPanel()
+	public void PanelsRefuseWhatIsNotPaidAndGiveTheBoxBackOnceClosed()
 	{
-		Camera camera = MainCamera();
-		GameObject root = new GameObject("UI");
-		GameObject panel = new GameObject("vip");
-		panel.transform.parent = root.transform;
-		GameObject frame = new GameObject("Entries");
-		frame.transform.parent = root.transform;
-		GameObject close = new GameObject("Close");
-		close.transform.parent = frame.transform;
-		close.AddComponent<BoxCollider>().size = Vector3.one;
-		close.AddComponent<vip>();
-		EngineHost.Step(0.1f);
+		Hub();
+		Tap("Screen_Hub/button_vip");
+		Assert.StartsWith("VIP特权倒计时:6天23时", GameObject.Find("Promo/VIPQD/Label1").GetComponent<GuiText>().Text);
+		Tap("Hub/BoxDummy/Box");
+		Assert.Equal("hub", Application.loadedLevelName);
 
-		Tap(camera.WorldToScreenPoint(new Vector3(3f, 0f, 0f)));
-		Assert.True(panel.activeSelf);
+		// a claim without VIP offers the VIP pack instead; the timed gift pack and today's bundle are not paid
+		Tap("Promo/VIPQD/Button");
+		Assert.False(Shown("Promo/VIPQD"));
+		Tap("Promo/QDTX/Close");
+		Tap("Screen_Hub/button_bigLibao");
+		Tap("Promo/TimeLibao/Buy");
+		Tap("Promo/TimeLibao/Close");
+		Tap("Screen_Hub/button_taozhuangzhekou");
+		Tap("Promo/bargain_DaVinci01/buylibao");
+		Tap("Promo/bargain_DaVinci01/Close");
+		Assert.Equal(0, PlayerPrefs.GetInt("DinoTriceratops") + PlayerPrefs.GetInt("Fokker") + PlayerPrefs.GetInt("bargain_DaVinci01") + PlayerPrefs.GetInt("PaddleBoat"));
 
-		Tap(camera.WorldToScreenPoint(close.transform.position));
-		Assert.False(panel.activeSelf);
+		Tap("Hub/BoxDummy/Box");
+		EngineHost.Run(100);
+		Assert.Equal("dlc", Application.loadedLevelName);
 		Assert.Equal(0, EngineHost.ErrorCount);
 	}
 
 	[Fact]
-	public void HubTakesClicksOnlyWhileEveryPromoPanelIsHidden()
+	public void VipSignInGrantsOneModelADayAndNotTwiceADay()
 	{
-		GameObject hub = new GameObject("Hub");
-		BoxCollider hubCollider = hub.AddComponent<BoxCollider>();
-		youarevip gate = new GameObject("Gate").AddComponent<youarevip>();
-		GameObject[] panels = new GameObject[14];
-		for (int i = 0; i < panels.Length; i++)
+		PlayerPrefs.SetInt("youarevip", 1);
+		Hub();
+		Tap("Screen_Hub/button_vip");
+
+		Tap("Promo/VIPQD/Button");
+		Assert.Equal(1, PlayerPrefs.GetInt("DinoTriceratops"));
+		Tap("Promo/VIPQD/Button");
+		Assert.Equal(0, PlayerPrefs.GetInt("Drill"));
+		Assert.Equal(1, PlayerPrefs.GetInt("VIPQD"));
+
+		// the next day
+		PlayerPrefs.SetInt("VIPQDDAY", DateTime.Now.Day % 28 + 1);
+		Tap("Promo/VIPQD/Button");
+		Assert.Equal(1, PlayerPrefs.GetInt("Drill"));
+		Assert.Equal(2, PlayerPrefs.GetInt("VIPQD"));
+	}
+
+	[Fact]
+	public void BundlePaidForGrantsItsModels()
+	{
+		Hub();
+		// the test plays a store that takes the money and answers with the paid message
+		Plugin_Miririo.PaidAnswer = id => NativeCallback("DuihuanMa", id);
+		Tap("Screen_Hub/button_taozhuangzhekou");
+		Tap("Promo/bargain_DaVinci01/buylibao");
+
+		Assert.Equal(1, PlayerPrefs.GetInt("bargain_DaVinci01"));
+		Assert.Equal(1, PlayerPrefs.GetInt("PaddleBoat"));
+		Assert.Equal(1, PlayerPrefs.GetInt("Stirling"));
+	}
+
+	[Fact]
+	public void ShareRewardNoteFollowsTheShareCounter()
+	{
+		Hub();
+		GuiText note = GameObject.Find("Screen_Hub/button_FBPage/About1/Label").GetComponent<GuiText>();
+		Assert.Equal(0, note.TextID);
+		for (int i = 0; i < 5; i++)
 		{
-			panels[i] = new GameObject("Panel" + i);
-			panels[i].SetActive(false);
+			NativeCallback("ShareJiangLi");
 		}
-		gate.bargain_DaVinci01 = panels[0];
-		gate.bargain_Engines01 = panels[1];
-		gate.bargain_Kids01 = panels[2];
-		gate.bargain_Prehistoric01 = panels[3];
-		gate.bargain_BornToRide = panels[4];
-		gate.bargain_Guns01 = panels[5];
-		gate.bargain_DaVinci02 = panels[6];
-		gate.bargain_DaVinci03 = panels[7];
-		gate.Qiandao = panels[8];
-		gate.VIPQD = panels[9];
-		gate.QDTX = panels[10];
-		gate.ONEBUY = panels[11];
-		gate.libao = panels[12];
-		gate.huawei = panels[13];
-		gate.hhub = hub;
+		Assert.Equal(1, PlayerPrefs.GetInt("DinoTriceratops"));
 
-		EngineHost.Step(0.1f);
-		Assert.True(hubCollider.enabled);
-
-		panels[13].SetActive(true);
-		EngineHost.Step(0.1f);
-		Assert.False(hubCollider.enabled);
+		// the hub's next visit tells of the reward once, and the one after has the note gone
+		Application.LoadLevel("hub");
+		EngineHost.Run(100);
+		Assert.Equal(8089, GameObject.Find("Screen_Hub/button_FBPage/About1/Label").GetComponent<GuiText>().TextID);
+		Application.LoadLevel("hub");
+		EngineHost.Run(100);
+		Assert.False(Shown("Screen_Hub/button_FBPage/About1"));
 	}
 
 	[Fact]

@@ -25,32 +25,6 @@ public class ScriptsTests
 	}
 
 	[Fact]
-	public void ShareRewardArrivesOnTheFifthShare()
-	{
-		DuiHuanMa callbacks = new GameObject("DuiHuanMa").AddComponent<DuiHuanMa>();
-		EngineHost.Step(0.1f);
-
-		for (int i = 0; i < 4; i++)
-		{
-			NativeCallback(callbacks, "ShareJiangLi");
-		}
-		Assert.Equal(0, PlayerPrefs.GetInt("DinoTriceratops"));
-
-		NativeCallback(callbacks, "ShareJiangLi");
-		Assert.Equal(1, PlayerPrefs.GetInt("DinoTriceratops"));
-
-		// the about panel tells of the reward once, and is gone on the next visit
-		GameObject about = new GameObject("About");
-		GuiText note = Label(about, "Label");
-		new GameObject("Share").AddComponent<sharejiangli>().about = about;
-		EngineHost.Step(0.1f);
-		Assert.Equal(8089, note.TextID);
-		new GameObject("Share").AddComponent<sharejiangli>().about = about;
-		EngineHost.Step(0.1f);
-		Assert.False(about.activeSelf);
-	}
-
-	[Fact]
 	public void BundleCountsAsOwnedOnceAllItsModelsAre()
 	{
 		new GameObject("monzo").AddComponent<monzo>();
@@ -212,44 +186,6 @@ public class ScriptsTests
 	}
 
 	[Fact]
-	public void VipSignInGrantsOneModelADayAndNotTwiceADay()
-	{
-		PlayerPrefs.SetInt("youarevip", 1);
-		GameObject upsell;
-		GameObject button = VipSignIn(out upsell);
-
-		button.SendMessage("OnMouseDown");
-		EngineHost.Step(0.1f);
-		Assert.Equal(1, PlayerPrefs.GetInt("DinoTriceratops"));
-		Assert.Equal(1, PlayerPrefs.GetInt("VIPQD"));
-
-		button.SendMessage("OnMouseDown");
-		EngineHost.Step(0.1f);
-		Assert.Equal(0, PlayerPrefs.GetInt("Drill"));
-		Assert.Equal(1, PlayerPrefs.GetInt("VIPQD"));
-
-		// the next day
-		PlayerPrefs.SetInt("VIPQDDAY", System.DateTime.Now.Day % 28 + 1);
-		button.SendMessage("OnMouseDown");
-		EngineHost.Step(0.1f);
-		Assert.Equal(1, PlayerPrefs.GetInt("Drill"));
-		Assert.Equal(2, PlayerPrefs.GetInt("VIPQD"));
-	}
-
-	[Fact]
-	public void VipSignInOffersTheVipPackInsteadToOthers()
-	{
-		GameObject upsell;
-		GameObject button = VipSignIn(out upsell);
-
-		button.SendMessage("OnMouseDown");
-		EngineHost.Step(0.1f);
-
-		Assert.True(upsell.activeSelf);
-		Assert.Equal(0, PlayerPrefs.GetInt("DinoTriceratops"));
-	}
-
-	[Fact]
 	public void VipSignInAfterTheEighthDayKeepsTheLastIcon()
 	{
 		PlayerPrefs.SetInt("youarevip", 1);
@@ -300,46 +236,6 @@ public class ScriptsTests
 		Assert.Equal(8095, price.TextID);
 		Assert.Null(buy.GetComponent<taozhuangzhekou>());
 		Assert.Equal(0, EngineHost.ErrorCount);
-	}
-
-	static GameObject TodaysBundleBuyButton(string bundle)
-	{
-		PlayerPrefs.SetString("lunhuanModel", bundle);
-		GameObject buy = new GameObject("buylibao");
-		Label(buy, "Price");
-		buy.AddComponent<taozhuangzhekou>();
-		EngineHost.Step(0.1f);
-		return buy;
-	}
-
-	[Fact]
-	public void BuyThroughTheBillingStandInIsRefusedAndUnlocksNothing()
-	{
-		new GameObject("DuiHuanMa").AddComponent<DuiHuanMa>();
-		GameObject buy = TodaysBundleBuyButton("bargain_Guns01");
-
-		buy.SendMessage("OnMouseDown");
-		EngineHost.Run(10, 0.1f);
-
-		Assert.Equal(0, PlayerPrefs.GetInt("bargain_Guns01"));
-		Assert.Equal(0, PlayerPrefs.GetInt("M4A1"));
-		Assert.NotNull(buy.GetComponent<taozhuangzhekou>());
-	}
-
-	[Fact]
-	public void BundlePaidForGrantsItsModels()
-	{
-		DuiHuanMa callbacks = new GameObject("DuiHuanMa").AddComponent<DuiHuanMa>();
-		GameObject buy = TodaysBundleBuyButton("bargain_Guns01");
-		// the test plays a store that takes the money and answers with the paid message
-		Plugin_Miririo.PaidAnswer = id => NativeCallback(callbacks, "DuihuanMa", id);
-
-		buy.SendMessage("OnMouseDown");
-
-		Assert.Equal(1, PlayerPrefs.GetInt("bargain_Guns01"));
-		Assert.Equal(1, PlayerPrefs.GetInt("Colt1911"));
-		Assert.Equal(1, PlayerPrefs.GetInt("M4A1"));
-		Assert.Equal(1, PlayerPrefs.GetInt("SW_53"));
 	}
 
 	[Fact]
