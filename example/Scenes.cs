@@ -433,10 +433,10 @@ public static class Scenes
 		push.libaoo = at("libao");
 		push.Chaozhi = at("ONEBUY");
 		push.QD = at("Qiandao");
-		foreach (string buy in new[] { "ONEBUY/Buy", "ONEBUY/Buy1" })
+		foreach (MonoBehaviour offer in new MonoBehaviour[] { at("ONEBUY/Buy").GetComponent<ONEBUY>(), at("ONEBUY/Buy1").GetComponent<ONEBUY1>() })
 		{
-			Set(at(buy).GetComponent(buy == "ONEBUY/Buy" ? "ONEBUY" : "ONEBUY1"), "onebuy", at("ONEBUY"));
-			Set(at(buy).GetComponent(buy == "ONEBUY/Buy" ? "ONEBUY" : "ONEBUY1"), "VIPQD", at("VIPQD"));
+			Set(offer, "onebuy", at("ONEBUY"));
+			Set(offer, "VIPQD", at("VIPQD"));
 		}
 		at("Rotation").GetComponent<meiriqiandao>().hub = menu.gameObject;
 		// The native SDK's callback target.
