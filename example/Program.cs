@@ -1,7 +1,8 @@
 // The start: does the engine's part for the game. It registers the scene builders (Scenes.cs), loads "hub", runs the
-// frame loop for the given number of frames, then each scripted tap ("tap Screen_Hub/button_vip") or press of the back
-// key ("back") and as many frames again, and prints what the game logs and which view is on top.
-// Usage: dotnet run --project example -- <frames> [tap <path> | back ...]
+// frame loop for the given number of frames, then each scripted command (a tap, drag, pinch or pan of fingers, a press of
+// the back key) and as many frames again, and prints what the game logs and which view is on top.
+// Usage: dotnet run --project example -- <frames> [tap <at> | doubletap <at> | drag <at> <at> | pan <at> <at> |
+// pinch <x,y> <distance> <distance> | back ...], where <at> is a path ("Screen_Hub/button_vip") or a screen point "x,y"
 using System;
 using System.IO;
 using System.Runtime.CompilerServices;
@@ -25,10 +26,32 @@ static class Program
 				Scenes.Back();
 				done = "back";
 			}
-			else if (args[i] == "tap" && i + 1 < args.Length)
+			else if ((args[i] == "tap" || args[i] == "doubletap") && i + 1 < args.Length)
 			{
+				done = (Scenes.Tap(args[i + 1], args[i] == "tap" ? 1 : 2) ? args[i] + " " : "nothing to tap at ") + args[i + 1];
 				i++;
-				done = (Scenes.Tap(args[i]) ? "tap " : "nothing to tap at ") + args[i];
+			}
+			else if ((args[i] == "drag" || args[i] == "pan" || args[i] == "pinch") && i + 2 < args.Length)
+			{
+				// A pan is two fingers 100 pixels apart moving together; a pinch, two fingers on a line through the point
+				// from one distance apart to the other.
+				bool pinch = args[i] == "pinch";
+				Vector2? from = Scenes.Point(args[i + 1]), to = pinch ? from : Scenes.Point(args[i + 2]);
+				done = args[i] + " " + args[i + 1] + " " + args[i + 2] + (pinch && i + 3 < args.Length ? " " + args[i + 3] : "");
+				if (from == null || to == null || (pinch && i + 3 >= args.Length))
+				{
+					done = "nothing to " + done;
+				}
+				else if (args[i] == "drag")
+				{
+					Scenes.Fingers(new[] { from.Value }, new[] { to.Value }, 20, 1);
+				}
+				else
+				{
+					Vector2 apart = new Vector2(pinch ? float.Parse(args[i + 2]) / 2 : 50, 0), apartTo = pinch ? new Vector2(float.Parse(args[i + 3]) / 2, 0) : apart;
+					Scenes.Fingers(new[] { from.Value - apart, from.Value + apart }, new[] { to.Value - apartTo, to.Value + apartTo }, 20, 1);
+				}
+				i += pinch ? 3 : 2;
 			}
 			else
 			{
@@ -36,7 +59,7 @@ static class Program
 				return 1;
 			}
 			EngineHost.Run(frames);
-			Console.WriteLine(done + ": scene '" + Application.loadedLevelName + "', top view " + Scenes.TopView());
+			Console.WriteLine(done + ": scene '" + Application.loadedLevelName + "', top view " + Scenes.TopView() + (Camera.main != null ? ", camera at " + Camera.main.transform.position : ""));
 		}
 
 		Console.WriteLine(EngineHost.ErrorCount + " errors");

@@ -47,39 +47,86 @@ public static class Scenes
 	}
 
 	/// <summary>
-	/// Taps the object at the path ("Screen_Hub/button_vip") as a finger does: the centre of its GUI rect, or of its
-	/// collider seen through the main camera. False when there is no such object.
+	/// The screen point of "x,y" (pixels from the lower left, as touches give them), or of the object at the path
+	/// ("Screen_Hub/button_vip"): the centre of its GUI rect, or of its collider seen through the main camera. Null when
+	/// there is no such point.
 	/// </summary>
-	public static bool Tap(string path)
+	public static Vector2? Point(string where)
 	{
-		GameObject go = GameObject.Find(path);
+		string[] xy = where.Split(',');
+		float x, y;
+		if (xy.Length == 2 && float.TryParse(xy[0], out x) && float.TryParse(xy[1], out y))
+		{
+			return new Vector2(x, y);
+		}
+		GameObject go = GameObject.Find(where);
 		if (go == null)
 		{
-			return false;
+			return null;
 		}
-		Vector2 point;
 		GuiTransform rect = go.GetComponent<GuiTransform>();
 		if (rect != null)
 		{
-			point = new Vector2(rect.Position.center.x, Screen.height - rect.Position.center.y);
+			return new Vector2(rect.Position.center.x, Screen.height - rect.Position.center.y);
 		}
-		else if (go.GetComponent<Collider>() != null && Camera.main != null)
+		if (go.GetComponent<Collider>() != null && Camera.main != null)
 		{
-			point = Camera.main.WorldToScreenPoint(go.transform.position);
+			return (Vector2)Camera.main.WorldToScreenPoint(go.transform.position);
 		}
-		else
+		return null;
+	}
+
+	/// <summary>
+	/// Taps the point or object (see Point) as a finger does; tapCount 2 is the second tap of a double tap. False when
+	/// there is no such point.
+	/// </summary>
+	public static bool Tap(string where, int tapCount = 1)
+	{
+		Vector2? point = Point(where);
+		if (point == null)
 		{
 			return false;
 		}
-		// A touch is also a mouse click on a device.
-		EngineHost.Touches(new Touch { fingerId = 0, phase = TouchPhase.Began, position = point, tapCount = 1 });
-		EngineHost.MouseDown(point);
-		EngineHost.Step(1f / 60f);
-		EngineHost.Touches(new Touch { fingerId = 0, phase = TouchPhase.Ended, position = point, tapCount = 1 });
-		EngineHost.MouseUp(point);
-		EngineHost.Step(1f / 60f);
-		EngineHost.Touches();
+		if (tapCount == 2)
+		{
+			Fingers(new[] { point.Value }, new[] { point.Value }, 0, 1);
+		}
+		Fingers(new[] { point.Value }, new[] { point.Value }, 0, tapCount);
 		return true;
+	}
+
+	/// <summary>
+	/// Fingers touch down at the points from, move in the given number of frames to the points to, and lift there: one
+	/// touch frame a frame, the first finger also as the mouse, as a device gives them.
+	/// </summary>
+	public static void Fingers(Vector2[] from, Vector2[] to, int moveFrames, int tapCount)
+	{
+		Vector2[] last = (Vector2[])from.Clone();
+		for (int frame = 0; frame <= moveFrames + 1; frame++)
+		{
+			TouchPhase phase = frame == 0 ? TouchPhase.Began : frame > moveFrames ? TouchPhase.Ended : TouchPhase.Moved;
+			Touch[] touches = new Touch[from.Length];
+			for (int i = 0; i < from.Length; i++)
+			{
+				Vector2 at = from[i] + (to[i] - from[i]) * (moveFrames > 0 ? Mathf.Min(frame, moveFrames) / (float)moveFrames : 0);
+				touches[i] = new Touch { fingerId = i, phase = phase, position = at, deltaPosition = at - last[i], tapCount = tapCount };
+				last[i] = at;
+			}
+			EngineHost.Touches(touches);
+			if (phase == TouchPhase.Began)
+			{
+				EngineHost.MouseDown(last[0]);
+			}
+			else if (phase == TouchPhase.Ended)
+			{
+				EngineHost.MouseUp(last[0]);
+			}
+			else
+			{
+				EngineHost.MouseMove(last[0]);
+			}
+			EngineHost.Step(1f / 60f);
+		}
 	}
 
 	/// <summary>
