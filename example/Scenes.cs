@@ -77,8 +77,8 @@ public static class Scenes
 	}
 
 	/// <summary>
-	/// Taps the point or object (see Point) as a finger does; tapCount 2 is the second tap of a double tap. False when
-	/// there is no such point.
+	/// Taps the point or object (see Point) as a finger does, held for 5 frames; tapCount 2 is the second tap of a
+	/// double tap. False when there is no such point.
 	/// </summary>
 	public static bool Tap(string where, int tapCount = 1)
 	{
@@ -89,9 +89,9 @@ public static class Scenes
 		}
 		if (tapCount == 2)
 		{
-			Fingers(new[] { point.Value }, new[] { point.Value }, 0, 1);
+			Fingers(new[] { point.Value }, new[] { point.Value }, 5, 1);
 		}
-		Fingers(new[] { point.Value }, new[] { point.Value }, 0, tapCount);
+		Fingers(new[] { point.Value }, new[] { point.Value }, 5, tapCount);
 		return true;
 	}
 
@@ -109,7 +109,7 @@ public static class Scenes
 			for (int i = 0; i < from.Length; i++)
 			{
 				Vector2 at = from[i] + (to[i] - from[i]) * (moveFrames > 0 ? Mathf.Min(frame, moveFrames) / (float)moveFrames : 0);
-				touches[i] = new Touch { fingerId = i, phase = phase, position = at, deltaPosition = at - last[i], tapCount = tapCount };
+				touches[i] = new Touch { fingerId = i, phase = phase == TouchPhase.Moved && at == last[i] ? TouchPhase.Stationary : phase, position = at, deltaPosition = at - last[i], tapCount = tapCount };
 				last[i] = at;
 			}
 			EngineHost.Touches(touches);
