@@ -18,10 +18,17 @@ public static class Scenes
 	static int s_List;
 
 	/// <summary>
-	/// Registers the scene builders and the tutorial's model, and points the game at the stand-in server folder.
+	/// Sets the device, registers the scene builders and the tutorial's model, and points the game at the stand-in server
+	/// folder.
 	/// </summary>
 	public static void Register(string serverFolder)
 	{
+		// The device: an Android phone of 5 inches, 1920×1080 (the size that VR mode asks for).
+		Screen.width = 1920;
+		Screen.height = 1080;
+		Screen.dpi = 440f;
+		SystemInfo.operatingSystem = "Android OS 6.0 / API-23";
+
 		EngineHost.RegisterScene("hub", BuildHub);
 		EngineHost.RegisterScene("dlc", BuildWorkshop);
 

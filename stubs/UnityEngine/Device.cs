@@ -34,6 +34,8 @@ namespace UnityEngine
 		public static string deviceModel { get; set; }
 		public static string graphicsDeviceName { get; set; }
 		public static string deviceUniqueIdentifier { get; set; }
+		/// <summary>The system's name and version; on Android with its API level as "API-&lt;level&gt;".</summary>
+		public static string operatingSystem { get; set; }
 
 		static SystemInfo() { Defaults(); }
 
@@ -42,6 +44,7 @@ namespace UnityEngine
 		{
 			deviceModel = "Stand-in Device";
 			graphicsDeviceName = "Stand-in Graphics";
+			operatingSystem = "Stand-in OS";
 			byte[] hash = SHA1.HashData(Encoding.UTF8.GetBytes(Environment.MachineName));
 			deviceUniqueIdentifier = Convert.ToHexString(hash).ToLowerInvariant();
 		}
