@@ -59,7 +59,7 @@ static class Program
 				return 1;
 			}
 			EngineHost.Run(frames);
-			Console.WriteLine(done + ": scene '" + Application.loadedLevelName + "', top view " + Scenes.TopView() + (Camera.main != null ? ", camera at " + Camera.main.transform.position : ""));
+			Console.WriteLine(done + ": scene '" + Application.loadedLevelName + "', top view " + Scenes.TopView() + (Camera.main != null ? ", camera at " + Camera.main.transform.position : "") + ", " + Scenes.MusicState());
 		}
 
 		Console.WriteLine(EngineHost.ErrorCount + " errors");

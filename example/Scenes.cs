@@ -256,8 +256,24 @@ public static class Scenes
 	{
 		go.AddComponent<SoundSource>();
 		Jukebox jukebox = go.AddComponent<Jukebox>();
-		jukebox.Playlists = new List<Jukebox.PlaylistDef> { new Jukebox.PlaylistDef { Playlist = new List<AudioClip>() } };
+		// Blank songs of a minute each.
+		List<AudioClip> songs = new List<AudioClip>();
+		for (int i = 1; i <= 3; i++)
+		{
+			songs.Add(AudioClip.Create("Song" + i, 60 * 44100, 2, 44100, false));
+		}
+		jukebox.Playlists = new List<Jukebox.PlaylistDef> { new Jukebox.PlaylistDef { Playlist = songs } };
 		return jukebox;
+	}
+
+	/// <summary>
+	/// What the scene's jukebox plays and at which volume.
+	/// </summary>
+	public static string MusicState()
+	{
+		Jukebox jukebox = UnityEngine.Object.FindObjectOfType<Jukebox>();
+		AudioSource source = jukebox != null ? jukebox.GetComponent<AudioSource>() : null;
+		return jukebox == null ? "no jukebox" : jukebox.isPlaying && source.clip != null ? "music " + source.clip.name + " at " + source.volume.ToString("0.00") : "music stopped";
 	}
 
 	// ---- hub ----

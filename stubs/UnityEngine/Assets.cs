@@ -182,9 +182,17 @@ namespace UnityEngine
 
 	public sealed class AudioClip : Object
 	{
+		float m_Length;
+
 		public float length
 		{
-			get { return 0f; }
+			get { return m_Length; }
+		}
+
+		/// <summary>A clip of the given number of samples at the frequency, silent (nothing sounds here).</summary>
+		public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
+		{
+			return new AudioClip { name = name, m_Length = lengthSamples / (float)frequency };
 		}
 	}
 
