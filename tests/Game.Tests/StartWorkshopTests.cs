@@ -1,0 +1,102 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The workshop of the start after the tutorial (its scene builders, the hub's box opening the model): the camera
+/// follows a player's fingers and turns by itself when left alone, VR mode opens from the game mode menu on the start's
+/// device, and the jukebox plays.
+/// </summary>
+public class StartWorkshopTests
+{
+	public StartWorkshopTests()
+	{
+		EngineHost.Reset();
+		Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "StartWorkshopTests", Guid.NewGuid().ToString("N"));
+		GameSave.TutorialProgress = Tutorial.E_Progress.End.ToString();
+		Scenes.Register(TestScenes.ServerFolder());
+		Application.LoadLevel("hub");
+		EngineHost.Run(100);
+		Assert.True(Scenes.Tap("Hub/BoxDummy/Box"));
+		EngineHost.Run(100);
+		Assert.Equal("Screen_Workbench", Scenes.TopView());
+	}
+
+	static Vector3 Camera() { return UnityEngine.Camera.main.transform.position; }
+
+	static float Distance() { return Vector3.Distance(Camera(), Game.Instance.Model.WorkGroup.position); }
+
+	[Fact]
+	public void FingersOrbitZoomPanAndResetTheCameraWhichTurnsByItselfWhenIdle()
+	{
+		// The bag's initial part on the bench: the camera frames it.
+		Game.Instance.Model.AddToWorkGroup(Game.Instance.Model.PartGroups[0], E_ChangeWG_Reason.InitPart);
+		EngineHost.Run(100);
+
+		Vector3 before = Camera();
+		Scenes.Fingers(new[] { new Vector2(1400, 300) }, new[] { new Vector2(1700, 300) }, 20, 1);
+		EngineHost.Run(60);
+		Vector3 orbited = Camera();
+		Assert.True(Vector3.Distance(before, orbited) > 0.1f);
+
+		// Two fingers closing zoom out; two moving together pan.
+		float distance = Distance();
+		Scenes.Fingers(new[] { new Vector2(1150, 300), new Vector2(1650, 300) }, new[] { new Vector2(1350, 300), new Vector2(1450, 300) }, 20, 1);
+		EngineHost.Run(60);
+		Assert.True(Mathf.Abs(Distance() - distance) > 0.1f);
+
+		Vector3 zoomed = Camera();
+		Scenes.Fingers(new[] { new Vector2(1350, 300), new Vector2(1450, 300) }, new[] { new Vector2(1350, 600), new Vector2(1450, 600) }, 20, 1);
+		EngineHost.Run(60);
+		Assert.True(Vector3.Distance(zoomed, Camera()) > 0.1f);
+
+		// A double tap takes zoom and pan back: the orbit stays.
+		Assert.True(Scenes.Tap("1400,300", 2));
+		EngineHost.Run(120);
+		Assert.True(Vector3.Distance(orbited, Camera()) < 0.05f);
+
+		EngineHost.Run(350, 0.1f);
+		Assert.True(Vector3.Distance(orbited, Camera()) > 0.1f);
+		Assert.Equal(0, EngineHost.ErrorCount);
+	}
+
+	[Fact]
+	public void VRModeOpensFromTheGameModeMenuAndTheBackKeyClosesIt()
+	{
+		Scenes.Back();
+		EngineHost.Run(60);
+		Assert.Equal("Screen_GameMode", Scenes.TopView());
+
+		Assert.True(Scenes.Tap("Screen_GameMode/button_VR"));
+		EngineHost.Run(400);
+		Assert.True(Game.Instance.CardboardManager.VRModeActive);
+		Assert.True(UnityEngine.Camera.main.GetComponent<StereoController>().enabled);
+
+		Scenes.Back();
+		EngineHost.Run(60);
+		Assert.False(Game.Instance.CardboardManager.VRModeActive);
+		Assert.False(UnityEngine.Camera.main.GetComponent<StereoController>().enabled);
+		Assert.Equal("Screen_GameMode", Scenes.TopView());
+		Assert.Equal(0, EngineHost.ErrorCount);
+	}
+
+	[Fact]
+	public void TheJukeboxPlaysItsSongsAndTheMusicSwitchStopsIt()
+	{
+		Jukebox jukebox = Game.Instance.Jukebox;
+		AudioSource source = jukebox.GetComponent<AudioSource>();
+		Assert.True(jukebox.isPlaying);
+		AudioClip song = source.clip;
+		Assert.NotNull(song);
+
+		// A song of a minute ends and the next one starts.
+		EngineHost.Run(65, 1f);
+		Assert.NotSame(song, source.clip);
+
+		Options.Instance.EnableMusic = false;
+		Options.Instance.OptionsChanged(Options.Instance);
+		Assert.False(jukebox.isPlaying);
+		Assert.Equal(0, EngineHost.ErrorCount);
+	}
+}
