@@ -813,6 +813,8 @@ namespace UnityEngine
 
 		// ---- input ----
 
+		public static void MouseMove(Vector3 position) { s_InputQueue.Add(() => Input.s_MousePosition = position); }
+
 		public static void MouseDown(Vector3 position) { MouseDown(position, 0); }
 
 		public static void MouseDown(Vector3 position, int button)
@@ -964,7 +966,9 @@ namespace UnityEngine
 		public static void Reset()
 		{
 			s_BuildDepth = 0;
-			foreach (GameObject go in s_Objects.ToArray())
+			GameObject[] roots = s_Objects.ToArray();
+			Array.Reverse(roots);
+			foreach (GameObject go in roots)
 			{
 				if ((object)go.m_Transform.m_Parent == null)
 				{
