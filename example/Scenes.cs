@@ -26,7 +26,7 @@ public static class Scenes
 		EngineHost.RegisterScene("dlc", BuildWorkshop);
 
 		// An asset, not a scene object: scene loads leave it.
-		GameObject tutorialModel = TutorialModel(null);
+		GameObject tutorialModel = Kit(Tutorial.Instance.startModel, null);
 		tutorialModel.hideFlags = HideFlags.HideAndDontSave;
 		EngineHost.RegisterResource(Tutorial.Instance.startModel, tutorialModel);
 
@@ -492,18 +492,32 @@ public static class Scenes
 		Make("Player", null).AddComponent<Player>();
 
 		Manual(game);
-		TutorialModel(game);
+		Kit(Tutorial.Instance.startModel, game);
+		KitBox(Make("BoxManager", game).AddComponent<BoxManager>().gameObject);
 		PaintsAndStickers(game);
 		Make("PhotoStudio", game).AddComponent<PhotoStudio>();
 		PhotoEditor();
 
 		GameObject gui = Make("Gui", null);
 		View<GuiViewLoadingScreen>(gui, "Screen_Loading", "progressBar:GuiProgressBar", "Hub", "Tutorial", "Workshop", "Cardboard");
-		View<GuiMenuTutorial>(gui, "Screen_Tutorial", "tutorial_Hint:GuiGroup+TutorialHint", "tutorial_Hint/Label:GuiText", "button_SkipTutorial", "Finger:GuiImage+GuiTransformInterpolator")
-			.gameObject.AddComponent<TutorialFingerManager>();
-		View<GuiMenuGameMode>(gui, "Screen_GameMode", "button_Workbench", "button_PaintShop", "button_StickerShop", "button_StickerShop/button_StickersNotAvailable", "button_PhotoStudio", "button_Hub", "button_Jobs", "TopBackground:GuiImage", "button_Disassemble", "button_VR");
-		View<GuiMenuWorkbench>(gui, "Screen_Workbench", "button_BoxView", "button_Assemble", "button_AssemblePage", "button_PutBack", "button_MyModels", "text_Hint:GuiGroup+GuiTransformInterpolator", "text_Hint/Label:GuiText", "progressBar:GuiProgressBar",
+		GuiView tutorial = View<GuiMenuTutorial>(gui, "Screen_Tutorial", "tutorial_Hint:GuiGroup+TutorialHint", "tutorial_Hint/Label:GuiText", "button_SkipTutorial", "Finger:GuiImage+GuiTransformInterpolator");
+		Set(tutorial.gameObject.AddComponent<TutorialFingerManager>(), "m_Finger", tutorial.transform.Find("Finger").GetComponent<GuiImage>());
+		GuiView gameMode = View<GuiMenuGameMode>(gui, "Screen_GameMode", "button_Workbench", "button_PaintShop", "button_StickerShop", "button_StickerShop/button_StickersNotAvailable", "button_PhotoStudio", "button_Hub", "button_Jobs", "TopBackground:GuiImage", "button_Disassemble", "button_VR");
+		// The scene's wiring of the button back to the hub, as the hub's bottom row is wired.
+		gameMode.transform.Find("button_Hub").GetComponent<GuiButton>().Released = button => Game.Instance.LoadScene("hub");
+		GuiMenuWorkbench workbench = View<GuiMenuWorkbench>(gui, "Screen_Workbench", "button_BoxView", "button_Assemble", "button_AssemblePage", "button_PutBack", "button_MyModels", "text_Hint:GuiGroup+GuiTransformInterpolator", "text_Hint/Label:GuiText", "progressBar:GuiProgressBar",
 			"scroller_Inventory:GuiScroller+GuiInventory", "scroller_Inventory/ItemRenderer:GuiInventoryRenderer", "scroller_Inventory/ItemRenderer/Item/Image:GuiImage", "scroller_Inventory/ItemRenderer/Item/Count/Value:GuiText", "scroller_Inventory/CloseButton", "AnimatedItemImage:GuiImage", "image_ManualCheck:GuiGroup+GuiManualCheckAnim", "TapPoints/button_TapPoint", "button_Celeb1", "button_Celeb2");
+		// The finished models' reward icons, hidden.
+		foreach (FieldInfo icon in typeof(GuiMenuWorkbench).GetFields())
+		{
+			if (icon.FieldType == typeof(GameObject))
+			{
+				GameObject go = Make(icon.Name, workbench.gameObject);
+				go.AddComponent<GuiTransform>();
+				go.SetActive(false);
+				icon.SetValue(workbench, go);
+			}
+		}
 		View<GuiMenuBox>(gui, "Screen_Box");
 		PaintShopScreen(gui);
 		StickerShopScreen(gui);
@@ -694,15 +708,19 @@ public static class Scenes
 	}
 
 	/// <summary>
-	/// A placeholder of the tutorial's model, inactive, as its asset holds it: three parts and a manual of two pages.
+	/// A placeholder kit of the name, inactive, as its asset holds it: three parts with colliders, which its bag holds
+	/// (the first one its initial part) in the box of the scene, a tap part with two tap points on the third part, an
+	/// animation of the model's Animator parameter that a tap on the finished model plays, and a manual of two pages
+	/// in the bag's chapter.
 	/// </summary>
-	static GameObject TutorialModel(GameObject parent)
+	public static GameObject Kit(string name, GameObject parent)
 	{
-		string name = Tutorial.Instance.startModel;
 		GameObject kit = Make(name, parent);
 		kit.SetActive(false);
 		Model model = kit.AddComponent<Model>();
 		model.AssetBundleInfo = new ModelInfo { PackageName = name };
+		model.BoxName = "Box";
+		model.BoxContentRootName = "BoxContent";
 		GameObject root = Make("Root", kit);
 		model.RootObject = root;
 		root.AddComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController();
@@ -715,8 +733,48 @@ public static class Scenes
 		{
 			GameObject go = Make("Part" + (char)('A' + i), root);
 			go.transform.position = new Vector3(0.4f * (i % 2), 0.4f * (i / 2), 0f);
+			go.AddComponent<BoxCollider>().size = new Vector3(0.4f, 0.4f, 0.4f);
 			parts[i] = Drawn<Part>(go);
 		}
+
+		// The bag in the box's content, a dummy for each part, its case in the box named as the bag.
+		Bag bag = Drawn<Bag>(Make("Bag1", Make("BoxContent", kit)));
+		bag.gameObject.AddComponent<BoxCollider>().size = new Vector3(0.4f, 0.4f, 0.4f);
+		bag.transform.localPosition = new Vector3(0f, 0f, 0.5f);
+		bag.m_Scale = 1f;
+		bag.m_HiddenParts = new GameObject[0];
+		foreach (Part part in parts)
+		{
+			GameObject dummy = Make(part.name, bag.gameObject);
+			bag.m_InitialPartDummy = bag.m_InitialPartDummy ?? dummy;
+		}
+
+		// The tap part: its mesh put at each tap point (whose right axis looks away from the camera) once the parts
+		// that it needs are in.
+		TapPart tapPart = Make("Screws", kit).AddComponent<TapPart>();
+		tapPart.Mesh = Drawn<BoxCollider>(Make("Screw", tapPart.gameObject)).GetComponent<MeshRenderer>();
+		tapPart.RequiredParts = new List<Part> { parts[2] };
+		tapPart.TapPoints = new List<Transform>();
+		for (int i = 0; i < 2; i++)
+		{
+			GameObject point = Make("TapPoint" + i, tapPart.gameObject);
+			point.transform.position = parts[2].transform.position + new Vector3(0.1f * i, 0f, -0.2f);
+			point.transform.rotation = Quaternion.Euler(0f, -90f, 0f);
+			tapPart.TapPoints.Add(point.transform);
+		}
+
+		// The animation: named as its Animator parameter, played by a tap on a part it lights once all parts are in.
+		AnimParamSetup anim = Make("Spin", kit).AddComponent<AnimParamSetup>();
+		anim.ShowPlayButton = true;
+		anim.AnimationParameter = new AnimParam("Spin", AnimParam.E_ParamType.Bool, model);
+		anim.AdditionalParamsToSet = new List<AnimParam>();
+		anim.RequiredParts = new List<Part>(parts);
+		anim.RequiredMultiParts = new List<MultiPart>();
+		anim.BannedParts = new List<Part>();
+		anim.BannedMultiParts = new List<MultiPart>();
+		anim.RequiredAnimParamState = new List<AnimParamState>();
+		anim.Highlighters = new List<Renderer>(Array.ConvertAll(parts, part => (Renderer)part.GetComponent<MeshRenderer>()));
+
 		AssemblyManualContent content = kit.AddComponent<AssemblyManualContent>();
 		content.Chapters = new List<ManualChapter>
 		{
@@ -724,4 +782,30 @@ public static class Scenes
 		};
 		return kit;
 	}
+
+	/// <summary>
+	/// The box of the scene, inactive until a kit that names it opens it: its lid and the case of the kits' bag, seen
+	/// from its camera dummy.
+	/// </summary>
+	static void KitBox(GameObject parent)
+	{
+		GameObject go = Make("Box", parent);
+		go.SetActive(false);
+		Drawn<Animator>(Make("BoxMesh", go)).runtimeAnimatorController = new RuntimeAnimatorController();
+		GameObject cover = Make("Cover", go);
+		cover.transform.localPosition = new Vector3(0f, 0f, -0.5f);
+		Drawn<BoxCollider>(cover).size = new Vector3(0.4f, 0.4f, 0.4f);
+		GameObject bagCase = Make("Bag1", go);
+		bagCase.transform.localPosition = new Vector3(0f, 0f, 0.5f);
+		GameObject camera = Make("CameraDefault", go);
+		camera.transform.position = new Vector3(0f, 0.5f, -3f);
+		camera.transform.LookAt(Vector3.zero);
+		Box box = go.AddComponent<Box>();
+		box.m_Cover = cover;
+		box.m_CameraDefault = camera.transform;
+		box.m_CameraTarget = go.transform;
+		box.m_AnimationRoot = go.transform;
+		box.m_BagCases = new[] { new Box.BagCase { m_CaseRoot = bagCase.transform, m_Cover = Drawn<BoxCollider>(Make("BagCover", bagCase)).GetComponent<MeshRenderer>() } };
+	}
+
 }

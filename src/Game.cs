@@ -270,6 +270,13 @@ class
 		model.WorkGroup.Show( E_ShowStyle.Normal, true );
 
 		OpenWorkbench();
+
+		// The tutorial's step of taking the bag out is done.
+		Tutorial tutorial = SingletonMonoBehaviourPersistent< Tutorial >.Instance;
+		if( tutorial.inProgress && tutorial.progress == Tutorial.E_Progress.StartAssembly )
+		{
+			tutorial.Advance();
+		}
 	}
 
 	//**********************************************
@@ -417,6 +424,17 @@ class
 			GuiFrontendTelrotro.HideScreen< GuiViewLoadingScreen >();
 		}
 		LoadingScreenActive = false;
+
+		// The tutorial's first step is its kit on the bench: once its hint has been shown, the box is next.
+		Tutorial tutorial = SingletonMonoBehaviourPersistent< Tutorial >.Instance;
+		while( tutorial.inProgress && tutorial.progress == Tutorial.E_Progress.Start && !tutorial.hintShown )
+		{
+			yield return endOfFrame;
+		}
+		if( tutorial.inProgress && tutorial.progress == Tutorial.E_Progress.Start )
+		{
+			tutorial.Advance();
+		}
 	}
 
 	private WaitForEndOfFrame UpdateLoadingScreen( float value, WaitForEndOfFrame endOfFrame )

@@ -54,7 +54,7 @@ public sealed class GuiMenuTutorial : GuiMenu
     /// Step whose hint was last shown together with a started finger animation. UpdateHint does
     /// nothing while the step is unchanged, unless auto-hide is active.
     /// </summary>
-    private Tutorial.E_Progress m_PrevProgress;
+    private Tutorial.E_Progress m_PrevProgress = (Tutorial.E_Progress)(-1);
     
     /// <summary>
     /// Set by the "After..." and summary steps. UpdateAutoHint then hides the hint after
