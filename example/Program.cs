@@ -64,6 +64,8 @@ static class Program
 			Console.WriteLine("  tutorial " + Tutorial.Instance.progress + (model == null ? "" : ", " + model.name + ": " + model.WorkGroup.parts.Count + " parts placed, " + model.TapParts.FindAll(t => t.availableTapPoints.Count == 0).Count + " tap parts done, " + model.AnimParams.FindAll(a => a.AnimationParameter.IsOn(model.Animator)).Count + " animations on" + (model.completed ? ", completed" : "")));
 		}
 
+		// The player closes the game.
+		Application.Quit();
 		Console.WriteLine(EngineHost.ErrorCount + " errors");
 		return 0;
 	}

@@ -553,6 +553,11 @@ class
 	{
 		model.StartAssembly();
 		model.Load_Json();
+		// The save keeps the parts, not the bag: a begun model goes on with the bag of its parts.
+		if( model.hasBox && model.Box.currentBag == null && !model.WorkGroup.empty && model.WorkGroup.basePart.Bag != null )
+		{
+			model.Box.SetCurrentBag( model.WorkGroup.basePart.Bag.chapterIndex );
+		}
 		model.WorkGroup.Show( E_ShowStyle.Normal, true );
 	}
 

@@ -12,9 +12,11 @@ public abstract class SingletonMonoBehaviourPersistent<T> : MonoBehaviour where 
 	{
 		get
 		{
+			// While the application quits, the instance still alive answers (the others' OnApplicationQuit saves
+			// with it); none is made anew.
 			if (m_IsQuitting)
 			{
-				return null;
+				return m_Instance;
 			}
 			if (m_Instance == null)
 			{
