@@ -4,7 +4,8 @@ using UnityEngine;
 /// <summary>
 /// The parts list of the workbench (on the inventory's scrolling list): one button per loose group of the
 /// model (of the box's current bag, when the model comes in a box), equal parts that fit in several
-/// places sharing one button. Dragging a button out of the list drags its part onto the model.
+/// places sharing one button. Dragging a button out of the list drags its part onto the model; the parts that the
+/// manual's open page asks for can be dragged.
 /// </summary>
 public class GuiInventory : MonoBehaviour, IGuiListDataProvider
 {
@@ -42,6 +43,8 @@ public class GuiInventory : MonoBehaviour, IGuiListDataProvider
 
 		Game.Instance.ModelPreChange += OnModelPreChange;
 		Game.Instance.ModelPostChange += OnModelPostChange;
+		Game.Instance.AssemblyManual.RequiredParts += OnRequiredParts;
+		SingletonMonoBehaviourPersistent<Tutorial>.Instance.AdvanceTutorial += OnAdvanceTutorial;
 
 		SetModel(Game.Instance.Model);
 	}
@@ -59,6 +62,16 @@ public class GuiInventory : MonoBehaviour, IGuiListDataProvider
 		{
 			Game.Instance.ModelPreChange -= OnModelPreChange;
 			Game.Instance.ModelPostChange -= OnModelPostChange;
+
+			if (Game.Instance.AssemblyManual != null)
+			{
+				Game.Instance.AssemblyManual.RequiredParts -= OnRequiredParts;
+			}
+		}
+
+		if (SingletonMonoBehaviourPersistent<Tutorial>.Instance != null)
+		{
+			SingletonMonoBehaviourPersistent<Tutorial>.Instance.AdvanceTutorial -= OnAdvanceTutorial;
 		}
 
 		SetModel(null);
@@ -197,6 +210,20 @@ public class GuiInventory : MonoBehaviour, IGuiListDataProvider
 		{
 			m_Model.WorkGroupChanged += OnWorkGroupChanged;
 		}
+	}
+
+	/// <summary>
+	/// The manual's open page asks for other parts (or the tutorial's step lets other drags through): the buttons
+	/// check again which of their parts can be dragged.
+	/// </summary>
+	private void OnRequiredParts(List<Part> parts, List<MultiPart> multiParts)
+	{
+		m_List.Invalidate();
+	}
+
+	private void OnAdvanceTutorial(Tutorial.E_Progress progress, bool stepCompleted, bool advanceImmediately)
+	{
+		m_List.Invalidate();
 	}
 
 	private void OnModelPreChange(Model oldModel, Model newModel)
