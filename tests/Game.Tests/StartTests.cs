@@ -29,7 +29,7 @@ public class StartTests
 		Assert.Equal("dlc", Application.loadedLevelName);
 		Assert.Equal(Tutorial.Instance.startModel, Game.Instance.Model.ProductInfo.PackageName);
 		Assert.True(GuiFrontendTelrotro.IsStacked<GuiMenuTutorial>());
-		Assert.Equal("Screen_Workbench", Scenes.TopView());
+		Assert.Equal("Screen_Box", Scenes.TopView());
 
 		Assert.True(Scenes.Tap("Screen_Tutorial/button_SkipTutorial"));
 		Assert.Equal("Popup_SkipTutorial", Scenes.TopView());
@@ -40,16 +40,11 @@ public class StartTests
 		Assert.Equal("hub", Application.loadedLevelName);
 		Assert.Equal("Screen_Hub", Scenes.TopView());
 
-		// The box opens the current model in the workshop, and the back key leads back to the hub.
+		// The box opens the current model in the workshop at its box.
 		Assert.True(Scenes.Tap("Hub/BoxDummy/Box"));
 		EngineHost.Run(100);
 		Assert.Equal("dlc", Application.loadedLevelName);
-		Assert.Equal("Screen_Workbench", Scenes.TopView());
-		Scenes.Back();
-		Scenes.Back();
-		EngineHost.Run(100);
-		Assert.Equal("hub", Application.loadedLevelName);
-		Assert.Equal("Screen_Hub", Scenes.TopView());
+		Assert.Equal("Screen_Box", Scenes.TopView());
 		Assert.Equal(0, EngineHost.ErrorCount);
 	}
 
@@ -69,6 +64,48 @@ public class StartTests
 		Assert.True(Scenes.Tap("Screen_Shop/Models/scroller_ProductsTwo/Page0/ModelSmall_1 (Instance)/Box/Button"));
 		Assert.Equal("Popup_ProductStandard", Scenes.TopView());
 		Assert.Equal(Hub.E_Mode.Shop, Hub.Instance.mode);
+		Assert.Equal(0, EngineHost.ErrorCount);
+	}
+
+	/// <summary>
+	/// Taps the box's object where the box camera shows it.
+	/// </summary>
+	static void TapInBox(GameObject go)
+	{
+		Vector2 point = GameCamera.Instance.BoxCamera.WorldToScreenPoint(go.transform.position);
+		Assert.True(Scenes.Tap(point.x + "," + point.y));
+		EngineHost.Run(100);
+	}
+
+	[Fact]
+	public void TheTutorialGoesFromItsWelcomeThroughTheBoxAndTheBagToItsManualStepByTaps()
+	{
+		Start();
+		Assert.Equal(Tutorial.E_Progress.OpenBox, Tutorial.Instance.progress);
+		Assert.Equal("Screen_Box", Scenes.TopView());
+
+		TapInBox(Game.Instance.Model.Box.m_Cover);
+		Assert.Equal(Tutorial.E_Progress.StartAssembly, Tutorial.Instance.progress);
+		TapInBox(Game.Instance.Model.Box.bags[0].gameObject);
+		Assert.Equal(Tutorial.E_Progress.OpenManual, Tutorial.Instance.progress);
+		Assert.Equal("Screen_Workbench", Scenes.TopView());
+		Assert.Equal(0, EngineHost.ErrorCount);
+	}
+
+	[Fact]
+	public void TheKitsBagTakenFromTheBoxPutsItsInitialPartOnTheBench()
+	{
+		GameSave.TutorialProgress = Tutorial.E_Progress.End.ToString();
+		Start();
+		Assert.True(Scenes.Tap("Hub/BoxDummy/Box"));
+		EngineHost.Run(100);
+		Assert.Equal("Screen_Box", Scenes.TopView());
+		TapInBox(Game.Instance.Model.Box.m_Cover);
+		TapInBox(Game.Instance.Model.Box.bags[0].gameObject);
+		Model model = Game.Instance.Model;
+		Assert.Equal("Screen_Workbench", Scenes.TopView());
+		Assert.Equal(new[] { "PartA" }, model.WorkGroup.parts.ConvertAll(p => p.name).ToArray());
+
 		Assert.Equal(0, EngineHost.ErrorCount);
 	}
 }
