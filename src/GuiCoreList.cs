@@ -58,12 +58,13 @@ public class GuiCoreList : GuiControl
 	}
 
 	/// <summary>
-	/// The selected item, -1 for none; setting a different one raises ItemChanged.
+	/// The selected item, -1 for none; setting a different item raises ItemChanged, clearing it (-1) does not: the
+	/// callers that clear it repaint for "no selection" themselves.
 	/// </summary>
 	public int Selection
 	{
 		get { return m_Selection; }
-		set { ChangeSelection(value, true); }
+		set { ChangeSelection(value, value != -1); }
 	}
 
 	/// <summary>

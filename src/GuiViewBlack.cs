@@ -1,31 +1,13 @@
 /// <summary>
-/// A dark backdrop pushed under a popup; it closes itself when that popup is gone and it is the top again.
+/// A dark backdrop pushed under a popup; it closes itself when it becomes the active top, which happens once that popup
+/// is gone (the frontend activates only the top view, after the popup was pushed on the backdrop).
 /// </summary>
 public sealed class GuiViewBlack : GuiViewModal
 {
-	private bool m_Covered;
-
-	protected override void OnOpen()
-	{
-		base.OnOpen();
-
-		m_Covered = false;
-	}
-
-	protected override void OnDeactivated()
-	{
-		base.OnDeactivated();
-
-		m_Covered = true;
-	}
-
 	protected override void OnActivated()
 	{
 		base.OnActivated();
 
-		if (m_Covered)
-		{
-			Close();
-		}
+		Close();
 	}
 }
