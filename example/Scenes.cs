@@ -300,8 +300,9 @@ public static class Scenes
 	}
 
 	/// <summary>
-	/// The shop or the collection: the category list, the page size and kind toggles, and three product lists of pages of
-	/// one, four and nine tiles.
+	/// The shop or the collection: the category list, the page size and kind toggles, and three product lists that show one,
+	/// four and nine tiles: their pages are columns of one, two and three tiles (the code fills a page with as many products
+	/// as the size, GuiMenuProductBase.SetProductCount), side by side.
 	/// </summary>
 	static void ProductMenu<T, TPage, TCategory>(GameObject gui, string name, params string[] more) where T : GuiMenuProductBase
 	{
@@ -322,7 +323,7 @@ public static class Scenes
 		{
 			string page = "Models/scroller_Products" + sizes[size - 1] + "/Page";
 			specs.AddRange(new[] { "Models/scroller_Products" + sizes[size - 1] + ":GuiScroller+GuiProductItemShop", page + ":" + typeof(TPage).Name });
-			for (int i = 0; i < size * size; i++)
+			for (int i = 0; i < size; i++)
 			{
 				string tile = page + "/ModelSmall_" + i;
 				specs.AddRange(new[] { tile, tile + "/Box/ModelImage:GuiImage", tile + "/Box/Button", tile + "/Box/LoadingImg:GuiImage", tile + "/Box/StickersImage:GuiImage",
@@ -335,11 +336,10 @@ public static class Scenes
 			Set(items, "DefaultMaterial", Blank());
 			items.GetComponent<GuiTransform>().LocalPosition = new Rect(320f, 300f, 940f, 400f);
 			Transform page = items.transform.Find("Page");
-			page.GetComponent<GuiTransform>().LocalPosition = new Rect(0f, 0f, 940f, 400f);
-			int size = (int)Mathf.Sqrt(page.childCount);
+			page.GetComponent<GuiTransform>().LocalPosition = new Rect(0f, 0f, 130f, 400f);
 			for (int i = 0; i < page.childCount; i++)
 			{
-				page.GetChild(i).GetComponent<GuiTransform>().LocalPosition = new Rect(130f * (i % size), 130f * (i / size), 120f, 120f);
+				page.GetChild(i).GetComponent<GuiTransform>().LocalPosition = new Rect(0f, 130f * i, 120f, 120f);
 				page.GetChild(i).Find("Box/Button").GetComponent<GuiTransform>().LocalPosition = new Rect(0f, 0f, 120f, 120f);
 			}
 		}
