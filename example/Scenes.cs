@@ -655,7 +655,7 @@ public static class Scenes
 		GameObject kit = Make(name, parent);
 		kit.SetActive(false);
 		Model model = kit.AddComponent<Model>();
-		model.AssetBundleInfo = new ModelInfo { PackageName = name };
+		model.AssetBundleInfo = new ModelInfo { PackageName = name, BoxArt = new Texture2D(4, 4) };
 		GameObject root = Make("Root", kit);
 		model.RootObject = root;
 		root.AddComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController();

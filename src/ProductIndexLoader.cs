@@ -364,6 +364,14 @@ public sealed class ProductIndexLoader : SingletonMonoBehaviourPersistent<Produc
 
 		GameSave.LoadProductFlagsAndCacheStatus(dlcs);
 
+		// The built-in model's box art ships with its asset, not with the index.
+		ProductInfo builtIn = infos.Find(TelrotroUtils.IsTutorialModel);
+		Model model = builtIn != null ? TelrotroUtils.LoadTutorialModel() : null;
+		if (model != null && model.AssetBundleInfo != null)
+		{
+			builtIn.BoxArt = model.AssetBundleInfo.BoxArt;
+		}
+
 		productInfo = infos;
 		productDlcs = dlcs;
 		FilterItems(currentCategory, currentMainCategory, m_OnlyPurchased);
