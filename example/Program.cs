@@ -1,6 +1,6 @@
 // The start: does the engine's part for the game. It registers the scene builders (Scenes.cs), loads "hub", runs the
 // frame loop for the given number of frames, then each scripted tap ("tap Screen_Hub/button_vip") or press of the back
-// key ("back") and as many frames again, and prints what the game logs and which view is on top.
+// key ("back") and as many frames again, and prints what the game logs, which view is on top and the texts it shows.
 // Usage: dotnet run --project example -- <frames> [tap <path> | back ...]
 using System;
 using System.IO;
@@ -37,6 +37,7 @@ static class Program
 			}
 			EngineHost.Run(frames);
 			Console.WriteLine(done + ": scene '" + Application.loadedLevelName + "', top view " + Scenes.TopView());
+			Console.WriteLine("  shows: " + Scenes.TopTexts());
 		}
 
 		Console.WriteLine(EngineHost.ErrorCount + " errors");

@@ -25,10 +25,17 @@ public static class Scenes
 		EngineHost.RegisterScene("hub", BuildHub);
 		EngineHost.RegisterScene("dlc", BuildWorkshop);
 
-		// An asset, not a scene object: scene loads leave it.
-		GameObject tutorialModel = TutorialModel(null);
-		tutorialModel.hideFlags = HideFlags.HideAndDontSave;
-		EngineHost.RegisterResource(Tutorial.Instance.startModel, tutorialModel);
+		// Assets, not scene objects: scene loads leave them. The built-in models are in Resources; the free model's
+		// package (server/files/Hammer.unity3d, which impormodel downloads) is a bundle of its kit.
+		foreach (string builtIn in new[] { Tutorial.Instance.startModel, "AlternateRotation" })
+		{
+			GameObject asset = TutorialModel(null, builtIn);
+			asset.hideFlags = HideFlags.HideAndDontSave;
+			EngineHost.RegisterResource(builtIn, asset);
+		}
+		GameObject hammer = TutorialModel(null, "Hammer");
+		UnityEngine.Object.DontDestroyOnLoad(hammer);
+		EngineHost.RegisterBundle("Hammer", hammer);
 
 		GlobalSettings server = GlobalSettings.Load(DLC.SERVER_SETTINGS);
 		server.SetString(DLC.SERVER_URL_KEY, "file://" + Path.GetFullPath(serverFolder));
@@ -44,6 +51,23 @@ public static class Scenes
 	{
 		GuiView top = GuiFrontendTelrotro.TopScreen();
 		return top != null ? top.name : "-";
+	}
+
+	/// <summary>
+	/// The texts that the view on top shows, as a player reads them.
+	/// </summary>
+	public static string TopTexts()
+	{
+		GuiView top = GuiFrontendTelrotro.TopScreen();
+		List<string> texts = new List<string>();
+		foreach (GuiText text in top != null ? top.GetComponentsInChildren<GuiText>() : new GuiText[0])
+		{
+			if (text.IsVisible && !string.IsNullOrEmpty(text.Text) && !texts.Contains(text.Text))
+			{
+				texts.Add(text.Text);
+			}
+		}
+		return string.Join(" | ", texts);
 	}
 
 	/// <summary>
@@ -445,7 +469,9 @@ public static class Scenes
 		Make("Player", null).AddComponent<Player>();
 
 		Manual(game);
-		TutorialModel(game);
+		TutorialModel(game, Tutorial.Instance.startModel);
+		// The built-in model that the hub's daily build falls back to (GuiMenuHub.getModelPackageName).
+		TutorialModel(game, "AlternateRotation");
 		PaintsAndStickers(game);
 		Make("PhotoStudio", game).AddComponent<PhotoStudio>();
 		PhotoEditor();
@@ -647,11 +673,11 @@ public static class Scenes
 	}
 
 	/// <summary>
-	/// A placeholder of the tutorial's model, inactive, as its asset holds it: three parts and a manual of two pages.
+	/// A placeholder of a kit (the tutorial's model, and the others of its kind), inactive, as its asset holds it: three
+	/// parts and a manual of two pages.
 	/// </summary>
-	static GameObject TutorialModel(GameObject parent)
+	static GameObject TutorialModel(GameObject parent, string name)
 	{
-		string name = Tutorial.Instance.startModel;
 		GameObject kit = Make(name, parent);
 		kit.SetActive(false);
 		Model model = kit.AddComponent<Model>();

@@ -5,9 +5,10 @@ using UnityEngine;
 
 /// <summary>
 /// One downloadable package (a product, its box art or a sky dome) at a URL of the game's server,
-/// kept in a cache folder per version. The engine stand-in has no bundle file format: a package
-/// that holds an image is a bundle of that one texture; any other package is stored and counts as
-/// cached but holds no assets.
+/// kept in a cache folder per version, or a model's package that the free models' download
+/// (impormodel) put in a file of its own. The engine stand-in has no bundle file format: a package
+/// that holds an image is a bundle of that one texture; a downloaded model's file is a bundle; any
+/// other package is stored and counts as cached but holds no assets.
 /// </summary>
 public sealed class DlcPackage
 {
@@ -15,6 +16,8 @@ public sealed class DlcPackage
 	private readonly int m_Version;
 	private readonly GameObject m_Parent;
 	private AssetBundle m_AssetBundle;
+	private string m_DownloadedFile;
+	private string m_DoneKey;
 
 	/// <summary>
 	/// Raised when a download ends: with the loaded asset (or null) on success, with failed set
@@ -39,9 +42,24 @@ public sealed class DlcPackage
 		get; set;
 	}
 
+	/// <summary>
+	/// The file that the free models' download (impormodel) writes the package to; it counts once that
+	/// download has set the key doneKey to 1.
+	/// </summary>
+	public void SetDownloadedFile(string file, string doneKey)
+	{
+		m_DownloadedFile = file;
+		m_DoneKey = doneKey;
+	}
+
+	private string downloadedFile
+	{
+		get { return m_DownloadedFile != null && PlayerPrefs.GetInt(m_DoneKey) == 1 && File.Exists(m_DownloadedFile) ? m_DownloadedFile : null; }
+	}
+
 	public bool isCached
 	{
-		get { return cachedVersion == m_Version && File.Exists(GetCachePath()); }
+		get { return (cachedVersion == m_Version && File.Exists(GetCachePath())) || downloadedFile != null; }
 	}
 
 	public bool isReady
@@ -105,7 +123,12 @@ public sealed class DlcPackage
 		downloadError = E_Error.None;
 
 		byte[] bytes = null;
-		if (useCache && !forceDownload && isCached)
+		string file = downloadedFile;
+		if (file != null)
+		{
+			m_AssetBundle = AssetBundle.CreateFromFile(file);
+		}
+		else if (useCache && !forceDownload && isCached)
 		{
 			bytes = File.ReadAllBytes(GetCachePath());
 		}
@@ -144,17 +167,20 @@ public sealed class DlcPackage
 		progress = 1.0f;
 		isLoadInProgress = false;
 
-		if (bytes == null)
+		if (bytes == null && m_AssetBundle == null)
 		{
 			OnAssetLoaded(null, true);
 			yield break;
 		}
 
-		m_AssetBundle = new AssetBundle();
-		Texture2D texture = new Texture2D(2, 2);
-		if (texture.LoadImage(bytes))
+		if (m_AssetBundle == null)
 		{
-			m_AssetBundle.AddAsset(assetName ?? string.Empty, texture);
+			m_AssetBundle = new AssetBundle();
+			Texture2D texture = new Texture2D(2, 2);
+			if (texture.LoadImage(bytes))
+			{
+				m_AssetBundle.AddAsset(assetName ?? string.Empty, texture);
+			}
 		}
 
 		UnityEngine.Object asset = string.IsNullOrEmpty(assetName) ? null : m_AssetBundle.LoadAsset(assetName);

@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.IO;
 using UnityEngine;
 
 /// <summary>
@@ -62,6 +63,9 @@ public sealed class ProductDlc : ProductBase
 		m_ProductInfo = info;
 		dlcPackage = new DlcPackage(DLC.GetProductUrl(dlcVersion, info), info.Version, gameObject);
 		dlcPackage.AssetLoaded += OnAssetLoaded;
+		// The free models' download (impormodel) writes the package to persistentDataPath/PackageName.unity3d and
+		// sets PackageName + "1" when done.
+		dlcPackage.SetDownloadedFile(Path.Combine(Application.persistentDataPath, info.PackageName + ".unity3d"), info.PackageName + "1");
 	}
 
 	public bool IsNew()

@@ -364,12 +364,15 @@ public sealed class ProductIndexLoader : SingletonMonoBehaviourPersistent<Produc
 
 		GameSave.LoadProductFlagsAndCacheStatus(dlcs);
 
-		// The built-in model's box art ships with its asset, not with the index.
-		ProductInfo builtIn = infos.Find(TelrotroUtils.IsTutorialModel);
-		Model model = builtIn != null ? TelrotroUtils.LoadTutorialModel() : null;
-		if (model != null && model.AssetBundleInfo != null)
+		// A built-in model's box art ships with its asset in Resources, not with the index.
+		foreach (ProductInfo info in infos)
 		{
-			builtIn.BoxArt = model.AssetBundleInfo.BoxArt;
+			GameObject asset = TelrotroUtils.IsBuiltInProduct(info) ? Resources.Load<GameObject>(info.PackageName) : null;
+			Model model = asset != null ? asset.GetComponent<Model>() : null;
+			if (model != null && model.AssetBundleInfo != null)
+			{
+				info.BoxArt = model.AssetBundleInfo.BoxArt;
+			}
 		}
 
 		productInfo = infos;

@@ -117,6 +117,23 @@ namespace UnityEngine
 		readonly Dictionary<string, Object> m_Assets = new Dictionary<string, Object>();
 
 		/// <summary>
+		/// The bundle of a file: the assets that the engine's host registered for the file's name; null without the file.
+		/// </summary>
+		public static AssetBundle CreateFromFile(string path)
+		{
+			if (!File.Exists(path))
+			{
+				return null;
+			}
+			AssetBundle bundle = new AssetBundle();
+			foreach (Object asset in EngineHost.BundleAssets(Path.GetFileNameWithoutExtension(path)))
+			{
+				bundle.AddAsset(asset.name, asset);
+			}
+			return bundle;
+		}
+
+		/// <summary>
 		/// Puts an asset into the bundle, as building the bundle would have.
 		/// </summary>
 		public void AddAsset(string assetName, Object asset)

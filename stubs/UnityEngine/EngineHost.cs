@@ -28,6 +28,7 @@ namespace UnityEngine
 		static readonly Dictionary<string, Action> s_Scenes = new Dictionary<string, Action>();
 		static readonly List<string> s_SceneOrder = new List<string>();
 		static readonly Dictionary<string, Object> s_Resources = new Dictionary<string, Object>();
+		static readonly Dictionary<string, Object[]> s_Bundles = new Dictionary<string, Object[]>();
 		static readonly List<Action> s_InputQueue = new List<Action>();
 		static readonly Dictionary<(Type, string, int), MethodInfo> s_Methods = new Dictionary<(Type, string, int), MethodInfo>();
 		static int s_BuildDepth;
@@ -167,6 +168,17 @@ namespace UnityEngine
 		}
 
 		public static void RegisterResource(string path, Object asset) { s_Resources[path] = asset; }
+
+		/// <summary>
+		/// The assets of the bundle whose file is named name (without its extension), as building it would have put them.
+		/// </summary>
+		public static void RegisterBundle(string name, params Object[] assets) { s_Bundles[name] = assets; }
+
+		internal static Object[] BundleAssets(string name)
+		{
+			Object[] assets;
+			return s_Bundles.TryGetValue(name, out assets) ? assets : new Object[0];
+		}
 
 		internal static Object LoadResource(string path, Type type)
 		{
@@ -1000,6 +1012,7 @@ namespace UnityEngine
 			s_Scenes.Clear();
 			s_SceneOrder.Clear();
 			s_Resources.Clear();
+			s_Bundles.Clear();
 			s_InputQueue.Clear();
 			s_InFrame = false;
 			s_InEndOfFrame = false;

@@ -102,22 +102,22 @@ public class DataTests : IDisposable
 
 		Assert.True(loader.isFullyLoaded);
 		Assert.True(fromNet);
-		Assert.Equal(9, loader.productInfo.Count);
-		Assert.Equal(9, loader.productDlcs.Count);
+		Assert.Equal(11, loader.productInfo.Count);
+		Assert.Equal(11, loader.productDlcs.Count);
 		Assert.Equal(1, loader.dlcVersion);
 
 		ProductInfo tutorial = Find(loader, "DodgeViper_prefab");
-		ProductInfo hammer = Find(loader, "Hammer");
-		Assert.Equal(E_Difficulty.Medium, ((ModelInfo)hammer).Difficulty);
+		ProductInfo car = Find(loader, "Formule1");
+		Assert.Equal(E_Difficulty.Medium, ((ModelInfo)car).Difficulty);
 		Assert.True(loader.IsFree(tutorial));
 		Assert.True(loader.IsInCache(tutorial));
-		Assert.False(loader.IsFree(hammer));
-		Assert.False(loader.IsPurchased(hammer));
-		Assert.False(loader.IsInCache(hammer));
+		Assert.False(loader.IsFree(car));
+		Assert.False(loader.IsPurchased(car));
+		Assert.False(loader.IsInCache(car));
 
 		// What a purchase writes: the store's transaction, or the key under the package name.
-		GameSave.IAPTransactions = new[] { new IAP.Transaction { TransactionId = "t1", ProductIds = new[] { "hammer" } } };
-		Assert.True(loader.IsPurchased(hammer));
+		GameSave.IAPTransactions = new[] { new IAP.Transaction { TransactionId = "t1", ProductIds = new[] { "formule1" } } };
+		Assert.True(loader.IsPurchased(car));
 		GameSave.IAPTransactions = new IAP.Transaction[0];
 		PlayerPrefs.SetInt("Betlem", 1);
 		Assert.True(loader.IsPurchased(Find(loader, "Betlem")));
@@ -241,7 +241,7 @@ public class DataTests : IDisposable
 
 		Assert.True(loader.isFullyLoaded);
 		Assert.False(fromNet);
-		Assert.Equal(9, loader.productInfo.Count);
+		Assert.Equal(11, loader.productInfo.Count);
 		Assert.Null(DLC.GetProductIndexVersionUrl());
 	}
 
@@ -278,14 +278,14 @@ public class DataTests : IDisposable
 		ProductIndexLoader loader = LoadIndex();
 
 		loader.FilterItems("All", E_ProductType.Model, false);
-		Assert.Equal(5, loader.GetFilteredCount(E_ProductType.None));
+		Assert.Equal(7, loader.GetFilteredCount(E_ProductType.None));
 		Assert.Equal(new[] { "Cars", "Machines", "Buildings", "Aircraft" }, loader.GetAvailableItemsCategories(E_ProductType.Model, false).ToArray());
 
 		loader.FilterItems("Machines", E_ProductType.Model, false);
-		Assert.Equal(new[] { "Hammer", "Excavator" }, Array.ConvertAll(loader.GetFilteredItems(E_ProductType.None), item => item.PackageName));
+		Assert.Equal(new[] { "AlternateRotation", "Hammer", "Excavator" }, Array.ConvertAll(loader.GetFilteredItems(E_ProductType.None), item => item.PackageName));
 
 		loader.FilterItems("All", E_ProductType.None, true);
-		Assert.Equal(new[] { "DodgeViper_prefab", "paintSet_Classic" }, Array.ConvertAll(loader.GetFilteredItems(E_ProductType.None), item => item.PackageName));
+		Assert.Equal(new[] { "DodgeViper_prefab", "AlternateRotation", "Hammer", "paintSet_Classic" }, Array.ConvertAll(loader.GetFilteredItems(E_ProductType.None), item => item.PackageName));
 	}
 
 	[Fact]
