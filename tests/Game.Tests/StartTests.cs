@@ -71,4 +71,99 @@ public class StartTests
 		Assert.Equal(Hub.E_Mode.Shop, Hub.Instance.mode);
 		Assert.Equal(0, EngineHost.ErrorCount);
 	}
+
+	const string Shop = "Screen_Shop/";
+	const string Page = "Screen_Shop/Models/scroller_ProductsTwo/Page";
+	const string Accept = "Popup_ProductStandard/ModelInfo/AcceptButton";
+
+	static void StartAtTheHub()
+	{
+		GameSave.TutorialProgress = Tutorial.E_Progress.End.ToString();
+		Start();
+	}
+
+	static void Tap(string path)
+	{
+		Assert.True(Scenes.Tap(path), path);
+		EngineHost.Run(30);
+	}
+
+	static string Tile(int page, int tile)
+	{
+		return Page + page + "/ModelSmall_" + tile + " (Instance)/Box/Button";
+	}
+
+	[Fact]
+	public void TheShopShowsItsTextsIsBrowsedByKindCategoryAndPageSizeAndAClosedPopupLeavesNoBackdrop()
+	{
+		StartAtTheHub();
+		Tap("Screen_Hub/BottomGroup/button_Store");
+		Tap("Screen_ShopStart/buttons/button_models");
+		Assert.Contains("Models", Scenes.TopTexts());
+		// The four-box view: two pages of two tiles, all four filled.
+		for (int i = 0; i < 4; i++)
+		{
+			Assert.True(GameObject.Find(Page + (i / 2) + "/ModelSmall_" + (i % 2) + " (Instance)").GetComponent<GuiGroup>().IsVisible);
+		}
+
+		// A category, then another kind: the categories are not indexed with "no selection".
+		Tap(Shop + "scroller_ModelCategory/CategoryItem1");
+		Tap(Shop + "TopNavigation/Border/Paints_Toggle");
+		Tap(Shop + "GallerySize/Border/NineBoxPage_Toggle");
+		Tap(Shop + "TopNavigation/Border/Models_Toggle");
+		Tap(Shop + "GallerySize/Border/FourBoxPage_Toggle");
+
+		Tap(Tile(1, 0));
+		Assert.Equal("Popup_ProductStandard", Scenes.TopView());
+		Assert.Equal("Hammer | Download free | Model | A water-driven hammer. | Parts | 0 | Condition: none", Scenes.TopTexts());
+		Tap("Popup_ProductStandard/CloseButton");
+		Assert.Equal("Screen_Shop", Scenes.TopView());
+		Assert.Equal(0, EngineHost.ErrorCount);
+	}
+
+	[Fact]
+	public void TheFreeModelIsDownloadedThenOpenedInTheWorkshopAndAPaidOneIsRefused()
+	{
+		StartAtTheHub();
+		Tap("Screen_Hub/BottomGroup/button_Store");
+		Tap("Screen_ShopStart/buttons/button_models");
+
+		Tap(Tile(3, 0));
+		Assert.Contains("Formula One Car", Scenes.TopTexts());
+		Tap(Accept);
+		Assert.Equal("Popup_ProductStandard", Scenes.TopView());
+		Assert.False(ProductIndexLoader.Instance.IsPurchased(ProductIndexLoader.Instance.productInfo.Find(p => p.PackageName == "Formule1")));
+		Tap("Popup_ProductStandard/CloseButton");
+
+		Tap(Tile(1, 0));
+		Tap(Accept);
+		Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "Hammer.unity3d")));
+		Assert.Contains("Open", Scenes.TopTexts());
+		Tap(Accept);
+		EngineHost.Run(100);
+		Assert.Equal("dlc", Application.loadedLevelName);
+		Assert.Equal("Hammer", Game.Instance.Model.ProductInfo.PackageName);
+		Assert.Equal(0, EngineHost.ErrorCount);
+	}
+
+	[Fact]
+	public void TheBuiltInModelOpensFromTheCollectionAndBestOfPageOpensItsModel()
+	{
+		StartAtTheHub();
+		Tap("Screen_Hub/BottomGroup/button_Collection");
+		Tap("Screen_Collection/Models/scroller_ProductsTwo/Page0/ModelSmall_0 (Instance)/Box/Button");
+		Tap(Accept);
+		EngineHost.Run(100);
+		Assert.Equal(Tutorial.Instance.startModel, Game.Instance.Model.ProductInfo.PackageName);
+		Scenes.Back();
+		Scenes.Back();
+		EngineHost.Run(100);
+		Assert.Equal("Screen_Hub", Scenes.TopView());
+
+		Tap("Screen_Hub/button_BestOfPage");
+		EngineHost.Run(100);
+		Assert.Equal("dlc", Application.loadedLevelName);
+		Assert.Equal("AlternateRotation", Game.Instance.Model.ProductInfo.PackageName);
+		Assert.Equal(0, EngineHost.ErrorCount);
+	}
 }
