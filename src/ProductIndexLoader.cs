@@ -364,6 +364,17 @@ public sealed class ProductIndexLoader : SingletonMonoBehaviourPersistent<Produc
 
 		GameSave.LoadProductFlagsAndCacheStatus(dlcs);
 
+		// A built-in model's box art ships with its asset in Resources, not with the index.
+		foreach (ProductInfo info in infos)
+		{
+			GameObject asset = TelrotroUtils.IsBuiltInProduct(info) ? Resources.Load<GameObject>(info.PackageName) : null;
+			Model model = asset != null ? asset.GetComponent<Model>() : null;
+			if (model != null && model.AssetBundleInfo != null)
+			{
+				info.BoxArt = model.AssetBundleInfo.BoxArt;
+			}
+		}
+
 		productInfo = infos;
 		productDlcs = dlcs;
 		FilterItems(currentCategory, currentMainCategory, m_OnlyPurchased);

@@ -26,6 +26,8 @@ public class ModelTests
 		Application.persistentDataPath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "ModelTests", System.Guid.NewGuid().ToString("N"));
 		// Behind the tutorial: it is finished (its progress is what the game saves).
 		GameSave.TutorialProgress = Tutorial.E_Progress.End.ToString();
+		// No daily challenge runs (the start's workshop starts one).
+		WanChengRenWu.time = 0;
 	}
 
 	sealed class Workshop
