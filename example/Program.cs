@@ -1,6 +1,6 @@
 // The start: does the engine's part for the game. It registers the scene builders (Scenes.cs), loads "hub", runs the
 // frame loop for the given number of frames, then each scripted command (a tap, drag, pinch or pan of fingers, a press of
-// the back key) and as many frames again, and prints what the game logs and which view is on top; "show <path>"
+// the back key) and as many frames again, and prints what the game logs, which view is on top and the texts it shows; "show <path>"
 // prints whether that object is shown and its label.
 // Usage: dotnet run --project example -- <frames> [tap <at> | doubletap <at> | drag <at> <at> | pan <at> <at> |
 // pinch <x,y> <distance> <distance> | back | show <path> ...], where <at> is a path ("Screen_Hub/button_vip") or a screen point "x,y"
@@ -68,6 +68,7 @@ static class Program
 			Console.WriteLine(done + ": scene '" + Application.loadedLevelName + "', top view " + Scenes.TopView() + (Camera.main != null ? ", camera at " + Camera.main.transform.position : "") + ", " + Scenes.MusicState());
 			Model model = Game.Instance != null ? Game.Instance.Model : null;
 			Console.WriteLine("  tutorial " + Tutorial.Instance.progress + (model == null ? "" : ", " + model.name + ": " + model.WorkGroup.parts.Count + " parts placed, manual at page " + Game.Instance.AssemblyManual.LeftPageIndex + ", " + model.TapParts.FindAll(t => t.availableTapPoints.Count == 0).Count + " tap parts done, " + model.AnimParams.FindAll(a => a.AnimationParameter.IsOn(model.Animator)).Count + " animations on" + (model.completed ? ", completed" : "")));
+			Console.WriteLine("  shows: " + Scenes.TopTexts());
 		}
 
 		// The player closes the game.

@@ -32,10 +32,17 @@ public static class Scenes
 		EngineHost.RegisterScene("hub", BuildHub);
 		EngineHost.RegisterScene("dlc", BuildWorkshop);
 
-		// An asset, not a scene object: scene loads leave it.
-		GameObject tutorialModel = Kit(Tutorial.Instance.startModel, null);
-		tutorialModel.hideFlags = HideFlags.HideAndDontSave;
-		EngineHost.RegisterResource(Tutorial.Instance.startModel, tutorialModel);
+		// Assets, not scene objects: scene loads leave them. The built-in models are in Resources; the free model's
+		// package (server/files/Hammer.unity3d, which impormodel downloads) is a bundle of its kit.
+		foreach (string builtIn in new[] { Tutorial.Instance.startModel, "AlternateRotation" })
+		{
+			GameObject asset = Kit(builtIn, null);
+			asset.hideFlags = HideFlags.HideAndDontSave;
+			EngineHost.RegisterResource(builtIn, asset);
+		}
+		GameObject hammer = Kit("Hammer", null);
+		UnityEngine.Object.DontDestroyOnLoad(hammer);
+		EngineHost.RegisterBundle("Hammer", hammer);
 
 		GlobalSettings server = GlobalSettings.Load(DLC.SERVER_SETTINGS);
 		server.SetString(DLC.SERVER_URL_KEY, "file://" + Path.GetFullPath(serverFolder));
@@ -51,6 +58,23 @@ public static class Scenes
 	{
 		GuiView top = GuiFrontendTelrotro.TopScreen();
 		return top != null ? top.name : "-";
+	}
+
+	/// <summary>
+	/// The texts that the view on top shows, as a player reads them.
+	/// </summary>
+	public static string TopTexts()
+	{
+		GuiView top = GuiFrontendTelrotro.TopScreen();
+		List<string> texts = new List<string>();
+		foreach (GuiText text in top != null ? top.GetComponentsInChildren<GuiText>() : new GuiText[0])
+		{
+			if (text.IsVisible && !string.IsNullOrEmpty(text.Text) && !texts.Contains(text.Text))
+			{
+				texts.Add(text.Text);
+			}
+		}
+		return string.Join(" | ", texts);
 	}
 
 	/// <summary>
@@ -371,8 +395,9 @@ public static class Scenes
 	}
 
 	/// <summary>
-	/// The shop or the collection: the category list, the page size and kind toggles, and three product lists of pages of
-	/// one, four and nine tiles.
+	/// The shop or the collection: the category list, the page size and kind toggles, and three product lists that show one,
+	/// four and nine tiles: their pages are columns of one, two and three tiles (the code fills a page with as many products
+	/// as the size, GuiMenuProductBase.SetProductCount), side by side.
 	/// </summary>
 	static void ProductMenu<T, TPage, TCategory>(GameObject gui, string name, params string[] more) where T : GuiMenuProductBase
 	{
@@ -393,7 +418,7 @@ public static class Scenes
 		{
 			string page = "Models/scroller_Products" + sizes[size - 1] + "/Page";
 			specs.AddRange(new[] { "Models/scroller_Products" + sizes[size - 1] + ":GuiScroller+GuiProductItemShop", page + ":" + typeof(TPage).Name });
-			for (int i = 0; i < size * size; i++)
+			for (int i = 0; i < size; i++)
 			{
 				string tile = page + "/ModelSmall_" + i;
 				specs.AddRange(new[] { tile, tile + "/Box/ModelImage:GuiImage", tile + "/Box/Button", tile + "/Box/LoadingImg:GuiImage", tile + "/Box/StickersImage:GuiImage",
@@ -406,11 +431,10 @@ public static class Scenes
 			Set(items, "DefaultMaterial", Blank());
 			items.GetComponent<GuiTransform>().LocalPosition = new Rect(320f, 300f, 940f, 400f);
 			Transform page = items.transform.Find("Page");
-			page.GetComponent<GuiTransform>().LocalPosition = new Rect(0f, 0f, 940f, 400f);
-			int size = (int)Mathf.Sqrt(page.childCount);
+			page.GetComponent<GuiTransform>().LocalPosition = new Rect(0f, 0f, 130f, 400f);
 			for (int i = 0; i < page.childCount; i++)
 			{
-				page.GetChild(i).GetComponent<GuiTransform>().LocalPosition = new Rect(130f * (i % size), 130f * (i / size), 120f, 120f);
+				page.GetChild(i).GetComponent<GuiTransform>().LocalPosition = new Rect(0f, 130f * i, 120f, 120f);
 				page.GetChild(i).Find("Box/Button").GetComponent<GuiTransform>().LocalPosition = new Rect(0f, 0f, 120f, 120f);
 			}
 		}
@@ -643,6 +667,8 @@ public static class Scenes
 
 		Manual(game);
 		Kit(Tutorial.Instance.startModel, game);
+		// The built-in model that the hub's daily build falls back to (GuiMenuHub.getModelPackageName).
+		Kit("AlternateRotation", game);
 		KitBox(Make("BoxManager", game).AddComponent<BoxManager>().gameObject);
 		PaintsAndStickers(game);
 		Make("PhotoStudio", game).AddComponent<PhotoStudio>();
@@ -869,7 +895,7 @@ public static class Scenes
 		GameObject kit = Make(name, parent);
 		kit.SetActive(false);
 		Model model = kit.AddComponent<Model>();
-		model.AssetBundleInfo = new ModelInfo { PackageName = name };
+		model.AssetBundleInfo = new ModelInfo { PackageName = name, BoxArt = new Texture2D(4, 4) };
 		model.BoxName = "Box";
 		model.BoxContentRootName = "BoxContent";
 		GameObject root = Make("Root", kit);

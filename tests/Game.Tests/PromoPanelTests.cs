@@ -10,14 +10,21 @@ using Xunit;
 /// their colliders (purchases and the share callback go through the SDK stand-ins); the tutorial hints and the game's
 /// own coroutine runner.
 /// </summary>
-public class PromoPanelTests
+public class PromoPanelTests : IDisposable
 {
 	public PromoPanelTests()
 	{
 		EngineHost.Reset();
 		Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "PromoPanelTests", Guid.NewGuid().ToString("N"));
-		Plugin_Miririo.PaidAnswer = null;
 		test.lunhuan = 1;
+	}
+
+	/// <summary>
+	/// The paying store that a test plays stays with that test.
+	/// </summary>
+	public void Dispose()
+	{
+		Plugin_Miririo.PaidAnswer = null;
 	}
 
 	/// <summary>

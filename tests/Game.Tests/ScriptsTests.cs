@@ -13,7 +13,6 @@ public class ScriptsTests
 	public ScriptsTests()
 	{
 		EngineHost.Reset();
-		Plugin_Miririo.PaidAnswer = null;
 	}
 
 	/// <summary>
