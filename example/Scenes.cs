@@ -515,8 +515,10 @@ public static class Scenes
 		View<GuiMenuSimple>(gui, GuiMenuWorkbench.viewName_ScreenCelebrationModel, "CloseButton");
 		View<GuiMenuSimple>(gui, GuiMenuWorkbench.viewName_ScreenCelebrationModelExpert, "CloseButton");
 		View<GuiMenuSimple>(gui, "Screen_CelebrationFinishedBag", "CloseButton");
-		View<GuiViewJobs>(gui, "Screen_Jobs", "list_Jobs:GuiList", "list_Jobs/JobItem:GuiJobRenderer", "list_Jobs/JobItem/ButtonDelete", "Fader:GuiImage", "Hint", "DoneGroup", "DoneGroup/Button_Done", "ButtonManage", "CloseButton");
-		View<GuiViewPopupNewJob>(gui, "Popup_NewJob", "button_Duplicate", "button_PaintjobOnly", "button_New", "CloseButton");
+		// The manage button sits in a group of its own, which the jobs screen shows while there is more than one job.
+		View<GuiViewJobs>(gui, "Screen_Jobs", "list_Jobs:GuiList", "list_Jobs/JobItem:GuiJobRenderer", "list_Jobs/JobItem/ButtonDelete", "Fader:GuiImage", "Hint", "DoneGroup", "DoneGroup/Button_Done", "ManageGroup/ButtonManage", "CloseButton");
+		// The new-job popup's group, which the jobs screen places beside the picked slot, with its arrow and choices.
+		View<GuiViewPopupNewJob>(gui, "Popup_NewJob", "Group/arrow:GuiImage", "Group/button_Duplicate", "Group/button_PaintjobOnly", "Group/button_New", "CloseButton");
 		Popups(gui);
 		Popup<GuiViewPopupSkipTutorial>(gui, "Popup_SkipTutorial");
 		Popup<GuiViewPopupYesNoPaint>(gui, "Popup_YesNoPaint");

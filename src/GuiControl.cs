@@ -11,7 +11,7 @@ public abstract class GuiControl : GuiWidget
 	[SerializeField] private Vector2 m_TouchAreaScale = Vector2.one;
 
 	/// <summary>
-	/// A disabled control, and everything below it, is not hit by touches.
+	/// A disabled control is not hit by touches; the controls below it still are (a disabled job slot's delete button).
 	/// </summary>
 	public bool IsEnabled
 	{

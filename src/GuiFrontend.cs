@@ -790,11 +790,6 @@ public abstract class GuiFrontend : MonoBehaviour
 
 		GuiControl control = root.GetComponent<GuiControl>();
 
-		if (control != null && !control.IsEnabled)
-		{
-			return null;
-		}
-
 		// Later children are drawn over earlier ones, so they are hit first.
 		for (int i = root.childCount - 1; i >= 0; --i)
 		{
@@ -806,7 +801,7 @@ public abstract class GuiFrontend : MonoBehaviour
 			}
 		}
 
-		if (control != null && control.IsInitialized_Internal && control.CanHandleEvent_Internal(point))
+		if (control != null && control.IsEnabled && control.IsInitialized_Internal && control.CanHandleEvent_Internal(point))
 		{
 			return control;
 		}
