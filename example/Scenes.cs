@@ -494,7 +494,7 @@ public static class Scenes
 		Manual(game);
 		TutorialModel(game);
 		PaintsAndStickers(game);
-		Make("PhotoStudio", game).AddComponent<PhotoStudio>();
+		PhotoStudio(game);
 		PhotoEditor();
 
 		GameObject gui = Make("Gui", null);
@@ -551,7 +551,28 @@ public static class Scenes
 	}
 
 	/// <summary>
-	/// The photo editor and its off-screen render set-up, with one effect and one border.
+	/// The photo studio with two backgrounds, each a blank picture that the engine's Resources hold by its name.
+	/// </summary>
+	static void PhotoStudio(GameObject game)
+	{
+		GameObject studio = Make("PhotoStudio", game);
+		studio.AddComponent<PhotoStudio>();
+		for (int i = 1; i <= 2; i++)
+		{
+			Texture2D picture = new Texture2D(8, 8);
+			picture.name = "PhotoBackground0" + i;
+			EngineHost.RegisterResource("Backgrounds/" + picture.name, picture);
+			BackgroundBase background = Make("Background0" + i, studio).AddComponent<BackgroundBase>();
+			Set(background, "m_Id", i);
+			Set(background, "m_TextureFullName", "Backgrounds/" + picture.name);
+			Set(background, "m_TextureGui", picture);
+		}
+	}
+
+	/// <summary>
+	/// The photo editor and its off-screen render set-up, with two effects and two borders: the first of each is the
+	/// plain photo, of id 0, the id a new photo has and a border not found falls back to (PhotoEditor.RenderPhoto); the
+	/// second is behind its reward key.
 	/// </summary>
 	static void PhotoEditor()
 	{
@@ -568,10 +589,14 @@ public static class Scenes
 		wall.AddComponent<MeshRenderer>().sharedMaterial = Blank();
 		wall.AddComponent<PhotoEffectWall>();
 		EngineHost.RegisterResource("Materials/PhotoEditor/PhotoEffects/PhotoEffectBW", Blank());
+		Make("Effect_None", editor).AddComponent<PhotoEffectBase>();
 		GameObject bw = Make("Effect_BW", editor);
-		Set(bw.AddComponent<PhotoEffectBase>(), "m_Id", 11);
+		Set(bw.AddComponent<PhotoEffectBase>(), "m_Id", 1);
 		bw.AddComponent<PhotoEffectProcedureBW>();
-		Set(Make("Border_None", editor).AddComponent<PhotoBorderBase>(), "m_Id", 20);
+		Make("Border_None", editor).AddComponent<PhotoBorderBase>();
+		PhotoBorderBase frame = Make("Border_Frame", editor).AddComponent<PhotoBorderBase>();
+		Set(frame, "m_Id", 1);
+		Set(frame, "m_Material", Blank());
 	}
 
 	static void PaintShopScreen(GameObject gui)
@@ -603,27 +628,28 @@ public static class Scenes
 
 	/// <summary>
 	/// The photo editor's screen: the album's thumbnails with their manage buttons, the edited photo with the effects
-	/// and frames lists, the full-screen image.
+	/// and frames lists, the full-screen image and over them the full-screen button, which moves onto the edited photo.
 	/// </summary>
 	static void PhotoEditorScreen(GameObject gui)
 	{
-		GuiView screen = View<GuiMenuPhotoEditor>(gui, "Screen_PhotoEditor", "HideGui/CloseButton", "Caption:GuiText", "CaptionDirector:GuiText", "ButtonFullscreen:GuiButton+GuiTransformInterpolator+GuiTransformInterpolator",
-			"ImageFullscreen:GuiImage", "ImageFullscreen43:GuiImage", "PhotoDirector/MainButtonsGroup:GuiGroup+GuiTransformInterpolator", "PhotoDirector/MainButtonsGroup/button_Manage",
+		GuiView screen = View<GuiMenuPhotoEditor>(gui, "Screen_PhotoEditor", "HideGui/CloseButton", "Caption:GuiText", "CaptionDirector:GuiText", "PhotoDirector/MainButtonsGroup:GuiGroup+GuiTransformInterpolator", "PhotoDirector/MainButtonsGroup/button_Manage",
 			"PhotoDirector/DoneGroup/Group:GuiGroup+GuiTransformInterpolator", "PhotoDirector/DoneGroup/Group/button_Done", "PhotoDirector/DoneGroup/Fade:GuiImage",
 			"PhotoDirector/scroller_Photos:GuiScroller+GuiPhotoEditorPhotosInventory", "PhotoDirector/scroller_Photos/PhotoItem:GuiListItemRenderer", "PhotoDirector/scroller_Photos/PhotoItem/Image:GuiImage", "PhotoDirector/scroller_Photos/PhotoItem/Delete:GuiImage",
 			"PhotoEditor/EditedPhotoGroup:GuiScroller", "PhotoEditor/EditedPhotoGroup/EditedItem:GuiListItemRenderer", "PhotoEditor/EditedPhotoGroup/EditedItem/Image:GuiImage",
 			"PhotoEditor/MainButtonsGroup/button_Effects", "PhotoEditor/MainButtonsGroup/button_Frames", "PhotoEditor/MainButtonsGroup/button_Share", "PhotoEditor/MainButtonsGroup/button_Share/HintContest:GuiImage",
 			"PhotoEditor/EditGroup/scroller_Effects:GuiScroller+GuiPhotoEffectsInventory", "PhotoEditor/EditGroup/scroller_Effects/Icon:GuiPhotoEffectsRenderer", "PhotoEditor/EditGroup/scroller_Effects/Icon/Image:GuiImage",
 			"PhotoEditor/EditGroup/scroller_Borders:GuiScroller+GuiPhotoBorderInventory", "PhotoEditor/EditGroup/scroller_Borders/Icon:GuiListItemRenderer", "PhotoEditor/EditGroup/scroller_Borders/Icon/Image:GuiImage",
-			"Tip:GuiGroup+tishi", "Tip/tishi:", "Tip/tishi/Label:GuiText");
+			"ImageFullscreen:GuiImage", "ImageFullscreen43:GuiImage", "ButtonFullscreen:GuiButton+GuiTransformInterpolator+GuiTransformInterpolator", "Tip:GuiGroup+tishi", "Tip/tishi:", "Tip/tishi/Label:GuiText");
 		GuiTransformInterpolator[] fullscreen = screen.transform.Find("ButtonFullscreen").GetComponents<GuiTransformInterpolator>();
 		Set(fullscreen[0], "m_Name", "ScaleIn");
 		Set(fullscreen[1], "m_Name", "MoveIn");
 		Set(screen.transform.Find("PhotoDirector/MainButtonsGroup").GetComponent<GuiTransformInterpolator>(), "m_Name", "DoPrdeleAZ5");
 		Set(screen.transform.Find("PhotoDirector/DoneGroup/Group").GetComponent<GuiTransformInterpolator>(), "m_Name", "DoPrdeleAZ5");
 		// The editor's share button pushes the share popup by type.
-		View<GuiViewPopupShare>(gui, "Popup_Share", "CaptionLabel:GuiText", "ImageThumbnail:GuiImage", "ShareTextInput:GuiTextInput", "ShareTextInput/Label:GuiText",
+		GuiView share = View<GuiViewPopupShare>(gui, "Popup_Share", "CaptionLabel:GuiText", "ImageThumbnail:GuiImage", "ShareTextInput:GuiTextInput", "ShareTextInput/Label:GuiText",
 			"ShareButtonList:GuiList", "ShareButtonList/ShareItem:GuiButton", "ShareButtonList/ShareItem/Icon_PhotoGallery:GuiImage", "ShareButtonList/ShareItem/Icon_SystemDialog:GuiImage", "ShareButtonList/ShareItem/Icon_Contest:GuiImage", "CloseButton");
+		// The scene's wiring of its close button.
+		share.transform.Find("CloseButton").GetComponent<GuiButton>().Released = button => share.Close();
 	}
 
 	/// <summary>

@@ -83,4 +83,86 @@ public class PhotoPaintTests
 		Assert.Equal(new[] { 0, 1 }, Jobs());
 		NoErrors();
 	}
+
+	[Fact]
+	public void PhotosTakenOnTwoBackgroundsAreInTheHubsGallery()
+	{
+		Workshop();
+		Tap("Screen_GameMode/button_PhotoStudio");
+		Assert.Equal("Screen_PhotoStudio", Scenes.TopView());
+
+		// The backgrounds list shows both; each one picked is behind the model as it is shot.
+		Tap("Screen_PhotoStudio/scroller_Backgrounds/BackgroundItem0");
+		Assert.Equal("Backgrounds/PhotoBackground01", GameCamera.Instance.Background.BackgroundTextureName);
+		Tap("Screen_PhotoStudio/button_Shoot", 60);
+		Tap("Screen_PhotoStudio/scroller_Backgrounds/BackgroundItem1");
+		Assert.Equal("PhotoBackground02", GameCamera.Instance.Background.BackgroundTexture.name);
+		Tap("Screen_PhotoStudio/button_Shoot", 60);
+		Assert.Equal(2, PhotoMeta.Load(Kit).ItemsCount());
+
+		// The field-of-view toggle shows its slider, whose value is the camera's wanted field of view.
+		Tap("Screen_PhotoStudio/toggle_Fov");
+		Assert.True(GameObject.Find("Screen_PhotoStudio/slider_Fov") != null);
+
+		// Back at the hub, the gallery lists the model's two photos.
+		Scenes.Back();
+		Scenes.Back();
+		Tap("Screen_GameMode/button_Hub", 200);
+		Assert.Equal("hub", Application.loadedLevelName);
+		Tap("Screen_Hub/BottomGroup/button_Photos");
+		Assert.Equal(GuiFrontendHub.viewName_PhotoGallery, Scenes.TopView());
+		GameObject cell = GameObject.Find(GuiFrontendHub.viewName_PhotoGallery + "/scroller_Gallery/Line0/PagePhotoGroup/PhotoGroup_0 (Instance)");
+		Assert.True(cell.transform.Find("Occupied").gameObject.activeSelf);
+		Assert.Equal("2", cell.transform.Find("Number").GetComponent<GuiText>().Text);
+		NoErrors();
+	}
+
+	[Fact]
+	public void APhotoGetsAnEffectAndABorderIsSharedAndDeleted()
+	{
+		// The second border was won as a challenge reward.
+		PlayerPrefs.SetInt("choosejiangli8", 1);
+		Workshop();
+		Tap("Screen_GameMode/button_PhotoStudio");
+		Tap("Screen_PhotoStudio/button_Shoot", 60);
+		Tap("Screen_PhotoStudio/button_PhotoAlbum");
+		Assert.Equal("Screen_PhotoEditor", Scenes.TopView());
+
+		const string editor = "Screen_PhotoEditor/PhotoEditor/";
+		Tap("Screen_PhotoEditor/PhotoDirector/scroller_Photos/PhotoItem0");
+		Tap(editor + "MainButtonsGroup/button_Effects");
+		// The second effect is locked until its reward key is set: its tip shows, the effect stays.
+		Tap(editor + "EditGroup/scroller_Effects/Icon1");
+		Assert.True(GameObject.Find("Screen_PhotoEditor/Tip/tishi") != null);
+		Assert.Equal(0, PhotoEditor.Instance.selectedPhotoEffectId);
+		PlayerPrefs.SetInt("choosejiangli1", 1);
+		Tap(editor + "EditGroup/scroller_Effects/Icon0");
+		Tap(editor + "EditGroup/scroller_Effects/Icon1");
+		Assert.Equal(1, PhotoEditor.Instance.selectedPhotoEffectId);
+		Tap("Screen_PhotoEditor/HideGui/CloseButton");
+		Tap(editor + "MainButtonsGroup/button_Frames");
+		Tap(editor + "EditGroup/scroller_Borders/Icon1");
+		Assert.Equal(1, PhotoEditor.Instance.selectedPhotoBorderId);
+		Tap("Screen_PhotoEditor/HideGui/CloseButton");
+
+		// Full screen and back; a share button of the share popup (the stand-in shares nothing), and the popup closed.
+		Tap(editor + "EditedPhotoGroup/EditedItem0");
+		Assert.True(GameObject.Find("Screen_PhotoEditor/ButtonFullscreen") != null);
+		Tap("Screen_PhotoEditor/ButtonFullscreen", 60);
+		Tap(editor + "MainButtonsGroup/button_Share");
+		Assert.Equal("Popup_Share", Scenes.TopView());
+		Tap("Popup_Share/ShareButtonList/ShareItem0", 300);
+		Tap("Popup_Share/CloseButton");
+		Assert.Equal("Screen_PhotoEditor", Scenes.TopView());
+
+		// Back to the album saves the edit; the album's manage mode deletes the photo.
+		Tap("Screen_PhotoEditor/HideGui/CloseButton");
+		PhotoMeta.ItemData saved = PhotoMeta.Load(Kit).GetExistingItem(0);
+		Assert.Equal(1, saved.EffectId);
+		Assert.Equal(1, saved.BorderId);
+		Tap("Screen_PhotoEditor/PhotoDirector/MainButtonsGroup/button_Manage");
+		Tap("Screen_PhotoEditor/PhotoDirector/scroller_Photos/PhotoItem0");
+		Assert.Equal(0, PhotoMeta.Load(Kit).ItemsCount());
+		NoErrors();
+	}
 }
