@@ -270,6 +270,13 @@ class
 		model.WorkGroup.Show( E_ShowStyle.Normal, true );
 
 		OpenWorkbench();
+
+		// The tutorial's step of taking the bag out is done.
+		Tutorial tutorial = SingletonMonoBehaviourPersistent< Tutorial >.Instance;
+		if( tutorial.inProgress && tutorial.progress == Tutorial.E_Progress.StartAssembly )
+		{
+			tutorial.Advance();
+		}
 	}
 
 	//**********************************************
@@ -417,6 +424,17 @@ class
 			GuiFrontendTelrotro.HideScreen< GuiViewLoadingScreen >();
 		}
 		LoadingScreenActive = false;
+
+		// The tutorial's first step is its kit on the bench: once its hint has been shown, the box is next.
+		Tutorial tutorial = SingletonMonoBehaviourPersistent< Tutorial >.Instance;
+		while( tutorial.inProgress && tutorial.progress == Tutorial.E_Progress.Start && !tutorial.hintShown )
+		{
+			yield return endOfFrame;
+		}
+		if( tutorial.inProgress && tutorial.progress == Tutorial.E_Progress.Start )
+		{
+			tutorial.Advance();
+		}
 	}
 
 	private WaitForEndOfFrame UpdateLoadingScreen( float value, WaitForEndOfFrame endOfFrame )
@@ -535,6 +553,11 @@ class
 	{
 		model.StartAssembly();
 		model.Load_Json();
+		// The save keeps the parts, not the bag: a begun model goes on with the bag of its parts.
+		if( model.hasBox && model.Box.currentBag == null && !model.WorkGroup.empty && model.WorkGroup.basePart.Bag != null )
+		{
+			model.Box.SetCurrentBag( model.WorkGroup.basePart.Bag.chapterIndex );
+		}
 		model.WorkGroup.Show( E_ShowStyle.Normal, true );
 	}
 
