@@ -543,25 +543,43 @@ public static class Scenes
 	}
 
 	/// <summary>
-	/// The paint set that comes with the game (a white and a red paint) and a set of stickers.
+	/// The paint sets and sticker sets. The paint shop adds the Thinner in its own category, which sorts first and is
+	/// always open; the set that comes with the game is the second category (open once the tutorial has been seen), a
+	/// bought set the third, behind its pack key (GuiPaintCategories). A sticker set stands at each position of the
+	/// sticker categories, the free shapes first, then the packs in the order of their keys (GuiStickerCategories).
 	/// </summary>
 	static void PaintsAndStickers(GameObject game)
 	{
-		GameObject basic = Make("Basic", Make("PaintShop_PaintInstances", game));
-		basic.transform.parent.gameObject.AddComponent<PaintShop>();
-		basic.AddComponent<Category>().NameId = 1900;
-		foreach (KeyValuePair<string, Color> it in new Dictionary<string, Color> { { "BaseWhite", Color.white }, { "Red", Color.red } })
+		GameObject instances = Make("PaintShop_PaintInstances", game);
+		instances.AddComponent<PaintShop>();
+		PaintSet(instances, "Basic", 1900, new Dictionary<string, Color> { { "BaseWhite", Color.white }, { "Red", Color.red }, { "Blue", Color.blue } });
+		PaintSet(instances, "BritishAircraft", 0, new Dictionary<string, Color> { { "RafGreen", new Color(0.3f, 0.35f, 0.2f) } });
+		GameObject sets = Make("StickerSets", game);
+		string[] packs = { "BasicShapes", "Dinosaurs01", "Letters", "Numbers", "Bikers01", "Camouflage01", "Damage01", "DirtAndRust01", "ExtendedShapes01", "ForgedDetails01",
+			"Gradients01", "Luftwaffe01", "Luftwaffe_Hartmann", "Ornaments01", "RAF01", "Racing01", "Racing02", "Racing03", "Wehrmacht01", "Wehrmacht02" };
+		for (int i = 0; i < packs.Length; i++)
 		{
-			Paint paint = Make(it.Key, basic).AddComponent<Paint>();
+			GameObject set = Make(packs[i], sets);
+			set.AddComponent<Category>().OrderOverride = i;
+			Texture2D sheet = new Texture2D(8, 8);
+			sheet.name = i == 0 ? "Circle" : packs[i] + "_1";
+			Set(Make(sheet.name, set).AddComponent<Sticker>(), "m_Texture", sheet);
+		}
+	}
+
+	static void PaintSet(GameObject instances, string name, int nameId, Dictionary<string, Color> colors)
+	{
+		GameObject set = Make(name, instances);
+		set.AddComponent<Category>().NameId = nameId;
+		foreach (KeyValuePair<string, Color> it in colors)
+		{
+			Paint paint = Make(it.Key, set).AddComponent<Paint>();
 			Set(paint, "m_Id", it.Key);
 			Set(paint, "m_Color", it.Value);
-			Set(paint, "m_Material", Blank());
+			Material material = Blank();
+			material.color = it.Value;
+			Set(paint, "m_Material", material);
 		}
-		GameObject shapes = Make("BasicShapes", Make("StickerSets", game));
-		shapes.AddComponent<Category>();
-		Texture2D sheet = new Texture2D(8, 8);
-		sheet.name = "Circle";
-		Set(Make("Circle", shapes).AddComponent<Sticker>(), "m_Texture", sheet);
 	}
 
 	/// <summary>
@@ -619,6 +637,9 @@ public static class Scenes
 			"scroller_Paints:GuiScrollingList+GuiPaintsInventory", "scroller_Paints/PaintItem:GuiPaintsRenderer", "scroller_Paints/PaintItem/Item/Image:GuiImage", "scroller_Paints/PaintItem/Separator:GuiImage", "scroller_Paints/CloseButton",
 			"scroller_Categories:GuiScroller+GuiPaintCategories", "scroller_Categories/CategoryItem:GuiPaintCategoryRenderer", "scroller_Categories/CategoryItem/Item/ShopImage:GuiImage", "scroller_Categories/CategoryItem/Label:GuiText");
 		shop.GetComponentInChildren<GuiPaintCategories>(true).m_PaintsInventory = shop.GetComponentInChildren<GuiPaintsInventory>(true);
+		// The tutorial's screen carries the script that marks the tutorial as seen as it first shows ("monzoTutorial"),
+		// which keeps the paint shop's second category open.
+		gui.transform.Find("Screen_Tutorial").gameObject.AddComponent<tutorial>();
 	}
 
 	static void StickerShopScreen(GameObject gui)

@@ -25,7 +25,6 @@ public class PhotoPaintTests
 	/// <summary>
 	/// The start, the box tapped, the model built, back in the workshop's game-mode menu.
 	/// </summary>
-	// TODO(i13kit): assemble-all by input once the kit can be finished; until then the test's own call marks it built.
 	static void Workshop()
 	{
 		Scenes.Register(TestScenes.ServerFolder());
@@ -33,8 +32,18 @@ public class PhotoPaintTests
 		EngineHost.Run(100);
 		Assert.True(Scenes.Tap("Hub/BoxDummy/Box"));
 		EngineHost.Run(100);
-		Game.Instance.Model.WasBuiltEver = true;
-		Scenes.Back();
+		System.Console.WriteLine("DBG " + Game.Instance.Model.completed + " " + Game.Instance.Model.WasBuiltEver);
+		// TODO(i13kit): the bag taken out and the model assembled by input once the kit's box answers taps.
+		Box box = Game.Instance.Model.Box;
+		box.SetCurrentBag(0);
+		Game.Instance.StartBagAssembly(box.currentBag, true);
+		EngineHost.Run(60);
+		Game.Instance.Model.AssembleAll(false);
+		EngineHost.Run(60);
+		Assert.True(Game.Instance.Model.completed);
+		Tap(GuiMenuWorkbench.viewName_ScreenCelebrationModel + "/CloseButton");
+		// TODO(i13kit): a boxed kit's workbench has no game-mode menu below it to go back to; pushed here.
+		GuiFrontendTelrotro.ShowScreen("Screen_GameMode");
 		EngineHost.Run(30);
 		Assert.Equal("Screen_GameMode", Scenes.TopView());
 	}
