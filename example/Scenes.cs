@@ -13,7 +13,7 @@ public static class Scenes
 	const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 
 	// The controls of a scene get cells of a grid in the upper part of the screen, so that each one can be tapped at its
-	// centre; lists get columns of the lower part, and their items their size.
+	// centre; lists get columns at the sides of the lower part, and their items their size.
 	static int s_Cell;
 	static int s_List;
 
@@ -211,11 +211,11 @@ public static class Scenes
 					}
 					if (c is GuiCoreList)
 					{
-						parent.GetComponent<GuiTransform>().LocalPosition = new Rect(320f * (s_List++ % 4), 300f, 310f, 400f);
+						parent.GetComponent<GuiTransform>().LocalPosition = new Rect(ListColumns[s_List++ % ListColumns.Length], 300f, 150f, 360f);
 					}
 					else if (c is GuiControl && InList(parent.transform.parent))
 					{
-						parent.GetComponent<GuiTransform>().LocalPosition = new Rect(0f, 0f, 100f, 100f);
+						parent.GetComponent<GuiTransform>().LocalPosition = ListPlace(parent.transform);
 					}
 					else if (c is GuiControl)
 					{
@@ -233,6 +233,27 @@ public static class Scenes
 	static T Popup<T>(GameObject frontend, string name) where T : GuiView
 	{
 		return View<T>(frontend, name, "Caption:GuiText", "Text:GuiText", GuiViewPopupYesNo.YES_BUTTON, GuiViewPopupYesNo.NO_BUTTON, GuiViewPopupYesNo.CLOSE_BUTTON, GuiViewPopupOk.OK_BUTTON);
+	}
+
+	/// <summary>
+	/// The left edges of the list columns: at the sides of the screen, so that the model in the middle stays free for
+	/// taps.
+	/// </summary>
+	static readonly float[] ListColumns = { 0f, 1130f, 160f, 970f };
+
+	/// <summary>
+	/// A control in a list: the list's first child is its item template, which takes the first cell; another control
+	/// of the list (its close button) lies below the list, and a control inside an item in the item's corner, so that
+	/// no two share a rect.
+	/// </summary>
+	static Rect ListPlace(Transform control)
+	{
+		Transform list = control.parent;
+		if (list.GetComponent<GuiCoreList>() == null)
+		{
+			return new Rect(70f, 0f, 30f, 30f);
+		}
+		return list.GetChild(0) == control ? new Rect(0f, 0f, 100f, 100f) : new Rect(0f, 364f, 100f, 32f);
 	}
 
 	static bool InList(Transform t)

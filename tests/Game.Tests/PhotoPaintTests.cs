@@ -25,14 +25,18 @@ public class PhotoPaintTests
 	/// <summary>
 	/// The start, the box tapped, the model built, back in the workshop's game-mode menu.
 	/// </summary>
-	static void Workshop()
+	static void Workshop(bool skipTutorial = false)
 	{
 		Scenes.Register(TestScenes.ServerFolder());
 		Application.LoadLevel("hub");
 		EngineHost.Run(100);
+		if (skipTutorial)
+		{
+			Tap("Screen_Tutorial/button_SkipTutorial");
+			Tap("Popup_SkipTutorial/AcceptButton", 100);
+		}
 		Assert.True(Scenes.Tap("Hub/BoxDummy/Box"));
 		EngineHost.Run(100);
-		System.Console.WriteLine("DBG " + Game.Instance.Model.completed + " " + Game.Instance.Model.WasBuiltEver);
 		// TODO(i13kit): the bag taken out and the model assembled by input once the kit's box answers taps.
 		Box box = Game.Instance.Model.Box;
 		box.SetCurrentBag(0);
@@ -172,6 +176,49 @@ public class PhotoPaintTests
 		Tap("Screen_PhotoEditor/PhotoDirector/MainButtonsGroup/button_Manage");
 		Tap("Screen_PhotoEditor/PhotoDirector/scroller_Photos/PhotoItem0");
 		Assert.Equal(0, PhotoMeta.Load(Kit).ItemsCount());
+		NoErrors();
+	}
+
+	static Part PartOf(string name)
+	{
+		return GameObject.Find("Game/" + Kit + "/Root/" + name).GetComponent<Part>();
+	}
+
+	static Paint PaintOn(string part)
+	{
+		Part.PaintRecord record = PartOf(part).GetPaintRecord(null, 0);
+		return record != null ? record.paint : null;
+	}
+
+	[Fact]
+	public void AFinishedModelIsPaintedPartByPartUndoneAllPaintedAndCleared()
+	{
+		// A fresh save: the tutorial's screen has shown, so the game's paint set is open.
+		PlayerPrefs.DeleteAll();
+		Workshop(true);
+		Tap("Screen_GameMode/button_PaintShop");
+		Assert.Equal("Screen_PaintShop", Scenes.TopView());
+		Tap("Screen_PaintShop/scroller_Categories/CategoryItem1");
+		Tap("Screen_PaintShop/scroller_Paints/PaintItem0");
+		Paint first = PaintShop.Instance.selectedPaint.paint;
+		Tap("Game/" + Kit + "/Root/PartA");
+		Assert.Same(first, PaintOn("PartA"));
+		Tap("Screen_PaintShop/scroller_Paints/PaintItem1");
+		Paint second = PaintShop.Instance.selectedPaint.paint;
+		Assert.NotSame(first, second);
+		Tap("Game/" + Kit + "/Root/PartB");
+		Assert.Same(second, PaintOn("PartB"));
+
+		Tap("Screen_PaintShop/button_Undo");
+		Assert.Null(PaintOn("PartB"));
+		Assert.Same(first, PaintOn("PartA"));
+
+		Tap("Screen_PaintShop/button_PaintAll");
+		Tap("Popup_YesNoPaint/" + GuiViewPopupYesNo.YES_BUTTON);
+		Assert.All(new[] { "PartA", "PartB", "PartC" }, part => Assert.Same(second, PaintOn(part)));
+		Tap("Screen_PaintShop/button_Clear");
+		Tap("Popup_YesNoPaint/" + GuiViewPopupYesNo.YES_BUTTON);
+		Assert.All(new[] { "PartA", "PartB", "PartC" }, part => Assert.Empty(PartOf(part).paintMemory));
 		NoErrors();
 	}
 }
