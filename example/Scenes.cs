@@ -672,6 +672,13 @@ public static class Scenes
 			"scroller_PaintsInventory:GuiScrollingList+GuiPaintsInventory", "scroller_PaintsInventory/PaintItem:GuiPaintsRenderer", "scroller_PaintsInventory/PaintItem/Item/Image:GuiImage",
 			"scroller_PaintsInventory/toggle_Show:GuiToggle", "scroller_PaintsInventory/toggle_Show/Hint:GuiButton", "scroller_PaintsInventory/toggle_Show/Image:GuiImage",
 			"Gizmo:GuiStickerGizmo", "Gizmo/button_Apply", "Gizmo/button_Delete", "Gizmo/button_Up", "Gizmo/button_Down", "Gizmo/button_RotateScale", "Gizmo/toggle_PassThrough:GuiToggle", "Gizmo/toggle_Twins:GuiToggle", "Gizmo/toggle_Mirror:GuiToggle", "Gizmo/image_Sticker:GuiImage");
+		// The colour panel and its categories on the left, the sticker sets and stickers on the right: the gizmo moves on
+		// the model between the colour panel and the stickers.
+		string[] lists = { "scroller_PaintsInventory", "scroller_PaintCategories", "list_StickerCategories", "scroller_Stickers" };
+		for (int i = 0; i < lists.Length; i++)
+		{
+			shop.transform.Find(lists[i]).GetComponent<GuiTransform>().LocalPosition = new Rect(new[] { 0f, 160f, 970f, 1130f }[i], 300f, 150f, 360f);
+		}
 		// Saved inactive: the frontend shows it while it is stacked; until then its lists are not woken.
 		shop.gameObject.SetActive(false);
 		shop.GetComponentInChildren<GuiStickerCategories>(true).screen_Tutorial1 = gui.transform.Find("Screen_Tutorial").gameObject;

@@ -221,4 +221,47 @@ public class PhotoPaintTests
 		Assert.All(new[] { "PartA", "PartB", "PartC" }, part => Assert.Empty(PartOf(part).paintMemory));
 		NoErrors();
 	}
+
+	static Model.StickerRecord Record()
+	{
+		return Game.Instance.Model.Stickers[0];
+	}
+
+	static Vector2 At(string path)
+	{
+		return Scenes.Point(path).Value;
+	}
+
+	[Fact]
+	public void AStickerIsPlacedMovedTurnedScaledMirroredAndDeleted()
+	{
+		// The Dinosaurs01 pack was bought.
+		PlayerPrefs.SetInt("stickerSet_Dinosaurs01", 1);
+		Workshop();
+		Tap("Screen_GameMode/button_StickerShop");
+		Assert.Equal("Screen_StickerShop", Scenes.TopView());
+		Tap("Screen_StickerShop/list_StickerCategories/CategoryItem1");
+		Tap("Screen_StickerShop/scroller_Stickers/StickerItem0");
+		Assert.Equal("Dinosaurs01_1", Assert.Single(Game.Instance.Model.Stickers).Sticker.name);
+		Vector3 placed = Record().Projector.Position;
+		float size = Record().Projector.Size;
+
+		// A drag of the gizmo moves the sticker on the model; a drag of its handle out turns it and makes it bigger.
+		Vector2 center = At("Screen_StickerShop/Gizmo");
+		Scenes.Fingers(new[] { center }, new[] { center + new Vector2(60f, 0f) }, 8, 1);
+		EngineHost.Run(30);
+		Assert.True(Record().Projector.Position.x > placed.x + 0.03f);
+		Quaternion turned = Record().Projector.Rotation;
+		center = At("Screen_StickerShop/Gizmo");
+		Scenes.Fingers(new[] { At("Screen_StickerShop/Gizmo/button_RotateScale") }, new[] { center + new Vector2(150f, -150f) }, 8, 1);
+		EngineHost.Run(30);
+		Assert.True(Record().Projector.Size > size * 1.2f);
+		Assert.True(Quaternion.Angle(turned, Record().Projector.Rotation) > 30f);
+
+		Tap("Screen_StickerShop/Gizmo/toggle_Mirror");
+		Assert.True(Record().Mirror);
+		Tap("Screen_StickerShop/Gizmo/button_Delete");
+		Assert.Empty(Game.Instance.Model.Stickers);
+		NoErrors();
+	}
 }
