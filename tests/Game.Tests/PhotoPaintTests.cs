@@ -113,9 +113,12 @@ public class PhotoPaintTests
 		Tap("Screen_PhotoStudio/button_Shoot", 60);
 		Assert.Equal(2, PhotoMeta.Load(Kit).ItemsCount());
 
-		// The field-of-view toggle shows its slider, whose value is the camera's wanted field of view.
+		// The field-of-view toggle shows its slider, whose value sets the camera's wanted field of view.
 		Tap("Screen_PhotoStudio/toggle_Fov");
-		Assert.True(GameObject.Find("Screen_PhotoStudio/slider_Fov") != null);
+		Vector2 slider = Scenes.Point("Screen_PhotoStudio/slider_Fov").Value;
+		Scenes.Fingers(new[] { slider - new Vector2(25f, 0f) }, new[] { slider + new Vector2(25f, 0f) }, 8, 1);
+		EngineHost.Run(30);
+		Assert.NotEqual(0f, Player.Instance.BlackBoard.Desire.FOV);
 
 		// Back at the hub, the gallery lists the model's two photos.
 		Scenes.Back();
