@@ -13,7 +13,7 @@ public static class Scenes
 	const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 
 	// The controls of a scene get cells of a grid in the upper part of the screen, so that each one can be tapped at its
-	// centre; lists get columns of the lower part, and their items their size.
+	// centre; lists get columns at the sides of the lower part, and their items their size.
 	static int s_Cell;
 	static int s_List;
 
@@ -242,11 +242,11 @@ public static class Scenes
 					}
 					if (c is GuiCoreList)
 					{
-						parent.GetComponent<GuiTransform>().LocalPosition = new Rect(320f * (s_List++ % 4), 300f, 310f, 400f);
+						parent.GetComponent<GuiTransform>().LocalPosition = new Rect(ListColumns[s_List++ % ListColumns.Length], 300f, 150f, 360f);
 					}
 					else if (c is GuiControl && InList(parent.transform.parent))
 					{
-						parent.GetComponent<GuiTransform>().LocalPosition = new Rect(0f, 0f, 100f, 100f);
+						parent.GetComponent<GuiTransform>().LocalPosition = ListPlace(parent.transform);
 					}
 					else if (c is GuiControl)
 					{
@@ -264,6 +264,27 @@ public static class Scenes
 	static T Popup<T>(GameObject frontend, string name) where T : GuiView
 	{
 		return View<T>(frontend, name, "Caption:GuiText", "Text:GuiText", GuiViewPopupYesNo.YES_BUTTON, GuiViewPopupYesNo.NO_BUTTON, GuiViewPopupYesNo.CLOSE_BUTTON, GuiViewPopupOk.OK_BUTTON);
+	}
+
+	/// <summary>
+	/// The left edges of the list columns: at the sides of the screen, so that the model in the middle stays free for
+	/// taps.
+	/// </summary>
+	static readonly float[] ListColumns = { 0f, 1130f, 160f, 970f };
+
+	/// <summary>
+	/// A control in a list: the list's first child is its item template, which takes the first cell; another control
+	/// of the list (its close button) lies below the list, and a control inside an item in the item's corner, so that
+	/// no two share a rect.
+	/// </summary>
+	static Rect ListPlace(Transform control)
+	{
+		Transform list = control.parent;
+		if (list.GetComponent<GuiCoreList>() == null)
+		{
+			return new Rect(70f, 0f, 30f, 30f);
+		}
+		return list.GetChild(0) == control ? new Rect(0f, 0f, 100f, 100f) : new Rect(0f, 364f, 100f, 32f);
 	}
 
 	static bool InList(Transform t)
@@ -671,7 +692,7 @@ public static class Scenes
 		Kit("AlternateRotation", game);
 		KitBox(Make("BoxManager", game).AddComponent<BoxManager>().gameObject);
 		PaintsAndStickers(game);
-		Make("PhotoStudio", game).AddComponent<PhotoStudio>();
+		PhotoStudio(game);
 		PhotoEditor();
 
 		GameObject gui = Make("Gui", null);
@@ -705,8 +726,10 @@ public static class Scenes
 		View<GuiMenuSimple>(gui, GuiMenuWorkbench.viewName_ScreenCelebrationModel, "CloseButton");
 		View<GuiMenuSimple>(gui, GuiMenuWorkbench.viewName_ScreenCelebrationModelExpert, "CloseButton");
 		View<GuiMenuSimple>(gui, "Screen_CelebrationFinishedBag", "CloseButton");
-		View<GuiViewJobs>(gui, "Screen_Jobs", "list_Jobs:GuiList", "list_Jobs/JobItem:GuiJobRenderer", "list_Jobs/JobItem/ButtonDelete", "Fader:GuiImage", "Hint", "DoneGroup", "DoneGroup/Button_Done", "ButtonManage", "CloseButton");
-		View<GuiViewPopupNewJob>(gui, "Popup_NewJob", "button_Duplicate", "button_PaintjobOnly", "button_New", "CloseButton");
+		// The manage button sits in a group of its own, which the jobs screen shows while there is more than one job.
+		View<GuiViewJobs>(gui, "Screen_Jobs", "list_Jobs:GuiList", "list_Jobs/JobItem:GuiJobRenderer", "list_Jobs/JobItem/ButtonDelete", "Fader:GuiImage", "Hint", "DoneGroup", "DoneGroup/Button_Done", "ManageGroup/ButtonManage", "CloseButton");
+		// The new-job popup's group, which the jobs screen places beside the picked slot, with its arrow and choices.
+		View<GuiViewPopupNewJob>(gui, "Popup_NewJob", "Group/arrow:GuiImage", "Group/button_Duplicate", "Group/button_PaintjobOnly", "Group/button_New", "CloseButton");
 		Popups(gui);
 		Popup<GuiViewPopupSkipTutorial>(gui, "Popup_SkipTutorial");
 		Popup<GuiViewPopupYesNoPaint>(gui, "Popup_YesNoPaint");
@@ -718,29 +741,68 @@ public static class Scenes
 	}
 
 	/// <summary>
-	/// The paint set that comes with the game (a white and a red paint) and a set of stickers.
+	/// The paint sets and sticker sets. The paint shop adds the Thinner in its own category, which sorts first and is
+	/// always open; the set that comes with the game is the second category (open once the tutorial has been seen), a
+	/// bought set the third, behind its pack key (GuiPaintCategories). A sticker set stands at each position of the
+	/// sticker categories, the free shapes first, then the packs in the order of their keys (GuiStickerCategories).
 	/// </summary>
 	static void PaintsAndStickers(GameObject game)
 	{
-		GameObject basic = Make("Basic", Make("PaintShop_PaintInstances", game));
-		basic.transform.parent.gameObject.AddComponent<PaintShop>();
-		basic.AddComponent<Category>().NameId = 1900;
-		foreach (KeyValuePair<string, Color> it in new Dictionary<string, Color> { { "BaseWhite", Color.white }, { "Red", Color.red } })
+		GameObject instances = Make("PaintShop_PaintInstances", game);
+		instances.AddComponent<PaintShop>();
+		PaintSet(instances, "Basic", 1900, new Dictionary<string, Color> { { "BaseWhite", Color.white }, { "Red", Color.red }, { "Blue", Color.blue } });
+		PaintSet(instances, "BritishAircraft", 0, new Dictionary<string, Color> { { "RafGreen", new Color(0.3f, 0.35f, 0.2f) } });
+		GameObject sets = Make("StickerSets", game);
+		string[] packs = { "BasicShapes", "Dinosaurs01", "Letters", "Numbers", "Bikers01", "Camouflage01", "Damage01", "DirtAndRust01", "ExtendedShapes01", "ForgedDetails01",
+			"Gradients01", "Luftwaffe01", "Luftwaffe_Hartmann", "Ornaments01", "RAF01", "Racing01", "Racing02", "Racing03", "Wehrmacht01", "Wehrmacht02" };
+		for (int i = 0; i < packs.Length; i++)
 		{
-			Paint paint = Make(it.Key, basic).AddComponent<Paint>();
+			GameObject set = Make(packs[i], sets);
+			set.AddComponent<Category>().OrderOverride = i;
+			Texture2D sheet = new Texture2D(8, 8);
+			sheet.name = i == 0 ? "Circle" : packs[i] + "_1";
+			Set(Make(sheet.name, set).AddComponent<Sticker>(), "m_Texture", sheet);
+		}
+	}
+
+	static void PaintSet(GameObject instances, string name, int nameId, Dictionary<string, Color> colors)
+	{
+		GameObject set = Make(name, instances);
+		set.AddComponent<Category>().NameId = nameId;
+		foreach (KeyValuePair<string, Color> it in colors)
+		{
+			Paint paint = Make(it.Key, set).AddComponent<Paint>();
 			Set(paint, "m_Id", it.Key);
 			Set(paint, "m_Color", it.Value);
-			Set(paint, "m_Material", Blank());
+			Material material = Blank();
+			material.color = it.Value;
+			Set(paint, "m_Material", material);
 		}
-		GameObject shapes = Make("BasicShapes", Make("StickerSets", game));
-		shapes.AddComponent<Category>();
-		Texture2D sheet = new Texture2D(8, 8);
-		sheet.name = "Circle";
-		Set(Make("Circle", shapes).AddComponent<Sticker>(), "m_Texture", sheet);
 	}
 
 	/// <summary>
-	/// The photo editor and its off-screen render set-up, with one effect and one border.
+	/// The photo studio with two backgrounds, each a blank picture that the engine's Resources hold by its name.
+	/// </summary>
+	static void PhotoStudio(GameObject game)
+	{
+		GameObject studio = Make("PhotoStudio", game);
+		studio.AddComponent<PhotoStudio>();
+		for (int i = 1; i <= 2; i++)
+		{
+			Texture2D picture = new Texture2D(8, 8);
+			picture.name = "PhotoBackground0" + i;
+			EngineHost.RegisterResource("Backgrounds/" + picture.name, picture);
+			BackgroundBase background = Make("Background0" + i, studio).AddComponent<BackgroundBase>();
+			Set(background, "m_Id", i);
+			Set(background, "m_TextureFullName", "Backgrounds/" + picture.name);
+			Set(background, "m_TextureGui", picture);
+		}
+	}
+
+	/// <summary>
+	/// The photo editor and its off-screen render set-up, with two effects and two borders: the first of each is the
+	/// plain photo, of id 0, the id a new photo has and a border not found falls back to (PhotoEditor.RenderPhoto); the
+	/// second is behind its reward key.
 	/// </summary>
 	static void PhotoEditor()
 	{
@@ -757,10 +819,14 @@ public static class Scenes
 		wall.AddComponent<MeshRenderer>().sharedMaterial = Blank();
 		wall.AddComponent<PhotoEffectWall>();
 		EngineHost.RegisterResource("Materials/PhotoEditor/PhotoEffects/PhotoEffectBW", Blank());
+		Make("Effect_None", editor).AddComponent<PhotoEffectBase>();
 		GameObject bw = Make("Effect_BW", editor);
-		Set(bw.AddComponent<PhotoEffectBase>(), "m_Id", 11);
+		Set(bw.AddComponent<PhotoEffectBase>(), "m_Id", 1);
 		bw.AddComponent<PhotoEffectProcedureBW>();
-		Set(Make("Border_None", editor).AddComponent<PhotoBorderBase>(), "m_Id", 20);
+		Make("Border_None", editor).AddComponent<PhotoBorderBase>();
+		PhotoBorderBase frame = Make("Border_Frame", editor).AddComponent<PhotoBorderBase>();
+		Set(frame, "m_Id", 1);
+		Set(frame, "m_Material", Blank());
 	}
 
 	static void PaintShopScreen(GameObject gui)
@@ -769,6 +835,9 @@ public static class Scenes
 			"scroller_Paints:GuiScrollingList+GuiPaintsInventory", "scroller_Paints/PaintItem:GuiPaintsRenderer", "scroller_Paints/PaintItem/Item/Image:GuiImage", "scroller_Paints/PaintItem/Separator:GuiImage", "scroller_Paints/CloseButton",
 			"scroller_Categories:GuiScroller+GuiPaintCategories", "scroller_Categories/CategoryItem:GuiPaintCategoryRenderer", "scroller_Categories/CategoryItem/Item/ShopImage:GuiImage", "scroller_Categories/CategoryItem/Label:GuiText");
 		shop.GetComponentInChildren<GuiPaintCategories>(true).m_PaintsInventory = shop.GetComponentInChildren<GuiPaintsInventory>(true);
+		// The tutorial's screen carries the script that marks the tutorial as seen as it first shows ("monzoTutorial"),
+		// which keeps the paint shop's second category open.
+		gui.transform.Find("Screen_Tutorial").gameObject.AddComponent<tutorial>();
 	}
 
 	static void StickerShopScreen(GameObject gui)
@@ -780,6 +849,13 @@ public static class Scenes
 			"scroller_PaintsInventory:GuiScrollingList+GuiPaintsInventory", "scroller_PaintsInventory/PaintItem:GuiPaintsRenderer", "scroller_PaintsInventory/PaintItem/Item/Image:GuiImage",
 			"scroller_PaintsInventory/toggle_Show:GuiToggle", "scroller_PaintsInventory/toggle_Show/Hint:GuiButton", "scroller_PaintsInventory/toggle_Show/Image:GuiImage",
 			"Gizmo:GuiStickerGizmo", "Gizmo/button_Apply", "Gizmo/button_Delete", "Gizmo/button_Up", "Gizmo/button_Down", "Gizmo/button_RotateScale", "Gizmo/toggle_PassThrough:GuiToggle", "Gizmo/toggle_Twins:GuiToggle", "Gizmo/toggle_Mirror:GuiToggle", "Gizmo/image_Sticker:GuiImage");
+		// The colour panel and its categories on the left, the sticker sets and stickers on the right: the gizmo moves on
+		// the model between the colour panel and the stickers.
+		string[] lists = { "scroller_PaintsInventory", "scroller_PaintCategories", "list_StickerCategories", "scroller_Stickers" };
+		for (int i = 0; i < lists.Length; i++)
+		{
+			shop.transform.Find(lists[i]).GetComponent<GuiTransform>().LocalPosition = new Rect(new[] { 0f, 160f, 970f, 1130f }[i], 300f, 150f, 360f);
+		}
 		// Saved inactive: the frontend shows it while it is stacked; until then its lists are not woken.
 		shop.gameObject.SetActive(false);
 		shop.GetComponentInChildren<GuiStickerCategories>(true).screen_Tutorial1 = gui.transform.Find("Screen_Tutorial").gameObject;
@@ -792,27 +868,28 @@ public static class Scenes
 
 	/// <summary>
 	/// The photo editor's screen: the album's thumbnails with their manage buttons, the edited photo with the effects
-	/// and frames lists, the full-screen image.
+	/// and frames lists, the full-screen image and over them the full-screen button, which moves onto the edited photo.
 	/// </summary>
 	static void PhotoEditorScreen(GameObject gui)
 	{
-		GuiView screen = View<GuiMenuPhotoEditor>(gui, "Screen_PhotoEditor", "HideGui/CloseButton", "Caption:GuiText", "CaptionDirector:GuiText", "ButtonFullscreen:GuiButton+GuiTransformInterpolator+GuiTransformInterpolator",
-			"ImageFullscreen:GuiImage", "ImageFullscreen43:GuiImage", "PhotoDirector/MainButtonsGroup:GuiGroup+GuiTransformInterpolator", "PhotoDirector/MainButtonsGroup/button_Manage",
+		GuiView screen = View<GuiMenuPhotoEditor>(gui, "Screen_PhotoEditor", "HideGui/CloseButton", "Caption:GuiText", "CaptionDirector:GuiText", "PhotoDirector/MainButtonsGroup:GuiGroup+GuiTransformInterpolator", "PhotoDirector/MainButtonsGroup/button_Manage",
 			"PhotoDirector/DoneGroup/Group:GuiGroup+GuiTransformInterpolator", "PhotoDirector/DoneGroup/Group/button_Done", "PhotoDirector/DoneGroup/Fade:GuiImage",
 			"PhotoDirector/scroller_Photos:GuiScroller+GuiPhotoEditorPhotosInventory", "PhotoDirector/scroller_Photos/PhotoItem:GuiListItemRenderer", "PhotoDirector/scroller_Photos/PhotoItem/Image:GuiImage", "PhotoDirector/scroller_Photos/PhotoItem/Delete:GuiImage",
 			"PhotoEditor/EditedPhotoGroup:GuiScroller", "PhotoEditor/EditedPhotoGroup/EditedItem:GuiListItemRenderer", "PhotoEditor/EditedPhotoGroup/EditedItem/Image:GuiImage",
 			"PhotoEditor/MainButtonsGroup/button_Effects", "PhotoEditor/MainButtonsGroup/button_Frames", "PhotoEditor/MainButtonsGroup/button_Share", "PhotoEditor/MainButtonsGroup/button_Share/HintContest:GuiImage",
 			"PhotoEditor/EditGroup/scroller_Effects:GuiScroller+GuiPhotoEffectsInventory", "PhotoEditor/EditGroup/scroller_Effects/Icon:GuiPhotoEffectsRenderer", "PhotoEditor/EditGroup/scroller_Effects/Icon/Image:GuiImage",
 			"PhotoEditor/EditGroup/scroller_Borders:GuiScroller+GuiPhotoBorderInventory", "PhotoEditor/EditGroup/scroller_Borders/Icon:GuiListItemRenderer", "PhotoEditor/EditGroup/scroller_Borders/Icon/Image:GuiImage",
-			"Tip:GuiGroup+tishi", "Tip/tishi:", "Tip/tishi/Label:GuiText");
+			"ImageFullscreen:GuiImage", "ImageFullscreen43:GuiImage", "ButtonFullscreen:GuiButton+GuiTransformInterpolator+GuiTransformInterpolator", "Tip:GuiGroup+tishi", "Tip/tishi:", "Tip/tishi/Label:GuiText");
 		GuiTransformInterpolator[] fullscreen = screen.transform.Find("ButtonFullscreen").GetComponents<GuiTransformInterpolator>();
 		Set(fullscreen[0], "m_Name", "ScaleIn");
 		Set(fullscreen[1], "m_Name", "MoveIn");
 		Set(screen.transform.Find("PhotoDirector/MainButtonsGroup").GetComponent<GuiTransformInterpolator>(), "m_Name", "DoPrdeleAZ5");
 		Set(screen.transform.Find("PhotoDirector/DoneGroup/Group").GetComponent<GuiTransformInterpolator>(), "m_Name", "DoPrdeleAZ5");
 		// The editor's share button pushes the share popup by type.
-		View<GuiViewPopupShare>(gui, "Popup_Share", "CaptionLabel:GuiText", "ImageThumbnail:GuiImage", "ShareTextInput:GuiTextInput", "ShareTextInput/Label:GuiText",
+		GuiView share = View<GuiViewPopupShare>(gui, "Popup_Share", "CaptionLabel:GuiText", "ImageThumbnail:GuiImage", "ShareTextInput:GuiTextInput", "ShareTextInput/Label:GuiText",
 			"ShareButtonList:GuiList", "ShareButtonList/ShareItem:GuiButton", "ShareButtonList/ShareItem/Icon_PhotoGallery:GuiImage", "ShareButtonList/ShareItem/Icon_SystemDialog:GuiImage", "ShareButtonList/ShareItem/Icon_Contest:GuiImage", "CloseButton");
+		// The scene's wiring of its close button.
+		share.transform.Find("CloseButton").GetComponent<GuiButton>().Released = button => share.Close();
 	}
 
 	/// <summary>
