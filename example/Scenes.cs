@@ -79,8 +79,8 @@ public static class Scenes
 
 	/// <summary>
 	/// The screen point of "x,y" (pixels from the lower left, as touches give them), or of the object at the path
-	/// ("Screen_Hub/button_vip"): the centre of its GUI rect, or of its collider seen through the main camera. Null when
-	/// there is no such point.
+	/// ("Screen_Hub/button_vip"): the centre of its GUI rect, or of its collider seen through the main camera (the box
+	/// camera while the box is shown). Null when there is no such point.
 	/// </summary>
 	public static Vector2? Point(string where)
 	{
@@ -100,9 +100,11 @@ public static class Scenes
 		{
 			return new Vector2(rect.Position.center.x, Screen.height - rect.Position.center.y);
 		}
-		if (go.GetComponent<Collider>() != null && Camera.main != null)
+		// The box view draws through the box camera while it is on.
+		Camera camera = GameCamera.Instance != null && GameCamera.Instance.BoxCamera.enabled ? GameCamera.Instance.BoxCamera : Camera.main;
+		if (go.GetComponent<Collider>() != null && camera != null)
 		{
-			return (Vector2)Camera.main.WorldToScreenPoint(go.transform.position);
+			return (Vector2)camera.WorldToScreenPoint(go.transform.position);
 		}
 		return null;
 	}

@@ -269,6 +269,9 @@ class
 
 		model.WorkGroup.Show( E_ShowStyle.Normal, true );
 
+		// The box screen gives way to game mode, on which the workbench opens (as after a model change).
+		GuiFrontendTelrotro.HideScreen< GuiMenuBox >();
+		GuiFrontendTelrotro.ShowScreen( GuiFrontendMain.viewName_ScreenGameMode );
 		OpenWorkbench();
 
 		// The tutorial's step of taking the bag out is done.

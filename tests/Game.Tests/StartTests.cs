@@ -13,6 +13,8 @@ public class StartTests
 	{
 		EngineHost.Reset();
 		Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "StartTests", Guid.NewGuid().ToString("N"));
+		// No daily challenge runs (the hub's BestOfPage starts one).
+		WanChengRenWu.time = 0;
 	}
 
 	static void Start()
@@ -191,6 +193,10 @@ public class StartTests
 		Tap(Accept);
 		EngineHost.Run(100);
 		Assert.Equal(Tutorial.Instance.startModel, Game.Instance.Model.ProductInfo.PackageName);
+		// It opens at its box; once its bag is out, back leads to the game mode menu and the hub.
+		Tap("Game/BoxManager/Box/Cover");
+		Tap("Game/BoxManager/Box/Bag1/Bag1");
+		EngineHost.Run(100);
 		Scenes.Back();
 		Scenes.Back();
 		EngineHost.Run(100);

@@ -20,6 +20,11 @@ public class StartWorkshopTests
 		EngineHost.Run(100);
 		Assert.True(Scenes.Tap("Hub/BoxDummy/Box"));
 		EngineHost.Run(100);
+		// The kit opens at its box: the lid, then the bag in its case.
+		Assert.True(Scenes.Tap("Game/BoxManager/Box/Cover"));
+		EngineHost.Run(100);
+		Assert.True(Scenes.Tap("Game/BoxManager/Box/Bag1/Bag1"));
+		EngineHost.Run(100);
 		Assert.Equal("Screen_Workbench", Scenes.TopView());
 	}
 
@@ -30,10 +35,7 @@ public class StartWorkshopTests
 	[Fact]
 	public void FingersOrbitZoomPanAndResetTheCameraWhichTurnsByItselfWhenIdle()
 	{
-		// The bag's initial part on the bench: the camera frames it.
-		Game.Instance.Model.AddToWorkGroup(Game.Instance.Model.PartGroups[0], E_ChangeWG_Reason.InitPart);
-		EngineHost.Run(100);
-
+		// The bag's initial part is on the bench: the camera frames it.
 		Vector3 before = Camera();
 		Scenes.Fingers(new[] { new Vector2(1400, 300) }, new[] { new Vector2(1700, 300) }, 20, 1);
 		EngineHost.Run(60);
