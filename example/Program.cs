@@ -3,7 +3,7 @@
 // the back key) and as many frames again, and prints what the game logs, which view is on top and the texts it shows; "show <path>"
 // prints whether that object is shown and its label.
 // Usage: dotnet run --project example -- <frames> [tap <at> | doubletap <at> | drag <at> <at> | pan <at> <at> |
-// pinch <x,y> <distance> <distance> | back | show <path> ...], where <at> is a path ("Screen_Hub/button_vip") or a screen point "x,y"
+// pinch <x,y> <distance> <distance> | back | show <path> ...], where <at> is a path ("Screen_Hub/button_vip"), a screen point "x,y" or a path and pixels to move by ("path+x,y")
 using System;
 using System.IO;
 using System.Runtime.CompilerServices;
@@ -45,7 +45,7 @@ static class Program
 				}
 				else if (args[i] == "drag")
 				{
-					Scenes.Fingers(new[] { from.Value }, new[] { to.Value }, 20, 1);
+					Scenes.Fingers(new[] { from.Value }, new[] { to.Value }, 20, 1, args[i + 2]);
 				}
 				else
 				{

@@ -79,8 +79,9 @@ public static class Scenes
 
 	/// <summary>
 	/// The screen point of "x,y" (pixels from the lower left, as touches give them), or of the object at the path
-	/// ("Screen_Hub/button_vip"): the centre of its GUI rect, or of its collider seen through the main camera (the box
-	/// camera while the box is shown). Null when there is no such point.
+	/// ("Screen_Hub/button_vip"): the centre of its GUI rect, or of its collider or mesh seen through the main camera
+	/// (the box camera while the box is shown); "path+x,y" is that point moved by x,y pixels. Null when there is no
+	/// such point.
 	/// </summary>
 	public static Vector2? Point(string where)
 	{
@@ -89,6 +90,12 @@ public static class Scenes
 		if (xy.Length == 2 && float.TryParse(xy[0], out x) && float.TryParse(xy[1], out y))
 		{
 			return new Vector2(x, y);
+		}
+		int plus = where.LastIndexOf('+');
+		if (plus > 0)
+		{
+			Vector2? at = Point(where.Substring(0, plus)), by = Point(where.Substring(plus + 1));
+			return at != null && by != null ? at + by : null;
 		}
 		GameObject go = GameObject.Find(where);
 		if (go == null)
@@ -102,7 +109,7 @@ public static class Scenes
 		}
 		// The box view draws through the box camera while it is on.
 		Camera camera = GameCamera.Instance != null && GameCamera.Instance.BoxCamera.enabled ? GameCamera.Instance.BoxCamera : Camera.main;
-		if (go.GetComponent<Collider>() != null && camera != null)
+		if ((go.GetComponent<Collider>() != null || go.GetComponent<Renderer>() != null) && camera != null)
 		{
 			return (Vector2)camera.WorldToScreenPoint(go.transform.position);
 		}
@@ -130,13 +137,15 @@ public static class Scenes
 
 	/// <summary>
 	/// Fingers touch down at the points from, move in the given number of frames to the points to, and lift there: one
-	/// touch frame a frame, the first finger also as the mouse, as a device gives them.
+	/// touch frame a frame, the first finger also as the mouse, as a device gives them. A first finger that follows an
+	/// object (see Point) heads each frame for where the object is shown then, as the camera moves.
 	/// </summary>
-	public static void Fingers(Vector2[] from, Vector2[] to, int moveFrames, int tapCount)
+	public static void Fingers(Vector2[] from, Vector2[] to, int moveFrames, int tapCount, string follow = null)
 	{
 		Vector2[] last = (Vector2[])from.Clone();
 		for (int frame = 0; frame <= moveFrames + 1; frame++)
 		{
+			to[0] = follow != null ? Point(follow) ?? to[0] : to[0];
 			TouchPhase phase = frame == 0 ? TouchPhase.Began : frame > moveFrames ? TouchPhase.Ended : TouchPhase.Moved;
 			Touch[] touches = new Touch[from.Length];
 			for (int i = 0; i < from.Length; i++)
@@ -887,10 +896,10 @@ public static class Scenes
 	}
 
 	/// <summary>
-	/// A placeholder kit of the name, inactive, as its asset holds it: three parts with colliders, which its bag holds
+	/// A placeholder kit of the name, inactive, as its asset holds it: four parts with colliders, which its bag holds
 	/// (the first one its initial part) in the box of the scene, a tap part with two tap points on the third part, an
-	/// animation of the model's Animator parameter that a tap on the finished model plays, and a manual of two pages
-	/// in the bag's chapter.
+	/// animation of the model's Animator parameter that a tap on the finished model plays, and a manual in the bag's
+	/// chapter: its cover (which asks for no part, so the book opens on the bag's initial part) and three pages.
 	/// </summary>
 	public static GameObject Kit(string name, GameObject parent)
 	{
@@ -907,7 +916,7 @@ public static class Scenes
 		cameraDefault.transform.position = new Vector3(0f, 1f, -4f);
 		cameraDefault.transform.LookAt(Vector3.zero);
 		model.CameraDefault = cameraDefault.transform;
-		Part[] parts = new Part[3];
+		Part[] parts = new Part[4];
 		for (int i = 0; i < parts.Length; i++)
 		{
 			GameObject go = Make("Part" + (char)('A' + i), root);
@@ -957,7 +966,7 @@ public static class Scenes
 		AssemblyManualContent content = kit.AddComponent<AssemblyManualContent>();
 		content.Chapters = new List<ManualChapter>
 		{
-			new ManualChapter { Pages = new List<ManualPage> { Page(parts[0], parts[1]), Page(parts[2]) }, Papers = new List<ManualPaper>() },
+			new ManualChapter { Pages = new List<ManualPage> { Page(), Page(parts[0], parts[1]), Page(parts[2]), Page(parts[3]) }, Papers = new List<ManualPaper>() },
 		};
 		return kit;
 	}

@@ -725,7 +725,7 @@ public class GuiMenuWorkbench : GuiMenuSimple
 		// book is in expert mode.
 		m_ButtonPutBack.IsVisible = bNoProgressTutorial1==Game.Instance.AssemblyManual.book.ExpertMode;
 
-		if (tutorial.inProgress && tutorial.progress < Tutorial.E_Progress.PaintShop)
+		if (tutorial.inProgress && tutorial.progress < Tutorial.E_Progress.OpenManual)
 			book_gui_shown = true; // suppress open book gui in beginning of the tutorial
 		
 		// The close-inventory button appears once the tutorial is finished or has reached
