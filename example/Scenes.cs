@@ -899,7 +899,9 @@ public static class Scenes
 	/// A placeholder kit of the name, inactive, as its asset holds it: four parts with colliders, which its bag holds
 	/// (the first one its initial part) in the box of the scene, a tap part with two tap points on the third part, an
 	/// animation of the model's Animator parameter that a tap on the finished model plays, and a manual in the bag's
-	/// chapter: its cover (which asks for no part, so the book opens on the bag's initial part) and three pages.
+	/// chapter: its cover (which asks for no part, so the book opens on the bag's initial part) and three pages, the
+	/// first of which asks for the initial part and the last part (the third one of the inventory, as the tutorial's
+	/// inventory step has it).
 	/// </summary>
 	public static GameObject Kit(string name, GameObject parent)
 	{
@@ -916,11 +918,13 @@ public static class Scenes
 		cameraDefault.transform.position = new Vector3(0f, 1f, -4f);
 		cameraDefault.transform.LookAt(Vector3.zero);
 		model.CameraDefault = cameraDefault.transform;
+		// Parts of a car's size: cubes of 1.6, side by side.
 		Part[] parts = new Part[4];
 		for (int i = 0; i < parts.Length; i++)
 		{
 			GameObject go = Make("Part" + (char)('A' + i), root);
-			go.transform.position = new Vector3(0.4f * (i % 2), 0.4f * (i / 2), 0f);
+			go.transform.position = new Vector3(1.6f * (i % 2), 1.6f * (i / 2), 0f);
+			go.transform.localScale = Vector3.one * 4f;
 			go.AddComponent<BoxCollider>().size = new Vector3(0.4f, 0.4f, 0.4f);
 			parts[i] = Drawn<Part>(go);
 		}
@@ -946,7 +950,7 @@ public static class Scenes
 		for (int i = 0; i < 2; i++)
 		{
 			GameObject point = Make("TapPoint" + i, tapPart.gameObject);
-			point.transform.position = parts[2].transform.position + new Vector3(0.1f * i, 0f, -0.2f);
+			point.transform.position = parts[2].transform.position + new Vector3(0.4f * i, 0f, -0.8f);
 			point.transform.rotation = Quaternion.Euler(0f, -90f, 0f);
 			tapPart.TapPoints.Add(point.transform);
 		}
@@ -966,7 +970,7 @@ public static class Scenes
 		AssemblyManualContent content = kit.AddComponent<AssemblyManualContent>();
 		content.Chapters = new List<ManualChapter>
 		{
-			new ManualChapter { Pages = new List<ManualPage> { Page(), Page(parts[0], parts[1]), Page(parts[2]), Page(parts[3]) }, Papers = new List<ManualPaper>() },
+			new ManualChapter { Pages = new List<ManualPage> { Page(), Page(parts[0], parts[3]), Page(parts[1]), Page(parts[2]) }, Papers = new List<ManualPaper>() },
 		};
 		return kit;
 	}

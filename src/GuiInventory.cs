@@ -223,7 +223,9 @@ public class GuiInventory : MonoBehaviour, IGuiListDataProvider
 
 	private void OnAdvanceTutorial(Tutorial.E_Progress progress, bool stepCompleted, bool advanceImmediately)
 	{
-		m_List.Invalidate();
+		// Checked again on the list's next update, once the tutorial has done advancing: a step that the buttons'
+		// check completes (SlideInventory) would be dropped while it still advances.
+		m_List.DataProvider = this;
 	}
 
 	private void OnModelPreChange(Model oldModel, Model newModel)
