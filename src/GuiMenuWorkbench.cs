@@ -243,6 +243,10 @@ public class GuiMenuWorkbench : GuiMenuSimple
 	protected override void OnClosed()
 	{
 		base.OnClosed();
+
+		// Nor once it is closed: a closed celebration leads to game mode, and the workbench under it closes.
+		if (model)
+			model.celebrationOpen = false;
 	}
 	
 	void OnWorkGroupChanged(Group workGroup, Group addedGroup, E_ChangeWG_Reason reason)
