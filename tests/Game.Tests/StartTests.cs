@@ -69,44 +69,123 @@ public class StartTests
 		Assert.Equal(0, EngineHost.ErrorCount);
 	}
 
+	const string Part = "Game/DodgeViper_prefab/Root/Part";
+	const string Item = "Screen_Workbench/scroller_Inventory/ItemRenderer";
+	// Where a finger drops a part onto its place: the part is dragged 96 px left of and 108 px above the finger.
+	const string Drop = "+96,-108";
+
 	/// <summary>
-	/// Taps the box's object where the box camera shows it.
+	/// A finger drags from one point or object to another (following it as the camera moves), as the start's drag does.
 	/// </summary>
-	static void TapInBox(GameObject go)
+	static void Drag(string from, string to)
 	{
-		Vector2 point = GameCamera.Instance.BoxCamera.WorldToScreenPoint(go.transform.position);
-		Assert.True(Scenes.Tap(point.x + "," + point.y));
+		Scenes.Fingers(new[] { Scenes.Point(from).Value }, new[] { Scenes.Point(to).Value }, 20, 1, to);
 		EngineHost.Run(100);
 	}
 
+	static void Fingers(Vector2[] from, Vector2[] to)
+	{
+		Scenes.Fingers(from, to, 20, 1);
+		EngineHost.Run(100);
+	}
+
+	/// <summary>
+	/// Opens the kit's box and takes its bag out, then opens the manual at its first page by turning its cover.
+	/// </summary>
+	static void OpenBoxAndManual()
+	{
+		Tap("Game/BoxManager/Box/Cover");
+		Tap("Game/BoxManager/Box/Bag1/Bag1");
+		EngineHost.Run(100);
+		Assert.Equal("Screen_Workbench", Scenes.TopView());
+		Drag("1890,960", "1560,960");
+		Assert.Equal(1, Game.Instance.AssemblyManual.LeftPageIndex);
+	}
+
 	[Fact]
-	public void TheTutorialGoesFromItsWelcomeThroughTheBoxAndTheBagToItsManualStepByTaps()
+	public void TheTutorialGoesByTapsAndDragsFromItsWelcomeToItsPaintStep()
 	{
 		Start();
 		Assert.Equal(Tutorial.E_Progress.OpenBox, Tutorial.Instance.progress);
-		Assert.Equal("Screen_Box", Scenes.TopView());
-
-		TapInBox(Game.Instance.Model.Box.m_Cover);
-		Assert.Equal(Tutorial.E_Progress.StartAssembly, Tutorial.Instance.progress);
-		TapInBox(Game.Instance.Model.Box.bags[0].gameObject);
-		Assert.Equal(Tutorial.E_Progress.OpenManual, Tutorial.Instance.progress);
-		Assert.Equal("Screen_Workbench", Scenes.TopView());
+		OpenBoxAndManual();
+		Assert.Equal(Tutorial.E_Progress.DragPart, Tutorial.Instance.progress);
+		Drag(Item + 0, Part + "A" + Drop);
+		Assert.Equal(Tutorial.E_Progress.Orbit, Tutorial.Instance.progress);
+		Drag("1000,300", "1900,300");
+		Fingers(new[] { new Vector2(950, 300), new Vector2(1850, 300) }, new[] { new Vector2(1375, 300), new Vector2(1425, 300) });
+		Fingers(new[] { new Vector2(1350, 300), new Vector2(1450, 300) }, new[] { new Vector2(1350, 700), new Vector2(1450, 700) });
+		Assert.Equal(Tutorial.E_Progress.ResetZoom, Tutorial.Instance.progress);
+		Assert.True(Scenes.Tap("1400,300", 2));
+		EngineHost.Run(100);
+		// The inventory's third part can be placed: the part to connect.
+		Assert.Equal(Tutorial.E_Progress.ConnectFirstPart, Tutorial.Instance.progress);
+		Drag(Item + 2, Part + "D" + Drop);
+		Drag(Item + 0, Part + "B" + Drop);
+		Assert.Equal(Tutorial.E_Progress.AssembleWholeModel, Tutorial.Instance.progress);
+		Drag("1890,960", "1560,960");
+		Drag(Item + 0, Part + "C" + Drop);
+		Assert.True(Game.Instance.Model.completed);
+		// Once the celebration is closed, its hint shows the way to the paint shop.
+		Tap("Screen_CelebrationFinishedModel/CloseButton");
+		EngineHost.Run(100);
+		Tap("Screen_GameMode/button_PaintShop");
+		EngineHost.Run(100);
+		Assert.Equal(Tutorial.E_Progress.PaintFirstPart, Tutorial.Instance.progress);
 		Assert.Equal(0, EngineHost.ErrorCount);
 	}
 
 	[Fact]
-	public void TheKitsBagTakenFromTheBoxPutsItsInitialPartOnTheBench()
+	public void TheKitIsBuiltPageByPageByDragsAndATapOnTheFinishedModelPlaysItsAnimation()
 	{
 		GameSave.TutorialProgress = Tutorial.E_Progress.End.ToString();
 		Start();
-		Assert.True(Scenes.Tap("Hub/BoxDummy/Box"));
+		Tap("Hub/BoxDummy/Box");
 		EngineHost.Run(100);
 		Assert.Equal("Screen_Box", Scenes.TopView());
-		TapInBox(Game.Instance.Model.Box.m_Cover);
-		TapInBox(Game.Instance.Model.Box.bags[0].gameObject);
+		OpenBoxAndManual();
 		Model model = Game.Instance.Model;
-		Assert.Equal("Screen_Workbench", Scenes.TopView());
 		Assert.Equal(new[] { "PartA" }, model.WorkGroup.parts.ConvertAll(p => p.name).ToArray());
+
+		// A drop away from its place leaves the part loose; on its place it joins. The second page's part, then the
+		// next spread's.
+		Drag(Item + 2, "1500,200");
+		Assert.Single(model.WorkGroup.parts);
+		Drag(Item + 2, Part + "D" + Drop);
+		Drag(Item + 0, Part + "B" + Drop);
+		Drag("1890,960", "1560,960");
+		Assert.Equal(3, Game.Instance.AssemblyManual.LeftPageIndex);
+		Drag(Item + 0, Part + "C" + Drop);
+		// The screws go into their tap points once their part is in; the model is finished.
+		Assert.Equal(4, model.WorkGroup.parts.Count);
+		Assert.Empty(model.TapParts[0].availableTapPoints);
+		Assert.True(model.completed);
+		Assert.Equal(GuiMenuWorkbench.viewName_ScreenCelebrationModel, Scenes.TopView());
+
+		Tap("Screen_CelebrationFinishedModel/CloseButton");
+		Tap(Part + "A");
+		Assert.True(model.AnimParams[0].AnimationParameter.IsOn(model.Animator));
+		Assert.Equal(0, EngineHost.ErrorCount);
+	}
+
+	[Fact]
+	public void TheWorkshopLeftToTheHubAndOpenedAgainHoldsThePlacedParts()
+	{
+		GameSave.TutorialProgress = Tutorial.E_Progress.End.ToString();
+		Start();
+		Tap("Hub/BoxDummy/Box");
+		EngineHost.Run(100);
+		OpenBoxAndManual();
+		Drag(Item + 2, Part + "D" + Drop);
+		Scenes.Back();
+		Tap("Screen_GameMode/button_Hub");
+		EngineHost.Run(100);
+		Assert.Equal("Screen_Hub", Scenes.TopView());
+
+		Tap("Screen_Hub/BottomGroup/button_Workbench");
+		EngineHost.Run(100);
+		Assert.Equal("Screen_Workbench", Scenes.TopView());
+		Assert.Equal(new[] { "PartA", "PartD" }, Game.Instance.Model.WorkGroup.parts.ConvertAll(p => p.name).ToArray());
+		Assert.Equal(1, Game.Instance.AssemblyManual.LeftPageIndex);
 		Assert.Equal(0, EngineHost.ErrorCount);
 	}
 
