@@ -65,7 +65,7 @@ static class Program
 				return 1;
 			}
 			EngineHost.Run(frames);
-			Console.WriteLine(done + ": scene '" + Application.loadedLevelName + "', top view " + Scenes.TopView() + (Camera.main != null ? ", camera at " + Camera.main.transform.position : "") + ", " + Scenes.MusicState());
+			Console.WriteLine(done + ": scene '" + Application.loadedLevelName + "', top view " + Scenes.TopView() + (Camera.main != null ? ", camera at " + Camera.main.transform.position : "") + (Game.Instance != null && Game.Instance.CardboardManager.VRModeActive ? ", VR mode" : "") + ", " + Scenes.MusicState());
 			Model model = Game.Instance != null ? Game.Instance.Model : null;
 			Console.WriteLine("  tutorial " + Tutorial.Instance.progress + (model == null ? "" : ", " + model.name + ": " + model.WorkGroup.parts.Count + " parts placed, manual at page " + Game.Instance.AssemblyManual.LeftPageIndex + ", " + model.TapParts.FindAll(t => t.availableTapPoints.Count == 0).Count + " tap parts done, " + model.AnimParams.FindAll(a => a.AnimationParameter.IsOn(model.Animator)).Count + " animations on" + (model.completed ? ", completed" : "")));
 			Console.WriteLine("  shows: " + Scenes.TopTexts());
