@@ -6,7 +6,7 @@ using Xunit;
 
 /// <summary>
 /// Paint, stickers, photos and paint jobs through the start's own scene builders: the tutorial is over, the hub's box
-/// opens the tutorial's model in the workshop, and the model is built as the workbench's assemble-all builds it.
+/// opens the tutorial's model in the workshop, and the model is built by taps and drags as the start's commands build it.
 /// </summary>
 public class PhotoPaintTests
 {
@@ -22,8 +22,13 @@ public class PhotoPaintTests
 		get { return Tutorial.Instance.startModel; }
 	}
 
+	const string Item = "Screen_Workbench/scroller_Inventory/ItemRenderer";
+	// Where a finger drops a part onto its place: the part is dragged 96 px left of and 108 px above the finger.
+	const string Drop = "+96,-108";
+
 	/// <summary>
-	/// The start, the box tapped, the model built, back in the workshop's game-mode menu.
+	/// The start, the box tapped, its bag taken out and the model built page by page by drags, as the start's commands
+	/// do; its celebration closed into the workshop's game-mode menu.
 	/// </summary>
 	static void Workshop(bool skipTutorial = false)
 	{
@@ -35,21 +40,27 @@ public class PhotoPaintTests
 			Tap("Screen_Tutorial/button_SkipTutorial");
 			Tap("Popup_SkipTutorial/AcceptButton", 100);
 		}
-		Assert.True(Scenes.Tap("Hub/BoxDummy/Box"));
-		EngineHost.Run(100);
-		// TODO(i13kit): the bag taken out and the model assembled by input once the kit's box answers taps.
-		Box box = Game.Instance.Model.Box;
-		box.SetCurrentBag(0);
-		Game.Instance.StartBagAssembly(box.currentBag, true);
-		EngineHost.Run(60);
-		Game.Instance.Model.AssembleAll(false);
-		EngineHost.Run(60);
+		Tap("Hub/BoxDummy/Box", 100);
+		Tap("Game/BoxManager/Box/Cover");
+		Tap("Game/BoxManager/Box/Bag1/Bag1", 100);
+		string part = "Game/" + Kit + "/Root/Part";
+		Drag("1890,960", "1560,960");
+		Drag(Item + 2, part + "D" + Drop);
+		Drag(Item + 0, part + "B" + Drop);
+		Drag("1890,960", "1560,960");
+		Drag(Item + 0, part + "C" + Drop);
 		Assert.True(Game.Instance.Model.completed);
 		Tap(GuiMenuWorkbench.viewName_ScreenCelebrationModel + "/CloseButton");
-		// TODO(i13kit): a boxed kit's workbench has no game-mode menu below it to go back to; pushed here.
-		GuiFrontendTelrotro.ShowScreen("Screen_GameMode");
-		EngineHost.Run(30);
 		Assert.Equal("Screen_GameMode", Scenes.TopView());
+	}
+
+	/// <summary>
+	/// A finger drags from one point or object to another (following it as the camera moves), as the start's drag does.
+	/// </summary>
+	static void Drag(string from, string to)
+	{
+		Scenes.Fingers(new[] { Scenes.Point(from).Value }, new[] { Scenes.Point(to).Value }, 20, 1, to);
+		EngineHost.Run(100);
 	}
 
 	static void Tap(string path, int frames = 30)
