@@ -556,10 +556,19 @@ class
 	{
 		model.StartAssembly();
 		model.Load_Json();
-		// The save keeps the parts, not the bag: a begun model goes on with the bag of its parts.
+		// Loading leaves no bag current: a begun model goes on with the bag of its parts; a finished one, whose parts the
+		// save puts back in their bag's store, takes them out as a tap on its box does.
 		if( model.hasBox && model.Box.currentBag == null && !model.WorkGroup.empty && model.WorkGroup.basePart.Bag != null )
 		{
 			model.Box.SetCurrentBag( model.WorkGroup.basePart.Bag.chapterIndex );
+		}
+		else if( model.hasBox && model.Box.currentBag == null )
+		{
+			model.Box.UpdateShownParts();
+			if( model.Box.allBagsAssembled )
+			{
+				model.Box.SetCurrentBag( model.Box.completedBagChapterIndex );
+			}
 		}
 		model.WorkGroup.Show( E_ShowStyle.Normal, true );
 	}

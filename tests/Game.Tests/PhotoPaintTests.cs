@@ -84,21 +84,44 @@ public class PhotoPaintTests
 		return new[] { current, count };
 	}
 
+	/// <summary>
+	/// From the game-mode menu: the paint shop's game set, a paint of it tapped onto the first part, back to the menu.
+	/// </summary>
+	static Paint PaintPartA(int paint)
+	{
+		Tap("Screen_GameMode/button_PaintShop");
+		Tap("Screen_PaintShop/scroller_Categories/CategoryItem1");
+		Tap("Screen_PaintShop/scroller_Paints/PaintItem" + paint);
+		Tap("Game/" + Kit + "/Root/PartA");
+		Scenes.Back();
+		EngineHost.Run(30);
+		return PaintOn("PartA");
+	}
+
 	[Fact]
 	public void ASecondPaintJobIsMadeSwitchedToAndDeleted()
 	{
-		Workshop();
+		PlayerPrefs.DeleteAll();
+		Workshop(true);
+		Paint first = PaintPartA(0);
 		Tap("Screen_GameMode/button_Jobs");
 		Assert.Equal("Screen_Jobs", Scenes.TopView());
 
-		// The free slot asks how the new job starts; a duplicate is saved in its slot and becomes current.
+		// The free slot asks how the new job starts; a duplicate is saved in its slot and becomes current, its model
+		// shown again to be painted otherwise.
 		Tap("Screen_Jobs/list_Jobs/JobItem1");
 		Assert.Equal("Popup_NewJob", Scenes.TopView());
 		Tap("Popup_NewJob/Group/button_Duplicate", 100);
 		Assert.Equal(new[] { 1, 2 }, Jobs());
+		Scenes.Back();
+		Paint second = PaintPartA(1);
+		Assert.NotSame(first, second);
 
+		// Switching back loads the first job's paint.
+		Tap("Screen_GameMode/button_Jobs");
 		Tap("Screen_Jobs/list_Jobs/JobItem0", 100);
 		Assert.Equal(new[] { 0, 2 }, Jobs());
+		Assert.Same(first, PaintOn("PartA"));
 
 		Tap("Screen_Jobs/ManageGroup/ButtonManage");
 		Tap("Screen_Jobs/list_Jobs/JobItem1/ButtonDelete");
