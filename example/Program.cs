@@ -68,11 +68,12 @@ static class Program
 			Console.WriteLine(done + ": scene '" + Application.loadedLevelName + "', top view " + Scenes.TopView() + (Camera.main != null ? ", camera at " + Camera.main.transform.position : "") + (Game.Instance != null && Game.Instance.CardboardManager.VRModeActive ? ", VR mode" : "") + ", " + Scenes.MusicState());
 			Model model = Game.Instance != null ? Game.Instance.Model : null;
 			Console.WriteLine("  tutorial " + Tutorial.Instance.progress + (model == null ? "" : ", " + model.name + ": " + model.WorkGroup.parts.Count + " parts placed, manual at page " + Game.Instance.AssemblyManual.LeftPageIndex + ", " + model.TapParts.FindAll(t => t.availableTapPoints.Count == 0).Count + " tap parts done, " + model.AnimParams.FindAll(a => a.AnimationParameter.IsOn(model.Animator)).Count + " animations on" + (model.completed ? ", completed" : "")));
-			if (model != null && model.AllParts != null)
+			string kit = model != null ? model.name : GameSave.CurrentModel;
+			if (!string.IsNullOrEmpty(kit))
 			{
 				int job, jobs;
-				GameSave.GetModelSavesInfo(model.name, out job, out jobs);
-				Console.WriteLine("  paints " + string.Join(" ", model.AllParts.ConvertAll(p => p.name + ":" + (p.paintMemory.Count > 0 ? p.paintMemory[0].paint.id : "-"))) + ", " + model.Stickers.Count + " stickers, " + PhotoMeta.Load(model.name).ItemsCount() + " photos, paint job " + job + " of " + jobs);
+				GameSave.GetModelSavesInfo(kit, out job, out jobs);
+				Console.WriteLine("  " + (model != null && model.AllParts != null ? "paints " + string.Join(" ", model.AllParts.ConvertAll(p => p.name + ":" + (p.paintMemory.Count > 0 ? p.paintMemory[0].paint.id : "-"))) + ", " + model.Stickers.Count + " stickers, background " + GameCamera.Instance.Background.BackgroundTextureName + ", " : "") + PhotoMeta.Load(kit).ItemsCount() + " photos of " + kit + ", paint job " + job + " of " + jobs);
 			}
 			Console.WriteLine("  shows: " + Scenes.TopTexts());
 		}
