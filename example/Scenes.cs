@@ -1006,6 +1006,11 @@ public static class Scenes
 			parts[i] = Drawn<Part>(go);
 		}
 
+		// The cut: it takes the second part away.
+		GameObject cut = Make("CrossSection", kit);
+		cut.AddComponent<CrossSection>().ObjectsToHide.Add(parts[1].gameObject);
+		cut.AddComponent<CrossSectionManager>();
+
 		// The bag in the box's content, a dummy for each part, its case in the box named as the bag.
 		Bag bag = Drawn<Bag>(Make("Bag1", Make("BoxContent", kit)));
 		bag.gameObject.AddComponent<BoxCollider>().size = new Vector3(0.4f, 0.4f, 0.4f);

@@ -123,6 +123,15 @@ public class GuiMenuPhotoStudio : GuiMenuSimple
 
 		m_ToggleFov = GetChild<GuiToggle>(TOGGLE_FOV);
 		m_ToggleCrossSection = GetChild<GuiToggle>(TOGGLE_CROSS_SECTION);
+		// The common workshop menus' cross-section toggle shows the model's cut, as the backgrounds panel's toggle does.
+		m_ToggleCrossSection.ValueChanged = toggle =>
+		{
+			Model model = Game.Instance.Model;
+			if (model != null && model.CrossSectionMgr && model.CrossSectionMgr.isAvailable)
+			{
+				model.CrossSectionMgr.ShowCrossSection(toggle.Value);
+			}
+		};
 		m_ButtonAnimActions = GetChild<GuiButton>(BUTTON_ANIM_ACTIONS);
 		m_ButtonPhotoAlbum = GetChild<GuiButton>(BUTTON_PHOTO_ALBUM);
 		m_HintContest = GetChild<GuiImage>(IMG_HINT_CONTEST);

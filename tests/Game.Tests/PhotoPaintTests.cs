@@ -154,6 +154,13 @@ public class PhotoPaintTests
 		EngineHost.Run(30);
 		Assert.NotEqual(0f, Player.Instance.BlackBoard.Desire.FOV);
 
+		// The cross-section toggle shows the model's cut (it takes the second part away) and hides it again.
+		GameObject cut = PartOf("PartB").gameObject;
+		Tap("Screen_PhotoStudio/toggle_CrossSection");
+		Assert.False(cut.activeSelf);
+		Tap("Screen_PhotoStudio/toggle_CrossSection");
+		Assert.True(cut.activeSelf);
+
 		// Back at the hub, the gallery lists the model's two photos.
 		Scenes.Back();
 		Scenes.Back();
