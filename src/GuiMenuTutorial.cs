@@ -675,6 +675,7 @@ public sealed class GuiMenuTutorial : GuiMenu
                     {
                         // The second argument is true here and for the other completion events;
                         // the camera and page steps pass false.
+                        CloseAutoHint();
                         tutorial.Advance(true, true, true);
                     }
                 }

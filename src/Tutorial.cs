@@ -89,8 +89,8 @@ public sealed class Tutorial : SingletonMonoBehaviourPersistent<Tutorial>
 		PhotoStudio,
 		InPhotoStudio,
 		PhotoStudioExplanation = InPhotoStudio,
+		ChangeBackground = InPhotoStudio,
 		MainMenu,
-		ChangeBackground = MainMenu,
 		Camera = MainMenu,
 		End
 	};

@@ -499,6 +499,7 @@ namespace UnityEngine
 					Deactivate(go);
 				}
 				DestroyTree(go);
+				DestroyTree(go, false);
 				Transform parent = go.m_Transform.m_Parent;
 				if ((object)parent != null)
 				{
@@ -532,15 +533,21 @@ namespace UnityEngine
 			}
 		}
 
-		static void DestroyTree(GameObject go)
+		// Sends OnDestroy through the tree, or (send false) marks it destroyed: the whole tree gets OnDestroy before any of
+		// it counts as destroyed, so a child's OnDestroy still finds its parents.
+		static void DestroyTree(GameObject go, bool send = true)
 		{
 			foreach (Component c in go.m_Components.ToArray())
 			{
-				FinishComponent(c);
+				FinishComponent(c, send, !send);
 			}
 			foreach (Transform child in go.m_Transform.m_Children.ToArray())
 			{
-				DestroyTree(child.m_GameObject);
+				DestroyTree(child.m_GameObject, send);
+			}
+			if (send)
+			{
+				return;
 			}
 			go.m_Destroyed = true;
 			s_Objects.Remove(go);
@@ -550,14 +557,14 @@ namespace UnityEngine
 			}
 		}
 
-		static void FinishComponent(Component c)
+		static void FinishComponent(Component c, bool send = true, bool mark = true)
 		{
 			if (c.m_Destroyed)
 			{
 				return;
 			}
 			MonoBehaviour mb = c as MonoBehaviour;
-			if ((object)mb != null)
+			if ((object)mb != null && send)
 			{
 				StopCoroutines(mb, co => true);
 				CancelInvokes(mb, null);
@@ -567,7 +574,7 @@ namespace UnityEngine
 				}
 				s_Behaviours.Remove(mb);
 			}
-			c.m_Destroyed = true;
+			c.m_Destroyed = mark;
 		}
 
 		// ---- messages ----

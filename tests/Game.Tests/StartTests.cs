@@ -103,7 +103,7 @@ public class StartTests
 	}
 
 	[Fact]
-	public void TheTutorialGoesByTapsAndDragsFromItsWelcomeToItsPaintStep()
+	public void TheTutorialGoesByTapsAndDragsFromItsWelcomeToItsEnd()
 	{
 		Start();
 		Assert.Equal(Tutorial.E_Progress.OpenBox, Tutorial.Instance.progress);
@@ -131,6 +131,22 @@ public class StartTests
 		Tap("Screen_GameMode/button_PaintShop");
 		EngineHost.Run(100);
 		Assert.Equal(Tutorial.E_Progress.PaintFirstPart, Tutorial.Instance.progress);
+		// A paint of the game's set (the tutorial opened it) on a part; the shops and the photo studio, each opened
+		// and closed by its buttons; the hub's button ends the tutorial.
+		const string stickers = "Screen_StickerShop/";
+		foreach ((string tap, Tutorial.E_Progress step) in new[] {
+			("Screen_PaintShop/scroller_Categories/CategoryItem1", Tutorial.E_Progress.PaintFirstPart), ("Screen_PaintShop/scroller_Paints/PaintItem1", Tutorial.E_Progress.PaintFirstPart),
+			(Part + "A", Tutorial.E_Progress.AfterPainted), ("Screen_PaintShop/scroller_Paints/CloseButton", Tutorial.E_Progress.StickerShop),
+			("Screen_GameMode/button_StickerShop", Tutorial.E_Progress.DragSticker), (stickers + "list_StickerCategories/CategoryItem0", Tutorial.E_Progress.DragSticker),
+			(stickers + "scroller_Stickers/StickerItem0", Tutorial.E_Progress.ApplySticker), (stickers + "Gizmo/button_Apply", Tutorial.E_Progress.AfterStickered),
+			(stickers + "scroller_Stickers/CloseButton", Tutorial.E_Progress.PhotoStudio), ("Screen_GameMode/button_PhotoStudio", Tutorial.E_Progress.InPhotoStudio),
+			("Screen_PhotoStudio/scroller_Backgrounds/CloseButton", Tutorial.E_Progress.MainMenu), ("Screen_GameMode/button_Hub", Tutorial.E_Progress.End) })
+		{
+			Tap(tap);
+			EngineHost.Run(100);
+			Assert.Equal(step, Tutorial.Instance.progress);
+		}
+		Assert.Equal("Screen_Hub", Scenes.TopView());
 		Assert.Equal(0, EngineHost.ErrorCount);
 	}
 
