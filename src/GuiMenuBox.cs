@@ -51,8 +51,7 @@ public class GuiMenuBox : GuiMenuSimple
 			return;
 		}
 
+		// The touch's end is left unused: it goes on to the camera input, which took the touch's start.
 		game.Model.Box.TouchHitTest(((TouchEvent)evt.InputEvent).Position);
-
-		evt.Used = true;
 	}
 }

@@ -35,6 +35,11 @@ public class StartWorkshopTests
 	[Fact]
 	public void FingersOrbitZoomPanAndResetTheCameraWhichTurnsByItselfWhenIdle()
 	{
+		// Left alone after the bag's tap (the box took it, the camera input its end), the camera turns by itself.
+		Vector3 idle = Camera();
+		EngineHost.Run(350, 0.1f);
+		Assert.True(Vector3.Distance(idle, Camera()) > 0.1f);
+
 		// The bag's initial part is on the bench: the camera frames it.
 		Vector3 before = Camera();
 		Scenes.Fingers(new[] { new Vector2(1400, 300) }, new[] { new Vector2(1700, 300) }, 20, 1);
