@@ -184,7 +184,7 @@ public static class Scenes
 
 	// ---- helpers ----
 
-	static GameObject Make(string name, GameObject parent)
+	internal static GameObject Make(string name, GameObject parent)
 	{
 		GameObject go = new GameObject(name);
 		if (parent != null)
@@ -194,7 +194,7 @@ public static class Scenes
 		return go;
 	}
 
-	static void Set(object target, string field, object value)
+	internal static void Set(object target, string field, object value)
 	{
 		for (Type type = target.GetType(); type != null; type = type.BaseType)
 		{
@@ -939,7 +939,7 @@ public static class Scenes
 
 	// ---- the tutorial's model ----
 
-	static Mesh Cube()
+	internal static Mesh Cube()
 	{
 		Mesh mesh = new Mesh();
 		mesh.vertices = new[] { new Vector3(-0.2f, -0.2f, -0.2f), new Vector3(0.2f, 0.2f, 0.2f) };
@@ -947,19 +947,19 @@ public static class Scenes
 		return mesh;
 	}
 
-	static Material Blank()
+	internal static Material Blank()
 	{
 		return new Material(Shader.Find("Monzo/Lit"));
 	}
 
-	static T Drawn<T>(GameObject go) where T : Component
+	internal static T Drawn<T>(GameObject go) where T : Component
 	{
 		go.AddComponent<MeshFilter>().mesh = Cube();
 		go.AddComponent<MeshRenderer>().sharedMaterials = new[] { Blank() };
 		return go.AddComponent<T>();
 	}
 
-	static ManualPage Page(params Part[] parts)
+	internal static ManualPage Page(params Part[] parts)
 	{
 		ManualPage page = new ManualPage();
 		page.Page = new Texture2D(4, 4);

@@ -105,6 +105,19 @@ public class PromoPanelTests : IDisposable
 	}
 
 	[Fact]
+	public void VipSignInAfterTheEighthDayKeepsTheLastIcon()
+	{
+		PlayerPrefs.SetInt("youarevip", 1);
+		PlayerPrefs.SetInt("VIPQD", 8);
+		PlayerPrefs.SetInt("VIPQDDAY", DateTime.Now.Day % 28 + 1);
+		Hub();
+		Tap("Screen_Hub/button_vip");
+
+		Assert.True(Shown("Promo/VIPQD/Icon8/select8"));
+		Assert.Equal(0, EngineHost.ErrorCount);
+	}
+
+	[Fact]
 	public void BundlePaidForGrantsItsModels()
 	{
 		Hub();

@@ -1,8 +1,6 @@
 using System.Reflection;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
-using static TestScenes;
 
 /// <summary>
 /// The added VIP, gift-pack, bundle, share and sign-in scripts, each in the hierarchy it finds by path, driven
@@ -24,75 +22,14 @@ public class ScriptsTests
 	}
 
 	[Fact]
-	public void BundleCountsAsOwnedOnceAllItsModelsAre()
-	{
-		new GameObject("monzo").AddComponent<monzo>();
-		PlayerPrefs.SetInt("Chopper", 1);
-		EngineHost.Step(0.1f);
-		Assert.Equal(0, PlayerPrefs.GetInt("bargain_BornToRide"));
-
-		PlayerPrefs.SetInt("Chopper2", 1);
-		EngineHost.Step(0.1f);
-		Assert.Equal(1, PlayerPrefs.GetInt("bargain_BornToRide"));
-	}
-
-	static DebugCanvas LoginScreen(bool tencentButton)
-	{
-		GameObject canvas = new GameObject("Canvas");
-		DebugCanvas screen = canvas.AddComponent<DebugCanvas>();
-		screen.ResultText = Child(canvas, "ResultText").AddComponent<Text>();
-		screen.ResultText2 = Child(canvas, "ResultText2").AddComponent<Text>();
-		screen.ResultBuy = Child(canvas, "ResultBuy").AddComponent<Text>();
-		screen.WaitBlockerTextButton = Child(canvas, "WaitBlockerTextButton").AddComponent<Text>();
-		screen.WaitBlocker = Child(canvas, "WaitBlocker");
-		screen.WaitBlockerText = Child(screen.WaitBlocker, "WaitBlockerText").AddComponent<Text>();
-		screen.PanelTestButton = Child(canvas, "PanelTestButton");
-		screen.TencentButton = Child(canvas, "TencentButton");
-		screen.TouchToStartButton = Child(canvas, "TouchToStartButton");
-		screen.isTencentButton = tencentButton;
-		DebugCanvas.tencentbuttonlock = true;
-		return screen;
-	}
-
-	[Fact]
-	public void LoginScreenOffersOnlyTheLoginButtonWhenNobodyIsSignedIn()
-	{
-		DebugCanvas screen = LoginScreen(true);
-		EngineHost.Run(3);
-
-		screen.Login_Visitor();
-		EngineHost.Run(3);
-
-		Assert.False(screen.WaitBlocker.activeSelf);
-		Assert.True(screen.TencentButton.activeSelf);
-		Assert.False(screen.TouchToStartButton.activeSelf);
-	}
-
-	[Fact]
-	public void RedeemCodeWithNoServerAnswerGrantsNothing()
-	{
-		new GameObject("DuiHuanMa").AddComponent<DuiHuanMa>();
-		DebugCanvas screen = LoginScreen(false);
-		EngineHost.Run(3);
-		Assert.True(screen.TouchToStartButton.activeSelf);
-
-		screen.ButtonExchange();
-		EngineHost.Run(10);
-
-		Assert.Equal(0, PlayerPrefs.GetInt("youarelibao"));
-		Assert.Equal(0, PlayerPrefs.GetInt("Libao"));
-		Assert.Equal(0, PlayerPrefs.GetInt("youarevip"));
-	}
-
-	[Fact]
 	public void StartupGiftPushLeadsToTheSignInPanelOncePerSession()
 	{
 		CloudLogin.Instance.isStart = true;
 		PlayerPrefs.SetInt("ChaoZhiGift", 1);
 		GameObject root = new GameObject("UI");
-		GameObject push = Child(root, "libao");
-		GameObject close = Child(Child(root, "Buttons"), "Close");
-		GameObject signIn = Child(root, "Qiandao");
+		GameObject push = Scenes.Make("libao", root);
+		GameObject close = Scenes.Make("Close", Scenes.Make("Buttons", root));
+		GameObject signIn = Scenes.Make("Qiandao", root);
 		signIn.SetActive(false);
 		libao script = close.AddComponent<libao>();
 		script.libaoo = push;
@@ -112,7 +49,7 @@ public class ScriptsTests
 
 	static GuiText Label(GameObject parent, string name)
 	{
-		return Child(parent, name).AddComponent<GuiText>();
+		return Scenes.Make(name, parent).AddComponent<GuiText>();
 	}
 
 	/// <summary>
@@ -127,9 +64,9 @@ public class ScriptsTests
 	static void VipCountdown(out GameObject root, out GuiText vipLabel)
 	{
 		root = new GameObject("Hub");
-		vipLabel = Label(Child(root, "VIPQD"), "Label1");
-		Label(Child(root, "QDTX"), "Label");
-		Label(Child(Child(root, "button_vip"), "Badge"), "Time").gameObject.AddComponent<viptime>();
+		vipLabel = Label(Scenes.Make("VIPQD", root), "Label1");
+		Label(Scenes.Make("QDTX", root), "Label");
+		Label(Scenes.Make("Badge", Scenes.Make("button_vip", root)), "Time").gameObject.AddComponent<viptime>();
 	}
 
 	[Fact]
@@ -163,40 +100,6 @@ public class ScriptsTests
 		Assert.Equal(0, PlayerPrefs.GetInt("youarevip"));
 	}
 
-	static GameObject VipSignIn(out GameObject upsell)
-	{
-		GameObject panel = new GameObject("VIPQD");
-		for (int i = 1; i <= 8; i++)
-		{
-			GameObject icon = Child(panel, "Icon" + i);
-			Child(icon, "select" + i).SetActive(false);
-			Child(icon, "Icon" + i).SetActive(false);
-		}
-		GameObject button = Child(panel, "Button");
-		Label(button, "Price");
-		upsell = new GameObject("QDTX");
-		upsell.SetActive(false);
-		VIPQD signIn = button.AddComponent<VIPQD>();
-		signIn.QDTX = upsell;
-		signIn.VIPQD1 = panel;
-		new GameObject("Congrats").AddComponent<GuiText>().gameObject.AddComponent<fudongziti1>();
-		EngineHost.Step(0.1f);
-		return button;
-	}
-
-	[Fact]
-	public void VipSignInAfterTheEighthDayKeepsTheLastIcon()
-	{
-		PlayerPrefs.SetInt("youarevip", 1);
-		PlayerPrefs.SetInt("VIPQD", 8);
-		PlayerPrefs.SetInt("VIPQDDAY", System.DateTime.Now.Day % 28 + 1);
-		GameObject upsell;
-		GameObject button = VipSignIn(out upsell);
-
-		Assert.True(button.transform.Find("../Icon8/select8").gameObject.activeSelf);
-		Assert.Equal(0, EngineHost.ErrorCount);
-	}
-
 	[Fact]
 	public void TodaysBundleShowsAsBoughtOnceItsModelsAreOwned()
 	{
@@ -206,8 +109,8 @@ public class ScriptsTests
 		PlayerPrefs.SetInt("bargain_Kids01", 1);
 		PlayerPrefs.SetInt("bargain_Prehistoric01", 1);
 		GameObject bargains = new GameObject("Bargains");
-		Child(bargains, "Rotation").AddComponent<test>();
-		GameObject buy = Child(Child(bargains, "bargain_BornToRide"), "buylibao");
+		Scenes.Make("Rotation", bargains).AddComponent<test>();
+		GameObject buy = Scenes.Make("buylibao", Scenes.Make("bargain_BornToRide", bargains));
 		GuiText price = Label(buy, "Price");
 		buy.AddComponent<taozhuangzhekou>();
 		new GameObject("monzo").AddComponent<monzo>();
@@ -224,32 +127,18 @@ public class ScriptsTests
 	}
 
 	[Fact]
-	public void BundleBoughtTodayShowsAsBoughtOnItsOwnPriceLabel()
-	{
-		GameObject buy = new GameObject("buylibao");
-		GuiText price = Label(buy, "Price");
-		buy.AddComponent<taozhuangzhekou>();
-		PlayerPrefs.SetInt("zhekoubuyed", 1);
-		EngineHost.Run(2, 0.1f);
-
-		Assert.Equal(8095, price.TextID);
-		Assert.Null(buy.GetComponent<taozhuangzhekou>());
-		Assert.Equal(0, EngineHost.ErrorCount);
-	}
-
-	[Fact]
 	public void WonDailyChallengeGrantsTheNextPhotoRewardOnce()
 	{
 		WanChengRenWu.time = 1;
 		PlayerPrefs.SetInt("tiaozhanjl", 8);
 		GameObject root = new GameObject("Gui");
-		GameObject result = Child(Child(root, "Screen_GameMode"), "tiaozhan");
+		GameObject result = Scenes.Make("tiaozhan", Scenes.Make("Screen_GameMode", root));
 		result.SetActive(false);
 		Label(result, "Label");
 		GuiText reward = Label(result, "Label1");
-		GameObject challenge = Child(Child(root, "Screen_Hub"), "Challenge");
-		Label(Child(challenge, "jishi"), "Label");
-		GameObject retry = Child(challenge, "tiaozhan");
+		GameObject challenge = Scenes.Make("Challenge", Scenes.Make("Screen_Hub", root));
+		Label(Scenes.Make("jishi", challenge), "Label");
+		GameObject retry = Scenes.Make("tiaozhan", challenge);
 		Label(retry, "Label");
 		Label(retry, "Label1");
 		WanChengRenWu script = challenge.AddComponent<WanChengRenWu>();

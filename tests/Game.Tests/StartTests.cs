@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -98,8 +99,11 @@ public class StartTests
 		Tap("Game/BoxManager/Box/Bag1/Bag1");
 		EngineHost.Run(100);
 		Assert.Equal("Screen_Workbench", Scenes.TopView());
+		Quaternion camera = Camera.main.transform.rotation;
 		Drag("1890,960", "1560,960");
 		Assert.Equal(1, Game.Instance.AssemblyManual.LeftPageIndex);
+		// The manual took the drag: the camera did not orbit.
+		Assert.Equal(0f, Quaternion.Angle(camera, Camera.main.transform.rotation), 2);
 	}
 
 	[Fact]
@@ -166,6 +170,9 @@ public class StartTests
 		// next spread's.
 		Drag(Item + 2, "1500,200");
 		Assert.Single(model.WorkGroup.parts);
+		// The inventory's second part (C) is on no open page: on its place it does not join either.
+		Drag(Item + 1, Part + "C" + Drop);
+		Assert.Single(model.WorkGroup.parts);
 		Drag(Item + 2, Part + "D" + Drop);
 		Drag(Item + 0, Part + "B" + Drop);
 		Drag("1890,960", "1560,960");
@@ -174,12 +181,15 @@ public class StartTests
 		// The screws go into their tap points once their part is in; the model is finished.
 		Assert.Equal(4, model.WorkGroup.parts.Count);
 		Assert.Empty(model.TapParts[0].availableTapPoints);
+		Assert.Equal(2, model.WorkGroup.parts.Find(p => p.name == "PartC").SubParts.FindAll(sp => sp.name.StartsWith("Screw")).Count);
 		Assert.True(model.completed);
 		Assert.Equal(GuiMenuWorkbench.viewName_ScreenCelebrationModel, Scenes.TopView());
 
 		Tap("Screen_CelebrationFinishedModel/CloseButton");
 		Tap(Part + "A");
 		Assert.True(model.AnimParams[0].AnimationParameter.IsOn(model.Animator));
+		Tap(Part + "A");
+		Assert.False(model.AnimParams[0].AnimationParameter.IsOn(model.Animator));
 		Assert.Equal(0, EngineHost.ErrorCount);
 	}
 
@@ -203,6 +213,56 @@ public class StartTests
 		Assert.Equal(new[] { "PartA", "PartD" }, Game.Instance.Model.WorkGroup.parts.ConvertAll(p => p.name).ToArray());
 		Assert.Equal(1, Game.Instance.AssemblyManual.LeftPageIndex);
 		Assert.Equal(0, EngineHost.ErrorCount);
+	}
+
+	static string[] Names(List<ModelElements.Part> parts)
+	{
+		return parts.ConvertAll(p => p.name).ToArray();
+	}
+
+	[Fact]
+	public void ExpertModeIsKeptInTheSaveAndAsksForEveryPartOfTheChapter()
+	{
+		StartAtTheHub();
+		Tap("Hub/BoxDummy/Box");
+		EngineHost.Run(100);
+		OpenBoxAndManual();
+		Game.Instance.AssemblyManual.book.ExpertMode = true;
+		Scenes.Back();
+		Tap("Screen_GameMode/button_Hub");
+		EngineHost.Run(100);
+		Tap("Screen_Hub/BottomGroup/button_Workbench");
+		EngineHost.Run(100);
+
+		Assert.True(Game.Instance.AssemblyManual.book.ExpertMode);
+		string[] asked = Names(Game.Instance.AssemblyManual.pageRequiredParts);
+		Array.Sort(asked);
+		Assert.Equal(new[] { "PartA", "PartB", "PartC", "PartD" }, asked);
+		// The last page's part goes on before the first page is done.
+		Drag(Item + 1, Part + "C" + Drop);
+		Assert.Equal(new[] { "PartA", "PartC" }, Names(Game.Instance.Model.WorkGroup.parts));
+		Assert.Equal(0, EngineHost.ErrorCount);
+	}
+
+	[Fact]
+	public void TheCutTellsTheTapPartWhichOfItsPointsItTakesAway()
+	{
+		StartAtTheHub();
+		Tap("Hub/BoxDummy/Box");
+		EngineHost.Run(100);
+		Model model = Game.Instance.Model;
+		TapPart screws = model.TapParts[0];
+		// The cut takes the first tap point away too.
+		model.GetComponentInChildren<CrossSection>().ObjectsToHide.Add(screws.TapPoints[0].gameObject);
+
+		model.GetComponentInChildren<CrossSectionManager>().ShowCrossSection(true);
+		Assert.True(screws.availableTapPoints.Find(tp => tp.TapPointA.name == "TapPoint0").Transparent);
+		Assert.False(screws.availableTapPoints.Find(tp => tp.TapPointA.name == "TapPoint1").Transparent);
+		Assert.False(screws.TapPoints[0].gameObject.activeSelf);
+
+		model.GetComponentInChildren<CrossSectionManager>().ShowCrossSection(false);
+		Assert.False(screws.availableTapPoints.Find(tp => tp.TapPointA.name == "TapPoint0").Transparent);
+		Assert.True(screws.TapPoints[0].gameObject.activeSelf);
 	}
 
 	const string Shop = "Screen_Shop/";

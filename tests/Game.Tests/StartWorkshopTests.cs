@@ -32,6 +32,15 @@ public class StartWorkshopTests
 
 	static float Distance() { return Vector3.Distance(Camera(), Game.Instance.Model.WorkGroup.position); }
 
+	/// <summary>
+	/// Two fingers from left and right of the screen's x 1400, the left one moving from x to x2, the right one alike.
+	/// </summary>
+	static void Pinch(float x, float x2)
+	{
+		Scenes.Fingers(new[] { new Vector2(x, 300), new Vector2(2800 - x, 300) }, new[] { new Vector2(x2, 300), new Vector2(2800 - x2, 300) }, 20, 1);
+		EngineHost.Run(60);
+	}
+
 	[Fact]
 	public void FingersOrbitZoomPanAndResetTheCameraWhichTurnsByItselfWhenIdle()
 	{
@@ -47,11 +56,22 @@ public class StartWorkshopTests
 		Vector3 orbited = Camera();
 		Assert.True(Vector3.Distance(before, orbited) > 0.1f);
 
-		// Two fingers closing zoom out; two moving together pan.
+		// Two fingers closing zoom out, at most to 1.35 times the framing distance while the model is unfinished;
+		// spreading zoom in, at most to the nearest distance that keeps the model before the camera; two moving
+		// together pan.
 		float distance = Distance();
-		Scenes.Fingers(new[] { new Vector2(1150, 300), new Vector2(1650, 300) }, new[] { new Vector2(1350, 300), new Vector2(1450, 300) }, 20, 1);
-		EngineHost.Run(60);
-		Assert.True(Mathf.Abs(Distance() - distance) > 0.1f);
+		Pinch(1150, 1350);
+		float zoomedOut = Distance();
+		Assert.True(Mathf.Abs(zoomedOut - distance) > 0.1f);
+		Pinch(1150, 1350);
+		Assert.Equal(zoomedOut, Distance(), 3);
+		Assert.True(zoomedOut <= distance * 1.35f + 0.001f);
+		Pinch(1350, 1150);
+		float zoomedIn = Distance();
+		Pinch(1350, 1150);
+		Assert.True(zoomedIn < zoomedOut);
+		Assert.Equal(zoomedIn, Distance(), 3);
+		Pinch(1150, 1350);
 
 		Vector3 zoomed = Camera();
 		Scenes.Fingers(new[] { new Vector2(1350, 300), new Vector2(1450, 300) }, new[] { new Vector2(1350, 600), new Vector2(1450, 600) }, 20, 1);
