@@ -132,6 +132,28 @@ public class PromoPanelTests : IDisposable
 	}
 
 	[Fact]
+	public void TodaysBundleShowsAsBoughtOnceItsModelsAreOwned()
+	{
+		// The bundles before today's one are owned: today's is BornToRide.
+		PlayerPrefs.SetInt("bargain_DaVinci01", 1);
+		PlayerPrefs.SetInt("bargain_Engines01", 1);
+		PlayerPrefs.SetInt("bargain_Kids01", 1);
+		PlayerPrefs.SetInt("bargain_Prehistoric01", 1);
+		Hub();
+		Assert.Equal("bargain_BornToRide", test.taozhuangzhekou());
+		Tap("Screen_Hub/button_taozhuangzhekou");
+		GameObject buy = GameObject.Find("Promo/bargain_BornToRide/buylibao");
+		GuiText price = buy.transform.Find("Price").GetComponent<GuiText>();
+		Assert.NotEqual(8095, price.TextID);
+
+		PlayerPrefs.SetInt("Chopper", 1);
+		PlayerPrefs.SetInt("Chopper2", 1);
+		EngineHost.Run(2, 0.1f);
+		Assert.Equal(8095, price.TextID);
+		Assert.Null(buy.GetComponent<taozhuangzhekou>());
+	}
+
+	[Fact]
 	public void ShareRewardNoteFollowsTheShareCounter()
 	{
 		Hub();

@@ -101,32 +101,6 @@ public class ScriptsTests
 	}
 
 	[Fact]
-	public void TodaysBundleShowsAsBoughtOnceItsModelsAreOwned()
-	{
-		test.lunhuan = 1;
-		PlayerPrefs.SetInt("bargain_DaVinci01", 1);
-		PlayerPrefs.SetInt("bargain_Engines01", 1);
-		PlayerPrefs.SetInt("bargain_Kids01", 1);
-		PlayerPrefs.SetInt("bargain_Prehistoric01", 1);
-		GameObject bargains = new GameObject("Bargains");
-		Scenes.Make("Rotation", bargains).AddComponent<test>();
-		GameObject buy = Scenes.Make("buylibao", Scenes.Make("bargain_BornToRide", bargains));
-		GuiText price = Label(buy, "Price");
-		buy.AddComponent<taozhuangzhekou>();
-		new GameObject("monzo").AddComponent<monzo>();
-
-		Assert.Equal("bargain_BornToRide", test.taozhuangzhekou());
-		EngineHost.Run(2, 0.1f);
-		Assert.NotEqual(8095, price.TextID);
-
-		PlayerPrefs.SetInt("Chopper", 1);
-		PlayerPrefs.SetInt("Chopper2", 1);
-		EngineHost.Run(2, 0.1f);
-		Assert.Equal(8095, price.TextID);
-		Assert.Null(buy.GetComponent<taozhuangzhekou>());
-	}
-
-	[Fact]
 	public void WonDailyChallengeGrantsTheNextPhotoRewardOnce()
 	{
 		WanChengRenWu.time = 1;
