@@ -105,6 +105,19 @@ public class PromoPanelTests : IDisposable
 	}
 
 	[Fact]
+	public void VipSignInAfterTheEighthDayKeepsTheLastIcon()
+	{
+		PlayerPrefs.SetInt("youarevip", 1);
+		PlayerPrefs.SetInt("VIPQD", 8);
+		PlayerPrefs.SetInt("VIPQDDAY", DateTime.Now.Day % 28 + 1);
+		Hub();
+		Tap("Screen_Hub/button_vip");
+
+		Assert.True(Shown("Promo/VIPQD/Icon8/select8"));
+		Assert.Equal(0, EngineHost.ErrorCount);
+	}
+
+	[Fact]
 	public void BundlePaidForGrantsItsModels()
 	{
 		Hub();
@@ -116,6 +129,28 @@ public class PromoPanelTests : IDisposable
 		Assert.Equal(1, PlayerPrefs.GetInt("bargain_DaVinci01"));
 		Assert.Equal(1, PlayerPrefs.GetInt("PaddleBoat"));
 		Assert.Equal(1, PlayerPrefs.GetInt("Stirling"));
+	}
+
+	[Fact]
+	public void TodaysBundleShowsAsBoughtOnceItsModelsAreOwned()
+	{
+		// The bundles before today's one are owned: today's is BornToRide.
+		PlayerPrefs.SetInt("bargain_DaVinci01", 1);
+		PlayerPrefs.SetInt("bargain_Engines01", 1);
+		PlayerPrefs.SetInt("bargain_Kids01", 1);
+		PlayerPrefs.SetInt("bargain_Prehistoric01", 1);
+		Hub();
+		Assert.Equal("bargain_BornToRide", test.taozhuangzhekou());
+		Tap("Screen_Hub/button_taozhuangzhekou");
+		GameObject buy = GameObject.Find("Promo/bargain_BornToRide/buylibao");
+		GuiText price = buy.transform.Find("Price").GetComponent<GuiText>();
+		Assert.NotEqual(8095, price.TextID);
+
+		PlayerPrefs.SetInt("Chopper", 1);
+		PlayerPrefs.SetInt("Chopper2", 1);
+		EngineHost.Run(2, 0.1f);
+		Assert.Equal(8095, price.TextID);
+		Assert.Null(buy.GetComponent<taozhuangzhekou>());
 	}
 
 	[Fact]
