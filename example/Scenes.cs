@@ -762,14 +762,16 @@ public static class Scenes
 		GameObject instances = Make("PaintShop_PaintInstances", game);
 		instances.AddComponent<PaintShop>();
 		PaintSet(instances, "Basic", 1900, new Dictionary<string, Color> { { "BaseWhite", Color.white }, { "Red", Color.red }, { "Blue", Color.blue } });
-		PaintSet(instances, "BritishAircraft", 0, new Dictionary<string, Color> { { "RafGreen", new Color(0.3f, 0.35f, 0.2f) } });
+		PaintSet(instances, "BritishAircraft", 1902, new Dictionary<string, Color> { { "RafGreen", new Color(0.3f, 0.35f, 0.2f) } });
 		GameObject sets = Make("StickerSets", game);
 		string[] packs = { "BasicShapes", "Dinosaurs01", "Letters", "Numbers", "Bikers01", "Camouflage01", "Damage01", "DirtAndRust01", "ExtendedShapes01", "ForgedDetails01",
 			"Gradients01", "Luftwaffe01", "Luftwaffe_Hartmann", "Ornaments01", "RAF01", "Racing01", "Racing02", "Racing03", "Wehrmacht01", "Wehrmacht02" };
 		for (int i = 0; i < packs.Length; i++)
 		{
 			GameObject set = Make(packs[i], sets);
-			set.AddComponent<Category>().OrderOverride = i;
+			Category category = set.AddComponent<Category>();
+			category.OrderOverride = i;
+			category.NameId = 1910 + i;
 			Texture2D sheet = new Texture2D(8, 8);
 			sheet.name = i == 0 ? "Circle" : packs[i] + "_1";
 			Set(Make(sheet.name, set).AddComponent<Sticker>(), "m_Texture", sheet);
