@@ -85,6 +85,57 @@ public class PromoPanelTests : IDisposable
 	}
 
 	[Fact]
+	public void StartupGiftPushLeadsToTheSignInPanelOncePerSession()
+	{
+		CloudLogin.Instance.isStart = true;
+		PlayerPrefs.SetInt("ChaoZhiGift", 1);
+		Hub();
+		Tap("Screen_Hub/button_Libao");
+		Tap("Promo/libao/Close");
+		Assert.False(Shown("Promo/libao"));
+		Assert.True(Shown("Promo/Qiandao"));
+
+		Tap("Promo/Qiandao/Close");
+		Tap("Screen_Hub/button_Libao");
+		Tap("Promo/libao/Close");
+		Assert.False(Shown("Promo/libao"));
+		Assert.False(Shown("Promo/Qiandao"));
+	}
+
+	/// <summary>
+	/// Seconds within the month, the clock that viptime keeps its start in.
+	/// </summary>
+	static int MonthSeconds()
+	{
+		DateTime now = DateTime.Now;
+		return now.Day * 86400 + now.Hour * 3600 + now.Minute * 60 + now.Second;
+	}
+
+	[Fact]
+	public void VipWindowCountsDownAndClosesAfterSevenDays()
+	{
+		Hub();
+		Tap("Screen_Hub/button_vip");
+		GuiText label = GameObject.Find("Promo/VIPQD/Label1").GetComponent<GuiText>();
+		Assert.Equal("VIP特权倒计时:6天23时59分", label.Text);
+		EngineHost.Run(60, 1f);
+		Assert.Equal("VIP特权倒计时:6天23时58分", label.Text);
+		Assert.Equal(0, PlayerPrefs.GetInt("vipbegintime"));
+
+		// the next launch comes seven days after the first
+		PlayerPrefs.SetInt("vipbijiaotime1", MonthSeconds() - 604800);
+		Application.LoadLevel("hub");
+		EngineHost.Run(100);
+		Assert.Equal(1, PlayerPrefs.GetInt("vipbegintime"));
+		Assert.Equal(1, PlayerPrefs.GetInt("viptimeout"));
+
+		// the gift pack bought after the window no longer makes the player a VIP
+		NativeCallback("DuihuanMa", "gamegift");
+		Assert.Equal(1, PlayerPrefs.GetInt("Fokker"));
+		Assert.Equal(0, PlayerPrefs.GetInt("youarevip"));
+	}
+
+	[Fact]
 	public void VipSignInGrantsOneModelADayAndNotTwiceADay()
 	{
 		PlayerPrefs.SetInt("youarevip", 1);

@@ -340,8 +340,9 @@ public class StartTests
 	}
 
 	[Fact]
-	public void TheBuiltInModelOpensFromTheCollectionAndBestOfPageOpensItsModel()
+	public void TheBuiltInModelOpensFromTheCollectionAndBestOfPageOpensItsModelForTheDailyChallengeWhoseWinGrantsTheNextPhotoRewardOnce()
 	{
+		PlayerPrefs.SetInt("tiaozhanjl", 8);
 		StartAtTheHub();
 		Tap("Screen_Hub/BottomGroup/button_Collection");
 		Tap("Screen_Collection/Models/scroller_ProductsTwo/Page0/ModelSmall_0 (Instance)/Box/Button");
@@ -361,6 +362,18 @@ public class StartTests
 		EngineHost.Run(100);
 		Assert.Equal("dlc", Application.loadedLevelName);
 		Assert.Equal("AlternateRotation", Game.Instance.Model.ProductInfo.PackageName);
+		Transform gui = GameObject.Find("Gui").transform;
+		GameObject won = gui.Find("Screen_GameMode/tiaozhan").gameObject;
+		Assert.False(won.activeSelf);
+
+		// nothing in the game writes the challenge's progress: the test writes the won challenge's 100
+		gui.Find("Screen_Workbench/Challenge/Progress").GetComponent<GuiText>().Text = "100";
+		EngineHost.Run(3);
+		Assert.True(won.activeSelf);
+		Assert.Equal("奖励:黑细线边框", won.transform.Find("Label1").GetComponent<GuiText>().Text);
+		Assert.Equal(9, PlayerPrefs.GetInt("tiaozhanjl"));
+		Assert.Equal(4, PlayerPrefs.GetInt("meirirenwu"));
+		Assert.Equal(0, WanChengRenWu.time);
 		Assert.Equal(0, EngineHost.ErrorCount);
 	}
 }
