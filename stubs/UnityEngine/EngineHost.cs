@@ -499,7 +499,6 @@ namespace UnityEngine
 					Deactivate(go);
 				}
 				DestroyTree(go);
-				DestroyTree(go, false);
 				Transform parent = go.m_Transform.m_Parent;
 				if ((object)parent != null)
 				{
@@ -533,21 +532,34 @@ namespace UnityEngine
 			}
 		}
 
-		// Sends OnDestroy through the tree, or (send false) marks it destroyed: the whole tree gets OnDestroy before any of
-		// it counts as destroyed, so a child's OnDestroy still finds its parents.
-		static void DestroyTree(GameObject go, bool send = true)
+		// The whole tree gets OnDestroy before any of it counts as destroyed, so a child's OnDestroy still finds its parents.
+		static void DestroyTree(GameObject go)
+		{
+			SendDestroy(go);
+			MarkDestroyed(go);
+		}
+
+		static void SendDestroy(GameObject go)
 		{
 			foreach (Component c in go.m_Components.ToArray())
 			{
-				FinishComponent(c, send, !send);
+				StopBehaviour(c);
 			}
 			foreach (Transform child in go.m_Transform.m_Children.ToArray())
 			{
-				DestroyTree(child.m_GameObject, send);
+				SendDestroy(child.m_GameObject);
 			}
-			if (send)
+		}
+
+		static void MarkDestroyed(GameObject go)
+		{
+			foreach (Component c in go.m_Components)
 			{
-				return;
+				c.m_Destroyed = true;
+			}
+			foreach (Transform child in go.m_Transform.m_Children.ToArray())
+			{
+				MarkDestroyed(child.m_GameObject);
 			}
 			go.m_Destroyed = true;
 			s_Objects.Remove(go);
@@ -557,24 +569,27 @@ namespace UnityEngine
 			}
 		}
 
-		static void FinishComponent(Component c, bool send = true, bool mark = true)
+		static void FinishComponent(Component c)
 		{
-			if (c.m_Destroyed)
+			StopBehaviour(c);
+			c.m_Destroyed = true;
+		}
+
+		// A behaviour's coroutines and Invokes stop and it gets OnDestroy (once it has woken).
+		static void StopBehaviour(Component c)
+		{
+			MonoBehaviour mb = c as MonoBehaviour;
+			if (c.m_Destroyed || (object)mb == null)
 			{
 				return;
 			}
-			MonoBehaviour mb = c as MonoBehaviour;
-			if ((object)mb != null && send)
+			StopCoroutines(mb, co => true);
+			CancelInvokes(mb, null);
+			if (mb.m_Awoken)
 			{
-				StopCoroutines(mb, co => true);
-				CancelInvokes(mb, null);
-				if (mb.m_Awoken)
-				{
-					SendMessage(mb, "OnDestroy");
-				}
-				s_Behaviours.Remove(mb);
+				SendMessage(mb, "OnDestroy");
 			}
-			c.m_Destroyed = mark;
+			s_Behaviours.Remove(mb);
 		}
 
 		// ---- messages ----
