@@ -44,6 +44,12 @@ public static class Scenes
 		UnityEngine.Object.DontDestroyOnLoad(hammer);
 		EngineHost.RegisterBundle("Hammer", hammer);
 
+		// The hint line that stays across scenes, with its label (hidden until a hint shows).
+		GameObject hintLabel = Make("Label", Make("StaticHint", null).AddComponent<StaticHint>().gameObject);
+		hintLabel.AddComponent<GuiTransform>().LocalPosition = new Rect(560f, 960f, 800f, 40f);
+		hintLabel.AddComponent<GuiText>();
+		hintLabel.SetActive(false);
+
 		GlobalSettings server = GlobalSettings.Load(DLC.SERVER_SETTINGS);
 		server.SetString(DLC.SERVER_URL_KEY, "file://" + Path.GetFullPath(serverFolder));
 		server.Save();

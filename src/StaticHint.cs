@@ -2,7 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// The single hint line that stays across scenes. A new hint replaces the shown one unless that
-/// one has a higher priority; force replaces it anyway. A hint goes away after HINT_DURATION.
+/// one has a higher priority; force replaces it anyway. A hint goes away after HINT_DURATION. Its text shows on the
+/// GuiText of the child "Label"; a named hint shows none.
 /// </summary>
 public class StaticHint : SingletonMonoBehaviourPersistent<StaticHint>
 {
@@ -25,6 +26,7 @@ public class StaticHint : SingletonMonoBehaviourPersistent<StaticHint>
 	}
 
 	const float HINT_DURATION = 4.0f;
+	const string LABEL = "Label";
 
 	bool			m_Enabled	= true;
 	bool			m_Shown;
@@ -58,6 +60,7 @@ public class StaticHint : SingletonMonoBehaviourPersistent<StaticHint>
 		m_TextId		= textId;
 		m_IsNamedHint	= false;
 		Shown(priority);
+		ShowLabel(textId);
 	}
 
 	public void ShowHint(E_Hint hint, bool force, E_HintPriority priority)
@@ -69,6 +72,7 @@ public class StaticHint : SingletonMonoBehaviourPersistent<StaticHint>
 		m_Hint			= hint;
 		m_IsNamedHint	= true;
 		Shown(priority);
+		ShowLabel(0);
 	}
 
 	/// <summary>
@@ -78,6 +82,7 @@ public class StaticHint : SingletonMonoBehaviourPersistent<StaticHint>
 	{
 		m_Shown		= false;
 		m_TextId	= 0;
+		ShowLabel(0);
 	}
 
 	void Update()
@@ -98,5 +103,23 @@ public class StaticHint : SingletonMonoBehaviourPersistent<StaticHint>
 		m_Shown		= true;
 		m_Priority	= priority;
 		m_HideTime	= Time.time + HINT_DURATION;
+	}
+
+	/// <summary>
+	/// Shows the text ID on the label; 0 hides it.
+	/// </summary>
+	void ShowLabel(int textId)
+	{
+		Transform child = transform.Find(LABEL);
+		GuiText label = child != null ? child.GetComponent<GuiText>() : null;
+		if (label == null)
+		{
+			return;
+		}
+		if (textId != 0)
+		{
+			label.TextID = textId;
+		}
+		label.IsVisible = textId != 0;
 	}
 }

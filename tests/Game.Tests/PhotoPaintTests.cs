@@ -266,6 +266,18 @@ public class PhotoPaintTests
 		NoErrors();
 	}
 
+	[Fact]
+	public void ThePaintShopsHintShowsWhenItOpensAndGoesAfterItsTime()
+	{
+		PlayerPrefs.DeleteAll();
+		Workshop(true);
+		Tap("Screen_GameMode/button_PaintShop");
+		GameObject label = GameObject.Find("StaticHint/Label");
+		Assert.Equal(5002, label.GetComponent<GuiText>().TextID);
+		EngineHost.Run(240);
+		Assert.False(label.activeSelf);
+	}
+
 	static Model.StickerRecord Record()
 	{
 		return Game.Instance.Model.Stickers[0];
