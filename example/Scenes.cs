@@ -354,6 +354,8 @@ public static class Scenes
 		Set(component, "m_BoxMesh", box.GetComponent<MeshRenderer>());
 		Set(component, "m_ModelDummy", Make("ModelDummy", hub).transform);
 		Set(component, "m_LoadingBoxMaterial", Blank());
+		// The 3D collection, which the hub shows while the collection screen is open.
+		Make("ModelCollection", hub).AddComponent<ModelCollection>();
 
 		PhotoEditor();
 
@@ -692,6 +694,12 @@ public static class Scenes
 		}
 		Make("GuiCamera", null).AddComponent<Camera>();
 		Make("CardboardManager", game).AddComponent<CardboardManager>();
+		// The VR interface, which puts itself under the VR head and shows its root while VR mode is on.
+		UiFrontendVR frontendVR = Make("FrontendVR", null).AddComponent<UiFrontendVR>();
+		GameObject vrRoot = Make("UIRoot", frontendVR.gameObject);
+		vrRoot.SetActive(false);
+		Set(frontendVR, "m_Parent", camera.transform);
+		Set(frontendVR, "m_UIRoot", vrRoot);
 
 		Make("StickerCamera", camera).AddComponent<Camera>().enabled = false;
 
@@ -714,7 +722,9 @@ public static class Scenes
 		// The scene's wiring of the button back to the hub, as the hub's bottom row is wired.
 		gameMode.transform.Find("button_Hub").GetComponent<GuiButton>().Released = button => Game.Instance.LoadScene("hub");
 		GuiMenuWorkbench workbench = View<GuiMenuWorkbench>(gui, "Screen_Workbench", "button_BoxView", "button_Assemble", "button_AssemblePage", "button_PutBack", "button_MyModels", "text_Hint:GuiGroup+GuiTransformInterpolator", "text_Hint/Label:GuiText", "progressBar:GuiProgressBar",
-			"scroller_Inventory:GuiScroller+GuiInventory", "scroller_Inventory/ItemRenderer:GuiInventoryRenderer", "scroller_Inventory/ItemRenderer/Item/Image:GuiImage", "scroller_Inventory/ItemRenderer/Item/Count/Value:GuiText", "scroller_Inventory/CloseButton", "AnimatedItemImage:GuiImage", "image_ManualCheck:GuiGroup+GuiManualCheckAnim", "TapPoints/button_TapPoint", "button_Celeb1", "button_Celeb2");
+			"scroller_Inventory:GuiScroller+GuiInventory", "scroller_Inventory/ItemRenderer:GuiInventoryRenderer", "scroller_Inventory/ItemRenderer/Item/Image:GuiImage", "scroller_Inventory/ItemRenderer/Item/Count/Value:GuiText", "scroller_Inventory/CloseButton", "AnimatedItemImage:GuiImage", "image_ManualCheck:GuiGroup+GuiManualCheckAnim+GuiTransformInterpolator", "TapPoints/button_TapPoint", "button_Celeb1", "button_Celeb2");
+		// The manual's check mark plays in and out over 1.2 s each way (a show after a command's 100 frames sees it).
+		Set(workbench.transform.Find("image_ManualCheck").GetComponent<GuiTransformInterpolator>(), "m_Duration", 1.2f);
 		// The finished models' reward icons, hidden.
 		foreach (FieldInfo icon in typeof(GuiMenuWorkbench).GetFields())
 		{

@@ -33,6 +33,8 @@ public class GuiManualCheckAnim : MonoBehaviour
 		if (m_Manual != null)
 		{
 			m_Manual.PageWasFinished += OnPageWasFinished;
+			// Hidden until a page is finished.
+			GetComponent<GuiBehaviour>().IsVisible = false;
 		}
 	}
 

@@ -344,6 +344,15 @@ public class StartTests
 	{
 		PlayerPrefs.SetInt("tiaozhanjl", 8);
 		StartAtTheHub();
+		// The hub shows its 3D collection while the collection screen is open.
+		GameObject collection = ModelCollection.Instance.gameObject;
+		Assert.False(collection.activeInHierarchy);
+		Tap("Screen_Hub/BottomGroup/button_Collection");
+		Assert.True(collection.activeInHierarchy);
+		Scenes.Back();
+		EngineHost.Run(30);
+		Assert.Equal("Screen_Hub", Scenes.TopView());
+		Assert.False(collection.activeInHierarchy);
 		Tap("Screen_Hub/BottomGroup/button_Collection");
 		Tap("Screen_Collection/Models/scroller_ProductsTwo/Page0/ModelSmall_0 (Instance)/Box/Button");
 		Tap(Accept);

@@ -94,16 +94,21 @@ public class StartWorkshopTests
 		Scenes.Back();
 		EngineHost.Run(60);
 		Assert.Equal("Screen_GameMode", Scenes.TopView());
+		// The VR interface has moved under the game camera; its root shows only in VR mode.
+		GameObject root = UnityEngine.Camera.main.transform.Find("FrontendVR/UIRoot").gameObject;
+		Assert.False(root.activeInHierarchy);
 
 		Assert.True(Scenes.Tap("Screen_GameMode/button_VR"));
 		EngineHost.Run(400);
 		Assert.True(Game.Instance.CardboardManager.VRModeActive);
 		Assert.True(UnityEngine.Camera.main.GetComponent<StereoController>().enabled);
+		Assert.True(root.activeInHierarchy);
 
 		Scenes.Back();
 		EngineHost.Run(60);
 		Assert.False(Game.Instance.CardboardManager.VRModeActive);
 		Assert.False(UnityEngine.Camera.main.GetComponent<StereoController>().enabled);
+		Assert.False(root.activeInHierarchy);
 		Assert.Equal("Screen_GameMode", Scenes.TopView());
 		Assert.Equal(0, EngineHost.ErrorCount);
 	}
