@@ -86,7 +86,7 @@ public static class Scenes
 	/// <summary>
 	/// The screen point of "x,y" (pixels from the lower left, as touches give them), or of the object at the path
 	/// ("Screen_Hub/button_vip"): the centre of its GUI rect, or of its collider or mesh seen through the main camera
-	/// (the box camera while the box is shown); "path+x,y" is that point moved by x,y pixels. Null when there is no
+	/// (the box camera while the box is shown), its collider first, which takes its taps; "path+x,y" is that point moved by x,y pixels. Null when there is no
 	/// such point.
 	/// </summary>
 	public static Vector2? Point(string where)
@@ -109,7 +109,7 @@ public static class Scenes
 			return null;
 		}
 		GuiTransform rect = go.GetComponent<GuiTransform>();
-		if (rect != null)
+		if (rect != null && go.GetComponent<Collider>() == null)
 		{
 			return new Vector2(rect.Position.center.x, Screen.height - rect.Position.center.y);
 		}
@@ -379,7 +379,7 @@ public static class Scenes
 		View<GuiViewLoadingScreen>(gui, "Screen_Loading", "progressBar:GuiProgressBar", "Hub", "Tutorial", "Workshop", "Cardboard");
 		GuiMenuHub menu = View<GuiMenuHub>(gui, "Screen_Hub", "BottomGroup/button_Store", "BottomGroup/button_Store/News/Label:GuiText", "BottomGroup/button_Store/Hint:GuiImage+GuiTransformInterpolator",
 			"BottomGroup/button_Collection", "BottomGroup/button_Collection/News/Label:GuiText", "BottomGroup/button_Social", "BottomGroup/button_Social/News/Label:GuiText",
-			"BottomGroup/button_Photos", "BottomGroup/button_Workbench", "BottomGroup/button_Achievements", "button_Login", "button_ContestPage", "button_BestOfPage", "button_BestOfPage/About",
+			"BottomGroup/button_Photos", "BottomGroup/button_Workbench", "BottomGroup/button_Achievements", "button_Login", "button_ContestPage", "button_BestOfPage", "button_BestOfPage/About:",
 			"button_FBPage", "button_Support", "button_VR", "button_Libao", "button_vip", "button_taozhuangzhekou", "button_qiandao", "button_bigLibao", "ExpertStarsButton:GuiButton+GuiFakeExpertStars");
 		Promos(menu, box);
 		// The bottom row, placed so that it lies side by side once the menu has shifted its buttons.
@@ -577,7 +577,7 @@ public static class Scenes
 		Make("DuiHuanMa", null).AddComponent<DuiHuanMa>().viptime = at("VipBadge/Badge/Time");
 
 		// On the hub menu: the challenge's and the share reward's notes with their close buttons, the tutorial hints.
-		Objects(menu.gameObject, "button_BestOfPage/About/Close:guanbirenwu", "button_FBPage/About1:sharejiangli", "button_FBPage/About1/Label:GuiText", "button_FBPage/About1/Close:guanbirenwu1",
+		Objects(menu.gameObject, "button_BestOfPage/About/Close:BoxCollider+guanbirenwu", "button_FBPage/About1:sharejiangli", "button_FBPage/About1/Label:GuiText", "button_FBPage/About1/Close:BoxCollider+guanbirenwu1",
 			"button_qiandao/Hint:twomxiaoshi", "button_vip/Hint:twomxiaoshi1");
 		menu.transform.Find("button_FBPage/About1").GetComponent<sharejiangli>().about = menu.transform.Find("button_FBPage/About1").gameObject;
 	}
@@ -596,14 +596,14 @@ public static class Scenes
 	/// </summary>
 	static void Challenge(GameObject gui)
 	{
-		Objects(gui, "Screen_Workbench/Challenge:WanChengRenWu", "Screen_Workbench/Challenge/jishi/Label:GuiText", "Screen_Workbench/Challenge/Progress:GuiText", "Screen_Workbench/Challenge/tiaozhan:",
+		Objects(gui, "Screen_Workbench/Challenge:WanChengRenWu", "Screen_Workbench/Challenge/jishi/Label:GuiText", "Screen_Workbench/Challenge/Progress:GuiText", "Screen_Workbench/Challenge/tiaozhan:", "Screen_Workbench/Challenge/tiaozhan:BoxCollider+guanbitiaozhuan",
 			"Screen_Workbench/Challenge/tiaozhan/Label:GuiText", "Screen_Workbench/Challenge/tiaozhan/Label1:GuiText", "Screen_GameMode/tiaozhan:", "Screen_GameMode/tiaozhan/Label:GuiText", "Screen_GameMode/tiaozhan/Label1:GuiText",
-			"Screen_PaintShop:clearbuy", "Screen_PaintShop/NoBuy:taozhuang1", "Screen_PaintShop/NoBuy/Image:GuiImage", "Screen_PaintShop/NoBuy/Close:taozhuang2",
-			"Screen_StickerShop/NoBuy:taozhuang3", "Screen_StickerShop/NoBuy/Image:GuiImage", "Screen_StickerShop/NoBuy/Label:GuiText", "Screen_StickerShop/NoBuy/Close:taozhuang4",
-			"Screen_StickerShop/NoBuy1:taozhuang1", "Screen_StickerShop/NoBuy1/Image:GuiImage", "Screen_StickerShop/NoBuy1/Close:taozhuang2", "Screen_PhotoEditor/PhotoEditor/MainButtonsGroup:hideshare1");
+			"Screen_PaintShop:clearbuy", "Screen_PaintShop/NoBuy:BoxCollider+taozhuang1", "Screen_PaintShop/NoBuy/Image:GuiImage", "Screen_PaintShop/NoBuy/Close:BoxCollider+taozhuang2",
+			"Screen_StickerShop/NoBuy:BoxCollider+taozhuang3", "Screen_StickerShop/NoBuy/Image:GuiImage", "Screen_StickerShop/NoBuy/Label:GuiText", "Screen_StickerShop/NoBuy/Close:BoxCollider+taozhuang4",
+			"Screen_StickerShop/NoBuy1:BoxCollider+taozhuang1", "Screen_StickerShop/NoBuy1/Image:GuiImage", "Screen_StickerShop/NoBuy1/Close:BoxCollider+taozhuang2", "Screen_PhotoEditor/PhotoEditor/MainButtonsGroup:hideshare1");
 		Transform screen = gui.transform;
 		screen.Find("Screen_Workbench/Challenge").GetComponent<WanChengRenWu>().text1 = screen.Find("Screen_Workbench/Challenge/Progress").GetComponent<GuiText>();
-		screen.Find("Screen_Workbench/Challenge/tiaozhan").gameObject.AddComponent<guanbitiaozhuan>().button_hub = screen.Find("Screen_GameMode/button_Hub").gameObject;
+		screen.Find("Screen_Workbench/Challenge/tiaozhan").GetComponent<guanbitiaozhuan>().button_hub = screen.Find("Screen_GameMode/button_Hub").gameObject;
 		foreach (string offer in new[] { "Screen_PaintShop/NoBuy", "Screen_StickerShop/NoBuy", "Screen_StickerShop/NoBuy1" })
 		{
 			MonoBehaviour script = screen.Find(offer).GetComponent<taozhuang1>() ?? (MonoBehaviour)screen.Find(offer).GetComponent<taozhuang3>();
@@ -618,7 +618,8 @@ public static class Scenes
 	/// <summary>
 	/// Plain objects below the root by path: "a/b/name:Type+Type" carries those components (a GuiTransform first where
 	/// one is a GUI widget), "a/b/name:" is a new inactive object; an object that exists takes the components. Images
-	/// get a blank material; colliders a cell of a grid in front of the camera above them, to be tapped.
+	/// get a blank material; colliders a cell of a grid in front of the camera above them, or of the main camera where none
+	/// is (TapCells), to be tapped.
 	/// </summary>
 	static void Objects(GameObject root, params string[] specs)
 	{
@@ -650,7 +651,12 @@ public static class Scenes
 				if (c is BoxCollider)
 				{
 					((BoxCollider)c).size = new Vector3(0.2f, 0.2f, 0.2f);
-					go.transform.position = root.transform.TransformPoint(new Vector3(-2.4f + 0.4f * (s_Cell % 13), 1.4f - 0.25f * (s_Cell++ / 13 % 4), 3f));
+					Vector3 cell = new Vector3(-2.4f + 0.4f * (s_Cell % 13), 1.4f - 0.25f * (s_Cell++ / 13 % 4), 3f);
+					go.transform.position = root.transform.TransformPoint(cell);
+					if (root.GetComponentInParent<Camera>() == null)
+					{
+						(root.transform.root.GetComponent<TapCells>() ?? root.transform.root.gameObject.AddComponent<TapCells>()).Add(go.transform, cell);
+					}
 				}
 			}
 		}
