@@ -591,19 +591,20 @@ public static class Scenes
 	}
 
 	/// <summary>
-	/// The workshop's daily challenge (its countdown on the workbench, the lost and won notes, the way back to the
-	/// hub), the paint and sticker shops' offers of a locked pack, and the photo editor's share button.
+	/// The workshop's daily challenge (its countdown and lost note over the workshop's screens, so that the countdown's
+	/// end is seen at the box too; the won note; the way back to the hub; its progress read from the workbench's
+	/// progress bar), the paint and sticker shops' offers of a locked pack, and the photo editor's share button.
 	/// </summary>
 	static void Challenge(GameObject gui)
 	{
-		Objects(gui, "Screen_Workbench/Challenge:WanChengRenWu", "Screen_Workbench/Challenge/jishi/Label:GuiText", "Screen_Workbench/Challenge/Progress:GuiText", "Screen_Workbench/Challenge/tiaozhan:",
-			"Screen_Workbench/Challenge/tiaozhan/Label:GuiText", "Screen_Workbench/Challenge/tiaozhan/Label1:GuiText", "Screen_GameMode/tiaozhan:", "Screen_GameMode/tiaozhan/Label:GuiText", "Screen_GameMode/tiaozhan/Label1:GuiText",
+		Objects(gui, "Overlay/Challenge:WanChengRenWu", "Overlay/Challenge/jishi/Label:GuiText", "Overlay/Challenge/tiaozhan:",
+			"Overlay/Challenge/tiaozhan/Label:GuiText", "Overlay/Challenge/tiaozhan/Label1:GuiText", "Screen_GameMode/tiaozhan:", "Screen_GameMode/tiaozhan/Label:GuiText", "Screen_GameMode/tiaozhan/Label1:GuiText",
 			"Screen_PaintShop:clearbuy", "Screen_PaintShop/NoBuy:taozhuang1", "Screen_PaintShop/NoBuy/Image:GuiImage", "Screen_PaintShop/NoBuy/Close:taozhuang2",
 			"Screen_StickerShop/NoBuy:taozhuang3", "Screen_StickerShop/NoBuy/Image:GuiImage", "Screen_StickerShop/NoBuy/Label:GuiText", "Screen_StickerShop/NoBuy/Close:taozhuang4",
 			"Screen_StickerShop/NoBuy1:taozhuang1", "Screen_StickerShop/NoBuy1/Image:GuiImage", "Screen_StickerShop/NoBuy1/Close:taozhuang2", "Screen_PhotoEditor/PhotoEditor/MainButtonsGroup:hideshare1");
 		Transform screen = gui.transform;
-		screen.Find("Screen_Workbench/Challenge").GetComponent<WanChengRenWu>().text1 = screen.Find("Screen_Workbench/Challenge/Progress").GetComponent<GuiText>();
-		screen.Find("Screen_Workbench/Challenge/tiaozhan").gameObject.AddComponent<guanbitiaozhuan>().button_hub = screen.Find("Screen_GameMode/button_Hub").gameObject;
+		screen.Find("Overlay/Challenge").GetComponent<WanChengRenWu>().text1 = screen.Find("Screen_Workbench/progressBar/Label").GetComponent<GuiText>();
+		screen.Find("Overlay/Challenge/tiaozhan").gameObject.AddComponent<guanbitiaozhuan>().button_hub = screen.Find("Screen_GameMode/button_Hub").gameObject;
 		foreach (string offer in new[] { "Screen_PaintShop/NoBuy", "Screen_StickerShop/NoBuy", "Screen_StickerShop/NoBuy1" })
 		{
 			MonoBehaviour script = screen.Find(offer).GetComponent<taozhuang1>() ?? (MonoBehaviour)screen.Find(offer).GetComponent<taozhuang3>();
@@ -727,7 +728,7 @@ public static class Scenes
 		GuiView gameMode = View<GuiMenuGameMode>(gui, "Screen_GameMode", "button_Workbench", "button_PaintShop", "button_StickerShop", "button_StickerShop/button_StickersNotAvailable", "button_PhotoStudio", "button_Hub", "button_Jobs", "TopBackground:GuiImage", "button_Disassemble", "button_VR");
 		// The scene's wiring of the button back to the hub, as the hub's bottom row is wired.
 		gameMode.transform.Find("button_Hub").GetComponent<GuiButton>().Released = button => Game.Instance.LoadScene("hub");
-		GuiMenuWorkbench workbench = View<GuiMenuWorkbench>(gui, "Screen_Workbench", "button_BoxView", "button_Assemble", "button_AssemblePage", "button_PutBack", "button_MyModels", "text_Hint:GuiGroup+GuiTransformInterpolator", "text_Hint/Label:GuiText", "progressBar:GuiProgressBar",
+		GuiMenuWorkbench workbench = View<GuiMenuWorkbench>(gui, "Screen_Workbench", "button_BoxView", "button_Assemble", "button_AssemblePage", "button_PutBack", "button_MyModels", "text_Hint:GuiGroup+GuiTransformInterpolator", "text_Hint/Label:GuiText", "progressBar:GuiProgressBar", "progressBar/Label:GuiText",
 			"scroller_Inventory:GuiScroller+GuiInventory", "scroller_Inventory/ItemRenderer:GuiInventoryRenderer", "scroller_Inventory/ItemRenderer/Item/Image:GuiImage", "scroller_Inventory/ItemRenderer/Item/Count/Value:GuiText", "scroller_Inventory/CloseButton", "AnimatedItemImage:GuiImage", "image_ManualCheck:GuiGroup+GuiManualCheckAnim+GuiTransformInterpolator", "TapPoints/button_TapPoint", "button_Celeb1", "button_Celeb2");
 		// The manual's check mark plays in and out over 1.2 s each way (a show after a command's 100 frames sees it).
 		Set(workbench.transform.Find("image_ManualCheck").GetComponent<GuiTransformInterpolator>(), "m_Duration", 1.2f);

@@ -9,11 +9,14 @@ public class GuiMenuBox : GuiMenuSimple
 	public static GuiMenuBox gmb;
 
 	/// <summary>
-	/// Takes the model apart back into its box (the daily challenge starts from a boxed model).
+	/// Takes the model apart back into its box as the game mode's Disassemble does (the daily challenge starts from a
+	/// boxed model). It starts from the game mode, as that button does: a reset that leaves the box view puts the box
+	/// away before its cover can close.
 	/// </summary>
 	public void chaixiemodel()
 	{
-		Game.Instance.ResetModel();
+		Game.Instance.OpenGameMode();
+		Coroutines.Start(Frontend.GetView<GuiMenuGameMode>()._DisassembleModel());
 	}
 
 	protected override void OnInitialize()

@@ -428,7 +428,7 @@ public sealed class GuiMenuGameMode : GuiMenuSimple
 		};
 	}
 
-	private IEnumerator _DisassembleModel()
+	internal IEnumerator _DisassembleModel()
 	{
 		// The screen fades in before the reset so the model being taken apart and the box opening
 		// are hidden.

@@ -375,10 +375,17 @@ public class StartTests
 		GameObject won = gui.Find("Screen_GameMode/tiaozhan").gameObject;
 		Assert.False(won.activeSelf);
 
-		// nothing in the game writes the challenge's progress: the test writes the won challenge's 100
-		gui.Find("Screen_Workbench/Challenge/Progress").GetComponent<GuiText>().Text = "100";
-		EngineHost.Run(3);
+		// It is taken apart into its box and built again from there as the start's commands do: the workbench's
+		// progress bar reads 100 as its last part goes in.
+		Assert.Equal("Screen_Box", Scenes.TopView());
+		OpenBoxAndManual();
+		const string Day = "Game/AlternateRotation/Root/Part";
+		Drag(Item + 2, Day + "D" + Drop);
+		Drag(Item + 0, Day + "B" + Drop);
+		Drag("1890,960", "1560,960");
+		Drag(Item + 0, Day + "C" + Drop);
 		Assert.True(won.activeSelf);
+		Assert.Equal("Challenge complete!", won.transform.Find("Label").GetComponent<GuiText>().Text);
 		Assert.Equal("奖励:黑细线边框", won.transform.Find("Label1").GetComponent<GuiText>().Text);
 		Assert.Equal(9, PlayerPrefs.GetInt("tiaozhanjl"));
 		Assert.Equal(4, PlayerPrefs.GetInt("meirirenwu"));
