@@ -86,8 +86,8 @@ public static class Scenes
 	/// <summary>
 	/// The screen point of "x,y" (pixels from the lower left, as touches give them), or of the object at the path
 	/// ("Screen_Hub/button_vip"): the centre of its GUI rect, or of its collider or mesh seen through the main camera
-	/// (the box camera while the box is shown), its collider first, which takes its taps; "path+x,y" is that point moved by x,y pixels. Null when there is no
-	/// such point.
+	/// (the box camera while the box is shown), its collider first, which takes its taps; "path+x,y" is that point moved
+	/// by x,y pixels. Null when there is no such point.
 	/// </summary>
 	public static Vector2? Point(string where)
 	{
