@@ -653,8 +653,11 @@ public static class Scenes
 				{
 					((BoxCollider)c).size = new Vector3(0.2f, 0.2f, 0.2f);
 					Vector3 cell = new Vector3(-2.4f + 0.4f * (s_Cell % 13), 1.4f - 0.25f * (s_Cell++ / 13 % 4), 3f);
-					go.transform.position = root.transform.TransformPoint(cell);
-					if (root.GetComponentInParent<Camera>() == null)
+					if (root.GetComponentInParent<Camera>() != null)
+					{
+						go.transform.position = root.transform.TransformPoint(cell);
+					}
+					else
 					{
 						(root.transform.root.GetComponent<TapCells>() ?? root.transform.root.gameObject.AddComponent<TapCells>()).Add(go.transform, cell);
 					}
