@@ -27,7 +27,7 @@ public class ActivePage : PageBase
         // made for the old corner does not carry over.
         if (m_EControlCorner != inEControlCorner)
         {
-            m_VerticesOrig.CopyTo(m_Mesh.vertices, 0);
+            m_Mesh.vertices = m_VerticesOrig;
             m_Mesh.RecalculateBounds();
         }
 
