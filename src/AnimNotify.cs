@@ -78,8 +78,14 @@ public class AnimNotify : MonoBehaviour
         /// </summary>
         public void Release()
         {
-            Options.Instance.OptionsChanged -= OptionsChanged;
-            UnityEngine.Object.Destroy(gameObject);
+            if (Options.Instance != null)
+            {
+                Options.Instance.OptionsChanged -= OptionsChanged;
+            }
+            if (gameObject != null)
+            {
+                UnityEngine.Object.Destroy(gameObject);
+            }
         }
 
         private void OptionsChanged(Options options)
@@ -234,6 +240,21 @@ public class AnimNotify : MonoBehaviour
         // Update runs them uninitialised, with a null Sound.
         Game.Instance.ModelPreChange += OnModelPreChange;
         Game.Instance.ModelPostChange += OnModelPostChange;
+    }
+
+
+    private void OnDestroy()
+    {
+        if (Model != null)
+        {
+            Model.AnimParamChanged -= OnAnimParamChanged;
+        }
+        if (Game.Instance != null)
+        {
+            Game.Instance.ModelPreChange -= OnModelPreChange;
+            Game.Instance.ModelPostChange -= OnModelPostChange;
+        }
+        ReleaseNotifications();
     }
 
 
