@@ -280,6 +280,7 @@ public class AnimParamSetup : MonoBehaviour
                 if (!ShowPlayButton)
                 {
                     AnimationParameter.SetOn(Animator, false);
+                    ++PlayRefCount;
           
                     AdditionalParamsToSet.ForEach(delegate (AnimParam obj)
                     {
@@ -474,6 +475,10 @@ public class AnimParamSetup : MonoBehaviour
         else
         {
             AnimationParameter.SetOff(Animator, false);
+            AdditionalParamsToSet.ForEach(delegate (AnimParam obj)
+            {
+                obj.SetOff(Animator, false);
+            });
             --PlayRefCount;
             // A looped play sound is stopped explicitly before the stop sound plays.
             if (SoundPlayLooped)
