@@ -356,7 +356,7 @@ public class Bag : MonoBehaviour
         }
         for (int i = 0; i < m_Parts.Count; ++i)
         {
-            if (m_Parts[i].m_OriginalPart.Group.assembled)
+            if (m_Parts[i].m_OriginalPart.Group != null && m_Parts[i].m_OriginalPart.Group.assembled)
             {
                 m_AssembledParts.Add(m_Parts[i].m_OriginalPart);
                 Part visualPart = m_Parts[i].m_VisualPart;
