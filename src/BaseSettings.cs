@@ -43,6 +43,7 @@ public abstract class BaseSettings
             return;
 
         m_File.Clear();
+        m_IsDirty = true;
     }
 
     public void SetInt(string key, int val)     { if (m_File != null) { m_File.SetInt(key, val);       m_IsDirty = true; } }
