@@ -222,6 +222,7 @@ public class Box : MonoBehaviour
 			if(m_Cover.GetComponent< Renderer >().sharedMaterials[i].name == "Cover")
 			{
 				coverMaterial = m_Cover.GetComponent< Renderer >().sharedMaterials[i];
+				coverMaterialIndex = i;
 				break;
 			}
 		}
