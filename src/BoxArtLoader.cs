@@ -525,6 +525,10 @@ public sealed class BoxArtLoader : SingletonMonoBehaviourPersistent<BoxArtLoader
         if( loadedTex == null && !failed)
         {
             //wrong url is wrong url, no reason to report it
+            m_downloadCache.RemoveAll( ( CachedBoxArt item ) =>
+            {
+                return item.address == url;
+            } );
             return;
         }
 
@@ -593,7 +597,7 @@ public sealed class BoxArtLoader : SingletonMonoBehaviourPersistent<BoxArtLoader
             ++m_downloadedPreCachedIdx;
         }
 
-        m_preCachedArts.Clear();
+        m_preCachedArts.Remove( url );
     }
 
     private void OnBoxArtLoadedCached( CachedBoxArt cached )
