@@ -744,6 +744,7 @@ public class CameraModeOrbit : CameraMode {
             if ( m_BlackBoard.Desire.OrbitCamera.ECameraAllign == E_CameraAlign.Predefined && m_BlackBoard.Desire.ZoomDelta > 0.1f )
             {
                 m_BlackBoard.Desire.OrbitCamera.ECameraAllign = E_CameraAlign.Custom;
+                sProcessAllign = false;
             }
 
             //Predef. hodnota zoomu
