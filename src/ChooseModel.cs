@@ -157,6 +157,7 @@ public class ChooseModel : MonoBehaviour
 			{
 				if (model)
 				{
+					Game.Instance.SetActiveModel(model);
 					// we want to close the menu after style change this frame 
 					DelayedShow(false, 0.2f);
 				}
