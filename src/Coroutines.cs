@@ -208,6 +208,10 @@ public class Coroutines : MonoBehaviour
     {
         if (routine == null) return;
         Stop(routine.Target, routine.Method.Name);
+        if (m_Instance == null) return;
+        // A lambda compiles to its own hidden method, so running coroutines are also matched by
+        // the iterator type that the call creates.
+        m_Instance.StopCoroutineOfType(routine.Target, routine());
     }
 
     /// <summary>
@@ -220,6 +224,8 @@ public class Coroutines : MonoBehaviour
         if (routine == null) return;
 
         Stop(routine.Target, routine.Method.Name);
+        if (m_Instance == null) return;
+        m_Instance.StopCoroutineOfType(routine.Target, routine(default(T)));
     }
 
     /// <summary>
@@ -232,6 +238,8 @@ public class Coroutines : MonoBehaviour
         if (routine == null) return;
 
         Stop(routine.Target, routine.Method.Name);
+        if (m_Instance == null) return;
+        m_Instance.StopCoroutineOfType(routine.Target, routine(default(T1), default(T2)));
     }
 
     /// <summary>
@@ -244,6 +252,8 @@ public class Coroutines : MonoBehaviour
         if (routine == null) return;
 
         Stop(routine.Target, routine.Method.Name);
+        if (m_Instance == null) return;
+        m_Instance.StopCoroutineOfType(routine.Target, routine(default(T1), default(T2), default(T3)));
     }
 
     /// <summary>
@@ -379,6 +389,19 @@ public class Coroutines : MonoBehaviour
             // stop.
             if (method != null && holder.Method == null) continue;
             if (method != null && holder.Method.Name != method) continue;
+            holder.Stop();
+        }
+    }
+
+    private void StopCoroutineOfType(object owner, IEnumerator created)
+    {
+        if (created == null) return;
+        Type routineType = created.GetType();
+        for (int i = 0, imax = m_Holders.Count; i < imax; i++)
+        {
+            Holder holder = m_Holders[i];
+            if (holder.Owner != owner || holder.Routine == null) continue;
+            if (holder.Routine.GetType() != routineType) continue;
             holder.Stop();
         }
     }
