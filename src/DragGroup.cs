@@ -200,7 +200,9 @@ public class DragGroup
 			OcclusionGroup.SetLayer("Drag");
 			OcclusionGroup.Destroy(true);
 		}
+		int savedLayer = OriginalLayer;
 		OcclusionGroup = CreateInstance(originalGroup, GameCamera.Instance.OcclusionReadbackShader, " [occl]");
+		OriginalLayer = savedLayer;
 		OcclusionGroup.SetLayer("Occlusion");
 		OcclusionGroup.position = originalGroup.position;
 		OcclusionGroup.Show(E_ShowStyle.Normal, true);
