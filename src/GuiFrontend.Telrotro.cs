@@ -144,7 +144,10 @@ public abstract class GuiFrontendTelrotro : GuiFrontend
             !IsStacked<GuiViewPopupOffer>())
         {
             var po = ShowScreen<GuiViewPopupOffer>();
-            po.AssignOffer = offer;
+            if (po != null)
+            {
+                po.AssignOffer = offer;
+            }
 
             return;
         }
@@ -196,6 +199,11 @@ public abstract class GuiFrontendTelrotro : GuiFrontend
         }
 
         var popup = ShowScreen<GuiViewPopupError>();
+
+        if (popup == null)
+        {
+            return;
+        }
 
         switch (error)
         {
@@ -252,7 +260,12 @@ public abstract class GuiFrontendTelrotro : GuiFrontend
                 // Integer division rounds down; below 1 MB the text shows "1 MB". Example:
                 // 1,500,000 bytes gives 1 MB.
                 var freeMb = freeSpaceNeeded / 1024 / 1024;
-                var popup = (GuiViewPopupOk)ActiveFrontend.PushView(viewName_PopupDiskFull);
+                var popup = (GuiViewPopupOk)ShowScreen(viewName_PopupDiskFull);
+
+                if (popup == null)
+                {
+                    return;
+                }
 
                 popup.Text.Text = string.Format(TextDatabase.Localize[2053], (freeMb > 0 ? freeMb : 1) + " MB");
                 cacheFull = true;
