@@ -487,7 +487,10 @@ public class GuiMenuPhotoStudio : GuiMenuSimple
 	
 	private void OnShowPhotoStudio(bool show)
 	{
-		m_PhotoBackgroundInventory.Show(show);
+		if (null != m_PhotoBackgroundInventory)
+		{
+			m_PhotoBackgroundInventory.Show(show);
+		}
 		
 		RefreshPhotosCounter();
 	}
