@@ -565,7 +565,7 @@ public abstract class GuiMenuProductBase : GuiMenu, IGuiListDataProvider
 	private void OnItemChanged(GuiWidget widget, int prevValue, int currValue)
 	{
 		// Selections past the list, or -1 from the "All" fallback renderer, map to "All".
-		string icat = (currValue < m_FilterCategories.Count) ? m_FilterCategories[currValue] : "All";
+		string icat = (currValue >= 0 && currValue < m_FilterCategories.Count) ? m_FilterCategories[currValue] : "All";
 		RepaintPage(icat, SingletonMonoBehaviourPersistent<ProductIndexLoader>.Instance.currentMainCategory);
 	}
 
