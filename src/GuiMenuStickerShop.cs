@@ -233,6 +233,7 @@ sealed public class GuiMenuStickerShop : GuiMenu
 	protected override void OnHidden()
 	{
 		StopAllCoroutines();
+		InputManager.Enabled = true;
 		SetVisiblityOfControls(false, false);
 		base.OnHidden();
 	}
