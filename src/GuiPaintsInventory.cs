@@ -168,6 +168,8 @@ public class GuiPaintsInventory : MonoBehaviour, IGuiListDataProvider
 
         if(Game.Instance != null)
             Game.Instance.ModelPreChange -= OnModelPreChange;
+
+        OnModelPreChange(model, null);
     }
 
     public void SelectDefaultColor()
@@ -438,10 +440,10 @@ public class GuiPaintsInventory : MonoBehaviour, IGuiListDataProvider
 
       if((string)category.Id != "Recent")
       {
-        // The index comes from the paint manager's full list, not from m_FilteredItems.
-        elementToScroll = PaintShop.Instance.paintManager.paints.FindIndex(p=>p.category == category);
+        // The index comes from m_FilteredItems, the list the scroller shows.
+        elementToScroll = m_FilteredItems.FindIndex(p=>p.paint.category == category);
       }
-      else if(m_FilteredItems[0].useMask.HasFlag(UseMask))
+      else if(m_FilteredItems.Count > 0 && m_FilteredItems[0].useMask.HasFlag(UseMask))
       {
           elementToScroll = 0;
       }
@@ -472,7 +474,7 @@ public class GuiPaintsInventory : MonoBehaviour, IGuiListDataProvider
       {
           // "Recent" shows only entries with a use mask; every other category shows only catalogue
           // entries with no mask. So a used paint's copy never appears twice.
-          if ((string)category.Id == "Recent" && m_Items[i].useMask.HasAny() ||
+          if (category != null && (string)category.Id == "Recent" && m_Items[i].useMask.HasAny() ||
               category == m_Items[i].paint.category && !m_Items[i].useMask.HasAny())
           {
               if (!UseMask.HasFlag(ItemPaint.UseMask.Sticker) || !m_Items[i].Equals(defaultPaint))
