@@ -46,11 +46,11 @@ public sealed class GuiProductBundleRenderer : GuiProductModelRenderer
 			{
 				if(loader.IsPurchased(pi))
 				{
-					m_OwnedGroup.IsVisible = false;
+					m_OwnedGroup.IsVisible = true;
 				}
 				else if(loader.IsFree(pi))
 				{
-					m_FreeGroup.IsVisible = false;
+					m_FreeGroup.IsVisible = true;
 				}
 			}
 		}
