@@ -119,6 +119,7 @@ public abstract class GuiProductItemBase : MonoBehaviour, IGuiListDataProvider
 		if(null!=m_DataProvider)
 		{
 			m_DataProvider.Dispose();
+			m_DataProvider = null;
 		}
 
 		m_Scroller.DataProvider = null;
