@@ -37,7 +37,7 @@ public class GuiPaintCategoryRenderer : GuiCategoryRenderer
 		
 		m_ShopImage = GetChild<GuiImage>(IMG_SHOP, false);
 		// The shop image starts hidden until showShopImage turns it on.
-		m_ShopImage.IsVisible = false;
+		showShopImage = false;
 	}
 
 }

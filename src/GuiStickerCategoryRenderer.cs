@@ -26,6 +26,6 @@ public sealed class GuiStickerCategoryRenderer : GuiCategoryRenderer
 
 		m_ShopImage = this.GetChild<GuiImage>(IMG_SHOP, false);
 		// The shop image starts hidden; after this call, showShopImage is what makes it visible.
-		m_ShopImage.IsVisible = false;
+		showShopImage = false;
 	}
 }
