@@ -126,7 +126,10 @@ public class GuiTextInput : GuiButton
 		}
 
 		// Clearing the slot and the keyboard ends the keyboard loop on its next frame.
-		m_ActiveTextInput = null;
+		if(m_ActiveTextInput == this)
+		{
+			m_ActiveTextInput = null;
+		}
 
 		base.OnHidden();
 	}
