@@ -82,9 +82,10 @@ public class GuiToggle : GuiButton
 
 	private void SetValue(bool value)
 	{
-		// Ignored until attached to a view, so values set earlier are dropped.
+		// Until attached to a view, the value is only stored.
 		if(View == null)
 		{
+			m_Value = value;
 			return;
 		}
 
