@@ -457,6 +457,17 @@ public sealed class GuiViewJobs : GuiView, IGuiListDataProvider
 
 			yield return Game.Instance.ResetModel();
 
+			if (doDuplicate)
+			{
+				m_JobsCount++;
+
+				ReleaseThumbnails();
+
+				PrepareThumbnails();
+
+				m_List.Invalidate();
+			}
+
 			GuiFader.FadeOut(0.25f);
 		}
 

@@ -132,6 +132,20 @@ public class PhotoPaintTests
 	}
 
 	[Fact]
+	public void ANewPaintJobFromTheBoxIsCountedAndSwitchedBackFrom()
+	{
+		Workshop();
+		Tap("Screen_GameMode/button_Jobs");
+		Tap("Screen_Jobs/list_Jobs/JobItem1");
+		Tap("Popup_NewJob/Group/button_New", 100);
+		Assert.Equal(new[] { 1, 2 }, Jobs());
+
+		// The new job, started again from its box, is counted, so switching back from it saves it in its own slot.
+		Tap("Screen_Jobs/list_Jobs/JobItem0", 100);
+		Assert.Equal(new[] { 0, 2 }, Jobs());
+	}
+
+	[Fact]
 	public void PhotosTakenOnTwoBackgroundsAreInTheHubsGallery()
 	{
 		Workshop();
