@@ -1228,6 +1228,7 @@ public abstract class GuiViewPopupProductBase<T> : GuiView, IGuiListDataProvider
 			else
 			{
 				m_Price.TextID = 8038;
+				isYilai = false;
 				m_AcceptButtonBase.IsVisible = true;
 				m_OwnedLabel.IsVisible = false;
 				ispay = true;
@@ -1253,6 +1254,7 @@ public abstract class GuiViewPopupProductBase<T> : GuiView, IGuiListDataProvider
 			else
 			{
 				m_Price.TextID = 8038;
+				isYilai = false;
 				m_AcceptButtonBase.IsVisible = true;
 				m_OwnedLabel.IsVisible = false;
 				ispay = true;
@@ -1276,6 +1278,7 @@ public abstract class GuiViewPopupProductBase<T> : GuiView, IGuiListDataProvider
 			else
 			{
 				m_Price.TextID = 8038;
+				isYilai = false;
 				m_AcceptButtonBase.IsVisible = true;
 				m_OwnedLabel.IsVisible = false;
 				ispay = true;
@@ -1418,6 +1421,7 @@ public abstract class GuiViewPopupProductBase<T> : GuiView, IGuiListDataProvider
 		else
 		{
 			m_Price.TextID = 4003;
+			isYilai = false;
 			m_AcceptButtonBase.IsVisible = true;
 			m_OwnedLabel.IsVisible = false;
 			ispay = true;
@@ -2007,6 +2011,13 @@ public abstract class GuiViewPopupProductBase<T> : GuiView, IGuiListDataProvider
 				{
 					impormodel.ipl.DonwLoadModel("moto_race.unity3d");
 					impormodel.downModelPN = infs.PackageName + "1";
+				}
+				else
+				{
+					bool nice = false;
+					if (AcceptHit != null) { nice = AcceptHit(); }
+					AcceptHit = null;
+					if (nice) { Close(); }
 				}
 
 			}
