@@ -101,13 +101,12 @@ public class InputDriverGamepad : IInputDriver
 	{
 		float time = Time.time;
 
-		for(int gi=0;gi<m_GpadInputs.Count;++gi)
+		if( !IsConnected() )
 		{
-			var gpad = m_GpadInputs[gi];
-			if( !gpad.Connected() )
-			{
-				continue;
-			}
+			return;
+		}
+
+		{
 
 			for (int i = 0; i < m_Buttons.Length; i++)
 			{
@@ -141,7 +140,14 @@ public class InputDriverGamepad : IInputDriver
 					}
 				}
 
-				isButtonPresent |= gpad.GetButton(keyCode);
+				for(int gi=0;gi<m_GpadInputs.Count;++gi)
+				{
+					var gpad = m_GpadInputs[gi];
+					if( gpad.Connected() )
+					{
+						isButtonPresent |= gpad.GetButton(keyCode);
+					}
+				}
 
 				// Released goes to Pressed on the first held frame, then to Repeating. Every held
 				// frame is reported again to the owner.
@@ -206,26 +212,32 @@ public class InputDriverGamepad : IInputDriver
 
 	private void GetAxis()
 	{
-		for(int gi=0;gi<m_GpadInputs.Count;++gi)
+		if(!IsConnected())
 		{
-			var gpad = m_GpadInputs[gi];
-			
-			if(!gpad.Connected())
-			{
-				continue;
-			}
+			return;
+		}
 
+		{
+			
 			for (int i = 0; i < m_Axis.Length; i++)
 			{
 				float input = 0.0f;
 				AxisEvent ev = m_Axis[i];
 
-				float current = gpad.GetAxis(ev.Axis);
-
 				// Only positive tilt counts. Negative values are read as 0.
-				if(current > input)
+				for(int gi=0;gi<m_GpadInputs.Count;++gi)
 				{
-					input = current;
+					var gpad = m_GpadInputs[gi];
+					if(!gpad.Connected())
+					{
+						continue;
+					}
+
+					float current = gpad.GetAxis(ev.Axis);
+					if(current > input)
+					{
+						input = current;
+					}
 				}
 
 				bool updated = InputAxis.UpdateAxis(ref ev, input);
