@@ -178,7 +178,7 @@ class
 
 		yield return UpdateLoadingScreen( 0.5f, endOfFrame );
 
-		if( Jukebox.enabled && !Jukebox.isPlaying )
+		if( Jukebox.enabled && !Jukebox.isPlaying && Options.Instance.EnableMusic )
 		{
 			Jukebox.Play( true );
 		}

@@ -120,7 +120,7 @@ public class Jukebox : MonoBehaviour
 	{
 		// Start handles the first playback itself; this keeps OnEnable, which runs before Start,
 		// from starting music ahead of the options check.
-		if(!StartCalled)
+		if(!StartCalled || !Options.Instance.EnableMusic)
 		{
 			return;
 		}
