@@ -139,11 +139,14 @@ public class Manual : MonoBehaviour
 			Game.Instance.AssemblyManual = this;
 		}
 		
-		Game.Instance.ShowPhotoStudio += OnShowPhotoStudio;
-		Game.Instance.ShowPaintShop += OnShowPaintShop;
-		Game.Instance.ShowStickerShop += OnShowStickerShop;
-		Game.Instance.ShowWorkbench += OnShowWorkbench;
-		Game.Instance.ShowGameMode += OnShowGameMode;
+		if (null != Game.Instance)
+		{
+			Game.Instance.ShowPhotoStudio += OnShowPhotoStudio;
+			Game.Instance.ShowPaintShop += OnShowPaintShop;
+			Game.Instance.ShowStickerShop += OnShowStickerShop;
+			Game.Instance.ShowWorkbench += OnShowWorkbench;
+			Game.Instance.ShowGameMode += OnShowGameMode;
+		}
 	}
 	
 	private void Start ()
