@@ -494,6 +494,7 @@ public class Model : ProductBase {
 			if( additionalParams != null ) {
 				m_DefaultAdditionalAnimParams	= additionalParams.AnimParams;
 			}
+			m_AnimatorDefaultStateInitialized	= true;
 		}
 	}
 
