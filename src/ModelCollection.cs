@@ -26,7 +26,8 @@ public class ModelCollection : MonoBehaviour
 
 	private void OnDestroy()
 	{
-		Instance = null;
+		if( Instance == this )
+			Instance = null;
 	}
 
 	public void Show( bool show )
