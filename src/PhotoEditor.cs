@@ -202,7 +202,10 @@ public class PhotoEditor : MonoBehaviour
 
 	private void OnDestroy()
 	{
-		PhotoEditor.Instance = null;
+		if (PhotoEditor.Instance == this)
+		{
+			PhotoEditor.Instance = null;
+		}
 		this.selectedPhotoEffect = null;
 		this.photoEffectManager = null;
 		this.selectedPhotoBorder = null;
@@ -455,7 +458,7 @@ public class PhotoEditor : MonoBehaviour
 	{
 		// Compared by reference. When another item shares the selected photo's slot texture, its
 		// reference is dropped so SetUsableRenderTexture below gives it the current slot.
-		if ((object)item != (object)this.selectedItemPhoto && item.textureRender == this.selectedItemPhoto.textureRender)
+		if ((object)item != (object)this.selectedItemPhoto && this.selectedItemPhoto != null && item.textureRender == this.selectedItemPhoto.textureRender)
 		{
 			item.textureRender = null;
 		}
