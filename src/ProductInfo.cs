@@ -206,7 +206,7 @@ public sealed class ModelInfo : ProductInfo
     }
 
     /// <summary>
-    /// HashTag is not copied, so a copy made this way keeps the default HashTag value.
+    /// HashTag is copied along with the other model fields.
     /// </summary>
     public ModelInfo(ModelInfo source) : base(source)
     {
@@ -215,6 +215,7 @@ public sealed class ModelInfo : ProductInfo
         Feature3Id = source.Feature3Id;
         Feature4Id = source.Feature4Id;
         Difficulty = source.Difficulty;
+        HashTag    = source.HashTag;
         AmazonASIN = source.AmazonASIN;
         // The array reference is shared with the source, so editing an element affects both
         // objects.
