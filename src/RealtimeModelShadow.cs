@@ -156,10 +156,10 @@ public class RealtimeModelShadow : MonoBehaviour
         if (0 < m_ProcessShadow || m_RealTimeRender)
         {
             // Collapse any number of queued requests into a single render this frame.
-            m_ProcessShadow = Mathf.Min(m_ProcessShadow, 1);
+            m_ProcessShadow = m_RealTimeRender ? 1 : Mathf.Min(m_ProcessShadow, 1);
 
             // workaround: we need more shadow updates, maybe workgroup is not filled yet
-            if (null != m_Model && m_WorkgroupEmpty && !m_Model.WorkGroup.empty && 0 < m_ProcessShadow && 2 > m_ProcessShadow)
+            if (null != m_Model && null != m_Model.WorkGroup && m_WorkgroupEmpty && !m_Model.WorkGroup.empty && 0 < m_ProcessShadow && 2 > m_ProcessShadow)
             {
                 // When the work group has just gone from empty to filled, queue a second pass this
                 // frame so the shadow catches the newly filled group.
@@ -167,7 +167,7 @@ public class RealtimeModelShadow : MonoBehaviour
             }
 
             m_WorkgroupEmpty = true;
-            if (null != m_Model)
+            if (null != m_Model && null != m_Model.WorkGroup)
             {
                 m_WorkgroupEmpty = m_Model.WorkGroup.empty;
             }
@@ -434,6 +434,11 @@ public class RealtimeModelShadow : MonoBehaviour
         // The planes are sized from the model bounds, so they are rebuilt for each new model.
         if (m_ShadowPlaneView != null) { Destroy(m_ShadowPlaneView); m_ShadowPlaneView = null; }
         if (m_ShadowPlaneMixer != null) { Destroy(m_ShadowPlaneMixer); m_ShadowPlaneMixer = null; }
+
+        if (newModel == null)
+        {
+            return;
+        }
 
         m_CameraFTAngle.y = m_CameraAngle;
         m_CameraFTAngle.x = 0;
