@@ -57,6 +57,13 @@ public class ReflectionPlaneManager : MonoBehaviour
             Game.Instance.ModelPostChange -= OnModelPostChange;
         }
 
+        if (null != m_Model)
+        {
+            m_Model.WorkGroupReturn -= OnWorkGroupReturn;
+            m_Model.WorkGroupChanged -= OnWorkGroupChanged;
+            m_Model = null;
+        }
+
         if (null != m_Material)
         {
             GameObject.Destroy(m_Material);
