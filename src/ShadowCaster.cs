@@ -74,6 +74,28 @@ public class ShadowCaster : MonoBehaviour
 		}
 	}
 
+	void OnDestroy()
+	{
+		switch (TrackedTarget)
+		{
+		case E_TrackTarget.WorkGroup:
+			if (!Game.Instance)
+				break;
+			Game.Instance.ModelPreChange -= ModelPreChange;
+			Game.Instance.ModelPostChange -= ModelPostChange;
+			if (model)
+				model.WorkGroupChanged -= WorkGroupChanged;
+			break;
+		case E_TrackTarget.Drag:
+			if (!Player.Instance)
+				break;
+			Player.Instance.DragBegins -= DragBegins;
+			Player.Instance.DragEnds -= DragEnds;
+			Player.Instance.DragSwaps -= DragSwaps;
+			break;
+		}
+	}
+
 	void UpdatePosition()
 	{
 		// Guards every later access to model.WorkGroup; UpdateShadowReceiver itself does not check
@@ -231,7 +253,7 @@ public class ShadowCaster : MonoBehaviour
 	void ModelPostChange(Model newModel)
 	{
 		// The caster stays disabled for models with a skybox.
-		enabled = !newModel.hasSkybox;
+		enabled = !newModel || !newModel.hasSkybox;
 
 		if (!enabled)
 			return;
