@@ -169,7 +169,7 @@ public sealed class GuiStickerGizmo : GuiControl
 		}
 		else if (!m_AlignInfo.IsActive && !m_EditInfo.IsActive)
 		{
-			return Coroutines.Start(AlignToSticker_Coroutine(StickerId), false);
+			return AlignToSticker(StickerId);
 		}
 		return null;
 	}
@@ -297,7 +297,10 @@ public sealed class GuiStickerGizmo : GuiControl
 		base.OnVisible();
 
 		m_WasTouched = false;
-		GameCamera.Instance.CameraTransformUpdate += OnCameraChanged;
+		if (GameCamera.Instance != null)
+		{
+			GameCamera.Instance.CameraTransformUpdate += OnCameraChanged;
+		}
 		UpdateSticker(true);
 		UpdateLayout();
 	}
