@@ -44,6 +44,15 @@ public sealed class GuiStickerRenderer : GuiListDraggableItemRenderer
 	{
 		if (m_Item == null)
 		{
+			m_Image.IsVisible = false;
+			if (m_Shadow != null)
+			{
+				m_Shadow.IsVisible = false;
+			}
+			if (m_Label != null)
+			{
+				m_Label.IsVisible = false;
+			}
 			return;
 		}
 
