@@ -429,6 +429,11 @@ public static class StringExtension
                             i++;
                             break;
 
+                        case '\"':
+                            builderStream.Write('\"');
+                            i++;
+                            break;
+
                         case '0':
                             builderStream.Write('\0');
                             i++;
