@@ -150,7 +150,8 @@ public class TapPart : MonoBehaviour
     System.Collections.IEnumerator _PlaceDelayed(TapPoint tapPoint, bool playSound, float delaySecs)
     {
         yield return new WaitForSeconds(delaySecs);
-        Place(tapPoint, playSound);
+        if (availableTapPoints.Contains(tapPoint))
+            Place(tapPoint, playSound);
     }
 
     void OnCrossSectionChanged(CrossSection active)
@@ -373,7 +374,7 @@ public class TapPart : MonoBehaviour
 
         string[] names = data.Split(sep, System.StringSplitOptions.RemoveEmptyEntries);
 
-        for (int i = 0; i < names.Length; i++)
+        for (int i = 1; i < names.Length; i++)
         {
             TapPoint tp = availableTapPoints.Find(entry => entry.TapPointA.name == names[i]);
 
@@ -419,6 +420,11 @@ public class TapPart : MonoBehaviour
         bool ret = Place(tapPoint, playSound);
 
 		visibleTapPointsIndex.RemoveAt(visibleIndex);
+        for (int i = 0; i < visibleTapPointsIndex.Count; ++i)
+        {
+            if (visibleTapPointsIndex[i].index > availableIndex)
+                visibleTapPointsIndex[i] = new VisibleTapPoint(visibleTapPointsIndex[i].index - 1, visibleTapPointsIndex[i].pointA);
+        }
         
         return ret;
     }
