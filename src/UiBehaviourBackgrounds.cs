@@ -187,9 +187,12 @@ public sealed class UiBehaviourBackgrounds : UiBehaviourBase
             Destroy(b.gameObject);
         }
 
-        // m_Items is only created when PhotoStudio exists; without it, this call meets a null
-        // list.
-        m_Items.Clear();
+        // m_Items is only created when PhotoStudio exists; without it, the list stays null and
+        // there is nothing to clear.
+        if (m_Items != null)
+        {
+            m_Items.Clear();
+        }
     }
 
     private void OnBackgroundButtonClick(int index)
