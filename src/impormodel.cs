@@ -86,6 +86,7 @@ public class impormodel : MonoBehaviour {
 				closeButton.SetActive (true);
 			}
 		} else {
+			OrDownload = false;
 			GuiViewPopupProductBase<GuiProductModelRenderer>.m_Price.TextID=8040;
 			closeButton.SetActive (true);
 		}

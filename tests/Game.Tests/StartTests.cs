@@ -340,6 +340,18 @@ public class StartTests
 	}
 
 	[Fact]
+	public void AFreeModelDownloadWithoutNetworkKeepsShowingThatItFailed()
+	{
+		StartAtTheHub();
+		Tap("Screen_Hub/BottomGroup/button_Store");
+		Tap("Screen_ShopStart/buttons/button_models");
+		Tap(Tile(1, 0));
+		Application.internetReachability = NetworkReachability.NotReachable;
+		Tap(Accept);
+		Assert.Contains("Download failed.", Scenes.TopTexts());
+	}
+
+	[Fact]
 	public void TheBuiltInModelOpensFromTheCollectionAndBestOfPageOpensItsModelForTheDailyChallengeWhoseWinGrantsTheNextPhotoRewardOnce()
 	{
 		PlayerPrefs.SetInt("tiaozhanjl", 8);
