@@ -144,50 +144,50 @@ public static class StringExtension
     }
 
     /// <summary>
-    /// Each form maps to a fixed integer code for the library call. Any other value falls back to
-    /// code 0, the same as FormC.
+    /// Each form hands on to string.Normalize with the same form. Any other value falls back to
+    /// FormC.
     /// </summary>
     public static string MFNormalize(this string _this, NormalizationForm form = NormalizationForm.FormC)
     {
         switch (form)
         {
             case NormalizationForm.FormC:
-                return (Talnovio.Mono.Globalization.Unicode.Normalization.Normalize(_this, 0));
+                return (_this.Normalize(NormalizationForm.FormC));
 
             case NormalizationForm.FormD:
-                return (Talnovio.Mono.Globalization.Unicode.Normalization.Normalize(_this, 1));
+                return (_this.Normalize(NormalizationForm.FormD));
 
             case NormalizationForm.FormKC:
-                return (Talnovio.Mono.Globalization.Unicode.Normalization.Normalize(_this, 2));
+                return (_this.Normalize(NormalizationForm.FormKC));
 
             case NormalizationForm.FormKD:
-                return (Talnovio.Mono.Globalization.Unicode.Normalization.Normalize(_this, 3));
+                return (_this.Normalize(NormalizationForm.FormKD));
         }
         
-        return (Talnovio.Mono.Globalization.Unicode.Normalization.Normalize(_this, 0));
+        return (_this.Normalize(NormalizationForm.FormC));
     }
 
     /// <summary>
-    /// Uses the same codes and the same fallback as MFNormalize.
+    /// Uses the same forms and the same fallback as MFNormalize.
     /// </summary>
     public static bool MFIsNormalized(this string _this, NormalizationForm form = NormalizationForm.FormC)
     {
         switch (form)
         {
             case NormalizationForm.FormC:
-                return (Talnovio.Mono.Globalization.Unicode.Normalization.IsNormalized(_this, 0));
+                return (_this.IsNormalized(NormalizationForm.FormC));
 
             case NormalizationForm.FormD:
-                return (Talnovio.Mono.Globalization.Unicode.Normalization.IsNormalized(_this, 1));
+                return (_this.IsNormalized(NormalizationForm.FormD));
 
             case NormalizationForm.FormKC:
-                return (Talnovio.Mono.Globalization.Unicode.Normalization.IsNormalized(_this, 2));
+                return (_this.IsNormalized(NormalizationForm.FormKC));
 
             case NormalizationForm.FormKD:
-                return (Talnovio.Mono.Globalization.Unicode.Normalization.IsNormalized(_this, 3));
+                return (_this.IsNormalized(NormalizationForm.FormKD));
         }
         
-        return (Talnovio.Mono.Globalization.Unicode.Normalization.IsNormalized(_this, 0));
+        return (_this.IsNormalized(NormalizationForm.FormC));
     }
 
     /// <summary>
