@@ -179,9 +179,9 @@ public abstract class GuiMenuProductBase : GuiMenu, IGuiListDataProvider
 	protected override void OnInitialize()
 	{
 		base.OnInitialize();
-		m_ScrollerProductsOne = GetChild<GuiScroller>("/Models/scroller_ProductsOne");
-		m_ScrollerProductsTwo = GetChild<GuiScroller>("/Models/scroller_ProductsTwo");
-		m_ScrollerProductsThree = GetChild<GuiScroller>("/Models/scroller_ProductsThree");
+		m_ScrollerProductsOne = GetChild<GuiScroller>(GUI_PRODUCT_NAME_ONE);
+		m_ScrollerProductsTwo = GetChild<GuiScroller>(GUI_PRODUCT_NAME_TWO);
+		m_ScrollerProductsThree = GetChild<GuiScroller>(GUI_PRODUCT_NAME_THREE);
 		m_ScrollerProductsOne.IsVisible = false;
 		m_ScrollerProductsTwo.IsVisible = true;
 		m_ScrollerProductsThree.IsVisible = false;
@@ -189,15 +189,15 @@ public abstract class GuiMenuProductBase : GuiMenu, IGuiListDataProvider
 		// count differs.
 		m_ProductsActive = m_ScrollerProductsTwo.GetComponent<GuiProductItemBase>();
 		m_ProductsActive.OnInitialize();
-		m_ItemCatScroller = GetChild<GuiScroller>("scroller_ModelCategory");
+		m_ItemCatScroller = GetChild<GuiScroller>(SCROLLER_NAME);
 		m_ItemCatScroller.DataProvider = this;
 		m_ItemCatScroller.ItemChanged += OnItemChanged;
 		// Selection -1 means no category chosen, so the page shows the "All" filter.
 		m_ItemCatScroller.Selection = -1;
-		m_Models = GetChild<GuiGroup>("/Models");
-		m_ToggleOneBox = GetChild<GuiToggle>("/GallerySize/Border/OneBoxPage_Toggle");
-		m_ToggleFourBox = GetChild<GuiToggle>("/GallerySize/Border/FourBoxPage_Toggle");
-		m_ToggleNineBox = GetChild<GuiToggle>("/GallerySize/Border/NineBoxPage_Toggle");
+		m_Models = GetChild<GuiGroup>(MODELS);
+		m_ToggleOneBox = GetChild<GuiToggle>(TG_ONE_NAME);
+		m_ToggleFourBox = GetChild<GuiToggle>(TG_FOUR_NAME);
+		m_ToggleNineBox = GetChild<GuiToggle>(TG_NINE_NAME);
 		m_ToggleOneBox.Released = delegate
 		{
 			ToggleOneAction();
@@ -210,10 +210,10 @@ public abstract class GuiMenuProductBase : GuiMenu, IGuiListDataProvider
 		{
 			ToggleNineAction();
 		};
-		m_ToggleBundles = GetChild<GuiToggle>("/TopNavigation/Border/Bundles_Toggle");
-		m_TogglePaints = GetChild<GuiToggle>("/TopNavigation/Border/Paints_Toggle");
-		m_ToggleModels = GetChild<GuiToggle>("/TopNavigation/Border/Models_Toggle");
-		m_ToggleStickers = GetChild<GuiToggle>("/TopNavigation/Border/Stickers_Toggle");
+		m_ToggleBundles = GetChild<GuiToggle>(TG_BUNDLES_NAME);
+		m_TogglePaints = GetChild<GuiToggle>(TG_PAINTS_NAME);
+		m_ToggleModels = GetChild<GuiToggle>(TG_MODELS_NAME);
+		m_ToggleStickers = GetChild<GuiToggle>(TG_STICKERS_NAME);
 		// The bundles toggle and label may be absent from the layout, so each use is guarded. The
 		// other toggles are assumed present.
 		if ((bool)m_ToggleBundles)
@@ -235,20 +235,20 @@ public abstract class GuiMenuProductBase : GuiMenu, IGuiListDataProvider
 		{
 			ToggleStickersAction();
 		};
-		m_ButtonRestoreIAPs = GetChild<GuiButton>("/RestoreIAP");
+		m_ButtonRestoreIAPs = GetChild<GuiButton>(BT_RESTORE_IAPS);
 		m_ButtonRestoreIAPs.Released = delegate
 		{
 			ShouldRestoreIAPs();
 		};
 		m_ButtonRestoreIAPs.IsVisible = false;
-		m_LabelBundles = GetChild<GuiText>("/TopNavigation/Border/Bundles_Toggle/Label");
-		m_LabelPaints = GetChild<GuiText>("/TopNavigation/Border/Paints_Toggle/Label");
-		m_LabelModels = GetChild<GuiText>("/TopNavigation/Border/Models_Toggle/Label");
-		m_LabelStickers = GetChild<GuiText>("/TopNavigation/Border/Stickers_Toggle/Label");
-		m_NewBundles = GetChild<GuiText>("/TopNavigation/Border/Bundles_Toggle/News/Label");
-		m_NewPaints = GetChild<GuiText>("/TopNavigation/Border/Paints_Toggle/News/Label");
-		m_NewModels = GetChild<GuiText>("/TopNavigation/Border/Models_Toggle/News/Label");
-		m_NewStickers = GetChild<GuiText>("/TopNavigation/Border/Stickers_Toggle/News/Label");
+		m_LabelBundles = GetChild<GuiText>(TG_BUNDLES_NAME + COMMON_LABEL_NAME);
+		m_LabelPaints = GetChild<GuiText>(TG_PAINTS_NAME + COMMON_LABEL_NAME);
+		m_LabelModels = GetChild<GuiText>(TG_MODELS_NAME + COMMON_LABEL_NAME);
+		m_LabelStickers = GetChild<GuiText>(TG_STICKERS_NAME + COMMON_LABEL_NAME);
+		m_NewBundles = GetChild<GuiText>(TG_BUNDLES_NAME + NEWS_LABEL_NAME);
+		m_NewPaints = GetChild<GuiText>(TG_PAINTS_NAME + NEWS_LABEL_NAME);
+		m_NewModels = GetChild<GuiText>(TG_MODELS_NAME + NEWS_LABEL_NAME);
+		m_NewStickers = GetChild<GuiText>(TG_STICKERS_NAME + NEWS_LABEL_NAME);
 		if ((bool)m_LabelBundles)
 		{
 			m_LabelBundles.TextID = 4021;
@@ -256,8 +256,8 @@ public abstract class GuiMenuProductBase : GuiMenu, IGuiListDataProvider
 		m_LabelPaints.TextID = 4022;
 		m_LabelModels.TextID = 4020;
 		m_LabelStickers.TextID = 4023;
-		m_Connecting = GetChild<GuiImage>("/ConnectingStore");
-		m_Restoring = GetChild<GuiImage>("/RestoringTransactions");
+		m_Connecting = GetChild<GuiImage>(CONNECTING);
+		m_Restoring = GetChild<GuiImage>(RESTORING);
 		ProductChanged += OnProductChanged;
 		CountChanged += OnCountChanged;
 		// Starts empty. It is filled only when the models kind is shown.
