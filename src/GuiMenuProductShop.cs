@@ -46,13 +46,13 @@ public sealed class GuiMenuProductShop : GuiMenuProductBase
 	protected override void OnInitialize()
 	{
 		m_OnlyPurchased = false;
-		m_BundlesBg = GetChild<GuiImage>("/BgBundles");
-		m_ModelsBg = GetChild<GuiImage>("/BgModels");
-		m_PaintsBg = GetChild<GuiImage>("/BgPaints");
-		m_StickersBg = GetChild<GuiImage>("/BgStickers");
-		m_JinBiBg = GetChild<GuiImage>("/BgJinBi");
-		m_Offline = GetChild<GuiImage>("/Offline");
-		m_Retry = GetChild<GuiButton>("/Offline/RetryButton");
+		m_BundlesBg = GetChild<GuiImage>(BUNDLES_BG);
+		m_ModelsBg = GetChild<GuiImage>(MODELS_BG);
+		m_PaintsBg = GetChild<GuiImage>(PAINTS_BG);
+		m_StickersBg = GetChild<GuiImage>(STICKERS_BG);
+		m_JinBiBg = GetChild<GuiImage>(JINBI_BG);
+		m_Offline = GetChild<GuiImage>(OFFLINE);
+		m_Retry = GetChild<GuiButton>(RETRY);
 		m_Retry.Released += RetryConnection;
 		// Overwritten in OnOpen, so the timer measures time from the latest open.
 		m_TimeSpentInShop = Time.timeSinceLevelLoad;
