@@ -603,7 +603,7 @@ public class Box : MonoBehaviour
 	bool IsAnyWindowOpen()
 	{
 		// A window counts as open when there is a top screen and it is not "Screen_Box".
-		return GuiFrontendTelrotro.TopScreen() ? (GuiFrontendTelrotro.TopScreen().name == "Screen_Box") == false : false;
+		return GuiFrontendTelrotro.TopScreen() ? (GuiFrontendTelrotro.TopScreen().name == GuiFrontendMain.viewName_ScreenBox) == false : false;
 	}
 	
 	public Coroutine OpenCloseCover(bool open, bool playSound)
