@@ -369,9 +369,9 @@ public sealed class GuiMenuGameMode : GuiMenuSimple
 			int currentSlot;
 			int totalSlotsAvailable = 5;
 			GameSave.GetModelSavesInfo(tutorial.startModel, out currentSlot, out totalSlotsAvailable);
-			// With fewer than 5 slots the tutorial model is saved into the slot numbered by the
-			// current count; with 5 or more the first slot is set instead.
-			if (totalSlotsAvailable < 5)
+			// With fewer than GuiViewJobs.MAX_JOBS slots the tutorial model is saved into the slot
+			// numbered by the current count; with MAX_JOBS or more the first slot is set instead.
+			if (totalSlotsAvailable < GuiViewJobs.MAX_JOBS)
             {
 				model.Save_Json(totalSlotsAvailable);
             }
