@@ -364,10 +364,8 @@ public sealed class GuiMenuGameMode : GuiMenuSimple
 			m_ButtonJobs.IsVisible = true;
 			m_ButtonDisassemble.IsVisible = true;
 
-			// The 5 here is overwritten by the out parameter; GetModelSavesInfo must assign it
-			// before it is read.
 			int currentSlot;
-			int totalSlotsAvailable = 5;
+			int totalSlotsAvailable;
 			GameSave.GetModelSavesInfo(tutorial.startModel, out currentSlot, out totalSlotsAvailable);
 			// With fewer than GuiViewJobs.MAX_JOBS slots the tutorial model is saved into the slot
 			// numbered by the current count; with MAX_JOBS or more the first slot is set instead.
