@@ -460,8 +460,7 @@ public abstract class GuiMenuProductBase : GuiMenu, IGuiListDataProvider
 	{
 		Dictionary<E_ProductType, int> dictionary = new Dictionary<E_ProductType, int>();
 		E_ProductType[] array = (E_ProductType[])Enum.GetValues(typeof(E_ProductType));
-		E_ProductType[] array2 = array;
-		foreach (E_ProductType key in array2)
+		foreach (E_ProductType key in array)
 		{
 			// Every enum value starts at zero, so the increment below never meets a missing key.
 			dictionary[key] = 0;
@@ -473,10 +472,7 @@ public abstract class GuiMenuProductBase : GuiMenu, IGuiListDataProvider
 			{
 				if (productDlcs[j].IsNew(false))
 				{
-					Dictionary<E_ProductType, int> dictionary2 = dictionary;
-					E_ProductType productType = productDlcs[j].ProductInfo.ProductType;
-					int num = dictionary2[productType];
-					dictionary2[productType] = num + 1;
+					dictionary[productDlcs[j].ProductInfo.ProductType]++;
 				}
 			}
 		}
