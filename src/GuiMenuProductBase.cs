@@ -216,7 +216,7 @@ public abstract class GuiMenuProductBase : GuiMenu, IGuiListDataProvider
 		m_ToggleStickers = GetChild<GuiToggle>(TG_STICKERS_NAME);
 		// The bundles toggle and label may be absent from the layout, so each use is guarded. The
 		// other toggles are assumed present.
-		if ((bool)m_ToggleBundles)
+		if (m_ToggleBundles)
 		{
 			m_ToggleBundles.Released = delegate
 			{
@@ -249,7 +249,7 @@ public abstract class GuiMenuProductBase : GuiMenu, IGuiListDataProvider
 		m_NewPaints = GetChild<GuiText>(TG_PAINTS_NAME + NEWS_LABEL_NAME);
 		m_NewModels = GetChild<GuiText>(TG_MODELS_NAME + NEWS_LABEL_NAME);
 		m_NewStickers = GetChild<GuiText>(TG_STICKERS_NAME + NEWS_LABEL_NAME);
-		if ((bool)m_LabelBundles)
+		if (m_LabelBundles)
 		{
 			m_LabelBundles.TextID = 4021;
 		}
@@ -640,14 +640,14 @@ public abstract class GuiMenuProductBase : GuiMenu, IGuiListDataProvider
 	/// </summary>
 	private void ToggleProductType(bool t1, bool t2, bool t3, bool t4)
 	{
-		if ((bool)m_ToggleBundles)
+		if (m_ToggleBundles)
 		{
 			m_ToggleBundles.Value = t1;
 		}
 		m_TogglePaints.Value = t2;
 		m_ToggleModels.Value = t3;
 		m_ToggleStickers.Value = t4;
-		if ((bool)m_ToggleBundles)
+		if (m_ToggleBundles)
 		{
 			m_ToggleBundles.IsEnabled = !t1;
 		}
