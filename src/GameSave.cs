@@ -618,13 +618,12 @@ public static class GameSave
 
 	private static Texture2D LoadPhoto(string modelName, string photoGuid, bool thumb)
 	{
-		var result = (Texture2D)null;
 		var path = ConstructPhotoFilePath(modelName, photoGuid, thumb);
 		// A missing file gives an empty byte array, so a placeholder texture is returned instead
 		// of null.
 		var bytes = (!File.Exists(path)) ? (new byte[0]) : File.ReadAllBytes(path);
 
-		result = new Texture2D(4, 4, TextureFormat.RGB24, false);
+		var result = new Texture2D(4, 4, TextureFormat.RGB24, false);
 		result.LoadImage(bytes);
 		result.filterMode = FilterMode.Point;
 		result.name = String.Format("{0}-{1}", (!thumb) ? "image" : "thumb", photoGuid);

@@ -267,12 +267,11 @@ public class PhotoEditorRenderManager : MonoBehaviour
 				float rectSizeX = (float)this.m_ModelNameTexture.width * this.m_ModelNameLogoScaleX * 0.01f / (float)ItemPhoto.photoSizeX;
 				float rectSizeY = (float)this.m_ModelNameTexture.height * this.m_ModelNameLogoScaleY * 0.01f / (float)ItemPhoto.photoSizeY;
 				Vector4 rect = Vector4.zero;
-				PhotoEditorRenderManager.E_LogoAllign modelNameLogoAllign = this.m_ModelNameLogoAllign;
-				if (modelNameLogoAllign != PhotoEditorRenderManager.E_LogoAllign.Left)
+				if (this.m_ModelNameLogoAllign != PhotoEditorRenderManager.E_LogoAllign.Left)
 				{
-					if (modelNameLogoAllign != PhotoEditorRenderManager.E_LogoAllign.Right)
+					if (this.m_ModelNameLogoAllign != PhotoEditorRenderManager.E_LogoAllign.Right)
 					{
-						if (modelNameLogoAllign == PhotoEditorRenderManager.E_LogoAllign.Center)
+						if (this.m_ModelNameLogoAllign == PhotoEditorRenderManager.E_LogoAllign.Center)
 						{
 							// Center ignores PosX.
 							rect.x = 0.5f - 0.5f * rectSizeX;
@@ -314,17 +313,14 @@ public class PhotoEditorRenderManager : MonoBehaviour
 		// Does nothing until the material has a "_LogoTex".
 		if (null != this.m_TelrotroLogoMaterial && null != this.m_TelrotroLogoMaterial.GetTexture("_LogoTex"))
 		{
-			float rectSizeX_ = (float)ItemPhoto.photoSizeX;
-			float rectSizeY_ = (float)ItemPhoto.photoSizeY;
-			float rectSizeX = (float)this.m_TelrotroLogoMaterial.GetTexture("_LogoTex").width * this.m_TelrotroLogoScaleX * 0.01f / rectSizeX_;
-			float rectSizeY = (float)this.m_TelrotroLogoMaterial.GetTexture("_LogoTex").height * this.m_TelrotroLogoScaleY * 0.01f / rectSizeY_;
+			float rectSizeX = (float)this.m_TelrotroLogoMaterial.GetTexture("_LogoTex").width * this.m_TelrotroLogoScaleX * 0.01f / (float)ItemPhoto.photoSizeX;
+			float rectSizeY = (float)this.m_TelrotroLogoMaterial.GetTexture("_LogoTex").height * this.m_TelrotroLogoScaleY * 0.01f / (float)ItemPhoto.photoSizeY;
 			Vector4 rect = Vector4.zero;
-			PhotoEditorRenderManager.E_LogoAllign telrotroLogoAllign = this.m_TelrotroLogoAllign;
-			if (telrotroLogoAllign != PhotoEditorRenderManager.E_LogoAllign.Left)
+			if (this.m_TelrotroLogoAllign != PhotoEditorRenderManager.E_LogoAllign.Left)
 			{
-				if (telrotroLogoAllign != PhotoEditorRenderManager.E_LogoAllign.Right)
+				if (this.m_TelrotroLogoAllign != PhotoEditorRenderManager.E_LogoAllign.Right)
 				{
-					if (telrotroLogoAllign == PhotoEditorRenderManager.E_LogoAllign.Center)
+					if (this.m_TelrotroLogoAllign == PhotoEditorRenderManager.E_LogoAllign.Center)
 					{
 						rect.x = 0.5f - 0.5f * rectSizeX;
 					}
