@@ -265,7 +265,7 @@ public sealed class BoxArtLoader : SingletonMonoBehaviourPersistent<BoxArtLoader
             newItem.AddSubscriber( obj );
             m_downloadCache.Add( newItem );
 
-            StartCoroutine( ( IEnumerator )downloader._DownloadAssetBundle( assetName: rawItem.MainAssetName ) ) ;
+            StartCoroutine( downloader._DownloadAssetBundle( assetName: rawItem.MainAssetName ) ) ;
         }
     }
 
@@ -463,7 +463,7 @@ public sealed class BoxArtLoader : SingletonMonoBehaviourPersistent<BoxArtLoader
 
             m_preCachedArts.Add( url );
 
-            StartCoroutine( ( IEnumerator )downloader._DownloadAssetBundle( assetName: inf.MainAssetName, useCache: false ) );
+            StartCoroutine( downloader._DownloadAssetBundle( assetName: inf.MainAssetName, useCache: false ) );
 
             return true;
         }

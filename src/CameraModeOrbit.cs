@@ -776,7 +776,7 @@ public class CameraModeOrbit : CameraMode {
             {
                 m_hintShown = true;
                 
-                ( ( StaticHint ) StaticHint.Instance ).ShowHint( ( int ) AppTextCz.Cz.CAMERA_PAN_5001, false, StaticHint.E_HintPriority.Low );
+                StaticHint.Instance.ShowHint( ( int ) AppTextCz.Cz.CAMERA_PAN_5001, false, StaticHint.E_HintPriority.Low );
             }
 
 			if (m_PaintShopActive) {
@@ -785,7 +785,7 @@ public class CameraModeOrbit : CameraMode {
 					// shop. A timer of -1 means it is not armed or already shown.
 					if (m_PinchToZoomTimer > 0.0f && Time.timeSinceLevelLoad - m_PinchToZoomTimer > 9.0f) {
 						m_PinchToZoomTimer = -1.0f;
-						(( StaticHint ) StaticHint.Instance).ShowHint ((Int32)AppTextCz.Cz.CAMERA_PINCH_POSSIBLE_5007, true, StaticHint.E_HintPriority.Medium);
+						StaticHint.Instance.ShowHint ((Int32)AppTextCz.Cz.CAMERA_PINCH_POSSIBLE_5007, true, StaticHint.E_HintPriority.Medium);
 					}
 				}
 				else if ( distance > 1.6f ) {
@@ -916,7 +916,7 @@ public class CameraModeOrbit : CameraMode {
                         if ( !ReferenceEquals( inst, null ) )
                         {
                             m_hintShown = true;
-                            ((StaticHint)StaticHint.Instance).ShowHint( ( int )AppTextCz.Cz.CAMERA_PAN_5001, false, StaticHint.E_HintPriority.Low );
+                            StaticHint.Instance.ShowHint( ( int )AppTextCz.Cz.CAMERA_PAN_5001, false, StaticHint.E_HintPriority.Low );
                         }
                     }
                 }

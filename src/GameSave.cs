@@ -215,7 +215,7 @@ public static class GameSave
 	}
 
 	public static int Language { 
-		get { return PlayerPrefs.GetInt("OptionsLanguage", (int)0); } 
+		get { return PlayerPrefs.GetInt("OptionsLanguage", 0); } 
 		set { PlayerPrefs.SetInt("OptionsLanguage", value); Write(); } 
 	}
 

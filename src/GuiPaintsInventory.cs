@@ -438,7 +438,7 @@ public class GuiPaintsInventory : MonoBehaviour, IGuiListDataProvider
 
       int elementToScroll = -1;
 
-      if((string)category.Id != "Recent")
+      if(category.Id != "Recent")
       {
         // The index comes from m_FilteredItems, the list the scroller shows.
         elementToScroll = m_FilteredItems.FindIndex(p=>p.paint.category == category);
@@ -474,7 +474,7 @@ public class GuiPaintsInventory : MonoBehaviour, IGuiListDataProvider
       {
           // "Recent" shows only entries with a use mask; every other category shows only catalogue
           // entries with no mask. So a used paint's copy never appears twice.
-          if (category != null && (string)category.Id == "Recent" && m_Items[i].useMask.HasAny() ||
+          if (category != null && category.Id == "Recent" && m_Items[i].useMask.HasAny() ||
               category == m_Items[i].paint.category && !m_Items[i].useMask.HasAny())
           {
               if (!UseMask.HasFlag(ItemPaint.UseMask.Sticker) || !m_Items[i].Equals(defaultPaint))
@@ -496,7 +496,7 @@ public class GuiPaintsInventory : MonoBehaviour, IGuiListDataProvider
         }
         m_FilterCategory = category;
       }
-      else if (category != null && (string)category.Id == "Recent" && m_Scroller.Selection != invalidIndex)
+      else if (category != null && category.Id == "Recent" && m_Scroller.Selection != invalidIndex)
       {
           // The "Recent" list may have shrunk on refresh, so the selection is clamped to the last
           // item or moved to where the selected paint now sits.

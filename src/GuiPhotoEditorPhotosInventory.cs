@@ -202,7 +202,7 @@ public class GuiPhotoEditorPhotosInventory : MonoBehaviour, IGuiListDataProvider
 	private void OnEditedPhotoScrolled()
 	{
 		int index = m_Menu.m_EditedPhotoGroup.Selection;
-		if (index < 0 || index >= m_Items.Count || (object)m_Items[index] == (object)PhotoEditor.Instance.selectedItemPhoto)
+		if (index < 0 || index >= m_Items.Count || m_Items[index] == PhotoEditor.Instance.selectedItemPhoto)
 		{
 			return;
 		}
@@ -226,7 +226,7 @@ public class GuiPhotoEditorPhotosInventory : MonoBehaviour, IGuiListDataProvider
 			return;
 		}
 
-		if ((object)m_Items[index] == (object)PhotoEditor.Instance.selectedItemPhoto)
+		if (m_Items[index] == PhotoEditor.Instance.selectedItemPhoto)
 		{
 			m_Menu.ShowFullscreenImage(m_Items[index]);
 		}

@@ -157,7 +157,7 @@ public abstract class GuiProductItemRendererBase<T> : GuiProductItemRendererBase
 			actual = (index + i);
 			// Slots past the end of the filtered list are hidden, so a short last page shows only
 			// its real products.
-			if (actual < (int)elements.Length) 
+			if (actual < elements.Length) 
 			{
 				// DISPLAY GROUP
 				if (!m_ActualPage[i].m_Group.IsVisible)

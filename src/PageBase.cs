@@ -129,7 +129,7 @@ public class PageBase : MonoBehaviour
 		m_Mesh.RecalculateBounds();
 		m_Mesh.MarkDynamic();
 		
-		MeshFilter f = GetComponent<MeshFilter>() as MeshFilter;
+		MeshFilter f = GetComponent<MeshFilter>();
 		f.mesh = m_Mesh;
 		
 		// The UV arrays must be sized before UpdatePageUVCoodrinates, which fills them by vertex
@@ -196,7 +196,7 @@ public class PageBase : MonoBehaviour
 		m_Mesh.triangles = indices;
 		m_Mesh.tangents = tangents;
 		
-		MeshFilter f = GetComponent<MeshFilter>() as MeshFilter;
+		MeshFilter f = GetComponent<MeshFilter>();
 		f.mesh = m_Mesh;
 		
 		ClearNormals();
@@ -339,7 +339,7 @@ public class PageBase : MonoBehaviour
 
 	public void SetVisible(bool inOn)
 	{
-		Renderer r = GetComponent<MeshRenderer>() as Renderer;
+		Renderer r = GetComponent<MeshRenderer>();
 		r.enabled = inOn;
 	}
 	

@@ -49,7 +49,7 @@ public class PageCorner : MonoBehaviour
 		
 		mesh.RecalculateBounds();
 		
-		MeshFilter f = GetComponent<MeshFilter>() as MeshFilter;
+		MeshFilter f = GetComponent<MeshFilter>();
 		f.mesh = mesh;
 	}
 }

@@ -104,7 +104,7 @@ public class PartInputController : InputController
             return false;
         }
 
-        model.PartTapped((Part) part, subPart, iSubPartIndex);
+        model.PartTapped(part, subPart, iSubPartIndex);
 
 
         // Returns false even after a tap, so later controllers still get the touch.

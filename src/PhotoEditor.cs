@@ -70,9 +70,9 @@ public class PhotoEditor : MonoBehaviour
 		}
 		set
 		{
-			// The cast to object forces a reference comparison. Icons are flagged for re-rendering
-			// only when the photo actually changes.
-			if ((object)this.m_SelectedItemPhoto != (object)value)
+			// ItemPhoto has no == operator, so this compares references. Icons are flagged for
+			// re-rendering only when the photo actually changes.
+			if (this.m_SelectedItemPhoto != value)
 			{
 				this.m_NeedRerenderBorders = true;
 				this.m_NeedRerenderEffects = true;
@@ -458,7 +458,7 @@ public class PhotoEditor : MonoBehaviour
 	{
 		// Compared by reference. When another item shares the selected photo's slot texture, its
 		// reference is dropped so SetUsableRenderTexture below gives it the current slot.
-		if ((object)item != (object)this.selectedItemPhoto && this.selectedItemPhoto != null && item.textureRender == this.selectedItemPhoto.textureRender)
+		if (item != this.selectedItemPhoto && this.selectedItemPhoto != null && item.textureRender == this.selectedItemPhoto.textureRender)
 		{
 			item.textureRender = null;
 		}
