@@ -38,9 +38,9 @@ public class CameraModeOrbit : CameraMode {
 	float DistanceFactor = 1.0f;                //Delta zmena pouze zoomu do vzdalenosti (zakladni zoom pred aplikovanim vzdalenosti)
 	float DistanceFactorCurrent = 1.0f;         //Delta zmena pouze zoomu do vzdalenosti, pouze zaznam nove hodnoty
 
-	int m_Layer0 = 1 << LayerMask.NameToLayer("Default");
-	int m_Layer1 = 1 << LayerMask.NameToLayer("WorkGroup");
-	int m_Layer2 = 1 << LayerMask.NameToLayer("Shadow");
+	int m_DefaultLayerMask = 1 << LayerMask.NameToLayer("Default");
+	int m_WorkGroupLayerMask = 1 << LayerMask.NameToLayer("WorkGroup");
+	int m_ShadowLayerMask = 1 << LayerMask.NameToLayer("Shadow");
 
 
 	Vector3 CameraSpacePan;
@@ -462,11 +462,11 @@ public class CameraModeOrbit : CameraMode {
         //Pokud je Model skryvany
         if ( m_BlackBoard.Desire.OrbitCamera.HideModel )
         {
-            GameCamera.Instance.WorldCamera.cullingMask &= ~( m_Layer0 | m_Layer1 | m_Layer2) ;
+            GameCamera.Instance.WorldCamera.cullingMask &= ~( m_DefaultLayerMask | m_WorkGroupLayerMask | m_ShadowLayerMask) ;
         }
         else
         {
-            GameCamera.Instance.WorldCamera.cullingMask |= ( m_Layer0 | m_Layer1 | m_Layer2);
+            GameCamera.Instance.WorldCamera.cullingMask |= ( m_DefaultLayerMask | m_WorkGroupLayerMask | m_ShadowLayerMask);
         }
         
 

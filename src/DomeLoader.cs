@@ -145,7 +145,7 @@ public sealed class DomeLoader : SingletonMonoBehaviourPersistent<DomeLoader>
   {
     GameSettings.Changed -= OnDomesReloaded;
     ReleaseDome();
-    ReleaseDlceees();
+    ReleaseDlcPackages();
   }
 
   #endregion
@@ -161,12 +161,12 @@ public sealed class DomeLoader : SingletonMonoBehaviourPersistent<DomeLoader>
       // The dome is released before its packages so the instance is destroyed before its bundle is
       // released.
       ReleaseDome();
-      ReleaseDlceees();
-      CreateDlceees();
+      ReleaseDlcPackages();
+      CreateDlcPackages();
     }
   }
 
-  private void ReleaseDlceees()
+  private void ReleaseDlcPackages()
   {
     if (m_DlcPackages != null)
     {
@@ -186,7 +186,7 @@ public sealed class DomeLoader : SingletonMonoBehaviourPersistent<DomeLoader>
     m_ModelDomes.Clear();
   }
 
-  private void CreateDlceees()
+  private void CreateDlcPackages()
   {
     GameplaySettings.DomeSpec[] domes = GameSettings.Gameplay.Domes;
     int dlcsNumber = domes.Length;

@@ -75,7 +75,7 @@ public class PhotoEditorRenderManager : MonoBehaviour
 
 	private List<PhotoEditorRenderManager.S_RenderCommand> m_RenderBatch;
 
-	private Texture m_IntputTexture;
+	private Texture m_InputTexture;
 
 	private Texture m_OutputTexture;
 
@@ -117,7 +117,7 @@ public class PhotoEditorRenderManager : MonoBehaviour
 
 	public void SetInputTexture(Texture inputTexture)
 	{
-		this.m_IntputTexture = inputTexture;
+		this.m_InputTexture = inputTexture;
 	}
 
 	public void SetOutputTexture(Texture outputTexture)
@@ -153,7 +153,7 @@ public class PhotoEditorRenderManager : MonoBehaviour
 		if (null != this.m_OutputTexture && this.m_OutputTexture.width == this.m_OutputTexture.height)
 		{
 			Shader.SetGlobalFloat("_TelrotroRatioCorrection", 2f);
-			validateAspectRatio = (float)ItemPhoto.photoSizeX / (float)ItemPhoto.photoSizeY / ((float)this.m_IntputTexture.width / (float)this.m_IntputTexture.height);
+			validateAspectRatio = (float)ItemPhoto.photoSizeX / (float)ItemPhoto.photoSizeY / ((float)this.m_InputTexture.width / (float)this.m_InputTexture.height);
 		}
 		// The logo is queued last, so it draws over every effect already in the batch.
 		if (logos)
@@ -168,7 +168,7 @@ public class PhotoEditorRenderManager : MonoBehaviour
 		{
 			// The first command reads the input texture, and the later ones read from the render
 			// targets.
-			this.m_PhotoWall.Render(this.m_RenderBatch[0].m_Material, this.m_IntputTexture, PhotoEditorRenderManager.m_RenderTextures[this.m_SourceRenderTextureIndex], validateAspectRatio);
+			this.m_PhotoWall.Render(this.m_RenderBatch[0].m_Material, this.m_InputTexture, PhotoEditorRenderManager.m_RenderTextures[this.m_SourceRenderTextureIndex], validateAspectRatio);
 			i = 1;
 			while (i < renderCommandCount)
 			{
@@ -289,9 +289,9 @@ public class PhotoEditorRenderManager : MonoBehaviour
 					rect.x = this.m_ModelNameLogoPosX;
 				}
 				float varValidateAspectRatio = 1f;
-				if (null != this.m_IntputTexture)
+				if (null != this.m_InputTexture)
 				{
-					varValidateAspectRatio = (float)ItemPhoto.photoSizeX / (float)ItemPhoto.photoSizeY / ((float)this.m_IntputTexture.width / (float)this.m_IntputTexture.height);
+					varValidateAspectRatio = (float)ItemPhoto.photoSizeX / (float)ItemPhoto.photoSizeY / ((float)this.m_InputTexture.width / (float)this.m_InputTexture.height);
 				}
 				rect.y = this.m_ModelNameLogoPosY;
 				// Only the width is stretched, which keeps the logo's shape when the input aspect
@@ -335,14 +335,14 @@ public class PhotoEditorRenderManager : MonoBehaviour
 				rect.x = this.m_TelrotroLogoPosX;
 			}
 			float validateAspectRatio = 1f;
-			if (null != this.m_IntputTexture)
+			if (null != this.m_InputTexture)
 			{
-				validateAspectRatio = (float)ItemPhoto.photoSizeX / (float)ItemPhoto.photoSizeY / ((float)this.m_IntputTexture.width / (float)this.m_IntputTexture.height);
+				validateAspectRatio = (float)ItemPhoto.photoSizeX / (float)ItemPhoto.photoSizeY / ((float)this.m_InputTexture.width / (float)this.m_InputTexture.height);
 			}
 			// For a square output, the input aspect factor cancels, leaving only the photo aspect.
 			if (null != this.m_OutputTexture && this.m_OutputTexture.width == this.m_OutputTexture.height)
 			{
-				validateAspectRatio *= (float)this.m_IntputTexture.width / (float)this.m_IntputTexture.height;
+				validateAspectRatio *= (float)this.m_InputTexture.width / (float)this.m_InputTexture.height;
 			}
 			rect.y = this.m_TelrotroLogoPosY;
 			rect.z = rectSizeX * validateAspectRatio;

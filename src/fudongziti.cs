@@ -2,10 +2,10 @@ using UnityEngine;
 
 public class fudongziti : MonoBehaviour {
 	int x = -265;
-	bool xxxx = true;
+	bool movingRight = true;
 	public static float time =3f;
 	
-	bool sss=false;
+	bool showing=false;
 	
 	public static fudongziti f;
 	
@@ -16,39 +16,39 @@ public class fudongziti : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-		if((time-=Time.deltaTime)>=0&&sss){
+		if((time-=Time.deltaTime)>=0&&showing){
 			if(PlayerPrefs.GetInt("gongxigongxi")==1){
 				transform.GetComponent<GuiText>().TextID = 8130;
 			}else
 			{
 				transform.GetComponent<GuiText>().TextID = 8128;
 			}
-			transform.GetComponent<GuiTransform> ().LocalPositionXY = new Vector3 (xxx (), 210);
+			transform.GetComponent<GuiTransform> ().LocalPositionXY = new Vector3 (NextX (), 210);
 			PlayerPrefs.SetInt ("fudongqiandao", 1);
 		}else {
 			transform.GetComponent<GuiText>().Text = string.Empty;
-			sss=false;
+			showing=false;
 			PlayerPrefs.SetInt("gongxigongxi",0);
 			PlayerPrefs.SetInt("fudongqiandao",0);
 		}
 	}
 	
 	public void fudong(){
-		sss = true;
+		showing = true;
 		time=3f;
 	}
 	
-	float xxx(){
-		if (x >= -265 && xxxx) {
+	float NextX(){
+		if (x >= -265 && movingRight) {
 			x++;
 			if(x>=-233){
-				xxxx=false;
+				movingRight=false;
 			}
 		}
-		if (x <= -233 && xxxx==false) {
+		if (x <= -233 && movingRight==false) {
 			x--;
 			if(x<=-265){
-				xxxx = true;
+				movingRight = true;
 			}
 		}
 		return x;
