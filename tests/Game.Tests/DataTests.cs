@@ -44,8 +44,6 @@ public class DataTests : IDisposable
 		return loader.productInfo.Find(item => item.PackageName == packageName);
 	}
 
-	// ---- jobs ----
-
 	[Fact]
 	public void SavedModelContinuesFromTheCurrentSlotAndDeletingKeepsItSelected()
 	{
@@ -174,8 +172,6 @@ public class DataTests : IDisposable
 		Assert.Equal("?en?12345678?", TextDatabase.Localize[12345678]);
 		Assert.Equal("3 days", TimeSpan.FromDays(3.5).ToAdaptiveString(GeoRegion.Europe));
 	}
-
-	// ---- rules ----
 
 	[Fact]
 	public void SettingsFilesKeepTheirValuesOnDisk()
