@@ -38,9 +38,9 @@ public class CameraModeOrbit : CameraMode {
 	float DistanceFactor = 1.0f;                //Delta zmena pouze zoomu do vzdalenosti (zakladni zoom pred aplikovanim vzdalenosti)
 	float DistanceFactorCurrent = 1.0f;         //Delta zmena pouze zoomu do vzdalenosti, pouze zaznam nove hodnoty
 
-	int m_Layer0 = 1 << LayerMask.NameToLayer("Default");
-	int m_Layer1 = 1 << LayerMask.NameToLayer("WorkGroup");
-	int m_Layer2 = 1 << LayerMask.NameToLayer("Shadow");
+	int m_DefaultLayerMask = 1 << LayerMask.NameToLayer("Default");
+	int m_WorkGroupLayerMask = 1 << LayerMask.NameToLayer("WorkGroup");
+	int m_ShadowLayerMask = 1 << LayerMask.NameToLayer("Shadow");
 
 
 	Vector3 CameraSpacePan;
@@ -462,11 +462,11 @@ public class CameraModeOrbit : CameraMode {
         //Pokud je Model skryvany
         if ( m_BlackBoard.Desire.OrbitCamera.HideModel )
         {
-            GameCamera.Instance.WorldCamera.cullingMask &= ~( m_Layer0 | m_Layer1 | m_Layer2) ;
+            GameCamera.Instance.WorldCamera.cullingMask &= ~( m_DefaultLayerMask | m_WorkGroupLayerMask | m_ShadowLayerMask) ;
         }
         else
         {
-            GameCamera.Instance.WorldCamera.cullingMask |= ( m_Layer0 | m_Layer1 | m_Layer2);
+            GameCamera.Instance.WorldCamera.cullingMask |= ( m_DefaultLayerMask | m_WorkGroupLayerMask | m_ShadowLayerMask);
         }
         
 
@@ -776,7 +776,7 @@ public class CameraModeOrbit : CameraMode {
             {
                 m_hintShown = true;
                 
-                ( ( StaticHint ) StaticHint.Instance ).ShowHint( ( int ) AppTextCz.Cz.CAMERA_PAN_5001, false, StaticHint.E_HintPriority.Low );
+                StaticHint.Instance.ShowHint( ( int ) AppTextCz.Cz.CAMERA_PAN_5001, false, StaticHint.E_HintPriority.Low );
             }
 
 			if (m_PaintShopActive) {
@@ -785,7 +785,7 @@ public class CameraModeOrbit : CameraMode {
 					// shop. A timer of -1 means it is not armed or already shown.
 					if (m_PinchToZoomTimer > 0.0f && Time.timeSinceLevelLoad - m_PinchToZoomTimer > 9.0f) {
 						m_PinchToZoomTimer = -1.0f;
-						(( StaticHint ) StaticHint.Instance).ShowHint ((Int32)AppTextCz.Cz.CAMERA_PINCH_POSSIBLE_5007, true, StaticHint.E_HintPriority.Medium);
+						StaticHint.Instance.ShowHint ((Int32)AppTextCz.Cz.CAMERA_PINCH_POSSIBLE_5007, true, StaticHint.E_HintPriority.Medium);
 					}
 				}
 				else if ( distance > 1.6f ) {
@@ -916,7 +916,7 @@ public class CameraModeOrbit : CameraMode {
                         if ( !ReferenceEquals( inst, null ) )
                         {
                             m_hintShown = true;
-                            ((StaticHint)StaticHint.Instance).ShowHint( ( int )AppTextCz.Cz.CAMERA_PAN_5001, false, StaticHint.E_HintPriority.Low );
+                            StaticHint.Instance.ShowHint( ( int )AppTextCz.Cz.CAMERA_PAN_5001, false, StaticHint.E_HintPriority.Low );
                         }
                     }
                 }

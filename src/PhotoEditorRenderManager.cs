@@ -75,7 +75,7 @@ public class PhotoEditorRenderManager : MonoBehaviour
 
 	private List<PhotoEditorRenderManager.S_RenderCommand> m_RenderBatch;
 
-	private Texture m_IntputTexture;
+	private Texture m_InputTexture;
 
 	private Texture m_OutputTexture;
 
@@ -117,7 +117,7 @@ public class PhotoEditorRenderManager : MonoBehaviour
 
 	public void SetInputTexture(Texture inputTexture)
 	{
-		this.m_IntputTexture = inputTexture;
+		this.m_InputTexture = inputTexture;
 	}
 
 	public void SetOutputTexture(Texture outputTexture)
@@ -153,7 +153,7 @@ public class PhotoEditorRenderManager : MonoBehaviour
 		if (null != this.m_OutputTexture && this.m_OutputTexture.width == this.m_OutputTexture.height)
 		{
 			Shader.SetGlobalFloat("_TelrotroRatioCorrection", 2f);
-			validateAspectRatio = (float)ItemPhoto.photoSizeX / (float)ItemPhoto.photoSizeY / ((float)this.m_IntputTexture.width / (float)this.m_IntputTexture.height);
+			validateAspectRatio = (float)ItemPhoto.photoSizeX / (float)ItemPhoto.photoSizeY / ((float)this.m_InputTexture.width / (float)this.m_InputTexture.height);
 		}
 		// The logo is queued last, so it draws over every effect already in the batch.
 		if (logos)
@@ -168,7 +168,7 @@ public class PhotoEditorRenderManager : MonoBehaviour
 		{
 			// The first command reads the input texture, and the later ones read from the render
 			// targets.
-			this.m_PhotoWall.Render(this.m_RenderBatch[0].m_Material, this.m_IntputTexture, PhotoEditorRenderManager.m_RenderTextures[this.m_SourceRenderTextureIndex], validateAspectRatio);
+			this.m_PhotoWall.Render(this.m_RenderBatch[0].m_Material, this.m_InputTexture, PhotoEditorRenderManager.m_RenderTextures[this.m_SourceRenderTextureIndex], validateAspectRatio);
 			i = 1;
 			while (i < renderCommandCount)
 			{
@@ -267,12 +267,11 @@ public class PhotoEditorRenderManager : MonoBehaviour
 				float rectSizeX = (float)this.m_ModelNameTexture.width * this.m_ModelNameLogoScaleX * 0.01f / (float)ItemPhoto.photoSizeX;
 				float rectSizeY = (float)this.m_ModelNameTexture.height * this.m_ModelNameLogoScaleY * 0.01f / (float)ItemPhoto.photoSizeY;
 				Vector4 rect = Vector4.zero;
-				PhotoEditorRenderManager.E_LogoAllign modelNameLogoAllign = this.m_ModelNameLogoAllign;
-				if (modelNameLogoAllign != PhotoEditorRenderManager.E_LogoAllign.Left)
+				if (this.m_ModelNameLogoAllign != PhotoEditorRenderManager.E_LogoAllign.Left)
 				{
-					if (modelNameLogoAllign != PhotoEditorRenderManager.E_LogoAllign.Right)
+					if (this.m_ModelNameLogoAllign != PhotoEditorRenderManager.E_LogoAllign.Right)
 					{
-						if (modelNameLogoAllign == PhotoEditorRenderManager.E_LogoAllign.Center)
+						if (this.m_ModelNameLogoAllign == PhotoEditorRenderManager.E_LogoAllign.Center)
 						{
 							// Center ignores PosX.
 							rect.x = 0.5f - 0.5f * rectSizeX;
@@ -290,9 +289,9 @@ public class PhotoEditorRenderManager : MonoBehaviour
 					rect.x = this.m_ModelNameLogoPosX;
 				}
 				float varValidateAspectRatio = 1f;
-				if (null != this.m_IntputTexture)
+				if (null != this.m_InputTexture)
 				{
-					varValidateAspectRatio = (float)ItemPhoto.photoSizeX / (float)ItemPhoto.photoSizeY / ((float)this.m_IntputTexture.width / (float)this.m_IntputTexture.height);
+					varValidateAspectRatio = (float)ItemPhoto.photoSizeX / (float)ItemPhoto.photoSizeY / ((float)this.m_InputTexture.width / (float)this.m_InputTexture.height);
 				}
 				rect.y = this.m_ModelNameLogoPosY;
 				// Only the width is stretched, which keeps the logo's shape when the input aspect
@@ -314,17 +313,14 @@ public class PhotoEditorRenderManager : MonoBehaviour
 		// Does nothing until the material has a "_LogoTex".
 		if (null != this.m_TelrotroLogoMaterial && null != this.m_TelrotroLogoMaterial.GetTexture("_LogoTex"))
 		{
-			float rectSizeX_ = (float)ItemPhoto.photoSizeX;
-			float rectSizeY_ = (float)ItemPhoto.photoSizeY;
-			float rectSizeX = (float)this.m_TelrotroLogoMaterial.GetTexture("_LogoTex").width * this.m_TelrotroLogoScaleX * 0.01f / rectSizeX_;
-			float rectSizeY = (float)this.m_TelrotroLogoMaterial.GetTexture("_LogoTex").height * this.m_TelrotroLogoScaleY * 0.01f / rectSizeY_;
+			float rectSizeX = (float)this.m_TelrotroLogoMaterial.GetTexture("_LogoTex").width * this.m_TelrotroLogoScaleX * 0.01f / (float)ItemPhoto.photoSizeX;
+			float rectSizeY = (float)this.m_TelrotroLogoMaterial.GetTexture("_LogoTex").height * this.m_TelrotroLogoScaleY * 0.01f / (float)ItemPhoto.photoSizeY;
 			Vector4 rect = Vector4.zero;
-			PhotoEditorRenderManager.E_LogoAllign telrotroLogoAllign = this.m_TelrotroLogoAllign;
-			if (telrotroLogoAllign != PhotoEditorRenderManager.E_LogoAllign.Left)
+			if (this.m_TelrotroLogoAllign != PhotoEditorRenderManager.E_LogoAllign.Left)
 			{
-				if (telrotroLogoAllign != PhotoEditorRenderManager.E_LogoAllign.Right)
+				if (this.m_TelrotroLogoAllign != PhotoEditorRenderManager.E_LogoAllign.Right)
 				{
-					if (telrotroLogoAllign == PhotoEditorRenderManager.E_LogoAllign.Center)
+					if (this.m_TelrotroLogoAllign == PhotoEditorRenderManager.E_LogoAllign.Center)
 					{
 						rect.x = 0.5f - 0.5f * rectSizeX;
 					}
@@ -339,14 +335,14 @@ public class PhotoEditorRenderManager : MonoBehaviour
 				rect.x = this.m_TelrotroLogoPosX;
 			}
 			float validateAspectRatio = 1f;
-			if (null != this.m_IntputTexture)
+			if (null != this.m_InputTexture)
 			{
-				validateAspectRatio = (float)ItemPhoto.photoSizeX / (float)ItemPhoto.photoSizeY / ((float)this.m_IntputTexture.width / (float)this.m_IntputTexture.height);
+				validateAspectRatio = (float)ItemPhoto.photoSizeX / (float)ItemPhoto.photoSizeY / ((float)this.m_InputTexture.width / (float)this.m_InputTexture.height);
 			}
 			// For a square output, the input aspect factor cancels, leaving only the photo aspect.
 			if (null != this.m_OutputTexture && this.m_OutputTexture.width == this.m_OutputTexture.height)
 			{
-				validateAspectRatio *= (float)this.m_IntputTexture.width / (float)this.m_IntputTexture.height;
+				validateAspectRatio *= (float)this.m_InputTexture.width / (float)this.m_InputTexture.height;
 			}
 			rect.y = this.m_TelrotroLogoPosY;
 			rect.z = rectSizeX * validateAspectRatio;
