@@ -19,9 +19,9 @@ public static class GameSave
 
 	static GameSave()
 	{
-		// The persisted version is fixed at 1 here rather than read from "Version", so Migrate
-		// runs on every first access of this class and must stay safe to repeat.
-		int persistedVersion = 1;
+		// A save without "Version" counts as version 1, so Migrate runs once on it and the version
+		// it writes keeps it from running again.
+		int persistedVersion = PlayerPrefs.GetInt("Version", 1);
 		
 		if (persistedVersion < VERSION)
 		{

@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Reflection;
+using System.Runtime.Loader;
 using UnityEngine;
 using Xunit;
 using static TestScenes;
@@ -119,6 +121,29 @@ public class DataTests : IDisposable
 		GameSave.IAPTransactions = new IAP.Transaction[0];
 		PlayerPrefs.SetInt("Betlem", 1);
 		Assert.True(loader.IsPurchased(Find(loader, "Betlem")));
+	}
+
+	[Fact]
+	public void TheNextStartKeepsTheStoredProductIndexVersion()
+	{
+		StartOnThisSave(gameSave => gameSave.GetProperty("ProductIndexVersion").SetValue(null, 1L));
+		object version = null;
+		StartOnThisSave(gameSave => version = gameSave.GetProperty("ProductIndexVersion").GetValue(null));
+
+		// Kept, the server's index of the same version is not fetched again.
+		Assert.Equal(1L, version);
+	}
+
+	/// <summary>
+	/// A start of the game: the engine and the game loaded afresh, on this test's save.
+	/// </summary>
+	private static void StartOnThisSave(Action<Type> withGameSave)
+	{
+		AssemblyLoadContext start = new AssemblyLoadContext("start", true);
+		Assembly engine = start.LoadFromAssemblyPath(typeof(Application).Assembly.Location);
+		engine.GetType("UnityEngine.Application").GetProperty("persistentDataPath").SetValue(null, Application.persistentDataPath);
+		withGameSave(start.LoadFromAssemblyPath(typeof(GameSave).Assembly.Location).GetType("GameSave"));
+		start.Unload();
 	}
 
 	[Fact]
