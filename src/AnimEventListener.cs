@@ -15,6 +15,8 @@ public class AnimEventListener : MonoBehaviour
     private Transform m_Parent;
     private SoundSource m_OneShotSoundSource;
     private FastList<SoundSource> m_SoundSourcePool;
+    private Game.ModelPostChangeDelegate m_ModelPostChange;
+    private Options.OptionsChangedDelegate m_OptionsChanged;
 
     #endregion
 
@@ -40,6 +42,18 @@ public class AnimEventListener : MonoBehaviour
         InitSoundPool();
     }
 
+    private void OnDestroy()
+    {
+        if (Game.Instance != null)
+        {
+            Game.Instance.ModelPostChange -= m_ModelPostChange;
+        }
+        if (Options.Instance != null)
+        {
+            Options.Instance.OptionsChanged -= m_OptionsChanged;
+        }
+    }
+
     #endregion
 
     #region Private methods
@@ -48,10 +62,11 @@ public class AnimEventListener : MonoBehaviour
     {
         m_SoundSourcePool = new FastList<SoundSource>();
 
-        // The pool is filled on every model change, not in Awake. Each change adds another root
-        // object and ten more entries, plus another OptionsChanged handler.
-        Game.Instance.ModelPostChange += newModel =>
+        // The pool is filled at the first model change after Awake, not in Awake; the handler
+        // then lets go of the event, so later changes keep the same ten entries.
+        Game.Instance.ModelPostChange += m_ModelPostChange = newModel =>
         {
+            Game.Instance.ModelPostChange -= m_ModelPostChange;
             GameObject soundPool = new GameObject("AnimEventListenerSoundPool");
             soundPool.transform.position = Vector3.zero;
 
@@ -68,7 +83,7 @@ public class AnimEventListener : MonoBehaviour
                 m_SoundSourcePool.Add(sourceComponent);
             }
 
-            Options.Instance.OptionsChanged += options =>
+            Options.Instance.OptionsChanged += m_OptionsChanged = options =>
             {
                 m_SoundSourcePool.ForEach(delegate(SoundSource obj)
                 {
