@@ -26,7 +26,7 @@ public class Box : MonoBehaviour
 	public Transform m_AnimationRoot;
 	public BagCase[] m_BagCases;
 
-	List<Bag> m_Bags;
+	List<Bag> m_Bags = new List<Bag>();
 	int m_CurrentBagIndex = invalidIndex;
 	Vector3 m_OriginalPosition;
 	Vector3 m_TouchPos = Vector3.zero;
