@@ -8,7 +8,7 @@ public static class BoundsExtension
     private readonly static Vector3 INVALID_EXTENTS = new Vector3(-1.0f, -1.0f, -1.0f);
 
     public static bool IsValid(this Bounds bounds) { return (bounds.extents.x >= 0.0f && bounds.extents.y >= 0.0f && bounds.extents.z >= 0.0f); }
-    public static void Invalidate(this Bounds bounds) { bounds.extents = INVALID_EXTENTS; }
+    public static void Invalidate(this ref Bounds bounds) { bounds.extents = INVALID_EXTENTS; }
     /// <summary>
     /// An invalid target takes bounds as it is. An invalid bounds leaves a valid target unchanged.
     /// </summary>
